@@ -1,0 +1,12 @@
+namespace DinosaurLib
+{
+	using System;
+
+	[Serializable]
+	public class EffectMeasureInTotal
+	{
+		public long jewels { get; set; }
+		public long coins { get; set; }
+		public long foods { get; set; }
+	}
+}

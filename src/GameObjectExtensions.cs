@@ -1,0 +1,16 @@
+using System.Linq;
+using UnityEngine;
+
+public class GameObjectExtensions
+{
+    /// <summary>
+    /// Returns all descendants, not only direct children; self is excluded.
+    /// </summary>
+    public static GameObject[] GetChildren(GameObject self, bool includeInactive = false)
+    {
+        return self.GetComponentsInChildren<Transform>(includeInactive)
+                .Where(c => c != self.transform)
+                .Select(c => c.gameObject)
+                .ToArray();
+    }
+}

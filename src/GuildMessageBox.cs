@@ -1,0 +1,143 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using AppCommon;
+using AppConstant;
+using AppUtil;
+using DinosaurLib;
+
+/// <summary>
+/// Builds the guild message list for one player. Loads only once, because later SetMessageBox calls
+/// are ignored after initFlag is set.
+/// </summary>
+public class GuildMessageBox : MonoBehaviour
+{
+	[SerializeField]
+	private UIScrollView _scrollView;
+	[SerializeField]
+	private UIGrid _grid;
+	private bool				initFlag = false;
+	private GameObject			_root;
+	private int					_uid;
+
+	public void SetMessageBox(GameObject root, int uid)
+	{
+		if (initFlag == false)
+		{
+			initFlag	= true;
+			_root	= root;
+			_uid = uid;
+			GetFriendMessage(uid);
+		}
+	}
+	
+	//--------------------------------------
+	private IEnumerator SetFriendMessageLine(bool loading=false)
+	{
+		yield return null;
+		int index = 0;
+		for(int i = 0; i < GuildManager.guildFriendMessageLines.Count; i++){
+			FriendMessageInfo info = GuildManager.guildFriendMessageLines[i];
+			if(info != null && info.friendId != _uid){
+				if(info.status == (int)GuildManager.FriendPetitionStatus.WAIT){
+					// A message still waiting gets a rejection row, while an approved one gets an
+					// approval row. Any other status adds nothing and leaves the index unchanged.
+					AddInviteRejection(index, info);
+					index++;
+				}
+				else if(info.status == (int)GuildManager.FriendPetitionStatus.APPROVAL){
+					AddInviteApproval(index, info);
+					index++;
+				}
+			}
+		}
+		StartCoroutine(ScrollReset());
+		if(loading){
+			NowLoading.SetLoadingDragon(false);
+		}
+	}
+	
+	//--------------------------------------
+	private void AddInviteApproval(int index, FriendMessageInfo info)
+	{
+		GameObject list = Instantiate(Resources.Load("Prefab/Guild/GuildInviteApproval")) as GameObject;
+		list.transform.parent = _grid.gameObject.transform;
+		// The index is zero-padded to three digits, so names such as "List000" and "List001" sort
+		// in display order. The grid can then order rows by name.
+		list.name = string.Format("List{0:d3}", index);
+		list.transform.localPosition = Vector3.zero;
+		list.transform.localScale = Vector3.one;
+		list.transform.localRotation = System.Quaternion.identity;
+		GuildInviteApproval window = list.GetComponent<GuildInviteApproval>();
+		window.Initalize(gameObject, index, _uid, info);
+	}
+
+	//--------------------------------------
+	private void AddInviteRejection(int index, FriendMessageInfo info)
+	{
+		GameObject list = Instantiate(Resources.Load("Prefab/Guild/GuildInviteRejection")) as GameObject;
+		list.transform.parent = _grid.gameObject.transform;
+		list.name = string.Format("List{0:d3}", index);
+		list.transform.localPosition = Vector3.zero;
+		list.transform.localScale = Vector3.one;
+		list.transform.localRotation = System.Quaternion.identity;
+		GuildInviteRejection window = list.GetComponent<GuildInviteRejection>();
+		window.Initalize(gameObject, index, _uid, info);
+	}
+
+	//--------------------------------------
+	private IEnumerator ScrollReset()
+	{
+		_grid.Reposition();
+		_grid.repositionNow	= true;
+		// The scroll view is reset one frame after repositioning, so it measures the grid with the
+		// new rows already laid out.
+		yield return null;
+		_scrollView.ResetPosition();
+	}
+
+	//--------------------------------------
+	public void GridReset()
+	{
+		_grid.Reposition();
+		_grid.repositionNow	= true;
+	}
+
+	//--------------------------------------
+	//通信	
+	private void GetFriendMessage(int uid)
+	{
+		// The loading indicator is turned off only in SetFriendMessageLine(true). If the reply is
+		// not SUCCESS, or carries no data, it stays on.
+		NowLoading.SetLoadingDragon(true);
+		DApiAccess act = gameObject.AddComponent<DApiAccess>();
+		act.SetSendMsg(gameObject, "FriendMessageReceiver");
+		StartCoroutine(act.GetFriendMessage(uid));
+	}
+	/// <summary>
+	/// This is called by name through SetSendMsg, so renaming it breaks the callback.
+	/// </summary>
+	private void FriendMessageReceiver(DApiAccessResult p)
+	{
+		string	str = string.Format("FriendMessageReceiver code:{0} p:{1}", p.code, p.msg);
+		DebugPlayMode.Log(str);
+		if((int)p.code == (int)GuildManager.ResponseCode.SUCCESS && p.apiObjData != null) {
+			List<FriendMessageInfo> list = (List<FriendMessageInfo>)p.apiObjData;
+			GuildManager.SetGuildFriendMessageLines(list);
+			StartCoroutine(SetFriendMessageLine(true));
+		}
+	}
+	
+	//--------------------------------------
+	public void UpdateGuildDispInfo(GuildDialog.UpdateGuildInfo_Kind kind)
+	{
+		_root.SendMessage("UpdateGuildDispInfo", kind);
+	}
+	
+	//--------------------------------------
+	public void SetGuildInfoDialog(GuildInviteParam param)
+	{
+		GuildRoom.GetGUI().SetGuildInfoDialog(_root, GuildInfoDialog.Parent_Kind.GUILD_MESSAGE_BOX, GuildManager.isJoinGuild
+												, param.guildBaseInfo, param.treasureState,param.root,param.info);
+	}
+}

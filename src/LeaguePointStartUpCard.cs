@@ -1,0 +1,81 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Card for one defence log in the startup summary; has no points, icon or revenge handling.
+/// </summary>
+public class LeaguePointStartUpCard : MonoBehaviour
+{
+	private GameObject _root;
+
+	private ArenaBattle.DinoArenaBattleLeagueLogBase _battleData;
+
+	private int _index;
+
+	public const string PB_PATH = "Prefab/Dialog/LeaguePointStartUpCard";
+
+	[SerializeField]
+	private UILabel _level;
+
+	[SerializeField]
+	private UILabel _nickName;
+
+	[SerializeField]
+	private UILabel _time;
+
+	public void Initalize(ArenaBattle.DinoArenaBattleLeagueLogBase battleData, int index, GameObject root)
+	{
+		_root = root;
+		_battleData = battleData;
+		_index = index;
+		SetData();
+	}
+
+	private void SetData()
+	{
+		int level = CalcPlayerLv.CalcLv(_battleData.exp);
+		_level.text = level.ToString();
+		_nickName.text = _battleData.name;
+		_time.text = CalcTime(_battleData.actionDatetime);
+	}
+
+	/// <summary>
+	/// Same day and hour format as the defence log card; for example 7200 seconds gives 2 hours,
+	/// and under an hour shows 0 hours.
+	/// </summary>
+	private string CalcTime(DateTime actionTime)
+	{
+		string text = string.Empty;
+		DateTime dinosaurPstTime = DinoDateTime.GetDinosaurPstTime(false);
+		TimeSpan timeSpan = dinosaurPstTime - actionTime;
+		int num = (int)timeSpan.TotalSeconds;
+		int num2 = num / DinoDateTime.OneDaySec;
+		if (0 < num2)
+		{
+			text = string.Format(Localization.Get("BreedBoostDay"), num2);
+			int num3 = (num - num2 * DinoDateTime.OneDaySec) / 3600;
+			if (0 < num3)
+			{
+				string text2 = text;
+				text = text2 + " " + string.Format(Localization.Get("BreedBoostHour"), num3);
+			}
+		}
+		else
+		{
+			int num4 = num / 3600;
+			text = string.Format(Localization.Get("BreedBoostHour"), num4);
+		}
+		return text;
+	}
+
+	/// <summary>
+	/// The revenge case does nothing here, so a press on such a button has no effect.
+	/// </summary>
+	private void ButtonMessageReceiver(string val)
+	{
+		string text = val;
+		if (text != null && text == "RevengeButton")
+		{
+		}
+	}
+}
