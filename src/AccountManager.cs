@@ -2,7 +2,6 @@ using System.Collections;
 using System.Text;
 using System.Security;
 using System;
-using Google.MiniJSON;
 using UnityEngine;
 using DinosaurLib;
 using Prime31;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using CielaSpike;
 using DinosaurLib;
-using DinosaurLib.Battle;
 
 public class DinoDataTimeSample : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DinosaurLib;
-using NSGCModule;
 
 /// <summary>
 /// 新規フレンド申請のカード処理

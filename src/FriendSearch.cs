@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DinosaurLib;
-using NSGCModule;
 
 public class FriendSearch : MonoBehaviour {
     // 自分のID

@@ -3,11 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DinosaurLib;
-using DinosaurLib.DseConst;
-using DinosaurLib.JSONData;
-using DinosaurLib.JSONData.EnchantJson;
-using DinosaurLib.DMap.Data;
-using DinosaurUtilityLib.Database.Data;
 
 /// <summary>
 /// ギフトムービーコンテンツダイアログ.

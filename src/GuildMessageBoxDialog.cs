@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using AppCommon;
-using AppConstant;
-using AppUtil;
 using DinosaurLib;
 
 /// <summary>

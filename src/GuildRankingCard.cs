@@ -1,5 +1,4 @@
 using UnityEngine;
-using AppConstant;
 using DinosaurLib;
 
 /// <summary>

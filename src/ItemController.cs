@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using DinosaurLib;
 using UnityEngine.UI;
-using P31RestKit;
 
 /// <summary>
 /// Builds one shop page's item list once, in the constructor. The order is fixed then, and the

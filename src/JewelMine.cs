@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using DinosaurLib;
-using Template;
 using UnityEngine;
 
 public class JewelMine : ObjectCollider

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Communication = ApiCommunication.Communication;
-using Comfunc = Communicationfunction;
 using System.Collections.Generic;
 using DinosaurLib;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DinosaurLib;
-using ApiCommunication;
 
 /// <summary>
 /// ジュエルパック購入画面.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Battle.LeaderSkill;
 using DinosaurLib;
 
 /// <summary>

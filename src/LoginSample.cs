@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DinosaurLib;
-using DragonList;
 using CielaSpike;
 
 /// <summary>

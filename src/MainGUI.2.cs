@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using ArenaBattle;
 
 using DinosaurLib;
-using DinosaurDefine;
 
 /*
 	メインページを呼び出したり、このゲームに関わる様々なロジック(時間の呼び出しや、購入費の計算など）を処理する

@@ -1,14 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Utage;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DragonBusterPackage;
-using DragonBusterPackage.BattleSystem;
-using DG.Tweening;
-using Farm2MainSystem;
 using DinosaurLib;
 
 /// <summary>

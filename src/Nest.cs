@@ -2,7 +2,6 @@ using DinosaurLib;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Tapjoy;
 
 /// <summary>
 /// Nest on the map holding up to cMaster.upgrade eggs in cEggs, indexed by slot;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Firebase.Analytics;
-using Garnorex.Extensions;
 using DinosaurLib;
 
 /// <summary>

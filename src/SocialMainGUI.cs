@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SelectRarity;
 
 /// <summary>
 /// Social screen controller. Swaps the four friend panels by tab, keeps the friend count and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SelectRarity;
 
 public class TipsBg : MonoBehaviour {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DinosaurLib;
-using Component.RaidAndShop;
 
 namespace Battle
 {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Dinosaur.GoodsType;
-using DinosaurDefine;
 using UnityEngine;
-using Device = Dinosaur.Device;
 
 namespace DinosaurLib
 {

@@ -5,16 +5,7 @@ using System.Collections.Generic;
 using System;
 using LitJson;
 using UnityEngine.Networking;
-using PlayerInfo;
-using Player_Cloned;
-using TalvanexLib;
-using ArenaSelect;
-using DinosaurPuzzleGuladeNew.Application.GuladeMap;
-using DinosaurPuzzleGuladeNew;
 
-using Dino;
-using AbyssTamaDino;
-using Popup;
 
 /// <summary>
 /// Dinosaur apiアクセス

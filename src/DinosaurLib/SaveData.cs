@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Runtime.Serialization;
 
 using DinosaurLib;
-using DataTypes;
 
 namespace DinosaurLib
 {

@@ -1,0 +1,40 @@
+// Stand-in of the Unity engine: the bridge to the device's Java side. There is no Java side:
+// calls do nothing and answer empty values (an empty string, a blank Java object, else the
+// type's default), so callers that chain calls or read a string go on.
+using System;
+
+namespace UnityEngine
+{
+	public class AndroidJavaObject : IDisposable
+	{
+		readonly string m_ClassName;
+
+		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
+
+		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return Empty<T>(); }
+		public T Get<T>(string fieldName) { return Empty<T>(); }
+		public void CallStatic(string methodName, params object[] args) { }
+		public T CallStatic<T>(string methodName, params object[] args) { return Empty<T>(); }
+		public T GetStatic<T>(string fieldName) { return Empty<T>(); }
+		public void Dispose() { }
+		public override string ToString() { return m_ClassName; }
+
+		static T Empty<T>()
+		{
+			if (typeof(T) == typeof(string)) return (T)(object)"";
+			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject("java.lang.Object");
+			return default(T);
+		}
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+
+	public static class AndroidJNI
+	{
+		public static int AttachCurrentThread() { return 0; }
+	}
+}
