@@ -266,7 +266,7 @@ public class AdventureGUI : MonoBehaviour
 
 	IEnumerator DisableNowLoading()
 	{
-		yield return StartCoroutine( Battle.NowLoading.DisableNowLoading() );
+		yield return StartCoroutine( NowLoading.DisableNowLoading() );
 	}
 
 	//-------------------------------------------------------
@@ -340,7 +340,7 @@ public class AdventureGUI : MonoBehaviour
 			}
 		}
 
-		yield return StartCoroutine( Battle.NowLoading.EnableNowLoading() );
+		yield return StartCoroutine( NowLoading.EnableNowLoading() );
 
 		GameObject go = Instantiate( Resources.Load("Prefab/Manage/Manage") ) as GameObject;
 
@@ -488,7 +488,7 @@ public class AdventureGUI : MonoBehaviour
 	{
 		// Only acts when the lab object exists; otherwise the dialog choice does nothing.
 		if( GameObjectList.lab != null ) {
-			yield return StartCoroutine( Battle.NowLoading.EnableNowLoading() );
+			yield return StartCoroutine( NowLoading.EnableNowLoading() );
 			MainGUI.GetMainGUI().loading = true;
 			// Restores whichever root Init left: the kept one, or the MainGUI root if the original
 			// was destroyed.

@@ -52,7 +52,7 @@ public class BackgroundTask : MonoBehaviour {
 		// Unsubscribed first so that later player data sends do not restart this chain.
 		AccountManager.sendTransactionEvent -= backgroundTaskManager.RecieveSendTransactionData;
 
-		if(result.code == DApiAccessResult.ResultCode.SUCCESS)
+		if(result.code == DApiAccessResult.EnumResult.RECEV_OK)
 		{
 			StartCoroutine (GetUserMasterGoal ());	
 		}
@@ -84,7 +84,7 @@ public class BackgroundTask : MonoBehaviour {
 	void MGoalDataReceiver(DApiAccessResult result)
 	{
 		Debug.Log ("BackgroundTask result:" + result.ToString ());	
-		if(result.code == DApiAccessResult.ResultCode.SUCCESS)
+		if(result.code == DApiAccessResult.EnumResult.RECEV_OK)
 		{
 			StartCoroutine (GetMasterBreed ());
 			//目指せ!複数匹、目標クエスト情報をプレイヤーステータス情報にAppendする
@@ -116,7 +116,7 @@ public class BackgroundTask : MonoBehaviour {
 	/// </summary>
 	void MasterBreedDataReceiver(DApiAccessResult result)
 	{
-		if(result.code == DApiAccessResult.ResultCode.SUCCESS)
+		if(result.code == DApiAccessResult.EnumResult.RECEV_OK)
 		{
 			// Only the final step reports success. Every failing step reports false through
 			// DataReceiverError.

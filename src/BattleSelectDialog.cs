@@ -94,7 +94,7 @@ public class BattleSelectDialog : Dialog
 			if (TutorialController.InTutorialNow ()) {
 				return;
 			}
-			MainGUI.GetMainGUI ().OpenLeagueBattlePage (LeagueMainDialog.LeaguePage.PAGE_ENTRY);
+			MainGUI.GetMainGUI ().OpenLeagueBattlePage ();
 
 			// Closes without animation because another page opens straight away.
 			CloseDialog (false, true);
@@ -116,7 +116,7 @@ public class BattleSelectDialog : Dialog
 		    (Input.GetKeyDown(KeyCode.Backspace) && Application.platform == RuntimePlatform.Android) ||
 		    (Input.GetKeyDown(KeyCode.Backspace) && Application.platform == RuntimePlatform.WindowsEditor))
 		{
-			CloseDialog(is_anim: true, is_destroy: true);
+			CloseDialog(true, true);
 		}
 	}
 }

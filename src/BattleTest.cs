@@ -74,7 +74,7 @@ public class BattleTest : MonoBehaviour
 	private void StageInfoReceiver(DinosaurLib.DApiAccessResult result)
 	{
 		// Any other result code is dropped silently and nothing is written to the log.
-		if (result.code == DinosaurLib.DApiAccessResult.CODE_SUCCESS)
+		if (result.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK)
 		{
 			// This cast holds only because GetStageInfo's success result carries a BattleInfo.
 			Battle.BattleInfo cBattleInfo = (Battle.BattleInfo)result.apiObjData;

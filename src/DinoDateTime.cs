@@ -153,7 +153,7 @@ public class DinoDateTime : MonoBehaviour
 		string msg	= string.Format("ReceiverDinosaurApiPstTime code:{0} msg:{1} utcTime:{2}",p.code,p.msg,GetDinosaurPstTime());
 		DebugPlayMode.Log(msg);
 		
-		if(p.code == DApiAccessResult.Code.SUC)
+		if(p.code == DApiAccessResult.EnumResult.RECEV_OK)
 		{
 			pstTime	= (DateTime)(p.apiObjData);
 			// The new base already includes the time elapsed so far, so the local count restarts

@@ -1,12 +1,12 @@
 using System.Linq;
 using UnityEngine;
 
-public class GameObjectExtensions
+public static class GameObjectExtensions
 {
     /// <summary>
     /// Returns all descendants, not only direct children; self is excluded.
     /// </summary>
-    public static GameObject[] GetChildren(GameObject self, bool includeInactive = false)
+    public static GameObject[] GetChildren(this GameObject self, bool includeInactive = false)
     {
         return self.GetComponentsInChildren<Transform>(includeInactive)
                 .Where(c => c != self.transform)

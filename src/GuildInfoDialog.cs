@@ -264,7 +264,7 @@ public class GuildInfoDialog : MonoBehaviour
             {
                 // A null entry in members throws on this access and is caught below, which also
                 // sets userCount to 0 for the display.
-                if (guild.members[i].status != (int)JoinStatus.VALID)
+                if (guild.members[i].status != (int)GuildSettingParam.GuildStatus.Join)
                 {
                     continue;
                 }
@@ -272,15 +272,15 @@ public class GuildInfoDialog : MonoBehaviour
                 string title = null;
 
                 // リーダー(1)・副リーダー(2)・古参(3)・一般(100)
-                if (guild.members[i].role == (int)GrantedRole.LEADER)
+                if (guild.members[i].role == (int)GuildSettingParam.GuildRole.Leader)
                 {
                     title = Localization.Get("GuildLeader");
                 }
-                else if (guild.members[i].role == (int)GrantedRole.SUB_LEADER)
+                else if (guild.members[i].role == (int)GuildSettingParam.GuildRole.SubLeader)
                 {
                     title = Localization.Get("GuildSubLeader");
                 }
-                else if (guild.members[i].role == (int)GrantedRole.SENIOR)
+                else if (guild.members[i].role == (int)GuildSettingParam.GuildRole.Presbyterian)
                 {
                     title = Localization.Get("GuildPresbyterian");
                 }
@@ -447,7 +447,7 @@ public class GuildInfoDialog : MonoBehaviour
                 _secessionBtn.SetActive(true);
 
                 //長たったら設定表示
-                if (GuildManager.GetUserRole(_playerID) == (int)GrantedRole.LEADER || GuildManager.GetUserRole(_playerID) == (int)GrantedRole.SUB_LEADER)
+                if (GuildManager.GetUserRole(_playerID) == (int)GuildSettingParam.GuildRole.Leader || GuildManager.GetUserRole(_playerID) == (int)GuildSettingParam.GuildRole.SubLeader)
                 {
                     // ギルド編集 リーダーだけ表示 // ダイアログから呼ぶようにする
                     _settingBtn.SetActive(true);
@@ -495,7 +495,7 @@ public class GuildInfoDialog : MonoBehaviour
 
                         // A pending request for this guild keeps the button visible but relabels
                         // it and turns off its collider, so it cannot be sent twice.
-                        if (GuildManager.IsPetitionGuild(_guildID) && GuildManager.GetUserStatus(_playerID) == (int)JoinStatus.WAITING)
+                        if (GuildManager.IsPetitionGuild(_guildID) && GuildManager.GetUserStatus(_playerID) == (int)GuildSettingParam.GuildStatus.Petition)
                         {
                             ChangeNameAndEnalbleRequestButton(Localization.Get("TitleGuildJoinGuildMessageReceiveButton_2"), false);
                         }
@@ -606,12 +606,12 @@ public class GuildInfoDialog : MonoBehaviour
         if (guildJoinData != null)
         {
             // 申請型の参加の場合
-            if (guildJoinData.datas == (int)DApiAccess.GuildJoinReturnValue.APPROVAL_RECORD)
+            if (guildJoinData.datas == (int)GuildSettingParam.JoinRequestReturnKind.ApprovalWait)
             {
                 // 申請型の参加の場合お知らせが来たが申請あとはプレイヤーが承認して参加する必要がある
                 UpdateGuildDispInfo(GetGuildInfo_Kind.PETITION);
             }
-            else if (guildJoinData.datas == (int)DApiAccess.GuildJoinReturnValue.ERROR_NONE)
+            else if (guildJoinData.datas == (int)GuildSettingParam.JoinRequestReturnKind.ApprovalOK)
             {
                 // 参加
                 AppsFlyerManager.TrackEvent("clan_join", "1", 1);
@@ -619,7 +619,7 @@ public class GuildInfoDialog : MonoBehaviour
                 TapjoyUnity.Tapjoy.TrackEvent("Clan", "ClanJoin", "Join Clan", null, 0L);
                 UpdateGuildDispInfo(GetGuildInfo_Kind.JOIN);
             }
-            else if (guildJoinData.datas == (int)DApiAccess.GuildJoinReturnValue.DUP_RECORD)
+            else if (guildJoinData.datas == (int)GuildSettingParam.JoinRequestReturnKind.ApprovalNg)
             {
                 // The loading overlay is turned off only on failures; success paths leave it on
                 // until UpdateGuildDispInfo's reply handling finishes.
@@ -695,15 +695,15 @@ public class GuildInfoDialog : MonoBehaviour
         if (guildJoinData != null)
         {
             // 申請した
-            if (guildJoinData.datas == (int)DApiAccess.GuildJoinReturnValue.APPROVAL_RECORD)
+            if (guildJoinData.datas == (int)GuildSettingParam.JoinRequestReturnKind.ApprovalWait)
             {
                 UpdateGuildDispInfo(GetGuildInfo_Kind.PETITION);
             }
-            else if (guildJoinData.datas == (int)DApiAccess.GuildJoinReturnValue.ERROR_NONE)
+            else if (guildJoinData.datas == (int)GuildSettingParam.JoinRequestReturnKind.ApprovalOK)
             {
                 UpdateGuildDispInfo(GetGuildInfo_Kind.JOIN);
             }
-            else if (guildJoinData.datas == (int)DApiAccess.GuildJoinReturnValue.DUP_RECORD)
+            else if (guildJoinData.datas == (int)GuildSettingParam.JoinRequestReturnKind.ApprovalNg)
             {
                 NowLoading.SetLoadingDragon(false, true);
 
@@ -773,9 +773,9 @@ public class GuildInfoDialog : MonoBehaviour
 
         if (guildLeaveData != null)
         {
-            // Only the no-message code counts as a successful leave; any other code keeps the
+            // Only ApprovalOK counts as a successful leave; any other code keeps the
             // player marked as joined.
-            if (guildLeaveData.datas == (int)GuildBaseInfo.HintMessage.MESSAGE_CODE_NONE)
+            if (guildLeaveData.datas == (int)GuildSettingParam.LeaveRequestReturnKind.ApprovalOK)
             {
                 // 脱退
                 GuildManager.SetGuildBaseInfo(null);
@@ -787,7 +787,7 @@ public class GuildInfoDialog : MonoBehaviour
                 GuildManager.InitMessageViewTime();
 
                 ChatManager.GetChatManager().SendEventMessage(
-                    (int)EVENT_CHAT_MESSAGE.GUILD_LEAVE,
+                    (int)GuildSettingParam.TimeLineType.Withdrawal,
                     DApiReceiverData.playerData.playerName,
                     string.Empty,
                     string.Empty);
@@ -1004,7 +1004,7 @@ public class GuildInfoDialog : MonoBehaviour
         DApiAccess dapiAccess = gameObject.AddComponent<DApiAccess>();
         dapiAccess.SetSendMsg(gameObject, "SetInviteGuildReceiver");
 
-        int status = (int)DApiAccess.INVITE_STATUS.JOIN;
+        int status = (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_APPROVAL;
 
         // _info must have been passed to Initalize; invite flows get it from the message box.
         StartCoroutine(dapiAccess.SetInviteGuild(_playerID, _info.friendId, _info.guildId, status, _info.id));
@@ -1022,13 +1022,13 @@ public class GuildInfoDialog : MonoBehaviour
         if (p.code == 0)
         {
             // 正常終了
-            if (joinApprovalData.datas == (int)GuildInviteApprovalRequest.MESSAGE_CODE_NORAML)
+            if (joinApprovalData.datas == (int)GuildSettingParam.InviteRequestReturnKind.OK)
             {
                 // ギルド参加 ギルド詳細は各ギルド押した時に更新されるから
                 GuildInviteJoin();
             }
             // 最大人数を超えている
-            else if (joinApprovalData.datas == (int)GuildInviteApprovalRequest.MESSAGE_CODE_OVER_USER)
+            else if (joinApprovalData.datas == (int)GuildSettingParam.InviteRequestReturnKind.MaxMember)
             {
                 // 処理終了
                 NowLoading.SetLoadingDragon(false, true);
@@ -1037,7 +1037,7 @@ public class GuildInfoDialog : MonoBehaviour
                 GuildDialog.GetGuildDialog().AlertMsgPlay(Localization.Get("InviteGuildAlertMaxMember"), Localization.Get("InviteGuildAlertMaxMemberTitle"), Dialog.ICON_TYPE.ClanDefault);
             }
             // ユーザーが既にギルドに入っている
-            else if (joinApprovalData.datas == (int)GuildInviteApprovalRequest.MESSAGE_CODE_JOIN)
+            else if (joinApprovalData.datas == (int)GuildSettingParam.InviteRequestReturnKind.Other)
             {
                 // 処理終了
                 NowLoading.SetLoadingDragon(false, true);
@@ -1163,7 +1163,7 @@ public class GuildInfoDialog : MonoBehaviour
         // The petition event goes out only after subscribing, because it is sent to the guild's
         // channel.
         ChatManager.GetChatManager().SendEventMessage(
-            (int)EVENT_CHAT_MESSAGE.GUILD_PETITION,
+            (int)GuildSettingParam.TimeLineType.Petition,
             DApiReceiverData.playerData.playerName,
             string.Empty,
             petitionMessage);

@@ -137,16 +137,16 @@ public class GuildInviteApproval : MonoBehaviour
     {
         // The chosen action is remembered so the asynchronous receiver knows which response
         // messages to show.
-        _paramStatus = (int)GuildPetitionRequest.Status.APPROVAL;
-        SetInviteGuild((int)GuildPetitionRequest.Status.APPROVAL);
+        _paramStatus = (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_APPROVAL;
+        SetInviteGuild((int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_APPROVAL);
     }
     #endregion
 
     #region 招待拒否処理
     private void GuildReject()
     {
-        _paramStatus = (int)GuildPetitionRequest.Status.REJECTED;
-        SetInviteGuild((int)GuildPetitionRequest.Status.REJECTED);
+        _paramStatus = (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_REJECTION;
+        SetInviteGuild((int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_REJECTION);
     }
     #endregion
 
@@ -174,35 +174,35 @@ public class GuildInviteApproval : MonoBehaviour
         // レスポンス受信
         if (0 == (int)p.code)
         {
-            // A result of 1 means success; other values are matched against the Results codes
+            // A result of 1 means success; other values are matched against the InviteRequestReturnKind codes
             // below.
             if (response.datas == 1)
             {
-                if (_paramStatus == (int)GuildPetitionRequest.Status.APPROVAL)
+                if (_paramStatus == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_APPROVAL)
                 {
                     // On approval the loading indicator stays up until GuildJoinReceiver finishes
                     // refreshing guild data.
                     GuildJoin();
                 }
-                else if (_paramStatus == (int)GuildPetitionRequest.Status.REJECTED)
+                else if (_paramStatus == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_REJECTION)
                 {
 					NowLoading.SetLoadingDragon(false);
                     DeleteMessage();
                 }
             }
-            else if (response.datas == (int)GuildPetitionRequest.Results.MANY_MEMBERS)
+            else if (response.datas == (int)GuildSettingParam.InviteRequestReturnKind.MaxMember)
             {
                 // ローディング終わり
 				NowLoading.SetLoadingDragon(false);
                 GuildDialog.GetGuildDialog().AlertMsgPlay(Localization.Get("InviteGuildAlertMaxMember"), Localization.Get("InviteGuildAlertMaxMemberTitle"), Dialog.ICON_TYPE.ClanDefault);
             }
-            else if (response.datas == (int)GuildPetitionRequest.Results.STATUS_CANT_APPROVAL)
+            else if (response.datas == (int)GuildSettingParam.InviteRequestReturnKind.Overlap)
             {
                 // ローディング終わり
 				NowLoading.SetLoadingDragon(false);
                 GuildDialog.GetGuildDialog().AlertMsgPlay(Localization.Get("MessageGuildJoinGuildErrorReceive"), Localization.Get("Sorry"), Dialog.ICON_TYPE.ClanDefault);
             }
-            else if (response.datas == (int)GuildPetitionRequest.Results.ALREADY_JOIN)
+            else if (response.datas == (int)GuildSettingParam.InviteRequestReturnKind.Other)
             {
                 // ローディング終わり
 				NowLoading.SetLoadingDragon(false);
@@ -214,11 +214,11 @@ public class GuildInviteApproval : MonoBehaviour
 				NowLoading.SetLoadingDragon(false);
                 // Any unrecognized result code is reported as a connection error for whichever
                 // action was sent.
-                if (_paramStatus == (int)GuildPetitionRequest.Status.APPROVAL)
+                if (_paramStatus == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_APPROVAL)
                 {
                     GuildDialog.GetGuildDialog().AlertMsgPlay(Localization.Get("InviteApprovalError"), null, Dialog.ICON_TYPE.ClanConnectError);
                 }
-                else if (_paramStatus == (int)GuildPetitionRequest.Status.REJECTED)
+                else if (_paramStatus == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_REJECTION)
                 {
                     GuildDialog.GetGuildDialog().AlertMsgPlay(Localization.Get("InviteRejectionError"), null, Dialog.ICON_TYPE.ClanConnectError);
                 }
@@ -227,11 +227,11 @@ public class GuildInviteApproval : MonoBehaviour
         else
         {
             NowLoading.SetLoadingDragon(false);
-            if (_paramStatus == (int)GuildPetitionRequest.Status.APPROVAL)
+            if (_paramStatus == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_APPROVAL)
             {
                 GuildDialog.GetGuildDialog().AlertMsgPlay(Localization.Get("InviteApprovalError"), null, Dialog.ICON_TYPE.ClanConnectError);
             }
-            else if (_paramStatus == (int)GuildPetitionRequest.Status.REJECTED)
+            else if (_paramStatus == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_REJECTION)
             {
                 GuildDialog.GetGuildDialog().AlertMsgPlay(Localization.Get("InviteRejectionError"), null, Dialog.ICON_TYPE.ClanConnectError);
             }

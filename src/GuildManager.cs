@@ -243,7 +243,7 @@ public class GuildManager
 				var message = guildFriendMessageLines[i];
 				// Messages sent by the player are skipped, so they never count as unread.
 				if (message == null || message.friendId == playerId) continue; // 送ったメッセージはスルー
-				if (message.status != DinosaurConst.MESSAGE_STATUS.MESSAGE_STATUS_EXISTENCE) continue; // バックエンドで削除された消去されたメッセージをスルー
+				if (message.status != (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_INVITED) continue; // バックエンドで削除された消去されたメッセージをスルー
 
 				// With no read history, the first existing message from someone else is already
 				// unread.
@@ -304,7 +304,7 @@ public class GuildManager
 			{
 				// Only talk entries set the chat max id; the event max id below excludes talk and
 				// friendship entries, so the two ids track separate streams.
-				if (guildTimeLines [i].timeLineData.timeLineType == DinosaurConst.CLAN_TIMELINE_TYPE.CLAN_TIMELINE_TYPE_TALK)
+				if (guildTimeLines [i].timeLineData.timeLineType == (int)GuildSettingParam.TimeLineType.ChatLog)
 				{
 					if (maxId < guildTimeLines [i].id)
 					{
@@ -325,8 +325,8 @@ public class GuildManager
 		{
 			for (int i = 0; i < guildTimeLines.Count; i++)
 			{
-				if (guildTimeLines [i].timeLineData.timeLineType != DinosaurConst.CLAN_TIMELINE_TYPE.CLAN_TIMELINE_TYPE_TALK
-					&& guildTimeLines [i].timeLineData.timeLineType != DinosaurConst.CLAN_TIMELINE_TYPE.CLAN_TIMELINE_TYPE_OBTAIN_FRIENDSHIP)
+				if (guildTimeLines [i].timeLineData.timeLineType != (int)GuildSettingParam.TimeLineType.ChatLog
+					&& guildTimeLines [i].timeLineData.timeLineType != (int)GuildSettingParam.TimeLineType.CardRequest)
 				{
 					if (maxId < guildTimeLines [i].id)
 					{
@@ -448,14 +448,14 @@ public class GuildManager
 
 		switch (role)
 		{
-			case DinosaurConst.CLAN_ROLE.Member:
+			case (int)GuildSettingParam.GuildRole.Members:
 			{
-				newRole = DinosaurConst.CLAN_ROLE.SubLeader;
+				newRole = (int)GuildSettingParam.GuildRole.SubLeader;
 				break;
 			}
-			case DinosaurConst.CLAN_ROLE.SubLeader:
+			case (int)GuildSettingParam.GuildRole.SubLeader:
 			{
-				newRole = DinosaurConst.CLAN_ROLE.Leader;
+				newRole = (int)GuildSettingParam.GuildRole.Leader;
 
 				break;
 			}
@@ -476,9 +476,9 @@ public class GuildManager
 		// Only SubLeader can be demoted; other roles are returned as they are.
 		switch (role)
 		{
-         case DinosaurConst.CLAN_ROLE.SubLeader	:
+         case (int)GuildSettingParam.GuildRole.SubLeader	:
 			{
-				newRole = DinosaurConst.CLAN_ROLE.Member;
+				newRole = (int)GuildSettingParam.GuildRole.Members;
 				break;
 			}
 		}
@@ -495,19 +495,19 @@ public class GuildManager
 	{
 		string roleName = String.Empty;
 
-		if (role == DinosaurConst.CLAN_ROLE.Leader)
+		if (role == (int)GuildSettingParam.GuildRole.Leader)
 		{
 			roleName = Localization.Get("GuildLeader");
 		}
-		else if (role == DinosaurConst.CLAN_ROLE.SubLeader)
+		else if (role == (int)GuildSettingParam.GuildRole.SubLeader)
 		{
 			roleName = Localization.Get("GuildSubLeader");
 		}
-		else if (role == DinosaurConst.CLAN_ROLE.Presbyterian)
+		else if (role == (int)GuildSettingParam.GuildRole.Presbyterian)
 		{
 			roleName = Localization.Get("GuildPresbyterian");
 		}
-		else if (role == DinosaurConst.CLAN_ROLE.Member)
+		else if (role == (int)GuildSettingParam.GuildRole.Members)
 		{
 			roleName = Localization.Get("GuildMember");
 		}
@@ -528,7 +528,7 @@ public class GuildManager
 	{
 		bool ret = false;
 
-		if (GetUserStatus(uid) == DinosaurConst.CLAN_STATUS.Join)
+		if (GetUserStatus(uid) == (int)GuildSettingParam.GuildStatus.Join)
 		{
 			ret = true;
 		}
@@ -582,7 +582,7 @@ public class GuildManager
 				continue;
 			}
 
-			if (members[i].status == DinosaurConst.CLAN_STATUS.Join)
+			if (members[i].status == (int)GuildSettingParam.GuildStatus.Join)
 			{
 				//参加しているメンバーだけカウント
 				count++;

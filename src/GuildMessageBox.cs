@@ -36,13 +36,13 @@ public class GuildMessageBox : MonoBehaviour
 		for(int i = 0; i < GuildManager.guildFriendMessageLines.Count; i++){
 			FriendMessageInfo info = GuildManager.guildFriendMessageLines[i];
 			if(info != null && info.friendId != _uid){
-				if(info.status == (int)GuildManager.FriendPetitionStatus.WAIT){
+				if(info.status == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_REJECTION){
 					// A message still waiting gets a rejection row, while an approved one gets an
 					// approval row. Any other status adds nothing and leaves the index unchanged.
 					AddInviteRejection(index, info);
 					index++;
 				}
-				else if(info.status == (int)GuildManager.FriendPetitionStatus.APPROVAL){
+				else if(info.status == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_INVITED){
 					AddInviteApproval(index, info);
 					index++;
 				}
@@ -64,7 +64,7 @@ public class GuildMessageBox : MonoBehaviour
 		list.name = string.Format("List{0:d3}", index);
 		list.transform.localPosition = Vector3.zero;
 		list.transform.localScale = Vector3.one;
-		list.transform.localRotation = System.Quaternion.identity;
+		list.transform.localRotation = Quaternion.identity;
 		GuildInviteApproval window = list.GetComponent<GuildInviteApproval>();
 		window.Initalize(gameObject, index, _uid, info);
 	}
@@ -77,7 +77,7 @@ public class GuildMessageBox : MonoBehaviour
 		list.name = string.Format("List{0:d3}", index);
 		list.transform.localPosition = Vector3.zero;
 		list.transform.localScale = Vector3.one;
-		list.transform.localRotation = System.Quaternion.identity;
+		list.transform.localRotation = Quaternion.identity;
 		GuildInviteRejection window = list.GetComponent<GuildInviteRejection>();
 		window.Initalize(gameObject, index, _uid, info);
 	}
@@ -118,7 +118,7 @@ public class GuildMessageBox : MonoBehaviour
 	{
 		string	str = string.Format("FriendMessageReceiver code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log(str);
-		if((int)p.code == (int)GuildManager.ResponseCode.SUCCESS && p.apiObjData != null) {
+		if((int)p.code == (int)DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null) {
 			List<FriendMessageInfo> list = (List<FriendMessageInfo>)p.apiObjData;
 			GuildManager.SetGuildFriendMessageLines(list);
 			StartCoroutine(SetFriendMessageLine(true));

@@ -94,12 +94,12 @@ public class GuildMessageBoxDialog : Dialog
                                                 info.id, info.guildId, info.friendId, info.friendName, info.status, info.petitionMessage, info.petitionDateTime));
                 if (info.friendId != _uid)
                 {
-                    if (info.status == (int)GuildManager.FriendPetitionStatus.WAIT)
+                    if (info.status == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_REJECTION)
                     {
                         AddInviteRejection(index, info);
                         index++;
                     }
-                    else if (info.status == (int)GuildManager.FriendPetitionStatus.APPROVAL)
+                    else if (info.status == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_INVITED)
                     {
                         AddInviteApproval(index, info);
                         index++;
@@ -131,7 +131,7 @@ public class GuildMessageBoxDialog : Dialog
         list.name = string.Format("List{0:d3}", index);
         list.transform.localPosition = Vector3.zero;
         list.transform.localScale = Vector3.one;
-        list.transform.localRotation = System.Quaternion.identity;
+        list.transform.localRotation = Quaternion.identity;
         GuildInviteApproval window = list.GetComponent<GuildInviteApproval>();
         window.Initalize(gameObject, index, _uid, info);
     }
@@ -144,7 +144,7 @@ public class GuildMessageBoxDialog : Dialog
         list.name = string.Format("List{0:d3}", index);
         list.transform.localPosition = Vector3.zero;
         list.transform.localScale = Vector3.one;
-        list.transform.localRotation = System.Quaternion.identity;
+        list.transform.localRotation = Quaternion.identity;
         GuildInviteRejection window = list.GetComponent<GuildInviteRejection>();
         window.Initalize(gameObject, index, _uid, info);
     }
@@ -183,7 +183,7 @@ public class GuildMessageBoxDialog : Dialog
     {
         string str = string.Format("FriendMessageReceiver code:{0} p:{1}", p.code, p.msg);
         DebugPlayMode.Log(str);
-        if ((int)p.code == (int)GuildManager.ResponseCode.SUCCESS && p.apiObjData != null)
+        if ((int)p.code == (int)DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null)
         {
             List<FriendMessageInfo> list = (List<FriendMessageInfo>)p.apiObjData;
             GuildManager.SetGuildFriendMessageLines(list);

@@ -239,7 +239,7 @@ public class GuildRanking : MonoBehaviour
         list.name = string.Format("List{0:d3}", index);
         list.transform.localPosition = Vector3.down * _rankingGrid.cellHeight * index;
         list.transform.localScale = Vector3.one;
-        list.transform.localRotation = System.Quaternion.identity;
+        list.transform.localRotation = Quaternion.identity;
         GuildRankingCard window = list.GetComponent<GuildRankingCard>();
         window.Initalize(clanRankingInfo, userGuildId, diffRank, index, new System.Action<GuildTopRankInfo>(CallbackGuildRankingCard));
         return window;

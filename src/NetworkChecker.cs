@@ -55,7 +55,7 @@ public class NetworkChecker : MonoBehaviour {
 
     private void GetApiVersionReceiver(DApiAccessResult p)
     {
-        if (p.code != DApiAccessResult.CODE.OK)
+        if (p.code != DApiAccessResult.EnumResult.RECEV_OK)
         {
             DebugPlayMode.Log("NetworkServerCheck Result:接続エラー");
             

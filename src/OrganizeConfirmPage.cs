@@ -334,7 +334,7 @@ public class OrganizeConfirmPage : MonoBehaviour {
             MassItem selectedData = AdventerMenuGUI.GetAdventerMenuGUI().GetMassInfo(); //比較用
             if( selectedData == null ) return; //nullならダメ
             if (TutorialController.BattleItemTutorialCheck(selectedData.masterBattleAreaInfo.id)) {
-                if (TutorialController.GetTutorialBattleItemSetPhase() == TutorialController.TutorialBattleItemSetPhase.PHASE_0_NONE) {
+                if (TutorialController.GetTutorialBattleItemSetPhase() == TutorialController.TutorialBattleItemSetPhase.NONE) {
                     // The phase moves on before the hint is shown, so returning to this page will
                     // not start the first item tutorial step again.
                     TutorialController.SetTutorialBattleItemSetPhase(TutorialController.TutorialBattleItemSetPhase.PHASE_1_START); //これ以降はしない          

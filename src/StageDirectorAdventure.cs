@@ -93,7 +93,7 @@ public class StageDirectorAdventure : MonoBehaviour
 			bo.transform.parent = gameObject.transform;
 			bo.transform.localScale = new Vector3(1f, 1f, 1f);
 			bo.transform.localRotation = new Quaternion(0,0,0,0);
-			bo.transform.localPosition = new Vector3(bossAreaInfo.bossPosX, bossAreaInfo.bossPosY, 0f);
+			bo.transform.localPosition = new Vector3((float)bossAreaInfo.bossPosX, (float)bossAreaInfo.bossPosY, 0f);
 			
 			BossMapDisplay bMasup = bo.GetComponent<BossMapDisplay>();
 			bMasup.Initalize(bossAreaInfo.bossDragonId, bossAreaInfo.bossDirection);
@@ -446,7 +446,7 @@ public class StageDirectorAdventure : MonoBehaviour
 	private void HelperDataReceiver(DApiAccessResult result)
 	{
 		List<PlayerFriendData> playerHelperData = null;
-		if ((result.code == DApiManager.EnumResultCode.apiSuccess) && (result.apiObjData != null)) {
+		if ((result.code == DApiAccessResult.EnumResult.RECEV_OK) && (result.apiObjData != null)) {
 			playerHelperData = (List<PlayerFriendData>)result.apiObjData;
 		}
 		FriendUtil.SetPlayerHelperLists(playerHelperData);
@@ -466,7 +466,7 @@ public class StageDirectorAdventure : MonoBehaviour
 	// エリア情報受け取りコールバック
 	public void AreaInfoReceiver(DApiAccessResult result)
 	{
-		if (result.code == DApiManager.EnumResultCode.apiSuccess) {
+		if (result.code == DApiAccessResult.EnumResult.RECEV_OK) {
 			// The order matters: progress entries must be padded before tiles read them, and tiles
 			// and data must exist before the dragon and boss are placed.
 			_battleAreaInfo = (BattleAreaInfo[])result.apiObjData;

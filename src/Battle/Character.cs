@@ -512,12 +512,12 @@ namespace Battle
 			}
 
 			BuffController.BuffDeBuffStatus baseStatus;
-			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.POINT_GETTER];
+			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.BuffUPBcRateUp];
 			if (0 < baseStatus.remainCount) {
 				rate += baseStatus.value;
 			}
 
-			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.BC_BOOST];
+			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.ItemBuffUPBcRateUp];
 			if (0 < baseStatus.remainCount) {
 				rate += baseStatus.value;
 			}
@@ -572,7 +572,7 @@ namespace Battle
 		{
 			DebugPlayMode.Log ("[Skill5]クリティカル率バフ前:" + rate);
 			BuffController.BuffDeBuffStatus baseStatus;
-			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.CRITICAL_UP];
+			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.BuffCriticalRateUp];
 			if (0 < baseStatus.remainCount) {
 				rate += baseStatus.value;
 			}
@@ -585,12 +585,12 @@ namespace Battle
 		{
 			float rate = 0f;
 			BuffController.BuffDeBuffStatus baseStatus;
-			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.ATTACK_UP];
+			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.BuffUPAttack];
 			if (0 < baseStatus.remainCount) {
 				rate += baseStatus.value;
 			}
 			
-			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.ATTACK_BOOST];
+			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.ItemBuffUPAttack];
 			if (0 < baseStatus.remainCount) {
 				rate += baseStatus.value;
 			}
@@ -602,12 +602,12 @@ namespace Battle
 		{
 			float rate = 0f;
 			BuffController.BuffDeBuffStatus baseStatus;
-			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.DEFENCE_UP];
+			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.BuffUPDefense];
 			if (0 < baseStatus.remainCount) {
 				rate += baseStatus.value;
 			}
 			
-			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.DEFENCE_BOOST];
+			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.ItemBuffUPDefense];
 			if (0 < baseStatus.remainCount) {
 				rate += baseStatus.value;
 			}
@@ -619,7 +619,7 @@ namespace Battle
 		{
 			bool noDamage = false;
 			BuffController.BuffDeBuffStatus baseStatus;
-			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.GUARD];
+			baseStatus = buffDeBuffStatus [(int)BuffController.BuffDeBuffMark.ItemBuffNoDamage];
 			if (0 < baseStatus.remainCount) {
 				noDamage = true;
 			}

@@ -364,7 +364,7 @@ namespace Battle
 			}
 			switch( Manager.instance._battleStatus )
 			{
-			case Manager.BattleStatus.PlayerNormalAttack:
+			case Manager.BattleStatus.Normal:
 				isCanAttack = true;
 				break;
 			case Manager.BattleStatus.PlayerAttacking:

@@ -160,9 +160,9 @@ namespace Battle
 		public static void PlayNormalAttackValueEffect(Vector3 pos,int value,Character.ACT_TYPE actType)
 		{
 			GameObject attack_counter = null;
-			if(actType == Character.ACT_TYPE.ATTACK)
+			if(actType == Character.ACT_TYPE.DAMAGE)
 			{
-				                                    // Any act type other than ATTACK gets the recovery
+				                                    // Any act type other than DAMAGE gets the recovery
 				                                    // counter.
 				                                    attack_counter = Instantiate(Resources.Load(ATTACK_COUNTER))as GameObject;
 			}else{
@@ -175,7 +175,7 @@ namespace Battle
 
 			l.text = value.ToString();
 
-			if(actType == Character.ACT_TYPE.ATTACK)
+			if(actType == Character.ACT_TYPE.DAMAGE)
 			{
 				l.color = instance.ATTACK_COLOR;
 			}else{

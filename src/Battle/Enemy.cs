@@ -357,7 +357,7 @@ namespace Battle
 			int range = DApiReceiverData.dinosaurMasters[status.charaNo - 1].distance;
 			// Only the NEAR range counts as melee. Every other range attribute is treated as
 			// ranged.
-			if( range == (int)Dinosaur.RANGE_ATTRIBUTE.NEAR )
+			if( range == (int)DinosaurLib.BattleRange.Near )
 			{
 				return false;
 			}
@@ -459,11 +459,11 @@ namespace Battle
 			actionCount++;
 
 			var egg = Dinosaur.GetMasterData( status.charaNo );
-			// true is passed because the skill is cast by an enemy.
-			DinosaurLib.Skill.SkillDetial detail = DinosaurLib.Skill.instance.SetDragonSkill( egg.battleSkill, true );
+			// A normal battle (true), cast by an enemy (false).
+			Skill.SkillDetial detail = Skill.instance.SetDragonSkill( egg.battleSkill, true, false );
 			detail.title = this.name;
 			detail.hitInterval = SetSkillDamageFrame();
-			DinosaurLib.Skill.instance.PlayerSkill( detail );
+			Skill.instance.PlayerSkill( detail );
 			action = ATTACK_STATE.ATTACK;
 
 			if( detail.kind == DinosaurLib.BattleSkillKind.SKILL_KIND_4_BC_UP )
@@ -503,7 +503,7 @@ namespace Battle
 
 					// A skill that hits every player moves to the position of player slot 1. A
 					// single-target skill moves to the chosen target.
-					if( detail.area == DinosaurLib.Skill.Range.All )
+					if( detail.area == Skill.Range.All )
 					{
 						//全体攻撃モーション用移動
 						vec = Manager.instance.PlayerCharaPosValue[1];
@@ -610,14 +610,14 @@ namespace Battle
 		protected override void ReturnPostion( SsSprite ss )
 		{
 			BattleSkillController.instance.NoEnemySkillInfo();
-			ReturnPostionSemiCircle();
+			ReturnPostionSemiCircle( ss );
 		}
 
 		//スキル攻撃時にプレイヤーに対してダメージ計算をさせる
-		public void SkillDamage( DinosaurLib.Skill.SkillDetial detail, Player target )
+		public void SkillDamage( Skill.SkillDetial detail, Player target )
 		{
 			//全体攻撃判定
-			if( detail.area == DinosaurLib.Skill.Range.All )
+			if( detail.area == Skill.Range.All )
 			{
 				foreach( Player player in Manager.instance.playeres )
 				{

@@ -166,7 +166,7 @@ namespace Battle
 			Battle.BattleInfo bi = Battle.Manager.instance.GetBattleInfo();
 			
 			// Whether food drops at all is rolled once, using the area's drop rate.
-			return DinosaurLib.Util.JudgmentProbability( bi.masterBattleAreaInfo.foodDropRate );
+			return DinosaurLib.Util.JudgmentProbability( (float)bi.masterBattleAreaInfo.foodDropRate );
 		}
 
 		//リストのデータ破棄

@@ -463,7 +463,7 @@ namespace Battle
         /// </summary>
 		public void StageInfoReceiver(DApiAccessResult result)
         {
-            if (result.code == DApiAccessResultCode.CODE_OK)
+            if (result.code == DApiAccessResult.EnumResult.RECEV_OK)
             {
                 // Only the listed fields are copied from the server reply into the existing
                 // _battleInfo. The rest of the existing data is kept.
@@ -958,7 +958,7 @@ namespace Battle
                     // the board shows an empty gauge during the cut-in.
                     playeres[number].ResetBB(); // bbを0にして、ゲージを0にします
 
-                    boardes[number].Initalize(playeres[number].status, number + 1);
+                    boardes[number].Initalize(playeres[number].status, playeres[number].GetPlaceNo());
                     playeres[number].SkillAttack();
                 }
             }
@@ -1306,7 +1306,7 @@ namespace Battle
             {
                 if (player.status.abnormalStatus == Character.AbnormalStatus.Deaded)
                 {
-                    int index = instance.playeres.IndexOf(deadPlayer);
+                    int index = instance.playeres.IndexOf(player);
                     instance.boardes[index].ShowLeave();
                 }
                 else
@@ -1461,7 +1461,7 @@ namespace Battle
         /// <returns></returns>
         private static bool TernCheck(Character[] charaes, bool wait = false)
         {
-            // A character counts as done when it is dead, FINISH or GUARD. With wait=true, NONE,
+            // A character counts as done when it is dead, FINISH or GUARD. With wait=true, WAIT,
             // meaning not yet acted, is also accepted. Any other state, such as ATTACK, returns
             // false. An empty array returns true.
             foreach (Character chara in charaes)
@@ -1475,7 +1475,7 @@ namespace Battle
                     }
                     else
                     {
-                        if (chara.action == Character.ATTACK_STATE.NONE)
+                        if (chara.action == Character.ATTACK_STATE.WAIT)
                         {
                             continue;
 
@@ -1497,7 +1497,7 @@ namespace Battle
         {
             foreach (Player player in instance.playeres)
             {
-                if (player.action != Character.ATTACK_STATE.NONE)
+                if (player.action != Character.ATTACK_STATE.WAIT)
                 {
                     return false;
                 }
@@ -2943,7 +2943,7 @@ namespace Battle
                 int eventNo = TutorialController.GetCurrentTutorialEvent();
                 switch (eventNo)
                 {
-                    case TutorialController.Event.TUTORIAL_NORMAL_STAGE:
+                    case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1:
                         // tutorialCount steps through the scripted first area: 2 is stage one, 6
                         // is stage two, 9 is stage three. Any other count hides the panel.
                         if (TutorialController.tutorialCount == 2) //ステージ１
@@ -2996,7 +2996,7 @@ namespace Battle
                     case Button_Kind.Action:
                         switch (eventNo)
                         {
-                            case TutorialController.Event.TUTORIAL_NORMAL_STAGE: //初期エリア
+                            case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: //初期エリア
                                 break;
                         }
                         break;
@@ -3004,7 +3004,7 @@ namespace Battle
                     case Button_Kind.StageProgress:
                         switch (eventNo)
                         {
-                            case TutorialController.Event.TUTORIAL_NORMAL_STAGE: //初期エリア
+                            case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: //初期エリア
                                 // Count 4 stops the stage move and shows a message. The next tap,
                                 // at count 5, hides it and moves the stage from here, which is why
                                 // the caller does not move it as well.
@@ -3029,7 +3029,7 @@ namespace Battle
                     case Button_Kind.Tutorial:
                         switch (eventNo)
                         {
-                            case TutorialController.Event.TUTORIAL_NORMAL_STAGE: //初期エリア
+                            case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: //初期エリア
                                 // The count must match exactly, so each tap moves the script
                                 // forward one step.
                                 if (TutorialController.tutorialCount == 2)
@@ -3081,7 +3081,7 @@ namespace Battle
                                     TutorialController.tutorialCount++;
                                 }
                                 break;
-							case TutorialController.Event.TUTORIAL_CHARACTER_GET_AND_STRENGTH:
+							case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1_FINISH:
 								if (GameClear.instance != null)
 								{
 									GameClear.instance.SetTutorialArrow(true);
@@ -3094,7 +3094,7 @@ namespace Battle
 					case Button_Kind.Boss:
 						switch (eventNo)
 						{
-							case TutorialController.Event.TUTORIAL_NORMAL_STAGE: //初期エリア
+							case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: //初期エリア
 								TutorialController.tutorialCount++;
 								this.tutorial.gameObject.SetActive(true);
 								tutorial.AddSetInfo(Localization.Get("TutorialBattleArea1_5_1"));
@@ -3108,8 +3108,8 @@ namespace Battle
 					case Button_Kind.Reward:
 						switch (eventNo)
 						{
-							case TutorialController.Event.TUTORIAL_NORMAL_STAGE: //初期エリア
-								TutorialController.SetNextTutorialEvent(TutorialController.Event.TUTORIAL_CHARACTER_GET_AND_STRENGTH);//次の目標設定
+							case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: //初期エリア
+								TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1_FINISH);//次の目標設定
 								TutorialController.tutorialCount++;
 								this.tutorial.gameObject.SetActive(true);
 								tutorial.AddSetInfo(Localization.Get("TutorialBattleArea1_6_1"));
@@ -3122,7 +3122,7 @@ namespace Battle
 					case Button_Kind.SkillOk:
 						switch (eventNo)
 						{
-							case TutorialController.Event.TUTORIAL_NORMAL_STAGE:
+							case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1:
 								// At count 12 the first player's skill gauge is filled for the
 								// skill lesson.
 								if (TutorialController.tutorialCount == 12) //ステージ9前
@@ -3284,7 +3284,7 @@ namespace Battle
 			SettingItem[] items = Item.GetAllSettingItem();
 			for (int i = 0; i < items.Length; i++)
 			{
-				if (items[i].id == (int)DinosaurDefine.ItemGroup.RECOVERY && items[i].value > 0)
+				if (items[i].id == TutorialController.BATTLE_ITEM_TUTORIAL_ITEM_ID && items[i].value > 0)
 				{
 					return i;
 				}

@@ -73,9 +73,9 @@ namespace Battle
 		{
 			instance.gameObject.SetActive(true);
 			instance.gameOverDialog.SetActive(false);
-			// A null area is passed explicitly so Initialize takes no area from this menu.
-			int? nullArea = null;
-			instance.stageInfoProgress.Initialize(totalStage, areaNo, nullArea);
+			// No action is passed: the menu's bar calls nothing when it finishes filling.
+			System.Action nullAction = null;
+			instance.stageInfoProgress.Initialize(totalStage, areaNo, nullAction);
 			instance.stageInfoProgress.SetNowStage(nowStage, false);
 			instance.stageInfoProgress.Show();
 

@@ -178,7 +178,7 @@ namespace Battle
 		protected int CalFinalDamage(int baseDamage, int attackCnt, ATTACK_STATE action, Skill.SkillDetial skillDetial, CharaStatus attackStatus, CharaStatus targetStatus, bool combo, bool critical, BuffController.BuffDeBuffStatus[] targetBuffDeBuffStatus)
 		{
 			float finalDamage = 0;
-			finalDamage = CalFinalDamage(baseDamage, attackCnt, action, skillDetial, attackStatus, targetStatus, combo, critical, Manager.instance.leaderSkillStatus, null, targetBuffDeBuffStatus);
+			finalDamage = CalFinalDamage(baseDamage, attackCnt, action, skillDetial, attackStatus, targetStatus, combo, critical, Manager.instance.leaderSkillStatus, null, targetBuffDeBuffStatus, GetNoDamage(targetBuffDeBuffStatus));
 			// The damage value is truncated toward zero when it is cast to int.
 			return (int)finalDamage;
 		}
@@ -186,7 +186,7 @@ namespace Battle
 		protected int CalFinalDamageArena(int baseDamage, int attackCnt, ATTACK_STATE action, Skill.SkillDetial skillDetial, CharaStatus attackStatus, CharaStatus targetStatus, bool combo, bool critical, BattleUtil.LeaderSkillStatus attackLeaderSkillStatus, BattleUtil.LeaderSkillStatus targetLeaderSkillStatus, BuffController.BuffDeBuffStatus[] targetBuffDeBuffStatus)
 		{
 			float finalDamage = 0;
-			finalDamage = CalFinalDamage(baseDamage, attackCnt, action, skillDetial, attackStatus, targetStatus, combo, critical, attackLeaderSkillStatus, targetLeaderSkillStatus, targetBuffDeBuffStatus);
+			finalDamage = CalFinalDamage(baseDamage, attackCnt, action, skillDetial, attackStatus, targetStatus, combo, critical, attackLeaderSkillStatus, targetLeaderSkillStatus, targetBuffDeBuffStatus, GetNoDamage(targetBuffDeBuffStatus));
 			return (int)finalDamage;
 		}
 
@@ -923,7 +923,7 @@ namespace Battle
 		protected override void ReturnPostion(SsSprite ss){
 
 			DebugPlayMode.Log("プレイヤをこれから戻す キャラID:" + status.charaNo);
-			ReturnPostionSemiCircle();			
+			ReturnPostionSemiCircle(ss);			
 		}
 		
 		/// <summary>
@@ -948,7 +948,7 @@ namespace Battle
 		//Melee <=> Range
 		public void ChangeAttack() {
 			// Toggles between melee and ranged, then selects this player.
-			attackType = attackType == ATTACK_TYPE.Melee ? ATTACK_TYPE.Range : ATTACK_TYPE.Melee;			
+			attackType = attackType == ATTACK_TYPE.MELEE ? ATTACK_TYPE.RANGE : ATTACK_TYPE.MELEE;			
 			Manager.SetSelectPlayer(this);
 		}	
 		

@@ -56,7 +56,13 @@ namespace UnityEngine
 			return null;
 		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(EngineLoop.FindAll(type)).ToArray(); }
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var found = new List<Object>(EngineLoop.FindAll(type));
+			var result = Array.CreateInstance(type, found.Count);
+			for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
+			return (Object[])result;
+		}
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			var list = new List<T>();
