@@ -288,7 +288,7 @@ public class AttributeFoodAgingDialog : Dialog
 		{
 			// During the tutorial the back key does nothing here.
 			if (!TutorialController.InTutorialNow ()) {
-				CloseDialog (is_anim: true, is_destroy: true);
+				CloseDialog (true, true);
 			}
 		}
 	}

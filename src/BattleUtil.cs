@@ -92,7 +92,7 @@ public class BattleUtil {
 		bool enableLeaderSkill = false;
 		// Only the player's own leader can trigger a leader skill; other members and friends
 		// always get false here.
-		if (status.leader && status.memberKind == BattleSettingParam.MemberKind.Player) {
+		if (status.leader && status.memberKind == BattleSettingParam.MemberKind.Member) {
 			// 4以上でないと発動不可
 			enableLeaderSkill = Dinosaur.leaderSkillAllow (status.charaNo, Dinosaur.CalcDinosaurLv (status.exp));
 

@@ -533,7 +533,7 @@ public class BillingManager : MonoBehaviour {
 
 		DebugPlayMode.Log("RecieveSendTransactionData result code: " + result.code);
 
-		if (result.code == DApiResultCode.Ok) {
+		if (result.code == DApiAccessResult.EnumResult.RECEV_OK) {
 			//借りておいた一時保存レシートデータを削除
 			dellReceiptInfo();
 

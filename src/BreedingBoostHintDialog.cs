@@ -173,7 +173,7 @@ public class BreedingBoostHintDialog : Dialog
             attributeId = Dinosaur.GetDinosaurAttributeFixRange(attributeId);
 			attributeId2nd = Dinosaur.GetDinosaurAttributeFixRange(attributeId2nd);
 
-			if (attributeId == sort.GetDinosaurSort () || attributeId2nd == sort.GetDinosaurSort () || sort.GetDinosaurSort () == SortUI.DINOSAUR_ATTRIBUTE.ALL) {
+			if (attributeId == sort.GetDinosaurSort () || attributeId2nd == sort.GetDinosaurSort () || sort.GetDinosaurSort () == SortUI.DINOSAUR_ATTRIBUTE.NO) {
 				hintDataList.Add (_hintData [i]);
 				// _countIndex counts matches, so _scrollIndex ends up as the target dragon's
 				// position in the filtered list, or stays -1 if it is absent.

@@ -537,7 +537,7 @@ public class BreedingCave : MonoBehaviour
 		bool actionable = true;
 		if (TutorialController.InTutorialNow ()) {
 			int now = TutorialController.GetCurrentTutorialEvent ();
-			if (now == (int)TutorialController.EVENT.BREED) {
+			if (now == (int)TutorialController.TutorialEvent.EVENT_BREED) {
 				switch (kind) {
 				case Button_Kind.CLOSE:
 						// 近すぎてバグるかもしれないので、、、。
@@ -582,7 +582,7 @@ public class BreedingCave : MonoBehaviour
 						break;
 				case Button_Kind.BREED:
 						if (TutorialController.tutorialCount == 4) {
-							TutorialController.SetNextTutorialEvent ((int)TutorialController.EVENT.BREED_FINISH);
+							TutorialController.SetNextTutorialEvent ((int)TutorialController.TutorialEvent.EVENT_BREED_PLACE);
 						}
 						break;
 				default:

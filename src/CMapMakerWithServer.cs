@@ -30,6 +30,10 @@ public class CMapMakerWithServer : MonoBehaviour
 				yield return null;
 			}
         }
+        else
+        {
+            DApiReceiverData.obstacleDataLists = new List<ObstacleData>();
+        }
 
 		//＞巣
 		// 巣生成データ取得
@@ -141,11 +145,14 @@ public class CMapMakerWithServer : MonoBehaviour
         // 倉庫生成
         if (DApiReceiverData.storageDataLists != null)
         {
-			// A null storage list is left null, unlike the other lists.
 			foreach (StorageData obj in DApiReceiverData.storageDataLists)
 			{
 				CreateObject(obj, MapData.ObjectType.STORAGE);
 			}
+        }
+        else
+        {
+            DApiReceiverData.storageDataLists = new List<StorageData>();
         }
 
         //装飾と通路
@@ -515,7 +522,7 @@ public class CMapMakerWithServer : MonoBehaviour
         }
         else
         {
-            cBuildingObj.transform.localPosition = new Vector3(data.posX, 0, data.posZ);
+            cBuildingObj.transform.localPosition = new Vector3((float)data.posX, 0, (float)data.posZ);
         }
 
         return cBuildingObj;
@@ -549,7 +556,7 @@ public class CMapMakerWithServer : MonoBehaviour
     private void GetMasterInitMapInfohReceiver(DApiAccessResult p)
     {
         //通信失敗
-        if (p.code != DApiAccessResult.Code.ERROR_CODE_DEFAULT)
+        if (p.code != DApiAccessResult.EnumResult.RECEV_OK)
         {
             appendExpandObstableDataServerResult(false);
             return;
@@ -586,8 +593,6 @@ public class CMapMakerWithServer : MonoBehaviour
             //データクラスからオブジェクト生成
             this.CreateObject(obj, MapData.ObjectType.OBSTACLE);
 
-            // Requires obstacleDataLists to be non-null, because MakeMap leaves it null when the
-            // server sent none.
             DApiReceiverData.obstacleDataLists.Add(obj);
         }
 

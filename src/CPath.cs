@@ -35,7 +35,7 @@ public class CPath : ObjectCollider  {
 		transform.parent.name = cMaster.name;
 		
 		//サイズを見て2Dの座標に変換して格納
-		position2D = Calc2DPos(new Vector3(cData.posX, 0, cData.posZ), cMaster.squareSize);
+		position2D = Calc2DPos(new Vector3((float)cData.posX, 0, (float)cData.posZ), cMaster.squareSize);
 		
 		ChangeUnity2D();
 	}

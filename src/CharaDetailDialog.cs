@@ -484,7 +484,7 @@ public class CharaDetailDialog : Dialog
 
 	void CallBackToSeineGenerating() {
 		if( GameObjectList.seineGeneration != null ) {
-			Facility facility = GameObjectList.seineGeneration;
+			GameObject facility = GameObjectList.seineGeneration;
 			SeineGeneratingFacility constant = facility.GetComponentInChildren<SeineGeneratingFacility>();
 
 			if( _habitat != null ) {
@@ -534,7 +534,7 @@ public class CharaDetailDialog : Dialog
 
 	void SetEvolutionTemple() {
 		if( GameObjectList.evolutionTemple != null ) {
-			Facility facility = GameObjectList.evolutionTemple;
+			GameObject facility = GameObjectList.evolutionTemple;
 			EvolutionTemple constant = facility.GetComponentInChildren<EvolutionTemple>();
 			if( _habitat != null ) {
 				_habitat.MCalcCoinProduction();
@@ -641,7 +641,7 @@ public class CharaDetailDialog : Dialog
 	/// </summary>
 	void CharaBattleParameUp( CharaStatus status ) {
 		DinosaurLib.MasterDinosaur master = DinosaurLib.DApiReceiverData.dinosaurMasters[_dinosaurData.dinosaurMasId - 1];
-		float rand = UnityEngine.Random.Range( master.lvUpParamRateMin, master.lvUpParamRateMax );
+		float rand = UnityEngine.Random.Range( (float)master.lvUpParamRateMin, (float)master.lvUpParamRateMax );
 		float fstrength = master.lvUpStrength;
 		fstrength *= rand;
 		_dinosaurData.dinosaurBattleData.strength += (int)fstrength;
@@ -649,21 +649,21 @@ public class CharaDetailDialog : Dialog
 		status.hpUp = (int)fstrength;
 		
 		fstrength = master.lvUpDef;
-		rand = UnityEngine.Random.Range( master.lvUpParamRateMin, master.lvUpParamRateMax );
+		rand = UnityEngine.Random.Range( (float)master.lvUpParamRateMin, (float)master.lvUpParamRateMax );
 		fstrength *= rand;
 		_dinosaurData.dinosaurBattleData.def += (int)fstrength;
 		status.def = _dinosaurData.dinosaurBattleData.def;
 		status.defUp = (int)fstrength;
 		
 		fstrength = master.lvUpHeal;
-		rand = UnityEngine.Random.Range( master.lvUpParamRateMin, master.lvUpParamRateMax );
+		rand = UnityEngine.Random.Range( (float)master.lvUpParamRateMin, (float)master.lvUpParamRateMax );
 		fstrength *= rand;
 		_dinosaurData.dinosaurBattleData.heal += (int)fstrength;
 		status.rec = _dinosaurData.dinosaurBattleData.heal;
 		status.recUp = (int)fstrength;
 		
 		fstrength = master.lvUpAttack;
-		rand = UnityEngine.Random.Range( master.lvUpParamRateMin, master.lvUpParamRateMax );
+		rand = UnityEngine.Random.Range( (float)master.lvUpParamRateMin, (float)master.lvUpParamRateMax );
 		fstrength *= rand;
 		_dinosaurData.dinosaurBattleData.attack += (int)fstrength;
 		status.atk = _dinosaurData.dinosaurBattleData.attack;

@@ -170,7 +170,7 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 			if (null != GuildManager.guildBaseInfo) {
 				List<string> addName = new List<string>();
 				for(int i = 0; i < GuildManager.guildBaseInfo.members.Length; i++) {
-					if(GuildManager.guildBaseInfo.members[i].status == (int)GuildManager.GUILD_STATUS.JOIN) {
+					if(GuildManager.guildBaseInfo.members[i].status == (int)GuildSettingParam.GuildStatus.Join) {
 						addName.Add(GuildManager.guildBaseInfo.members[i].uid.ToString());
 					}
 				}
@@ -368,8 +368,8 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 		string channel = string.Format("guild_{0}", _guildId);		// 宛先
 		string jsonChatData = JsonMapper.ToJson(new GuildTimeLineData()
 		{
-			sendType = (int) GuildTimeLineData.SendType.TimeLine,
-			timeLineType = (int)GuildTimeLineData.TimeLineType.Message,
+			sendType = (int) GuildSettingParam.SendType.Photon,
+			timeLineType = (int)GuildSettingParam.TimeLineType.ChatLog,
 			targetName = DApiReceiverData.playerData.playerName,
 			optionName = string.Empty,
 			role = GuildManager.GetUserRole(DApiReceiverData.playerData.playerNo),
@@ -396,7 +396,7 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 		string channel = string.Format("guild_{0}", _guildId);		// 宛先
 		string jsonChatData = JsonMapper.ToJson(new GuildTimeLineData()
 		{
-			sendType = (int) GuildTimeLineData.SendType.TimeLine,
+			sendType = (int) GuildSettingParam.SendType.Photon,
 			timeLineType = timeLineType,
 			targetName = targetName,
 			optionName = optionName,

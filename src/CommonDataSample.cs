@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DinosaurLib;
-using DinosaurLib.Battle;
+using System;
 
 public class CommonDataSample : MonoBehaviour
 {
@@ -218,7 +218,7 @@ public class CommonDataSample : MonoBehaviour
 		DinosaurLib.DApiReceiverData.habitatDataLists= new List<HabitatData>();
 		HabitatData habi = new HabitatData();		
 		habi.masterId = 1;
-		habi.status = HabitatStatus.Build;
+		habi.status = MapObjectStatus.BUILD_ENDED;
 		habi.savingCoin = 100;
 		habi.dinosaurNo = new List<DateTime>();
 		// Needs dinosaurDatas to hold at least one entry, otherwise indexing 0 throws.

@@ -34,7 +34,7 @@ public class Crop : MonoBehaviour {
 		case FoodHouse.GrowingStagte.STATE_FINISHED:
 
 			crop.gameObject.SetActive(true);
-            if (foodType == (int)DinosaurLib.EnumDataFoodType.NORMAL_FOOD)
+            if (foodType == (int)FoodHouse.FoodType.NORMAL)
             {
                 if (foodAtlas != null)
                 {
@@ -45,7 +45,7 @@ public class Crop : MonoBehaviour {
                 // with 3.
                 crop.spriteName = (string.Format (FoodHouse.FOOD_ICON_FORMAT, masterID + 2));
             }
-            else if (foodType == (int)DinosaurLib.EnumDataFoodType.ATTRIBUTE_FOOD)
+            else if (foodType == (int)FoodHouse.FoodType.ATTRIBUTE)
             {
                 if (attributeFoodAtlas != null)
                 {

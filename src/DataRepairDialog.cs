@@ -101,7 +101,7 @@ public class DataRepairDialog : Dialog
 	/// Emailを送る
 	/// </summary>
 	private void SendMail(){
-		Util.SendMail();
+		DinosaurLib.Util.SendMail();
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Collections.Generic;
 using DinosaurLib;
 using CielaSpike;
@@ -120,7 +121,7 @@ public class DataSaveReadSample : MonoBehaviour
 			habi.masterId = 5;
 			habi.posX = 1.1f;
 			habi.posZ = 1.3f;
-			habi.status = HabitatStatus.Build;
+			habi.status = MapObjectStatus.BUILD_ENDED;
 			habi.buildBeginDateTime = new System.DateTime(2000,2,1);
 			habi.buildSpeedUpTime = 0;
 			habi.savingCoin = 100;
@@ -156,7 +157,7 @@ public class DataSaveReadSample : MonoBehaviour
 			decoration1.masterId = 5;
 			decoration1.posX = 1.1f;
 			decoration1.posZ = 1.3f;
-			decoration1.status = HabitatStatus.Build;
+			decoration1.status = MapObjectStatus.BUILD_ENDED;
 			decoration1.buildBeginDateTime = new System.DateTime(2000,2,1);
 			decorationDataLists.Add(decoration1);
 			
@@ -167,12 +168,12 @@ public class DataSaveReadSample : MonoBehaviour
 			nest1.masterId = 5;
 			nest1.posX = 1.1f;
 			nest1.posZ = 1.3f;
-			nest1.status = HabitatStatus.Build;
+			nest1.status = MapObjectStatus.BUILD_ENDED;
 			nest1.buildBeginDateTime = new System.DateTime(2000,2,1);
 			nest1.dinosaurDatas = new List<NestItem>();
 			NestItem itemD = new NestItem();
 			itemD.dinosaurMasId = 1;
-			itemD.getDinosaurKind = NestItem.EGetDinosaurKind.BreedSuccessRare;
+			itemD.getDinosaurKind = (int)EnumDataStatus.PLAYER_VIEW_FACTORY_LAB_INDEX;
 			itemD.hatching = 1;
 			itemD.hatchingBeginDateTime = new System.DateTime(2000,3,1);
 			itemD.index = 5;
@@ -187,7 +188,7 @@ public class DataSaveReadSample : MonoBehaviour
 			food1.masterId = 5;
 			food1.posX = 1.1f;
 			food1.posZ = 1.3f;
-			food1.status = HabitatStatus.Build;
+			food1.status = MapObjectStatus.BUILD_ENDED;
 			food1.buildBeginDateTime = new System.DateTime(2020,2,1);
 			food1.foodMasId = 5;
 			food1.making = 2;
@@ -202,7 +203,7 @@ public class DataSaveReadSample : MonoBehaviour
 			obstacle1.masterId = 5;
 			obstacle1.posX = 1.1f;
 			obstacle1.posZ = 1.3f;
-			obstacle1.status = HabitatStatus.Build;
+			obstacle1.status = MapObjectStatus.BUILD_ENDED;
 			obstacle1.buildBeginDateTime = new System.DateTime(2020,2,1);
 			obstacle1.canceling = 3;
 			obstacle1.cancelingBeginDateTime = new System.DateTime(2021,2,1);
@@ -287,7 +288,7 @@ public class DataSaveReadSample : MonoBehaviour
 		DinosaurLib.DApiAccess cDApiAccess = new DinosaurLib.DApiAccess(this.gameObject, "MFailReceiver");
 		
 		// Runs on the main thread, unlike ServerSend.
-		this.StartCoroutine(cDApiAccess.GetPlayerStatusData(playerId));
+		this.StartCoroutine(cDApiAccess.GetPlayerStatusData(playerId, false));
 	}
 
 

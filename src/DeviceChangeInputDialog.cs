@@ -307,7 +307,7 @@ public class DeviceChangeInputDialog : Dialog {
 	/** デバイスチェンジ結果OK */
 	private IEnumerator DeviceChangeResultOK(){
 		// Resets the stored device-change alert flag before leaving.
-		PlayerPrefs.SetInt("KEY ALERT DEVICECHANGE SHOW", 0);
+		PlayerPrefs.SetInt("KEY_ALERT_DEVICECHANGE_SHOW", 0);
 		if(_pageType == Page_Kind.SETTING){
 			CloseDialog();
 			// From settings the app quits after a successful takeover, so the next launch starts

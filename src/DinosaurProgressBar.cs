@@ -65,11 +65,13 @@ public class DinosaurProgressBar : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the colour mode is stored here; range and setValue are not used.
+	/// Stores the colour mode and the bar size (range), then shows setValue.
 	/// </summary>
 	public void Init(Vector2 range, float setValue, PROGRESSBAR_COLOR foregroundColor = PROGRESSBAR_COLOR.GREEN)
 	{
 		progressBarType = foregroundColor;
+		_fullSize = range;
+		SetProgress(setValue);
 	}
 
 	public void Init(float setValue, PROGRESSBAR_COLOR forgroundColor = PROGRESSBAR_COLOR.GREEN)

@@ -1160,7 +1160,7 @@ public class EggStorage : MonoBehaviour {
 		DebugPlayMode.Log("[Debug]CallBackSetOrbRecovery:" + p.code);
 		// The use dialog opens only after the server accepts the orb recovery. On any other code
 		// the loader is hidden and the ticket stays in storage.
-		if (p.code == DinosaurLib.DinoConstants.OK) {
+		if (p.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK) {
 			NowLoading.SetLoadingDragon(false, true);
 			
 			CreateTicketUseDialog(_masterOrb, _itemOrb, CallBackOrbUp);

@@ -212,7 +212,7 @@ public class EvolutionTemple : ObjectCollider
 		goArrowObject.SetActive(false);
 		goArrowObject2.SetActive(false);
 
-		if (cData.status == EvolutionTempleData.Status.STATUS_OPERATING)
+		if (cData.status == MapObjectStatus.BUILD_ENDED)
 		{
 			switch(cData.evolution)
 			{
@@ -248,7 +248,7 @@ public class EvolutionTemple : ObjectCollider
 			}
 			goExpAlert.active = false;
 		}
-		else if (cData.status == EvolutionTempleData.Status.STATUS_UNDER_CONSTRUCTION)
+		else if (cData.status == MapObjectStatus.BUILD_IN_PROGRESS)
 		{
 			// Construction is done once elapsed time reaches buildTime; e.g. buildTime 600 and 610
 			// s elapsed shows the exp alert instead of the bar.
@@ -277,7 +277,7 @@ public class EvolutionTemple : ObjectCollider
 
 	public override void MSelectObject(bool sound = true)
 	{
-		if (sound && cData.status == EvolutionTempleData.Status.STATUS_UNDER_CONSTRUCTION)
+		if (sound && cData.status == MapObjectStatus.BUILD_IN_PROGRESS)
 		{
 			PlayBuildingSound();
 		}
@@ -324,7 +324,7 @@ public class EvolutionTemple : ObjectCollider
 		{
 			MEvolution();
 		}
-		else if (cData.status == EvolutionTempleData.Status.STATUS_UNDER_CONSTRUCTION)
+		else if (cData.status == MapObjectStatus.BUILD_IN_PROGRESS)
 		{
 			float fSeconds = (float)(DinoDateTime.GetDinosaurPstTime() - cData.buildBeginDateTime).TotalSeconds;
 
@@ -348,7 +348,7 @@ public class EvolutionTemple : ObjectCollider
 	protected virtual void FixedUpdate()
 	{
 		// カウント中ならバー表示
-		if (cData.status == EvolutionTempleData.Status.STATUS_OPERATING)
+		if (cData.status == MapObjectStatus.BUILD_ENDED)
 		{
 			if (cData.evolution == 2)
 			{
@@ -371,7 +371,7 @@ public class EvolutionTemple : ObjectCollider
 				}
 			}
 		}
-		else if (cData.status == EvolutionTempleData.Status.STATUS_UNDER_CONSTRUCTION)
+		else if (cData.status == MapObjectStatus.BUILD_IN_PROGRESS)
 		{
 			float fSeconds = (float)(DinoDateTime.GetDinosaurPstTime() - cData.buildBeginDateTime).TotalSeconds;
 
@@ -410,7 +410,7 @@ public class EvolutionTemple : ObjectCollider
 		cDinosaur[1] = dragonB.GetComponent<Dinosaur>();
 
 		//配合中にする
-		cDinosaur[0].cData.status = cDinosaur[1].cData.status = DinosaurData.Status.EVOLUTION;
+		cDinosaur[0].cData.status = cDinosaur[1].cData.status = 4;
 
 		cData.resultDinosaurMasId = resultDragonId;
 
@@ -480,12 +480,12 @@ public class EvolutionTemple : ObjectCollider
 		// A zero buildTime skips construction and grants the exp right away.
 		if (cMaster.buildTime != 0)
 		{
-			cData.status = EvolutionTempleData.Status.STATUS_UNDER_CONSTRUCTION;
+			cData.status = MapObjectStatus.BUILD_IN_PROGRESS;
 			this.goProgressBar.SetActive(true);
 		}
 		else
 		{
-			cData.status = EvolutionTempleData.Status.STATUS_OPERATING;
+			cData.status = MapObjectStatus.BUILD_ENDED;
 
 			// 経験値配布
 			DApiReceiverData.playerData.totalExp += cMaster.exp;
@@ -621,7 +621,7 @@ public class EvolutionTemple : ObjectCollider
 		
 		SoundManager.PlaySE(SoundManager.SE_TYPE.OBJECT_PLACE);
 
-		cData.status = EvolutionTempleData.Status.STATUS_OPERATING;
+		cData.status = MapObjectStatus.BUILD_ENDED;
 		// The construction graphic is replaced by the finished prefab, which keeps the name
 		// "graphics" so later lookups still find it.
 		Destroy(traGraphicsRoot.Find("graphics").gameObject);

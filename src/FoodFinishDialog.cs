@@ -74,7 +74,7 @@ public class FoodFinishDialog : FinishDialog
 
 		// A foodType outside these two leaves the text and sprite names empty and both atlases
 		// unchanged.
-		if(foodHouse.cData.foodType == (int)FoodHouse.FOOD_TYPE.NORMAL)
+		if(foodHouse.cData.foodType == (int)FoodHouse.FoodType.NORMAL)
         {
 		    // Normal foods are indexed by master id minus one.
 		    var foodData = DApiReceiverData.masterFoods[foodHouse.cData.foodMasId-1];
@@ -92,7 +92,7 @@ public class FoodFinishDialog : FinishDialog
 
             timeLeftText = Localization.Get("Timeleft");
         }
-        else if (foodHouse.cData.foodType == (int)FoodHouse.FOOD_TYPE.ATTRIBUTE)
+        else if (foodHouse.cData.foodType == (int)FoodHouse.FoodType.ATTRIBUTE)
         {
             var food = Dinosaur.GetMasterAttributeFood(foodHouse.cData.foodMasId);
             // Only the first item of an attribute food is shown; an empty items list throws.

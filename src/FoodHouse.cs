@@ -401,7 +401,7 @@ public class FoodHouse : ObjectCollider {
 	/// draws in front. Its local position is saved first so it can be put back on deselect.
 	/// </summary>
 	public override void MUpdateProgressbar() {
-		if( eState != ObjectCollider.State.STATE_NONE && goProgressBar.activeInHierarchy &&  !progressBarFrontDisplayed ) {
+		if( eState != ObjectCollider.State.STATE_SLEEP && goProgressBar.activeInHierarchy &&  !progressBarFrontDisplayed ) {
 
 			progressBarFrontDisplayed = true;
 
@@ -413,7 +413,7 @@ public class FoodHouse : ObjectCollider {
 			goProgressBar.transform.position = vec1; 
 		}
 		
-		if( eState == ObjectCollider.State.STATE_NONE && progressBarFrontDisplayed ) {
+		if( eState == ObjectCollider.State.STATE_SLEEP && progressBarFrontDisplayed ) {
 			progressBarFrontDisplayed = false;
 			Vector3 vec1 = Camera.main.ScreenToWorldPoint(progressBarPositionStore);
 			goProgressBar.transform.localPosition = progressBarPositionStore;
@@ -540,7 +540,7 @@ public class FoodHouse : ObjectCollider {
 		
 		// Selection only happens on the player's own farm, after a plain tap that was not a drag,
 		// and outside move, shop and path-edit modes.
-		if( Option.VisitType == Option.VISIT_TYPE.NONE &&
+		if( Option.VisitType == Option.VISIT_TYPE.NORMAL &&
 			!boIsDragged &&
 			eState != State.STATE_MOVE &&
 			eState != State.STATE_SHOP &&
@@ -745,7 +745,7 @@ public class FoodHouse : ObjectCollider {
 			FoodHouse cFoodHouse = go.GetComponentInChildren<FoodHouse>();
 
 			//該当のフードハウスが稼動中かを判断して属性フードが作れる場所かを判断する。
-			if ( cFoodHouse.cData.status != (int)ObjectCollider.Status.WORKING && cFoodHouse.cMaster.attributeFood == 1 ) 
+			if ( cFoodHouse.cData.status != (int)MapObjectStatus.BUILD_IN_PROGRESS && cFoodHouse.cMaster.attributeFood == 1 ) 
             {
                 if (ObjectCollider.goSelectedObject == cFoodHouse.gameObject)
                 {	// 自分自身の食料生産機は除く
@@ -1472,7 +1472,7 @@ public class FoodHouse : ObjectCollider {
 		if( TutorialController.InTutorialNow() ) {
 			switch( TutorialController.GetCurrentTutorialEvent() ) {
 				//食料生産機
-				case (int)Tutorial.TutorialEventEnum.EventTutorial9:
+				case (int)TutorialController.TutorialEvent.EVENT_MAKE_FOOD:
 					if( TutorialController.tutorialCount == 1 ) {
 						goArrowAlert.SetActive( false );
 						MainGUI.GetMainGUI().SetTutorialArrow( MainGUI.OBJECT_BUTTON_ARROW_POSITION4, 0, MainGUI.ArrowBase.BottomRight );
@@ -1480,15 +1480,15 @@ public class FoodHouse : ObjectCollider {
 					}
 					return true;
 				//その他
-				case (int)Tutorial.TutorialEventEnum.EventTutorial10:
+				case (int)TutorialController.TutorialEvent.EVENT_MAKEING_FOOD:
 					// Step 10 only moves on to step 11 once the food has finished.
 					if( cData.making == 3 ) {
-						TutorialController.SetNextTutorialEvent( (int)Tutorial.TutorialEventEnum.EventTutorial11 );
+						TutorialController.SetNextTutorialEvent( (int)TutorialController.TutorialEvent.EVENT_FINISH_FOOD );
 					}
 					return true;
-				case (int)Tutorial.TutorialEventEnum.EventTutorial11:
+				case (int)TutorialController.TutorialEvent.EVENT_FINISH_FOOD:
 					goArrowAlert.SetActive( false );
-					TutorialController.SetNextTutorialEvent( (int)Tutorial.TutorialEventEnum.EventTutorial12 );
+					TutorialController.SetNextTutorialEvent( (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR );
 					return true;
 				default:
 					return false;
@@ -1592,7 +1592,7 @@ public class FoodHouse : ObjectCollider {
 			return;
 		}
 		Shader shader = originalMaterial.shader;
-		if( stage == FlashStage.NORMAL ) {					// 通常
+		if( stage == FlashStage.Original ) {					// 通常
 			shader = originalMaterial.shader;
 		} else {											// 点滅
 			shader = flashMaterial.shader;

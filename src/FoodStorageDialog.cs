@@ -11,7 +11,7 @@ public class FoodStorageDialog : Dialog {
     private UIGrid _grid;
 
     public void Initialize(Dialog.Page_Kind pageType) {
-        SetAnchorCamera(pageType, (Camera)null, false);
+        SetAnchorCamera(pageType, null, false);
         StartCoroutine(SetFoodList());
     }
 

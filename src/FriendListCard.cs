@@ -208,7 +208,7 @@ public class FriendListCard : MonoBehaviour
 		string str = string.Format ("InviteGuildRequestReceiver code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log (str);
 		NowLoading.SetLoadingDragon (false, true);
-		if (p.code == DinosaurLib.DApiAccessResult.EnumResult.Success) {
+		if (p.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK) {
 			// datas: 1 means sent, 2 member limit, 3 duplicate request, 4 already in a guild. Any
 			// other value shows nothing.
 			DinosaurLib.GuildInviteRequest getDatas = (DinosaurLib.GuildInviteRequest)p.apiObjData;
@@ -291,7 +291,7 @@ public class FriendListCard : MonoBehaviour
 
 		switch (p.code)
 		{
-			case DinosaurLib.DApiAccessResult.EnumResult.Success :
+			case DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK :
 				DateTime lastSendCalenderday = DinoDateTime.GetDinosaurPstTime(false);
 				// Records the send time on the PST clock; CanSendGift compares against it to allow
 				// one free gift per friend per day.

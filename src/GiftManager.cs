@@ -263,7 +263,7 @@ public class GiftManager : MonoBehaviour
 		DebugPlayMode.Log (string.Format("CheckGiftCallback code:{0} p:{1}", p.code, p.msg));
 		switch(p.code)
 		{
-		case DApiAccessResult.EnumResult.Result_Ok:
+		case DApiAccessResult.EnumResult.RECEV_OK:
 
 			//ギフトリストの整理のためにクリア
 			_giftList.Clear();
@@ -464,7 +464,7 @@ public class GiftManager : MonoBehaviour
 		DebugPlayMode.Log (string.Format("SendGiftListCallback code:{0} p:{1}", p.code, p.msg));
 		switch(p.code)
 		{
-		case DApiAccessResult.EnumResult.Result_Ok:
+		case DApiAccessResult.EnumResult.RECEV_OK:
 			if(_callBack != null)
 			{
 				this._callBack(true);

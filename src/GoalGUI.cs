@@ -1132,42 +1132,42 @@ public class GoalGUI : MonoBehaviour
 			// tutorialCount is 1, and some steps set the count to 2 instead of moving to a new
 			// event.
 			switch(TutorialController.GetCurrentTutorialEvent()){
-			case (int)TutorialController.TUTORIAL_EVENT.TUTORIAL_EVENT_START:
+			case (int)TutorialController.TutorialEvent.EVENT_GOALS:
 				if(TutorialController.tutorialCount == 1)
 				{
 					TutorialController.SetNextTutorialEvent(1);
 				}
 				break;
-			case (int)TutorialController.TUTORIAL_EVENT.TUTORIAL_EGG_GET:
+			case (int)TutorialController.TutorialEvent.EVENT_FINISH_HABITATS:
 				if(TutorialController.tutorialCount == 1)
 				{
 					TutorialController.SetNextTutorialEvent(4);
 				}
 				break;
-			case (int)TutorialController.TUTORIAL_EVENT.TUTORIAL_EGG_HATCH:
+			case (int)TutorialController.TutorialEvent.EVENT_FINISH_PLACE_EGG:
 				TutorialController.SetNextTutorialEvent(8);
 				break;
-			case (int)TutorialController.TUTORIAL_EVENT.TUTORIAL_DRAGON_MEGA_BOOST:
+			case (int)TutorialController.TutorialEvent.EVENT_FINISH_PLACE_EGG_2:
 				TutorialController.SetNextTutorialEvent(20);
 				break;
 
-			case (int)TutorialController.TUTORIAL_EVENT.TUTORIAL_APPEAR_BATTLE:
+			case (int)TutorialController.TutorialEvent.EVENT_BUY_FOODHOUSE:
 				if(TutorialController.tutorialCount == 1)
 				{
 					TutorialController.tutorialCount = 2;
 				}
 				break;
-			case (int)TutorialController.TUTORIAL_EVENT.TUTORIAL_START_BATTLE:
+			case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_FINISH_2:
 				TutorialController.SetNextTutorialEvent(22);
 				break;
-			case (int)TutorialController.TUTORIAL_EVENT.TUTORIAL_NEXT_EVO_ITEM:
+			case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_FINISH:
 				if(TutorialController.tutorialCount == 1)
 				{
 					TutorialController.SetNextTutorialEvent(15);
 					MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().NonSelectObject());
 				}
 				break;
-			case (int)TutorialController.TUTORIAL_EVENT.TUTORIAL_TONASU_EVOLVING_HINT:
+			case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_2:
 				if(TutorialController.tutorialCount == 1)
 				{
 					TutorialController.tutorialCount = 2;

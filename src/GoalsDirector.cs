@@ -88,6 +88,7 @@ public static class GoalsDirector
         NUM_BUILD_MELRANOR_MANSION,  //アランの屋敷をN個建てた
         NUM_GUILD_JOIN,  //ギルドに加入する
         NUM_GUILD_SCORE,  //ギルド活動
+        ACQ_EGG,  //egg reward goal: GoalItem keeps its egg button only for this type
         /// <summary>
         /// Values from here on are pinned at 73 explicitly, because the type number is stored in
         /// master data and is also used as an array index.
@@ -96,6 +97,29 @@ public static class GoalsDirector
         NUM_ATTRIBUTE_FOOD_PLANT,  //属性を持つ食料をN回つくる
         NUM_ATTRIBUTE_FOOD_AGING,  //属性を持つ食料をN回発酵
         NUM_ATTRIBUTE_FOOD_FEED, //属性を持つ食料で恐竜に餌やりN回
+    }
+
+    /// <summary>
+    /// PlayerGoalInfo.finish: 0 open, 2 cleared (CheckGoal), 1 reward taken (GoalGUI). Egg and
+    /// breeding speed-up goals carry their GOAL_STATUS there instead: 1 new, 3 completed.
+    /// </summary>
+    public enum STATUS
+    {
+        NORMAL = 0,
+        NEW = 1,
+        CLEAR = 2,
+        REWARDED = 3,
+    }
+
+    /// <summary>
+    /// Indexes GoalRewardDialog.ICON_NAME.
+    /// </summary>
+    public enum GOAL_STONE
+    {
+        COIN = 0,
+        GEM = 1,
+        FOOD = 2,
+        EXP = 3,
     }
 
     /// <summary>

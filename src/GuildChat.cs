@@ -323,7 +323,7 @@ public class GuildChat : MonoBehaviour
         DebugPlayMode.Log(msg);
 
         // チャット新着タイムライン(10件)を表示
-        if (p.code == DApiResultCode.OK)
+        if (p.code == DApiAccessResult.EnumResult.RECEV_OK)
         {
             if (null != p.apiObjData)
             {
@@ -369,7 +369,7 @@ public class GuildChat : MonoBehaviour
         DebugPlayMode.Log(msg);
 
         // チャット新着タイムライン(10件)を表示
-        if ((p.code == DApiResultCode.OK) && (null != p.apiObjData))
+        if ((p.code == DApiAccessResult.EnumResult.RECEV_OK) && (null != p.apiObjData))
         {
             List<GuildTimeLine> guildTimeLines = (List<GuildTimeLine>)p.apiObjData;
 
@@ -605,7 +605,7 @@ public class GuildChat : MonoBehaviour
     private void CallbackChatMessageTap(int uid)
     {
         GuildRoom.GetGUI().SetGuildUserInfoDetailDialog(GuildDialog.GetGuildDialog().gameObject,
-            uid, GuildDialog.guildId, PlayerClanData.STAMP_USER_INFO_MENU_TYPE.NORMAL, true);
+            uid, GuildDialog.guildId, (int)GuildSettingParam.GuildViewType.Chat, true);
     }
 
     private void CallbackKickDialog()

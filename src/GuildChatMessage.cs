@@ -140,21 +140,21 @@ public class GuildChatMessage : MonoBehaviour {
 		string displayFormat = string.Empty;
 		// Only the largest nonzero unit picks the format: 1 day 3 hours shows day and hour, 45
 		// minutes shows minutes only, and under a minute the label is left empty.
-		if (time[(int)DinosaurLib.Util.DivideType.Day] > 0){
+		if (time[3] > 0){
 			displayFormat = string.Format(	Localization.Get("GuildRemainTimeFormatDay"), 
-												time[(int)DinosaurLib.Util.DivideType.Day], 
-												time[(int)DinosaurLib.Util.DivideType.Hour] 
+												time[3], 
+												time[2] 
 											);
 		}
-		else if (time[(int)DinosaurLib.Util.DivideType.Hour] > 0){
+		else if (time[2] > 0){
 			displayFormat = string.Format(	Localization.Get("GuildRemainTimeFormatHour"), 
-												time[(int)DinosaurLib.Util.DivideType.Hour], 
-												time[(int)DinosaurLib.Util.DivideType.Minute] 
+												time[2], 
+												time[1] 
 											);
 		}
-		else if (time[(int)DinosaurLib.Util.DivideType.Minute] > 0){
+		else if (time[1] > 0){
 			displayFormat = string.Format(	Localization.Get("GuildRemainTimeFormatMin"), 
-												time[(int)DinosaurLib.Util.DivideType.Minute]
+												time[1]
 											);
 		}
 		else {

@@ -1,4 +1,3 @@
-using OnlineMaintenanceResource;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -525,7 +524,7 @@ public class GuildInfoDialogChest : MonoBehaviour
 			// Before the next event these checks compare against the previous event's id
 			// (GetGuildOldTreasureId). After the event they compare against the current id. Any
 			// other state leaves treasureOpenFlag false.
-			if (state == GuildSettingParam.GuildTreasureState.Closed ||
+			if (state == GuildSettingParam.GuildTreasureState.BeforeEvent ||
 				state == GuildSettingParam.GuildTreasureState.BeforeEventCountDown)
 			{	// イベント前(次開催予定まで。次回大会のidを見ているので、イベント終了後が先に反映されてしまうが、終了後の条件に進むことはない)
 				int userPoint = GuildManager.GetUserTreasurePoint(_guildBaseInfo);
@@ -640,8 +639,8 @@ public class GuildInfoDialogChest : MonoBehaviour
 			// instead of stopping the rest of the list.
 			try
 			{
-				// Only members whose status is Enter are listed.
-				if (memberList[i].status != GuildValue.GuildStatus.Enter)
+				// Only members whose status is Join are listed.
+				if (memberList[i].status != (int)GuildSettingParam.GuildStatus.Join)
 				{
 					continue;
 				}
@@ -655,15 +654,15 @@ public class GuildInfoDialogChest : MonoBehaviour
 					hasPlayerNotPartOfThisClanChest = true;
 				}
 				string roleText = null;
-				if (memberList[i].role == GuildValue.GuildRole.Leader )
+				if (memberList[i].role == (int)GuildSettingParam.GuildRole.Leader )
 				{
 					roleText = Localization.Get("GuildLeader");
 				}
-				else if (memberList[i].role == GuildValue.GuildRole.SubLeader )
+				else if (memberList[i].role == (int)GuildSettingParam.GuildRole.SubLeader )
 				{
 					roleText = Localization.Get("GuildSubLeader");
 				}
-				else if (memberList[i].role == GuildValue.GuildRole.Presbyterian )
+				else if (memberList[i].role == (int)GuildSettingParam.GuildRole.Presbyterian )
 				{
 					roleText = Localization.Get("GuildPresbyterian");
 				}
@@ -728,9 +727,9 @@ public class GuildInfoDialogChest : MonoBehaviour
     /// <param name="uid">プレイヤーのUID</param>
     void OnGuildInfoCard(int uid)
     {
-        // The member detail dialog opens with the treasure-point perform type, so it matches this
-        // list's ranking.
-        GuildRoom.GetGUI().SetGuildUserInfoDetailDialog(GuildInfoTreasureDialog.GetGUI().gameObject, uid, _guildBaseInfo.id, (int)MemberCanPerForm.TreasurePoint, true);
+        // The member detail dialog opens as from the Info view (5), so it refreshes the treasure
+        // info dialog after a kick or promotion.
+        GuildRoom.GetGUI().SetGuildUserInfoDetailDialog(GuildInfoTreasureDialog.GetGUI().gameObject, uid, _guildBaseInfo.id, (int)GuildSettingParam.GuildViewType.Info, true);
     }
 
     /// <summary>

@@ -191,7 +191,7 @@ public class GuildMake : MonoBehaviour {
 	//ギルド作成レスポンス（第１段階）
 	//***************************************************************
 	private void CreateGuildReceiver(DinosaurLib.DApiAccessResult p) {
-		if(p.code == DinosaurLib.DApiAccessResult.Code.APIErrorNone) {
+		if(p.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK) {
 			DinosaurLib.GuildCreateRequest info = (DinosaurLib.GuildCreateRequest)p.apiObjData;
 			// A result of 1 means the clan was created. Only then does the second stage fetch the
 			// guild info and record the join event for AppsFlyer, Firebase and Tapjoy.

@@ -37,7 +37,7 @@ public class GuildMessageBox : MonoBehaviour
 			FriendMessageInfo info = GuildManager.guildFriendMessageLines[i];
 			if(info != null && info.friendId != _uid){
 				if(info.status == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_REJECTION){
-					// A message still waiting gets a rejection row, while an approved one gets an
+					// A rejected invitation gets a rejection row, while an open one gets an
 					// approval row. Any other status adds nothing and leaves the index unchanged.
 					AddInviteRejection(index, info);
 					index++;

@@ -81,7 +81,7 @@ public class GuildMessageBoxDialog : Dialog
     private IEnumerator SetFriendMessageLine(bool loading = false)
     {
         // Rows are added one frame after the reply arrives. Entries from the player's own uid, and
-        // statuses other than WAIT or APPROVAL, are dropped.
+        // statuses other than REJECTION or INVITED, are dropped.
         yield return null;
         int index = 0;
         for (int i = 0; i < GuildManager.guildFriendMessageLines.Count; i++)

@@ -219,7 +219,7 @@ public class GuildUserInfoDetailDialog : Dialog
 	{
 		string log = string.Format ("SendPromotionRequestCallBack code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log (log);
-		if (p.code == DApiAccessResult.RESULT_CODE_SUCCESS) {
+		if (p.code == DApiAccessResult.EnumResult.RECEV_OK) {
 			GuildPromotionRequest data = (GuildPromotionRequest)p.apiObjData;
 			if (data.result == 1 ) {// ギルド結果。1：承認完了
 				if (this._promotionType == 7) {
@@ -270,7 +270,7 @@ public class GuildUserInfoDetailDialog : Dialog
 	{
 		string log = string.Format ("SendKickRequestCallBack code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log (log);
-		if (p.code == DApiAccessResult.RESULT_CODE_SUCCESS) {
+		if (p.code == DApiAccessResult.EnumResult.RECEV_OK) {
 			GuildKickRequest data = (GuildKickRequest)p.apiObjData;
 			if (data.result == 1 ) {//ギルド結果。1：承認完了
 				// The expelled member's id goes with the chat event as a string.
@@ -319,7 +319,7 @@ public class GuildUserInfoDetailDialog : Dialog
 		string log = string.Format ("InviteGuildRequestReceiver code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log (log);
 		NowLoading.SetLoadingDragon (false, true);
-		if (p.code == DApiAccessResult.RESULT_CODE_SUCCESS) {
+		if (p.code == DApiAccessResult.EnumResult.RECEV_OK) {
 			GuildInviteRequest data = (GuildInviteRequest)p.apiObjData;
 			// datas 1 means the invite was sent; 2, 3 and 4 each show their own alert text, and
 			// any other value shows nothing.
@@ -351,7 +351,7 @@ public class GuildUserInfoDetailDialog : Dialog
 	{
 		string log = string.Format ("SetUserInfoDetail code:{0} p:{1}", p.code,p.msg);
 		DebugPlayMode.Log (log);
-		if (p.code == DApiAccessResult.RESULT_CODE_SUCCESS) {
+		if (p.code == DApiAccessResult.EnumResult.RECEV_OK) {
 			GuildUserDetailInfo guildUserInforDetail = (GuildUserDetailInfo)p.apiObjData;
 			UserDragonInfo[] battleMemberData = guildUserInforDetail != null ? guildUserInforDetail.battleMemberData : null;
 			if(battleMemberData != null && battleMemberData.Length > 0)

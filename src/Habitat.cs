@@ -10,6 +10,13 @@ using UnityEngine.UI;
 /// </summary>
 public  class Habitat : ObjectCollider
 {
+	// cData.status: 1 建設中, 2 完成, 3 アップグレード中
+	public enum Status
+	{
+		BUILD_BEGIN = 1,
+		UPGRADE_BEGIN = 3,
+	}
+
 	[SerializeField] private float fProduction;						// ハビタットの生産量
 	[SerializeField] private float fSavingCoins;
 
@@ -508,7 +515,7 @@ public  class Habitat : ObjectCollider
 	{
 		// Moves the bar along the camera ray to screen depth -1 while the object is selected, so
 		// it draws in front. The local position is stored first so it can be restored.
-		if( eState != State.STATE_NONE && goBarObject.activeInHierarchy && progressBarFrontDisplayed == false )
+		if( eState != State.STATE_SLEEP && goBarObject.activeInHierarchy && progressBarFrontDisplayed == false )
 		{
 			// メインカメラがUI用のカメラに映る
 			progressBarFrontDisplayed		= true;
@@ -522,7 +529,7 @@ public  class Habitat : ObjectCollider
 		}
 		// On deselection, the stored position puts the bar back. The flag keeps both moves from
 		// repeating each frame.
-		if( eState == State.STATE_NONE && progressBarFrontDisplayed == true )
+		if( eState == State.STATE_SLEEP && progressBarFrontDisplayed == true )
 		{
 			// 1/2表示になって UI用のカメラに映らなくなる
 			progressBarFrontDisplayed		= false;

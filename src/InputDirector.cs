@@ -131,30 +131,30 @@ public class InputDirector : MonoBehaviour {
 
 		switch (TutorialController.GetCurrentTutorialEvent())
 		{
-		case TutorialEvent.GACHA_START:
-		case TutorialEvent.ADVENTURE_START:
-		case TutorialEvent.MIRRORS_OPEN:
-		case TutorialEvent.MASSAGE:
-		case TutorialEvent.BOX_OPEN:
+		case (int)TutorialController.TutorialEvent.EVENT_GOALS:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_EGG:
+		case (int)TutorialController.TutorialEvent.EVENT_FINISH_PLACE_EGG:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_FOODHOUSE:
 			return (t == TouchPhase.Moved || t == TouchPhase.Began) ? true : false;
 
-		case TutorialEvent.ROUTE:
-		case TutorialEvent.GAUGE:
-		case TutorialEvent.BOX_CLOSE:
+		case (int)TutorialController.TutorialEvent.EVENT_BUILD_HABITATS:
+		case (int)TutorialController.TutorialEvent.EVENT_FINISH_HABITATS:
+		case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR:
 			// The indexed lists must already hold the objects the tutorial expects, otherwise the
 			// index throws.
 			return ObjectTutorialCheck(t, GameObjectList.habitats[0]);
 
-		case TutorialEvent.TREE_OPEN:
+		case (int)TutorialController.TutorialEvent.EVENT_BUILD_HABITATS_2:
 			return ObjectTutorialCheck(t, GameObjectList.habitats[1]);
 
-		case TutorialEvent.RULE_TITLE:
-		case TutorialEvent.RULE_HELP:
+		case (int)TutorialController.TutorialEvent.EVENT_BREED:
+		case (int)TutorialController.TutorialEvent.EVENT_BREED_PLACE:
 			return ObjectTutorialCheck(t, GameObjectList.lab);
 
-		case TutorialEvent.EVENT_OPEN:
-		case TutorialEvent.EVENT_CREATE:
-		case TutorialEvent.SELL:
+		case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG:
+		case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_2:
+		case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_3:
 			if (TutorialController.tutorialCount == 3)
 			{
 				return	true;
@@ -164,8 +164,8 @@ public class InputDirector : MonoBehaviour {
 				return	ObjectTutorialCheck(t, GameObjectList.nest);
 			}
 
-		case TutorialEvent.DINO_OPEN:
-		case TutorialEvent.EXP_OPEN:
+		case (int)TutorialController.TutorialEvent.EVENT_MAKE_FOOD:
+		case (int)TutorialController.TutorialEvent.EVENT_MAKEING_FOOD:
 			if (TutorialController.tutorialCount == 0)
 			{
 				return (t == TouchPhase.Moved || t == TouchPhase.Began) ? true : false;
@@ -175,7 +175,7 @@ public class InputDirector : MonoBehaviour {
 				return	ObjectTutorialCheck(t, GameObjectList.foodhouse[0]);
 			}
 
-		case TutorialEvent.SELL_CLOSE:
+		case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_2:
 			if (TutorialController.tutorialCount == 2)
 			{
 				return (t == TouchPhase.Moved || t == TouchPhase.Began) ? true : false;
@@ -185,7 +185,7 @@ public class InputDirector : MonoBehaviour {
 				return ObjectTutorialCheck(t, GameObjectList.habitats[0]);
 			}
 
-		case TutorialEvent.EXP_COLLECT:
+		case (int)TutorialController.TutorialEvent.EVENT_FINISH_FOOD:
 			return	ObjectTutorialCheck(t, GameObjectList.foodhouse[0]);
 
 		default:

@@ -133,7 +133,7 @@ public class JewelMine : ObjectCollider
         if (ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>().eState != ObjectCollider.State.STATE_MOVE && ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>().eState != ObjectCollider.State.STATE_SHOP && ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>().eState != ObjectCollider.State.STATE_MOVE_DINOSAUR && ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>().eState != ObjectCollider.State.STATE_PLANT_SEED && StageDirectorWithServer.eState != StageDirectorWithServer.State.STATE_PATH_EDIT)
         {
             base.MakeSplash(ObjectCollider.RewardType.TYPE_JEWELS, this.cMaster.jewelCapacity, 1);
-            CurrentPlayer cDataReceiver = DApiReceiverData.playerData;
+            PlayerData cDataReceiver = DApiReceiverData.playerData;
             cDataReceiver.statusInfo.jewels = cDataReceiver.statusInfo.jewels + this.cMaster.jewelCapacity;
             SoundManager.PlaySE(SoundManager.SE_TYPE.JACKPOT_HALF, false, 1f, false);
             // Resetting collectTime restarts the fill cycle from zero.
@@ -203,7 +203,7 @@ public class JewelMine : ObjectCollider
         GameObjectList.jewelMine.Remove(base.gameObject.transform.parent.gameObject);
         Object.Destroy(base.transform.parent.gameObject);
         ObjectCollider.goSelectedObject = null;
-        CurrentPlayer cDataReceiver = DApiReceiverData.playerData;
+        PlayerData cDataReceiver = DApiReceiverData.playerData;
         cDataReceiver.statusInfo.coins = cDataReceiver.statusInfo.coins + this.cMaster.coinsToBuy / 2;
         // Selection returns to the map after the object is destroyed.
         StageDirectorWithServer.MSelectedObject("map");
@@ -247,7 +247,7 @@ public class JewelMine : ObjectCollider
         this.cProgressBar._finishProgress = 0f;
         this.goProgressBar.SetActive(true);
         this.SetProgressBarSize(this.cMaster.squareSize);
-        CurrentPlayer cDataReceiver = DApiReceiverData.playerData;
+        PlayerData cDataReceiver = DApiReceiverData.playerData;
         cDataReceiver.statusInfo.jewels = cDataReceiver.statusInfo.jewels - this.cMaster.jewelsToBuy;
         // Recomputed here because Init does not set it for a mine created from the shop.
         this.capacityTime = this.cMaster.jewelCapacity * 86400 / this.cMaster.rate;

@@ -58,7 +58,7 @@ public class JewelMineSelection : MainSelection
 		case "check":
 			// Check reuses the finish dialog, fed with the mine's capacity time and last collect
 			// time.
-			MainGUI.GetMainGUI().SetFinishDialog(FinishDialog.ObjectType.JewelMine, jewelMine.GetCapacityTime(), jewelMine.cData.collectTime);
+			MainGUI.GetMainGUI().SetFinishDialog(FinishDialog.ObjectType.JewelMine, jewelMine.GetCapacityTime(), jewelMine.cData.collectTime, jewelMine.gameObject);
 			break;
 		default:
 			DebugPlayMode.Log(buttonName);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DinosaurLib;
-using Dinosaur = DinosaurLib.Dinosaur;
 using Util = DinosaurLib.Util;
 
 public class JewelPackCard : MonoBehaviour

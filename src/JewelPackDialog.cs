@@ -303,7 +303,7 @@ public class JewelPackDialog : Dialog
 		(	type,
 			needValue,
 			gameObject,
-			DinosaurLib.Dialog.Page_Kind.MAIN,
+			Page_Kind.MAIN,
 			null);
 		ShortageDialog shortage = shortageDialog.GetComponent<ShortageDialog>();
 		

@@ -516,7 +516,7 @@ public class JsonSampe : MonoBehaviour {
     {
         string log = string.Format("CallBackGetArenaPlayerInfo code:{0} mgs:{1} data{2}:",p.code,p.msg,p.apiObjData);
         DebugPlayMode.Log(log);
-        if(p.code == DApiAccessResult.ResultCode.Success){
+        if(p.code == DApiAccessResult.EnumResult.RECEV_OK){
             // The result is cast only on Success, since apiObjData need not be this type when the
             // call fails.
             ArenaBattle.DinoArenaBattleData receiverData = (ArenaBattle.DinoArenaBattleData)p.apiObjData;
@@ -527,7 +527,7 @@ public class JsonSampe : MonoBehaviour {
     {
         string log = string.Format("CallBackArenaCompetitionPlayerInfo code:{0} mgs:{1} data{2}:",p.code,p.msg,p.apiObjData);
         DebugPlayMode.Log(log);
-        if(p.code == DApiAccessResult.ResultCode.Success){
+        if(p.code == DApiAccessResult.EnumResult.RECEV_OK){
             ArenaBattle.DinoArenaBattleData receiverData = (ArenaBattle.DinoArenaBattleData)p.apiObjData;
         }
     }
@@ -536,7 +536,7 @@ public class JsonSampe : MonoBehaviour {
     {
         string log = string.Format("CallBackSetArenaBattleHistory code:{0} mgs:{1} data{2}:",p.code,p.msg,p.apiObjData);
         DebugPlayMode.Log(log);
-        if(p.code == DApiAccessResult.ResultCode.Success){
+        if(p.code == DApiAccessResult.EnumResult.RECEV_OK){
         }
     }
 #endregion

@@ -587,9 +587,9 @@ public class Lab : ObjectCollider
 
 	private void FinishBreedTutorial()
 	{
-		if (TutorialController.InTutorialNow() && TutorialController.GetCurrentTutorialEvent() == TutorialManager.Tutorial.BREEDING_EXEC)
+		if (TutorialController.InTutorialNow() && TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_BREED_PLACE)
 		{
-			TutorialController.SetNextTutorialEvent(TutorialManager.Tutorial.BREEDING_ARROW_EXEC);
+			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS_2);
 			this.goArrowObject.SetActive(false);
 			this.goArrowObject2.SetActive(false);
 			base.StartCoroutine(MainGUI.GetMainGUI().NonSelectObject());
@@ -600,7 +600,7 @@ public class Lab : ObjectCollider
 	{
 		// finishFlag is static, so the "breeding complete" tutorial prompt shows at most once per
 		// session, across every lab.
-		if (TutorialController.InTutorialNow() && TutorialController.GetCurrentTutorialEvent() == TutorialManager.Tutorial.BREEDING_EXEC && TutorialController.tutorialCount > 1 && !Lab.finishFlag)
+		if (TutorialController.InTutorialNow() && TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_BREED_PLACE && TutorialController.tutorialCount > 1 && !Lab.finishFlag)
 		{
 			this.goArrowObject2.SetActive(true);
 			MainGUI.GetMainGUI().tutorialArrow.gameObject.SetActive(false);
@@ -613,7 +613,7 @@ public class Lab : ObjectCollider
 	{
 		if (TutorialController.InTutorialNow())
 		{
-			if (TutorialController.GetCurrentTutorialEvent() == TutorialManager.Tutorial.BREEDING_WAIT)
+			if (TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_BREED)
 			{
 				if (TutorialController.tutorialCount == 1)
 				{

@@ -69,7 +69,7 @@ public class LimitedTimeManager : MonoBehaviour
 		foreach(PurchaseItem item in masterItemDatas)
 		{
 			// 5148対応
-			if(item.appkind == (int) PurchaseItem.APP_KIND_TYPE.STARTER_PACK)
+			if(item.appkind == (int) PurchaseKind.StartPack)
 			{
 				count++;
 			}
@@ -101,7 +101,7 @@ public class LimitedTimeManager : MonoBehaviour
 		{
 			StarterPackItemInfo item = new StarterPackItemInfo();
 			item.discountPrice = new MasterLimitedDiscountPriceInfo();
-			if(priceData.appkind == (int) PurchaseItem.APP_KIND_TYPE.STARTER_PACK)
+			if(priceData.appkind == (int) PurchaseKind.StartPack)
 			{
 				item.discountPrice.masterID = priceData.id;
 				item.discountPrice.price = priceData.price;
@@ -403,7 +403,7 @@ public class LimitedTimeManager : MonoBehaviour
 				}
 				
 				// 時間条件確認(通常時間チェック)
-				long currentPstTime = (long)(DinoDateTime.GetDinosaurPstTime() - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds;
+				long currentPstTime = (long)(DinoDateTime.GetDinosaurPstTime() - new System.DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds;
 				if(currentPstTime <= item.startTime || item.endTime <= currentPstTime)
 				{
 					continue;
@@ -506,7 +506,7 @@ public class LimitedTimeManager : MonoBehaviour
 		float rt = value;
 		// Returns the cheapest paid item priced above value; if none, value itself. Example: 4.99
 		// with items 2.99, 9.99 gives 9.99.
-		var item = DApiReceiverData.masterPurchaseLists.items.Where(p => p.buyKind == ((int) PurchaseItem.BUY_KIND.PAY)).OrderBy(p => p.price);
+		var item = DApiReceiverData.masterPurchaseLists.items.Where(p => p.buyKind == ((int) ShopCategory.JEWELS)).OrderBy(p => p.price);
 		foreach(var temp in item)
 		{
 			if(temp.price > value)

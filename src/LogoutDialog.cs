@@ -72,7 +72,7 @@ public class LogoutDialog : AlertBt2Dialog
 
 	private void LogoutReceiver(DApiAccessResult result)
 	{
-		if (result.code == ApiResultCode.SUCCESS)
+		if (result.code == DApiAccessResult.EnumResult.RECEV_OK)
 		{
 			MainSettingUI.instance.SetLogoutFinishDialog(Localization.Get("LogoutFinishTitle"), string.Format(Localization.Get("LogoutFinishText"), Util.GetOtherOsString()));
 			CloseDialog(true);

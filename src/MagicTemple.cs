@@ -11,6 +11,13 @@ using DinosaurLib;
 /// </summary>
 public class MagicTemple : ObjectCollider
 {
+	// cData.status: 1 建設中, 2 完成, 3 アップグレード中
+	public enum Status
+	{
+		BUILD = 1,
+		UPGRADE = 3,
+	}
+
 	public MagicTempleData cData;
 	public MasterMagicTemple cMaster;
 	public GameObject goBarObject;
@@ -262,7 +269,7 @@ public class MagicTemple : ObjectCollider
 	/// </summary>
 	public override void MUpdateProgressbar()
 	{
-		if(this.eState != ObjectCollider.State.STATE_FREE && this.goBarObject.activeInHierarchy && !this.progressBarFrontDisplayed)
+		if(this.eState != ObjectCollider.State.STATE_SLEEP && this.goBarObject.activeInHierarchy && !this.progressBarFrontDisplayed)
 		{
 			this.progressBarFrontDisplayed = true;
 			this.progressBarPositionStore = this.goBarObject.transform.localPosition;
@@ -273,7 +280,7 @@ public class MagicTemple : ObjectCollider
 			Vector3 position2 = Camera.main.ScreenToWorldPoint(new Vector3(vector.x, vector.y, -1f));
 			this.goBarObject.transform.position = position2;
 		}
-		if(this.eState == ObjectCollider.State.STATE_FREE && this.progressBarFrontDisplayed)
+		if(this.eState == ObjectCollider.State.STATE_SLEEP && this.progressBarFrontDisplayed)
 		{
 			this.progressBarFrontDisplayed = false;
 			this.goBarObject.transform.localPosition = this.progressBarPositionStore;

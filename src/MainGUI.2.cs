@@ -929,10 +929,10 @@ public partial class MainGUI : MonoBehaviour {
 			return;
 		}
 
-		// Any result code other than SUCCESS ends the action and stays on the main page.
+		// Any result code other than RECEV_OK ends the action and stays on the main page.
 		switch(p.code)
 		{
-			case DApiAccessResult.EnumResult.SUCCESS:
+			case DApiAccessResult.EnumResult.RECEV_OK:
 				{
 					DebugPlayMode.Log("Receive OK");
 					CurrentPlayer.currentEraID = 1;

@@ -789,7 +789,7 @@ public partial class MainGUI : MonoBehaviour
 		}
         // 未見割引券
     	if (DinosaurLib.DApiReceiverData.playerData.havingStorageTreasures != null) {
-    		for (int i = 0; i < DinosaurLib.DApiReceiverData.playerData.havingStorageTreasures.Length; ++i) {
+    		for (int i = 0; i < DinosaurLib.DApiReceiverData.playerData.havingStorageTreasures.Count; ++i) {
     			if (DinosaurLib.DApiReceiverData.playerData.havingStorageTreasures[i].viewCnt == 0) {
     				num++;
                 }
@@ -797,7 +797,7 @@ public partial class MainGUI : MonoBehaviour
         }
         // 未見進化スクロール
         if (DinosaurLib.DApiReceiverData.playerData.havingStorageTickets != null) {
-            for (int i = 0; i < DinosaurLib.DApiReceiverData.playerData.havingStorageTickets.Length; ++i) {
+            for (int i = 0; i < DinosaurLib.DApiReceiverData.playerData.havingStorageTickets.Count; ++i) {
                 if (DinosaurLib.DApiReceiverData.playerData.havingStorageTickets[i].viewCnt == 0) {
                     num++;
                 }

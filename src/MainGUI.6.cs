@@ -353,7 +353,7 @@ public partial class MainGUI : MonoBehaviour
 		// nothing, and the other side advances them.
 		switch (TutorialController.GetCurrentTutorialEvent())
 		{
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_BUILD:
+		case (int)TutorialController.TutorialEvent.EVENT_GOALS:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialLocation(TUTORIAL_Y[1]);	
@@ -361,14 +361,14 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialArrow(GOAL_ARROW_POSITION, 270, ArrowBase.TopLeft);
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_SHOP_CLICK:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialArrow(OBJECT_BUTTON_ARROW_POSITION1, 0, ArrowBase.BottomRight);
 				SetTutorialWard(Localization.Get("TutorialBuyBeastEgg"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_PLACE:
+		case (int)TutorialController.TutorialEvent.EVENT_BUILD_HABITATS:
 			if(TutorialController.tutorialCount == 0)
 			{
 				SetTutorialArrow(OBJECT_BUTTON_ARROW_POSITION1, 0, ArrowBase.BottomRight);
@@ -389,7 +389,7 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialWard(Localization.Get("TutorialPlaceTheFireHabitat"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_GET:
+		case (int)TutorialController.TutorialEvent.EVENT_FINISH_HABITATS:
 			if (TutorialController.tutorialCount == 0)
 			{
 				TutorialController.tutorialCount++;
@@ -412,7 +412,7 @@ public partial class MainGUI : MonoBehaviour
 				}
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_COLLECT:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_EGG:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialLocation(TUTORIAL_Y[1]);	
@@ -421,7 +421,7 @@ public partial class MainGUI : MonoBehaviour
 			// The claim hint is set on every call for this event, not only at count 0.
 			SetTutorialWard(Localization.Get("TutorialClaimReward"));
 			break;
-		case (int)TutorialController.TutorialName.FIREHABITAT_NEST_PLACE:
+		case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG:
 			// チュートリアルで準備した孵化棟が使用可能かチェック
 			if (TutorialController.tutorialCount == 0)
 			{
@@ -451,10 +451,10 @@ public partial class MainGUI : MonoBehaviour
 			else if (TutorialController.tutorialCount == 4)
 			{
 				// Count 4 moves to the collect event instead of showing a hint.
-				TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialName.NEST_FIREHABITAT_COLLECT);
+				TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FINISH_PLACE_EGG);
 			}
 			break;
-		case (int)TutorialController.TutorialName.NEST_FIREHABITAT_COLLECT:
+		case (int)TutorialController.TutorialEvent.EVENT_FINISH_PLACE_EGG:
 			if (TutorialController.tutorialCount == 0)
 			{
 				// The appear dialog opens once. Count 1 waits for other code before count 2 points
@@ -470,7 +470,7 @@ public partial class MainGUI : MonoBehaviour
 				TutorialController.tutorialCount++;
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FOOD_BUILD:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_FOODHOUSE:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialLocation(TUTORIAL_Y[1]);
@@ -496,7 +496,7 @@ public partial class MainGUI : MonoBehaviour
 				}
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FOOD_COLLECT:
+		case (int)TutorialController.TutorialEvent.EVENT_MAKE_FOOD:
 			if (TutorialController.tutorialCount == 0)
 			{
 				TutorialController.tutorialCount++;
@@ -508,7 +508,7 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialWard(Localization.Get("TutorialMakeStarFlower"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FOOD_ACQUIRED_FINISH:
+		case (int)TutorialController.TutorialEvent.EVENT_MAKEING_FOOD:
 			if (TutorialController.tutorialCount == 0)
 			{
 				TutorialController.tutorialCount++;
@@ -516,7 +516,7 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialWard(Localization.Get("TutorialFinishFood"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FOOD_COLLECT_2:
+		case (int)TutorialController.TutorialEvent.EVENT_FINISH_FOOD:
 			if (TutorialController.tutorialCount == 0)
 			{
 				tutorialArrow.gameObject.SetActive(false);
@@ -528,7 +528,7 @@ public partial class MainGUI : MonoBehaviour
 				TutorialController.tutorialCount++;
 			}	
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_FOOD:
+		case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR:
 			if (TutorialController.tutorialCount == 0) 
 			{
 				TutorialController.tutorialCount++;
@@ -539,7 +539,7 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialWard(Localization.Get("TutorialFeedDinosaur"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_FOOD_FINISH:
+		case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_FINISH:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialLocation(TUTORIAL_Y[1]);	
@@ -547,7 +547,7 @@ public partial class MainGUI : MonoBehaviour
 			}			
 			SetTutorialWard(Localization.Get("TutorialClaimReward"));
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_ATTACK:
+		case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1:
 			if (TutorialController.tutorialCount == 0)
 			{
 				TutorialController.tutorialCount++;
@@ -562,13 +562,13 @@ public partial class MainGUI : MonoBehaviour
 			}
 			SetTutorialWard(Localization.Get("TutorialAttack"));
 			break;
-		case (int)TutorialController.TutorialName.ATTACK_COLLECT:
+		case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1_FINISH:
 			// This event passes straight on and saves player data, so the tutorial state is stored
 			// at this point.
-			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialName.MISSION_FIREHABITAT_FOOD_FINISH_2);
+			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_EGG_STORAGE);
 			AccountManager.SendPlayerData(null, AccountManager.PlayerDataSaveMode.Normal);
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_FOOD_FINISH_2:
+		case (int)TutorialController.TutorialEvent.EVENT_EGG_STORAGE:
 			if (TutorialController.tutorialCount == 0)
 			{
 				TutorialController.tutorialCount++;
@@ -577,7 +577,7 @@ public partial class MainGUI : MonoBehaviour
 			}
 			SetTutorialWard(Localization.Get("TutorialEggStorage"));
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_EXTRA:
+		case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_2:
 			if (TutorialController.tutorialCount == 0)
 			{
 				TutorialController.tutorialCount++;
@@ -596,11 +596,11 @@ public partial class MainGUI : MonoBehaviour
 			else if (TutorialController.tutorialCount == 4)
 			{
 				// The next event is set while the same hint stays on screen.
-				TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialName.MISSION_FOOD_ACQUIRED_FINISH_2);
+				TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FINISH_PLACE_EGG_2);
 				SetTutorialWard(Localization.Get("TutorialPlaceTorchEgg"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FOOD_ACQUIRED_FINISH_2:
+		case (int)TutorialController.TutorialEvent.EVENT_FINISH_PLACE_EGG_2:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialWard(Localization.Get("TutorialClaimReward"));
@@ -609,7 +609,7 @@ public partial class MainGUI : MonoBehaviour
 				TutorialController.tutorialCount++;
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_FOOD_ACQUIRED_FINISH:
+		case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_2:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialLocation(TUTORIAL_Y[1]);
@@ -626,7 +626,7 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialWard(Localization.Get("TutorialFeed2"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_FOOD_ACQUIRED_FINISH_2:
+		case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_FINISH_2:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialLocation(TUTORIAL_Y[1]);
@@ -635,7 +635,7 @@ public partial class MainGUI : MonoBehaviour
 				TutorialController.tutorialCount++;
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_LAB_BREEDING:
+		case (int)TutorialController.TutorialEvent.EVENT_BREED:
 			if (TutorialController.tutorialCount == 0) {
 				TutorialController.tutorialCount++;
 				Lab lab = GameObjectList.lab.GetComponentInChildren<Lab>();
@@ -652,7 +652,7 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialWard(Localization.Get("TutorialBreed"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_LAB_FINISH:
+		case (int)TutorialController.TutorialEvent.EVENT_BREED_PLACE:
 			if (TutorialController.tutorialCount == 0)
 			{	
 				TutorialController.tutorialCount++;
@@ -677,7 +677,7 @@ public partial class MainGUI : MonoBehaviour
 				}
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_FINISH:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS_2:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialArrow(OBJECT_BUTTON_ARROW_POSITION1, 0, ArrowBase.BottomRight);
@@ -695,7 +695,7 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialWard(Localization.Get("TutorialPlaceTheFireHabitat"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.MISSION_FIREHABITAT_BUILD_2:
+		case (int)TutorialController.TutorialEvent.EVENT_BUILD_HABITATS_2:
 			if (TutorialController.tutorialCount == 0)
 			{
 				TutorialController.tutorialCount++;
@@ -713,7 +713,7 @@ public partial class MainGUI : MonoBehaviour
 				}
 			}
 			break;
-		case (int)TutorialController.TutorialName.NEST_FIREHABITAT_PLACE:
+		case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_3:
 			if (TutorialController.tutorialCount == 0)
 			{
 				TutorialController.tutorialCount++;
@@ -735,11 +735,11 @@ public partial class MainGUI : MonoBehaviour
 			else if (TutorialController.tutorialCount == 4)
 			{
 				// Count 4 moves to END, and the END case shows the finish window on a later call.
-				TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialName.END);
+				TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH_MSG);
 				SetTutorialWard(Localization.Get("TutorialPlaceMagmaDragon"));
 			}
 			break;
-		case (int)TutorialController.TutorialName.END:
+		case (int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH_MSG:
 			if (TutorialController.tutorialCount == 0)
 			{
 				// The window is turned on but its normal hint child is hidden, so only the finish
@@ -761,7 +761,7 @@ public partial class MainGUI : MonoBehaviour
 			break;
 		default:
 			// Any event not listed ends the tutorial by moving to END_FIN.
-			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialName.END_FIN);
+			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH);
 			break;
 		}
 	}
@@ -773,7 +773,7 @@ public partial class MainGUI : MonoBehaviour
 		int tutorial_type = TutorialController.GetCurrentTutorialEvent();
 		switch (tutorial_type)
 		{
-		case (int)TutorialController.TutorialName.END:
+		case (int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH_MSG:
 		{
             _tutorialWindow.SetActive(false);
             TutorialFinish finish = endTutorial.GetComponent<TutorialFinish>();
@@ -781,11 +781,11 @@ public partial class MainGUI : MonoBehaviour
             // The device-change alert is pushed back by half a second after the finish fade.
             alertDeviceChangeShowDelay = 0.5f;
             
-            SdkEvent.TutorialProgress((int)SdkEvent.TutorialFlow.NICE_PLAY);
+            SdkEvent.TutorialProgress(7);
 
             // The event becomes END_FIN before the completion is recorded, so a second tap does
             // nothing.
-            TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialName.END_FIN);
+            TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH);
             TapjoyUnity.Tapjoy.SetUserCohortVariable(2, "TutorialEnd");
             SdkEvent.TutorialEndTapjoyEdit();
             // プレイヤーデータにチュートリアル終了を記録
@@ -804,7 +804,7 @@ public partial class MainGUI : MonoBehaviour
 			DestroyFireWork();
 		}
 			break;
-        case (int)TutorialController.TutorialName.END_FIN:
+        case (int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH:
             break;
 		}
 	}
@@ -821,7 +821,7 @@ public partial class MainGUI : MonoBehaviour
 		{
 			switch (TutorialController.GetCurrentTutorialEvent())
 			{
-			case (int)TutorialController.TutorialName.MISSION_LAB_FINISH:
+			case (int)TutorialController.TutorialEvent.EVENT_BREED_PLACE:
 				result = false;
 				break;
 			default:

@@ -217,7 +217,7 @@ public partial class MainGUI : MonoBehaviour
 
     private void RecieveSendTransactionData(DinosaurLib.DApiAccessResult result)
     {
-        if (result.code != DinosaurLib.DApiResult_Action.success)
+        if (result.code != DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK)
         {
             // The error dialog is shown only while this UI's root object is active, so a failure
             // in the background raises no popup.

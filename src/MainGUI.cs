@@ -798,8 +798,8 @@ public partial class MainGUI : MonoBehaviour
 		SetOpenDialog();
 		
 		GameObject box			= Instantiate(Resources.Load ("Prefab/Dialog/GoalRewardDialog")) as GameObject;
-		string pope				= SetDialogPostion(box);
-		box.GetComponent<GoalRewardDialog>().Initalize(mg);
+		SetDialogPostion(box);
+		box.GetComponent<GoalRewardDialog>().Initalize(mg, null);
 	}
 
 	public void SetAppearDialog()
@@ -807,7 +807,7 @@ public partial class MainGUI : MonoBehaviour
 		SetOpenDialog();
 		
 		GameObject box		= Instantiate (Resources.Load ("Prefab/Dialog/AppearDialog")) as GameObject;
-		string pope			= SetDialogPostion(box);
+		SetDialogPostion(box);
 		ActionManager.Start();
 		box.GetComponent<AppearDialog>().Initialize();
 	}
@@ -819,7 +819,7 @@ public partial class MainGUI : MonoBehaviour
 		// egg to storage. Every other attribute only marks a dialog open.
 		case 4:
 			GameObject box		= Instantiate (Resources.Load ("Prefab/Dialog/AppearDialog")) as GameObject;
-			string pope			= SetDialogPostion(box);
+			SetDialogPostion(box);
 			ActionManager.Start();
 			box.GetComponent<AppearDialog>().Initialize(data.count, AppearDialog.View_Kind.GIFT);
 			// The storage egg list may be null before the first egg arrives, so it is created
@@ -890,7 +890,7 @@ public partial class MainGUI : MonoBehaviour
 		yield return new WaitForSeconds(2.0f);
 		
 		GameObject box = Instantiate(Resources.Load("Prefab/Dialog/JackpotDialog")) as GameObject;
-		string pope = SetDialogPostion(box);
+		SetDialogPostion(box);
 		box.GetComponent<JackpotDialog>().Initalize();
 
 		SoundManager.PlaySE(SoundManager.SE_TYPE.GOAL_COMPLETE);
@@ -901,7 +901,7 @@ public partial class MainGUI : MonoBehaviour
 		SetOpenDialog();
 		
 		GameObject box = Instantiate(Resources.Load("Prefab/Dialog/AreaLevelUpDialog")) as GameObject;
-		string pope = SetDialogPostion(box);
+		SetDialogPostion(box);
 		AreaLevelUpDialog AD = box.GetComponent<AreaLevelUpDialog>();
 		AD.SetParticleCamera(particleCamera);
 		

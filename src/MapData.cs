@@ -5,6 +5,16 @@ using UnityEngine;
 /// </summary>
 public class MapData{
 	private ObjectType[,] mapData;
+
+	// 配置オブジェクト種別 (API のマップ情報種別)
+	public const int OBJKIND_DECORATION = (int)ObjectType.DECORATION;
+	public const int OBJKIND_FOOD_HOUSE = (int)ObjectType.FOOD_HOUSE;
+	public const int OBJKIND_HABITAT = (int)ObjectType.HABITAT;
+	public const int OBJKIND_NEST = (int)ObjectType.NEST;
+	public const int OBJKIND_OBSTACLE = (int)ObjectType.OBSTACLE;
+	public const int OBJKIND_COIN_POT = (int)ObjectType.COIN_POT;
+	public const int OBJKIND_JEWEL_MINE = (int)ObjectType.JEWEL_MINE;
+	public const int OBJKIND_LAB = (int)ObjectType.LAB;
 	
 	public void CreateMapData(int mapScale_z, int mapScale_x)
 	{

@@ -61,7 +61,7 @@ public class MelranorMansion : ObjectCollider {
 		Unity2dSpriteConverter.ConverterSpriteRenderer(traGraphicsRoot.Find("graphics").gameObject);
 		
 		//Init判定
-		if (cData.status == (int)Static.MelranorMansion.SATE_CONSTRUCTION) {
+		if (cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS) {
 			// Elapsed seconds since placement; with buildTime 3600 and 900 seconds passed, the
 			// remaining time is 2700 and the progress is 0.25.
 			float nDiffTime = 
@@ -120,7 +120,7 @@ public class MelranorMansion : ObjectCollider {
 
 		goExpObject.active = false;
 		
-		if (cData.status == (int)Static.MelranorMansion.SATE_CONSTRUCTION) {
+		if (cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS) {
 			float nDiffTime = 
 				(float)(DinoDateTime.GetDinosaurPstTime() - cData.buildBeginDateTime).TotalSeconds;
 			if (nDiffTime >= cMaster.buildTime) {
@@ -173,7 +173,7 @@ public class MelranorMansion : ObjectCollider {
 	public override void MSelectObject(bool sound = true) {
 
 		// The building sound plays only during construction; MSleepObject stops it.
-		if(sound && cData.status == (int)Static.MelranorMansion.SATE_CONSTRUCTION)
+		if(sound && cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS)
 		PlayBuildingSound ();
 
 		base.MSelectObject(sound);
@@ -191,7 +191,7 @@ public class MelranorMansion : ObjectCollider {
 
 		}
 		else {
-			if (cData.status == (int)Static.MelranorMansion.SATE_CONSTRUCTION) {
+			if (cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS) {
 				float nDiffTime = (float)(DinoDateTime.GetDinosaurPstTime() - cData.buildBeginDateTime).TotalSeconds;
 
 				// Selecting after the timer expires completes the building instead of just
@@ -215,7 +215,7 @@ public class MelranorMansion : ObjectCollider {
 		// While the object is selected or moving, the bar is moved toward the camera (screen depth
 		// -1) so it draws in front; the local position is stored so it can be restored exactly
 		// when the state returns to normal.
-		if (eState != State.STATE_NORMAL && goBarObject.activeInHierarchy && !progressBarFrontDisplayed) {
+		if (eState != State.STATE_SLEEP && goBarObject.activeInHierarchy && !progressBarFrontDisplayed) {
 			progressBarFrontDisplayed = true;
 			progressBarPositionStore = goBarObject.transform.localPosition;
 			
@@ -226,7 +226,7 @@ public class MelranorMansion : ObjectCollider {
 			goBarObject.transform.position = voWorldPoint;
 		}
 		
-		if (eState == State.STATE_NORMAL && progressBarFrontDisplayed) {
+		if (eState == State.STATE_SLEEP && progressBarFrontDisplayed) {
 			progressBarFrontDisplayed = false;
 			
 			Vector3 temp = Camera.main.ScreenToWorldPoint(progressBarPositionStore);
@@ -241,7 +241,7 @@ public class MelranorMansion : ObjectCollider {
 
 		// Polled each physics step against the server-based clock, so completion is detected even
 		// without input and after the app resumes.
-		if (cData.status == (int)Static.MelranorMansion.SATE_CONSTRUCTION) 
+		if (cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS) 
 		{
 			float nDiffTime = (float)(DinoDateTime.GetDinosaurPstTime() - cData.buildBeginDateTime).TotalSeconds;
 			
@@ -427,7 +427,7 @@ public class MelranorMansion : ObjectCollider {
 
 		// The press tint is applied only to finished buildings on the player's own map, and only
 		// when a press could actually select it.
-		if(CurrentPlayer.IsPlayer() && cData.status == (int)Static.MelranorMansion.SATE_NORMAL){
+		if(CurrentPlayer.IsPlayer() && cData.status == (int)MapObjectStatus.BUILD_ENDED){
 			bool displayFlag = true;
 
 			if(StageDirectorWithServer.eState == StageDirectorWithServer.State.STATE_PATH_EDIT)
@@ -453,7 +453,7 @@ public class MelranorMansion : ObjectCollider {
 	}
 	
 	protected override void ForcingOnMouseUp() {
-		if (cData.status == (int)Static.MelranorMansion.SATE_NORMAL) {
+		if (cData.status == (int)MapObjectStatus.BUILD_ENDED) {
 			var renderer = gameObject.transform.parent.
 				transform.gameObject.GetComponentInChildren<SpriteRenderer>();
 			
@@ -476,7 +476,7 @@ public class MelranorMansion : ObjectCollider {
 		
 		Shader shader = originalMaterial.shader;
 		
-		if (stage == FlashStage.STAGE_ORIGINAL) {
+		if (stage == FlashStage.Original) {
 			shader = originalMaterial.shader;
 		} else {
 			shader = flashMaterial.shader;

@@ -180,7 +180,7 @@ public class MelranorMansionManager : SingletonMonoBehaviour<MelranorMansionMana
     {
         if (DebugFlag)
         {
-            dApiAccess.GetPlayerStatusData(875153552);
+            StartCoroutine(dApiAccess.GetPlayerStatusData(875153552, false));
         }
 
         yield return null;

@@ -248,9 +248,9 @@ public class Nest : ObjectCollider
 		{
 			switch (TutorialController.GetCurrentTutorialEvent())
 			{
-			case TutorialController.JOURNAL_GUI:
-			case TutorialController.POPUP_DINO_GET:
-			case TutorialController.POPUP_NEWBATTLE_GET:
+			case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG:
+			case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_2:
+			case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_3:
 				TutorialController.tutorialCount++;
 				break;
 			}
@@ -302,7 +302,7 @@ public class Nest : ObjectCollider
 
 						// During the dinosaur-get tutorial step the purchase is logged with a
 						// fixed value of 200 instead of the master price.
-						if (TutorialController.GetCurrentTutorialEvent() == TutorialController.POPUP_DINO_GET)
+						if (TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_2)
 						{
 							EffectMeasureManager.AddUsedValueData(
 								DinosaurLib.EnumEffectMeasureCategory1.EGGS,
@@ -461,7 +461,7 @@ public class Nest : ObjectCollider
 		
 		foreach(SpriteRenderer backSprite in spriteRenderer)
 		{
-			if(stage == FlashStage.NO_FLASH)
+			if(stage == FlashStage.Original)
 				backSprite.gameObject.GetComponent<Renderer>().material.shader  = originalMaterial.shader;
 			else
 				backSprite.gameObject.GetComponent<Renderer>().material.shader  = flashMaterial.shader;		
@@ -577,9 +577,9 @@ public class Nest : ObjectCollider
 
 			switch (TutorialController.GetCurrentTutorialEvent())
 			{
-			case TutorialController.JOURNAL_GUI:
-			case TutorialController.POPUP_DINO_GET:
-			case TutorialController.POPUP_NEWBATTLE_GET:
+			case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG:
+			case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_2:
+			case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_3:
 				if (1 == TutorialController.tutorialCount)
 				{
 					MainGUI.GetMainGUI().SetTutorialArrow(MainGUI.OBJECT_BUTTON_ARROW_POSITION_UP_1, 0, MainGUI.ArrowBase.BottomRight);

@@ -128,11 +128,11 @@ public class NestSelection : MainSelection
 			
 			// masterNestLists is indexed directly by master id, with no minus one.
 			int val = DApiReceiverData.masterNestLists[_nest.cMaster.id].jewelsToBuy;
-			MainGUI.GetMainGUI().SetUpgradeDialog(UpgradeDialog.ValueType.Jewel, val, _nest.gameObject);
+			MainGUI.GetMainGUI().SetUpgradeDialog(UpgradeDialog.ValueType.Jewel, val, _nest.gameObject, UpgradeDialog.UpgradeType.Normal);
 			break;
 		case "buy_egg":
 			if ( !TutorialAction(Button_Kind.BUY_EGG) )	return;		
-			StartCoroutine(MainGUI.GetMainGUI().MakeShopPage (CategoryTab.TAB.EGG));
+			StartCoroutine(MainGUI.GetMainGUI().MakeShopPage (CategoryTab.TAB.EGG, SortUI.DINOSAUR_ATTRIBUTE.NO));
 			break;
 		case "hatch":
 			break;

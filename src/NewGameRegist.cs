@@ -218,7 +218,7 @@ public class NewGameRegist : MonoBehaviour {
 		_noBtn.gameObject.SetActive(true);
 		_nextBtn.gameObject.SetActive(false);
 
-		TipsGUI.GetTipsGUI().tips.ChangeLabel(string.Format(Localization.Get("CHECK_NAME") , DApiReceiverData.playerData.playerName));
+		UILabelEx.ChangeLabel(TipsGUI.GetTipsGUI().tips, string.Format(Localization.Get("CHECK_NAME") , DApiReceiverData.playerData.playerName));
 		Vector3 tipPosition = _yesBtn.transform.localPosition;
 		// Both buttons are placed 2 units below the bottom edge of the tip label, so they follow
 		// the label's height after ChangeLabel has resized it.

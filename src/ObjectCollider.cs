@@ -308,7 +308,7 @@ public abstract class ObjectCollider : MonoBehaviour
 
         // Selection only happens for the owner, on a click that was not a drag, and not while this
         // object is being moved or bought.
-        if (Option.VisitType == Option.VISIT_TYPE.VISIT_TYPE_OWNER && boIsDragged == false && eState != State.STATE_MOVE && eState != State.STATE_SHOP
+        if (Option.VisitType == Option.VISIT_TYPE.NORMAL && boIsDragged == false && eState != State.STATE_MOVE && eState != State.STATE_SHOP
             && StageDirectorWithServer.eState != StageDirectorWithServer.State.STATE_PATH_EDIT)
         {
             if (goSelectedObject != this.gameObject)

@@ -170,7 +170,7 @@ public class Obstacle : ObjectCollider {
 	
 	//プログレスバーを最前面に表示/元に戻す
 	public override void MUpdateProgressbar(){
-		if(eState != State.STATE_REMOVE){
+		if(eState != State.STATE_SLEEP){
 			// The flag makes the screen-space move happen once; repeating it would overwrite the
 			// stored local position with the moved one.
 			if(goProgressBar.activeInHierarchy && !progressBarFrontDisplayed){
@@ -189,7 +189,7 @@ public class Obstacle : ObjectCollider {
 				goProgressBar.transform.position = setPos;
 			}
 		}
-		if(eState == State.STATE_REMOVE && progressBarFrontDisplayed){
+		if(eState == State.STATE_SLEEP && progressBarFrontDisplayed){
 			progressBarFrontDisplayed = false;
 			
 			Vector3 setPos = Camera.main.ScreenToWorldPoint(progressBarPositionStore);

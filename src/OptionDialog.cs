@@ -78,9 +78,7 @@ public class OptionDialog : Dialog
 			audio = GameObject.Find("BGMObject").GetComponent<AudioSource>();
 			audio.mute = !Option.GetOption(Option.OPTION_TYPE.BGM_ENABLED);
 			break;
-		// OptionButton names its sound-effect button "SE", so this case does not match it and such
-		// calls reach the default branch.
-		case "Sound effect":
+		case "SE":
 			break;
 
 		default:

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DinosaurLib;
-using DragonList;
 using TapjoyUnity;
 
 /// <summary>

@@ -37,7 +37,7 @@ public class SeedChangeDialog : Dialog {
     private bool _seedChangeFlg = false;
 
     public void Initialize(Dialog.Page_Kind pageType, int kind, MasterAttributeFoodDetail detail) {
-        SetAnchorCamera(pageType, (Camera)null, false);
+        SetAnchorCamera(pageType, null, false);
         _kind = kind;
         _detail = detail;
         SetData();

@@ -264,7 +264,7 @@ public class SeineGeneratingFacility : ObjectCollider {
     }
   }
   public override void MUpdateProgressbar() {
-    if(eState != State.STATE_NONE
+    if(eState != State.STATE_SLEEP
        && goBarObject.activeInHierarchy == true
        && progressBarFrontDisplayed == false){
       // The first time the bar shows while the object is selected, it moves toward the camera. Its
@@ -277,7 +277,7 @@ public class SeineGeneratingFacility : ObjectCollider {
       goBarObject.transform.position = newpos;
     }
     
-    if(eState == State.STATE_NONE
+    if(eState == State.STATE_SLEEP
        && progressBarFrontDisplayed == true){
       progressBarFrontDisplayed = false;
       Vector3 wpos = Camera.main.ScreenToWorldPoint(progressBarPositionStore);
@@ -507,7 +507,7 @@ public class SeineGeneratingFacility : ObjectCollider {
     
     Shader shader = originalMaterial.shader;
     
-    if(stage == FlashStage.BASE){
+    if(stage == FlashStage.Original){
       shader = originalMaterial.shader;
     }else{
       shader = flashMaterial.shader;

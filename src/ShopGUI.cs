@@ -217,7 +217,7 @@ public class ShopGUI : MonoBehaviour
             Init(CategoryTab.TAB.EGG, attribute, rootObj);
             if (showDetail)
             {
-                MasterMapObject assetTable = DApiReceiverData.dinosaurMasters[eggId - 1];
+                MasterDinosaur assetTable = DApiReceiverData.dinosaurMasters[eggId - 1];
                 ShopItem itemData = new ShopItem(assetTable);
                 // cameraObj is looked up here because Start may not have run yet, and
                 // MakeShopInfoDialog parents the dialog to it.

@@ -643,8 +643,8 @@ public class ShopItemCard : MonoBehaviour {
 	{
 		switch (TutorialController.GetCurrentTutorialEvent())
 		{
-		case TutorialController.Tutorial.Event.Tutorial_Start:
-		case TutorialController.Tutorial.Event.Tutorial_Replay:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS_2:
 			// Only the first habitat card keeps the arrow at the start step, and the tutorial
 			// counter is set to 2 so TutorialAction accepts its tap.
 			if (shopItemData.IsHabitat() && shopItemData._id == 1)
@@ -656,7 +656,7 @@ public class ShopItemCard : MonoBehaviour {
 				UnityEngine.Object.Destroy(_go_arrow);
 			}
 			break;
-		case TutorialController.Tutorial.Event.Habitat_Success:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_EGG:
 			if (shopItemData.IsDinosaur() && shopItemData._id == 1)
 			{
 			}
@@ -665,7 +665,7 @@ public class ShopItemCard : MonoBehaviour {
 				UnityEngine.Object.Destroy(_go_arrow);
 			}
 			break;
-		case TutorialController.Tutorial.Event.Sale_Dinosaur_Success:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_FOODHOUSE:
 			if (shopItemData.IsFoodHouse() && shopItemData._id == 1)
 			{
 			}
@@ -684,8 +684,8 @@ public class ShopItemCard : MonoBehaviour {
 		{
 			switch (TutorialController.GetCurrentTutorialEvent())
 			{
-			case TutorialController.Tutorial.Event.Tutorial_Start:
-			case TutorialController.Tutorial.Event.Tutorial_Replay:
+			case (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS:
+			case (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS_2:
 				// Each step accepts one card at one counter value and advances the counter; any
 				// other tap is refused.
 				if (TutorialController.tutorialCount == 2)
@@ -704,7 +704,7 @@ public class ShopItemCard : MonoBehaviour {
 					result = false;
 				}
 				break;
-			case TutorialController.Tutorial.Event.Habitat_Success:
+			case (int)TutorialController.TutorialEvent.EVENT_BUY_EGG:
 				if (TutorialController.tutorialCount == 1)
 				{
 					if (shopItemData.IsDinosaur() && shopItemData._id == 1)
@@ -721,7 +721,7 @@ public class ShopItemCard : MonoBehaviour {
 					result = false;
 				}
 				break;
-			case TutorialController.Tutorial.Event.Sale_Dinosaur_Success:
+			case (int)TutorialController.TutorialEvent.EVENT_BUY_FOODHOUSE:
 				if (TutorialController.tutorialCount == 4)
 				{
 					if (shopItemData.IsFoodHouse() && shopItemData._id == 1)

@@ -67,7 +67,7 @@ public class ShopItemStarterPack : MonoBehaviour {
 		
 		if(packInfo != null) {
 			this.starterPackRemainingTime = LimitedTimeManager.GetStartPackRemainingTimeLeft (packInfo);
-            this.reaminingTime.text = Util.StrRemainingTime(this.starterPackRemainingTime);
+            this.reaminingTime.text = DinosaurLib.Util.StrRemainingTime(this.starterPackRemainingTime);
 		}
 	}
 	

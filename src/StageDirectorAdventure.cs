@@ -427,8 +427,8 @@ public class StageDirectorAdventure : MonoBehaviour
 				// Create PlayerID(FriendID) List
 				for (int i = 0; i < DApiReceiverData.playerFriendDatas.Count; i++) {
 					PlayerFriendData playerFriendData = (PlayerFriendData)DApiReceiverData.playerFriendDatas[i];
-					// Only friends whose status is not None are sent as helper candidates.
-					if(friendStatus.None != playerFriendData.status){
+					// Only friends whose status is not Denial are sent as helper candidates.
+					if(PlayerFriendStatus.Denial != playerFriendData.status){
 						friendLists.Add(playerFriendData.friendId);
 					}
 				}

@@ -23,7 +23,8 @@ public class StageDirectorWithServer : MonoBehaviour {
 		STATE_EVOLUTION_TEMPLE,
 		STATE_MAGIC_TEMPLE,
 		STATE_MELRANOR_MANSION,
-		STATE_SEINE_GENERATION
+		STATE_SEINE_GENERATION,
+		STATE_FIRST_TASK
 	}
 	public static StageDirectorWithServer.State eState;
 
@@ -583,17 +584,17 @@ public class StageDirectorWithServer : MonoBehaviour {
 		graphicsData.transform.localPosition = new Vector3(0,0,0);
 		
 		// チュートリアルの移動判定.
-		if(TutorialController.GetCurrentTutorialEvent() == TUTORIAL.TUTORIAL_EVENT_OBJ_SETCURSOR)
+		if(TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS)
 		{
 			prefabPos = HABITAT_TUTORIAL_BUILD_POSITION;
 		}
 		// オブジェクトの一個目.チュートリアル用.
-		else if(TutorialController.GetCurrentTutorialEvent() == TUTORIAL.TUTORIAL_EVENT_OBJ_SETCURSOR_ONE)
+		else if(TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS_2)
 		{
 			prefabPos = HABITAT_TUTORIAL_BUILD_POSITION_2;
 		}
 		// フードハウスチュートリアル.
-		else if(TutorialController.GetCurrentTutorialEvent() == TUTORIAL.TUTORIAL_EVENT_SETPREFAB_FOODHOUSE)
+		else if(TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_BUY_FOODHOUSE)
 		{
 			prefabPos = FOODHOUSE_TUTORIAL_BUILD_POSITION;
 		}
@@ -969,7 +970,7 @@ public class StageDirectorWithServer : MonoBehaviour {
                 data.no = 0;
 				data.posX =  pathData.transform.parent.localPosition.x;
 				data.posZ =  pathData.transform.parent.localPosition.z;
-				data.status =  (int)CPath.Status.BUILDING;
+				data.status =  MapObjectStatus.BUILD_IN_PROGRESS;
 				data.buildBeginDateTime = DateTime.Now;
                 data.expandVer = 7;
 				DinosaurLib.DApiReceiverData.decorationDataLists.Add(data);

@@ -159,14 +159,14 @@ public class TeamCharaUnit : MonoBehaviour {
 		MasterDinosaur master = Dinosaur.GetMasterData ( dinoData.dinosaurMasId );
 		Dinosaur.Generation generation = Dinosaur.CalcGenerationFromExp (dinoData.exp);
 		// Start and end frames are set both before and after Animation is assigned, so the
-		// rare-motion range holds even if assignment changes them.
-		_animationFile._startAnimeFrame = master.motion.startFlame [(int)Util.Motion.Rare];
-		_animationFile._endAnimeFrame = master.motion.endFlame [(int)Util.Motion.Rare];
+		// chara-motion range holds even if assignment changes them.
+		_animationFile._startAnimeFrame = master.motion.startFlame [(int)EnumMotionDinosaur.SimDiaChara];
+		_animationFile._endAnimeFrame = master.motion.endFlame [(int)EnumMotionDinosaur.SimDiaChara];
 		_animationFile.Animation = Util.MakeCharaSsAnimation ( Util.SSFileKind.DragonRGBA,
 		                                                      dinoData.dinosaurMasId, 
 		                                                      generation);
-		_animationFile._startAnimeFrame = master.motion.startFlame [(int)Util.Motion.Rare];
-		_animationFile._endAnimeFrame = master.motion.endFlame [(int)Util.Motion.Rare];
+		_animationFile._startAnimeFrame = master.motion.startFlame [(int)EnumMotionDinosaur.SimDiaChara];
+		_animationFile._endAnimeFrame = master.motion.endFlame [(int)EnumMotionDinosaur.SimDiaChara];
 		_animationFile.Play ();
 	}
 

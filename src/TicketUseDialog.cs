@@ -53,14 +53,14 @@ public class TicketUseDialog : Dialog
 	{
 		// Kinds other than ENERGY_UP and ORB_UP leave the sprite and labels as the prefab set
 		// them.
-		switch((MastermTicket.Kind)_master.kind)
+		switch((EnumPickData.Ticket)_master.kind)
 		{
-			case MastermTicket.Kind.ENERGY_UP:
+			case EnumPickData.Ticket.ENERGY_UP:
 				img.spriteName = SPRITE_NAME_ENERGY_UP;
 				title.text = Localization.Get("StorageEnergyUseDialogTitle");
 				info.text = String.Format(Localization.Get("StorageEnergyUseDialogInfo"), _master.aValue);
 				break;
-			case MastermTicket.Kind.ORB_UP:
+			case EnumPickData.Ticket.ORB_RECOVERY:
 				img.spriteName = SPRITE_NAME_ORB_UP;
 				title.text = Localization.Get("StorageOrbUseDialogTitle");
 				info.text = String.Format(Localization.Get("StorageOrbUseDialogInfo"), _master.aValue);

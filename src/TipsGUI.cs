@@ -423,7 +423,7 @@ public class TipsGUI : MonoBehaviour
 
 	void TransferDataReceptionPlayerStatus(DinosaurLib.DApiAccessResult apiResult)
 	{
-		if (apiResult.code == DinosaurLib.DApiAccessResult.EnumResult.SUCCESS) {
+		if (apiResult.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK) {
 			StartCoroutine (TransferDataPlayerStatusSuccess ());
 		} else {
 			// No saved status on the server: the player is treated as new and goes through
@@ -916,7 +916,7 @@ public class TipsGUI : MonoBehaviour
 		// Removed first so one registration is handled only once.
 		AccountManager.createPlayerEvent -= this.InitPlayerReceiver;
 		DebugPlayMode.Log("[Tips]InitPlayerReceiver code:" + result.code);
-		if (result.code == DinosaurLib.DApiAccessResult.EnumResult.SUCCESS) {
+		if (result.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK) {
 			DinosaurLib.AuthenticationResult authenticationResult = (DinosaurLib.AuthenticationResult)result.apiObjData;
 			if (authenticationResult.uid > 0) {
 				if (PlatformManager.UsedSocial ()) {
@@ -1082,7 +1082,7 @@ public class TipsGUI : MonoBehaviour
 	}
 
 	void CallbackRegistContract(DinosaurLib.DApiAccessResult p){
-		if (p.code == global::DinosaurLib.DApiAccessResult.EnumResult.SUCCESS) {
+		if (p.code == global::DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK) {
 			DebugPlayMode.Log("CallbackRegistContract OK");
 			doragon.gameObject.SetActive (true);
 			NormalLoginTransferData (_uid);
@@ -1100,7 +1100,7 @@ public class TipsGUI : MonoBehaviour
 
 	private void MDataReceiver(DinosaurLib.DApiAccessResult result)
 	{
-		if (result.code == DinosaurLib.DApiAccessResult.EnumResult.SUCCESS) {
+		if (result.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK) {
 			if (DApiReceiverData.masterSystemAnnouncements != null) {
 				// Uses the announcement at index 1. It is shown once, and its OK quits the app.
 				MasterSystemAnnouncement announce = DApiReceiverData.masterSystemAnnouncements [1];
@@ -1122,7 +1122,7 @@ public class TipsGUI : MonoBehaviour
 	{
 		string str = string.Format("[Debug]GetGuildInfoCallback code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log(str);
-		if (p.code == DinosaurLib.DApiAccessResult.EnumResult.SUCCESS) {
+		if (p.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK) {
 			if (p.apiObjData != null) {
 				var guildBaseInfo = (GuildBaseInfo)p.apiObjData;
 				GuildManager.SetGuildBaseInfo (guildBaseInfo);
@@ -1176,7 +1176,7 @@ public class TipsGUI : MonoBehaviour
 
 	private void GetApiVersionReceiver(DinosaurLib.DApiAccessResult result)
 	{
-		if (result.code == DinosaurLib.DApiAccessResult.EnumResult.SUCCESS) {
+		if (result.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK) {
 			TipsGUI.apiVersion = (result.apiObjData as DinosaurLib.DinosaurApiVersion);
 			AccountManager.deviceMasterVer = apiVersion.masterDataVersion;
 		} else {

@@ -6,10 +6,12 @@ using DinosaurLib;
 /// </summary>
 public static class guildLocalCode
 {
-	/// <summary>地域コードと地域名の表（表示順）</summary>
+	/// <summary>国際（地域指定なし）の表示名。国のリストには含まれず、コードは "all" になる</summary>
+	private const string INTERNATIONAL = "International";
+
+	/// <summary>国コードと国名の表（表示順）</summary>
 	private static readonly string[,] mDictionary =
 	{
-		{ "INTERNATIONAL", "International" },
 		{ "JP", "Japan" },
 		{ "US", "United States" },
 		{ "GB", "United Kingdom" },
@@ -33,9 +35,13 @@ public static class guildLocalCode
 		{ "SG", "Singapore" },
 	};
 
-	/// <summary>地域コードの地域名（表に無いコードはそのまま返す）</summary>
+	/// <summary>"INTERNATIONAL" または国コードの表示名（表に無いコードはそのまま返す）</summary>
 	public static string Get(string code)
 	{
+		if (code == "INTERNATIONAL")
+		{
+			return INTERNATIONAL;
+		}
 		for (int i = 0; i < mDictionary.GetLength(0); i++)
 		{
 			if (mDictionary[i, 0] == code)
@@ -46,7 +52,7 @@ public static class guildLocalCode
 		return code;
 	}
 
-	/// <summary>全地域のコードと地域名</summary>
+	/// <summary>全ての国のコードと国名</summary>
 	public static List<ContryCodeInfos> GetAllDataContryCode()
 	{
 		var list = new List<ContryCodeInfos>();

@@ -55,7 +55,7 @@ namespace Battle
 		{
 			UISprite sprite = this.gameObject.GetComponent<UISprite>();
 			if(sprite != null)
-			{Unity2dSpriteConverter.ConverterSpriteRenderer(sprite);}
+			{Unity2dSpriteConverter.ConverterSpriteRenderer(sprite.gameObject);}
 			
 			// Puts the item on the battle manager's layer so the same camera renders it.
 			this.gameObject.layer = Manager.instance.gameObject.layer;

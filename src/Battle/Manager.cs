@@ -702,9 +702,9 @@ namespace Battle
             }
             
 			this.DelEmitLevelUpParticle();
-            // If a friend request is still pending, the friend dialog is shown first, and it opens
+            // If the helper is no friend yet, the friend request dialog is shown first, and it opens
             // the adventure page itself.
-            if(this._friendData.status == (int)FriendStatus.PROPOSAL)
+            if(this._friendData.status == PlayerFriendStatus.Denial)
             {
                 this.StartCoroutine(this.SetFriendApplication());
                 NowLoading.SetLoadingDragon(false, false);
@@ -728,7 +728,7 @@ namespace Battle
                 if (result)
                 {
                     this.StartCoroutine(this.EmitLevelUpParticle());
-                    if(this._friendData.status == (int)FriendStatus.PROPOSAL)
+                    if(this._friendData.status == PlayerFriendStatus.Denial)
                     {
                         this.StartCoroutine(this.SetFriendApplication());
                         NowLoading.SetLoadingDragon(false, false);

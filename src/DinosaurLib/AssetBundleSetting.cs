@@ -120,12 +120,13 @@ namespace DinosaurLib
 				if(data.id == id)
 				{
 					asset = data;
+					Material assetMaterial = null;
 					// Already loaded: the cached bundle's texture is rebound to the material
 					// without downloading again.
 					if(asset.assetData[dinosaurNo])
 					{
 						DebugPlayMode.LogWarning(asset.fileName + "Already loaded");
-						Material assetMaterial = null;
+						assetMaterial = null;
 						if(data.id == EnumItemId.DINOSAUR || data.id == EnumItemId.DINOSAUR_RGBA)
 						{
 							// materialPath is a format string taking the dinosaur number. The
@@ -181,7 +182,7 @@ namespace DinosaurLib
 						data.isLoading[dinosaurNo] = false;
 						yield break;
 					}
-					Material assetMaterial = null;
+					assetMaterial = null;
 					if(data.id == EnumItemId.DINOSAUR || data.id == EnumItemId.DINOSAUR_RGBA)
 					{
 						GameObject materialData = Resources.Load (string.Format (asset.materialPath, dinosaurNo)) as GameObject;

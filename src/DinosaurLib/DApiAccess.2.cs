@@ -27,7 +27,7 @@ namespace DinosaurLib
 						string purchaseDataUrlEncode = WWW.EscapeURL (purchaseData);
 						string signatureUrlEncode = WWW.EscapeURL (signature);
 
-						string url = string.Format ("https://prod.dinosaur-puzzle.example/dinosaurPuzzleApi/HttpRequestsPayment/androidVerifyReceipt/{0}/?signed_data={1}&signature={2}",
+						string url = string.Format (Setting.DINOSAUR_API_ANDROID_PURCHASE_PATH,
 								uid, purchaseDataUrlEncode, signatureUrlEncode);
 
 						DebugPlayMode.Log ("DinosaurAPI  url:" + url);
@@ -158,7 +158,7 @@ namespace DinosaurLib
 						msg.msg = errorMsg;
 						if (form != null) {
 
-								string url = string.Format (URL_SET_BILLING_HISTORY, "https://prod.dinosaur-puzzle.example/dinosaurPuzzleApi/HttpRequestsPlayerdata/", uid, overlap);
+								string url = string.Format (URL_SET_BILLING_HISTORY, Setting.DINOSAUR_API_PLAYER_DATA_PATH, uid, overlap);
 
 								DebugPlayMode.Log ("SetBillingHistory url:" + url);
 
@@ -258,7 +258,7 @@ namespace DinosaurLib
 
 						// The token is placed into the URL, and the URL is built once for all
 						// retries.
-						url = string.Format (URL_SET_PLAYER_DATA, "https://prod.dinosaur-puzzle.example/dinosaurPuzzleApi/HttpRequestsPlayerdata/", playerNo, mode, token);
+						url = string.Format (URL_SET_PLAYER_DATA, Setting.DINOSAUR_API_PLAYER_DATA_PATH, playerNo, mode, token);
 
 						//最大３回トライ
 						for (int i = 0; i < 3; i++) {
@@ -853,7 +853,7 @@ namespace DinosaurLib
 						yield return null;
 
 						string url = string.Format (URL_SET_USER_ACTION_LOG,
-				                           "https://prod.dinosaur-puzzle.example/dinosaurPuzzleApi/HttpRequestsPlayerdata/",
+				                           Setting.DINOSAUR_API_PLAYER_DATA_PATH,
 				                           DApiReceiverData.playerData.playerNo);
 
 						// The request is started and not awaited, so this coroutine finishes at
@@ -881,7 +881,7 @@ namespace DinosaurLib
 						yield return null;
 
 						string url = string.Format (URL_ERROR_LOG_SETTING,
-                                           "https://prod.dinosaur-puzzle.example/dinosaurPuzzleApi/HttpRequestsPlayerdata/",
+                                           Setting.DINOSAUR_API_PLAYER_DATA_PATH,
                                            DApiReceiverData.playerData.playerNo);
 
 						WWW www = new WWW (url, form);

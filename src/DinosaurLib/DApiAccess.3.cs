@@ -18,24 +18,6 @@ namespace DinosaurLib
     public partial class DApiAccess : MonoBehaviour
     {
 
-        //効果測定データ
-        public const string URL_SET_EFFECT_MEASURE_DATA = "{0}setEffectMeasureData/{1}/";
-
-        //フレンドリスト
-        public const string URL_SET_PLAYER_FRIEND_LISTS = "{0}setPlayerFriendLists/{1}/";
-        public const string URL_GET_PLAYER_FRIEND_LISTS = "{0}getPlayerFriendLists/{1}/{2}";
-        public const string URL_GET_PLAYER_HELPER_LISTS = "{0}getPlayerHelperLists/{1}/{2}";
-        public const string URL_GET_FRIEND_SEARCH = "{0}friendSearchFromUid/{1}/{2}/";
-        public const string URL_GET_FRIEND_PETITION = "{0}getFriendPetition/{1}/{2}/";
-        public const string URL_GET_FRIEND_PETITION_CONFIRM = "{0}setFriendPetitionConfirm/{1}/{2}";
-        public const string URL_SET_FRIEND_FAVORITE = "{0}SetFriendFavorite/{1}/{2}/{3}/";
-            
-
-        public const string URL_SET_FRIEND_STATUS = "{0}setFriendStatus/{1}/{2}/{3}";
-
-        //交換所
-        public const string URL_SET_GUILD_TREASURE_ITEM_HISTORY = "{0}setTreasureGetItemHistories/{1}";
-
         #region 交換所履歴
 
         /// <summary>
@@ -73,7 +55,7 @@ namespace DinosaurLib
             //POST実行
             DApiAccessResult msg = new DApiAccessResult();
 
-            string url = string.Format(URL_SET_GUILD_TREASURE_ITEM_HISTORY, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsPlayerdata/", playerNo);
+            string url = string.Format(URL_SET_GUILD_TREASURE_ITEM_HISTORY, Setting.DINOSAUR_API_PLAYER_DATA_PATH, playerNo);
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
@@ -288,7 +270,7 @@ namespace DinosaurLib
 
             if (form != null)
             {
-                string url = string.Format(URL_SET_EFFECT_MEASURE_DATA, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsPlayerdata/", uid);
+                string url = string.Format(URL_SET_EFFECT_MEASURE_DATA, Setting.DINOSAUR_API_PLAYER_DATA_PATH, uid);
                 DebugPlayMode.Log("SendEffectMeasureData url:" + url);
 
                 //3回実行する
@@ -377,7 +359,7 @@ namespace DinosaurLib
                     }
 
                     friendLists = WWW.EscapeURL(friendLists);
-                    url = string.Format(URL_SET_PLAYER_FRIEND_LISTS, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsFriend/", playerId);
+                    url = string.Format(URL_SET_PLAYER_FRIEND_LISTS, Setting.DINOSAUR_API_FRIEND_PATH, playerId);
                     form.AddField("friendLists", friendLists);
                 }
                 catch(Exception e){
@@ -453,7 +435,7 @@ namespace DinosaurLib
             string errorMsg = "DinosaurAPI down";
             List<PlayerFriendData> playerFriendData = new List<PlayerFriendData>();
 
-            string url = string.Format(URL_GET_PLAYER_FRIEND_LISTS, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsFriend/", playerId, CalcPlayerLv.CalcLv());
+            string url = string.Format(URL_GET_PLAYER_FRIEND_LISTS, Setting.DINOSAUR_API_FRIEND_PATH, playerId, CalcPlayerLv.CalcLv());
 
             DebugPlayMode.Log("url :" + url);
 
@@ -546,7 +528,7 @@ namespace DinosaurLib
                 playerFriendLists = JsonMapper.ToJson(friendLists);
                 playerFriendLists = WWW.EscapeURL(playerFriendLists);
                 form.AddField("friendLists", playerFriendLists);
-                url = string.Format(URL_GET_PLAYER_HELPER_LISTS, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsFriend/", playerId, CalcPlayerLv.CalcLv());
+                url = string.Format(URL_GET_PLAYER_HELPER_LISTS, Setting.DINOSAUR_API_FRIEND_PATH, playerId, CalcPlayerLv.CalcLv());
             }
             catch (Exception e)
             {
@@ -638,7 +620,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
             PlayerFriendData playerFriendData = null;
-            string url = string.Format(URL_GET_FRIEND_SEARCH, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsFriend/", playerId, friendId);
+            string url = string.Format(URL_GET_FRIEND_SEARCH, Setting.DINOSAUR_API_FRIEND_PATH, playerId, friendId);
             
             DebugPlayMode.Log("url :" + url);
 
@@ -717,7 +699,7 @@ namespace DinosaurLib
             string url = null;
             string lowerDinosaurApiData = string.Empty;
             try{
-                url = string.Format(URL_GET_FRIEND_PETITION, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsFriend/", playerId, friendPlayerId);
+                url = string.Format(URL_GET_FRIEND_PETITION, Setting.DINOSAUR_API_FRIEND_PATH, playerId, friendPlayerId);
             }
             catch(Exception e){
                 DebugPlayMode.Log("SetFriendPetition e:"+e);
@@ -799,7 +781,7 @@ namespace DinosaurLib
 
             try
             {
-                url = string.Format(URL_SET_FRIEND_STATUS, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsFriend/", playerId, friendId,status);
+                url = string.Format(URL_SET_FRIEND_STATUS, Setting.DINOSAUR_API_FRIEND_PATH, playerId, friendId,status);
             }
             catch (Exception e)
             {
@@ -900,7 +882,7 @@ namespace DinosaurLib
 
                     friendLists = WWW.EscapeURL(friendLists);
                     form.AddField("friendLists", friendLists);
-                    url = string.Format(URL_GET_FRIEND_PETITION_CONFIRM, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsFriend/", playerId, CalcPlayerLv.CalcLv());
+                    url = string.Format(URL_GET_FRIEND_PETITION_CONFIRM, Setting.DINOSAUR_API_FRIEND_PATH, playerId, CalcPlayerLv.CalcLv());
                 }
                 catch (Exception e)
                 {
@@ -1003,7 +985,7 @@ namespace DinosaurLib
             }
             string url = null;
             try{
-                url = string.Format(URL_SET_FRIEND_FAVORITE, "https://prod.dinopuzzle.example/dinosaurPuzzleApi/HttpRequestsFriend/", playerId, friendId, st);
+                url = string.Format(URL_SET_FRIEND_FAVORITE, Setting.DINOSAUR_API_FRIEND_PATH, playerId, friendId, st);
             }
             catch(Exception e){
                 DebugPlayMode.Log("SetFriendFavorite e:"+e);

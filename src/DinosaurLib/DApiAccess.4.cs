@@ -24,7 +24,7 @@ namespace DinosaurLib
 			
 			//呼び出しURLを取得します。
 			string url = string.Format(URL_GET_CHECK_RECEIPT_GIFT
-			                           , DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_FRIEND, playerId);
+			                           , Setting.DINOSAUR_API_FRIEND_PATH, playerId);
 			
 			DebugPlayMode.Log("url :" + url);
 			
@@ -117,7 +117,7 @@ namespace DinosaurLib
 			
 			//呼び出しURLを取得します。
 			string url = string.Format(URL_GET_SET_GIFT_COMPLETE
-			                           , DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_FRIEND, playerId);
+			                           , Setting.DINOSAUR_API_FRIEND_PATH, playerId);
 			
 			// giftId is sent in the POST form, while playerId goes in the URL.
 			form.AddField("giftId", giftId);
@@ -198,7 +198,7 @@ namespace DinosaurLib
 			try
 			{
 				url = string.Format(URL_SET_SEND_GIFT
-				                           , DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_FRIEND
+				                           , Setting.DINOSAUR_API_FRIEND_PATH
 				                           , playerId, friendId, (int)kind, masterId);
 			}
 			catch(System.Exception e)
@@ -288,7 +288,7 @@ namespace DinosaurLib
 			
 			//呼び出しURLを取得します。
 			string url = string.Format(URL_GET_RAMDOM_VISIT_PLAYER_ID
-			                           , DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_FRIEND
+			                           , Setting.DINOSAUR_API_FRIEND_PATH
 			                           , playerId,  CalcPlayerLv.CalcLv());
 
 			RandomVisitData randomVisitData = null;
@@ -368,7 +368,7 @@ namespace DinosaurLib
 			
 			//呼び出しURLを取得します。
 			string url = string.Format(URL_SET_BATTLE_BRING_INFO
-			                           , DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_FRIEND
+			                           , Setting.DINOSAUR_API_FRIEND_PATH
 			                           , playerId, friendId);
 			
 			DebugPlayMode.Log("url :" + url);
@@ -440,7 +440,7 @@ namespace DinosaurLib
 			const int RETRY = 3;
 			
 			//呼び出しURLを取得します。
-			string url = string.Format(URL_GET_BATTLE_AREA_INFO_SUMMARTY, DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_MASTERDATA);
+			string url = string.Format(URL_GET_BATTLE_AREA_INFO_SUMMARTY, Setting.DINOSAUR_API_MASTERDATA_PATH);
 
 			DebugPlayMode.Log("url :" + url);
 			
@@ -578,7 +578,7 @@ namespace DinosaurLib
 			const int RETRY = 3;
 			
 			//呼び出しURLを取得します。
-			string url = string.Format(URL_GET_BATTLE_STAGE_INFO, DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_MASTERDATA, stageId);
+			string url = string.Format(URL_GET_BATTLE_STAGE_INFO, Setting.DINOSAUR_API_MASTERDATA_PATH, stageId);
 			
 			DebugPlayMode.Log("url :" + url);
 			
@@ -683,7 +683,7 @@ namespace DinosaurLib
 					i++;
 				}
 			}
-			var url = string.Format(URL_GET_ARENA_COMPETITION_PLAYER_INFO, DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_PLAYERDATA, uid, exclusionUid, (int)mode, opponentUid, CalcPlayerLv.CalcLv(), dragons);
+			var url = string.Format(URL_GET_ARENA_COMPETITION_PLAYER_INFO, Setting.DINOSAUR_API_PLAYER_DATA_PATH, uid, exclusionUid, (int)mode, opponentUid, CalcPlayerLv.CalcLv(), dragons);
 			
 			//非同期実行
 			IEnumerator cInfo = GetArenaPlayerInfoSub(url);
@@ -695,7 +695,7 @@ namespace DinosaurLib
 
 		public IEnumerator GetArenaPlayerInfo(int uid, ArenaBattle.ArenaManager.Arena_Battle_Kind mode = ArenaBattle.ArenaManager.Arena_Battle_Kind.Global)
 		{
-			var url = string.Format(URL_GET_ARENA_PLAYER_INFO, DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_PLAYERDATA, uid, (int)mode);
+			var url = string.Format(URL_GET_ARENA_PLAYER_INFO, Setting.DINOSAUR_API_PLAYER_DATA_PATH, uid, (int)mode);
 			
 			//非同期実行
 			IEnumerator cInfo = GetArenaPlayerInfoSub(url);
@@ -812,7 +812,7 @@ namespace DinosaurLib
 				}
 			}
 
-			var url = string.Format(URL_GET_ARENA_BATTLE_HISTORY, DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_PLAYERDATA
+			var url = string.Format(URL_GET_ARENA_BATTLE_HISTORY, Setting.DINOSAUR_API_PLAYER_DATA_PATH
 				, uid, opponentUid, (int)kind, (int)mode, exp, dragonId, opponentExp, opponentDragonId, snatchWin, snatchLose, treasureSeasonKind, treasureId, battleMembers, overlapCode);
 			
 			bool dlFlag = false;
@@ -904,7 +904,7 @@ namespace DinosaurLib
 
 		public IEnumerator GetArenaRankingList(int uid = 0)
 		{
-			var url = string.Format(URL_GET_ARENA_POINT_RANKING_LIST, DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_PLAYERDATA, uid);
+			var url = string.Format(URL_GET_ARENA_POINT_RANKING_LIST, Setting.DINOSAUR_API_PLAYER_DATA_PATH, uid);
 
 			bool dlFlag = false;
 			string errorMsg = "DinosaurAPI down";
@@ -1008,7 +1008,7 @@ namespace DinosaurLib
 		//リーグ用データ取得
 		public IEnumerator GetLeagueInfo(int uid = 0)
 		{
-			var url = string.Format(URL_GET_LEAGUE_INFO, DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_PLAYERDATA, uid);
+			var url = string.Format(URL_GET_LEAGUE_INFO, Setting.DINOSAUR_API_PLAYER_DATA_PATH, uid);
 
 			bool dlFlag = false;
 			string errorMsg = "DinosaurAPI down";
@@ -1120,7 +1120,7 @@ namespace DinosaurLib
 			// value in the URL.
 			string overlap = Util.MakeOverlapCode();
 
-			var url = string.Format(URL_SET_ORB_RECOVERY, DUrl.URL_API_DINOSAUR_PUZZLE_API_HTTPREQUESTS_PLAYERDATA, uid, kind, value, overlap);
+			var url = string.Format(URL_SET_ORB_RECOVERY, Setting.DINOSAUR_API_PLAYER_DATA_PATH, uid, kind, value, overlap);
 			
 			bool dlFlag = false;
 			string errorMsg = "DinosaurAPI down";

@@ -38,7 +38,7 @@ namespace DinosaurLib
             }
             // The format string takes the server base, uid, orb count and the joined member list
             // in that order.
-            string url = string.Format(URL_CHECK_TRY_ARENA_LEAGUE, ApiProto.BASE_URL_FOR_SERVER, uid, orbCnt, battleMembers);
+            string url = string.Format(URL_CHECK_TRY_ARENA_LEAGUE, Setting.DINOSAUR_API_PLAYER_DATA_PATH, uid, orbCnt, battleMembers);
             bool dlFlag = false;
             CheckTryArenaLeagueResult checkTryArenaLeagueResult = null;
             string errorMsg = "DinosaurAPI down";
@@ -115,7 +115,7 @@ namespace DinosaurLib
         {
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
-            string url = string.Format(URL_GET_RANKING_INFO, ApiProto.BASE_URL_FOR_SERVER_GUILD, guildId);
+            string url = string.Format(URL_GET_RANKING_INFO, Setting.DINOSAUR_API_GUILD_DATA_PATH, guildId);
 
             DebugPlayMode.Log("getRankingInfo url:" + url);
             DebugPlayMode.Log("getRankingInfo  length:" + url.Length);
@@ -192,7 +192,7 @@ namespace DinosaurLib
             string errorMsg = "DinosaurAPI down";
 
             //url作成
-            string url = string.Format(URL_GET_GUILD_KICK_RESQUEST, ApiProto.BASE_URL_FOR_SERVER_GUILD, playerID, leaderID, guildID);
+            string url = string.Format(URL_GET_GUILD_KICK_RESQUEST, Setting.DINOSAUR_API_GUILD_DATA_PATH, playerID, leaderID, guildID);
 
             DebugPlayMode.Log("guildKickRequest url:" + url);
             DebugPlayMode.Log("guildKickRequest  length:" + url.Length);
@@ -263,7 +263,7 @@ namespace DinosaurLib
             string errorMsg = "DinosaurAPI down";
 
             //url作成
-            string url = string.Format(URL_GET_GUILD_PROMOTION_RESQUEST, ApiProto.BASE_URL_FOR_SERVER_GUILD, playerID,
+            string url = string.Format(URL_GET_GUILD_PROMOTION_RESQUEST, Setting.DINOSAUR_API_GUILD_DATA_PATH, playerID,
                 leaderID, guildID, option);
 
             DebugPlayMode.Log("guildPromotionRequest url:" + url);
@@ -342,7 +342,7 @@ namespace DinosaurLib
         {
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
-            string url = string.Format(URL_GET_GUILD_LEAVE_RESQUEST, ApiProto.BASE_URL_FOR_SERVER_GUILD, playerID, guildID);
+            string url = string.Format(URL_GET_GUILD_LEAVE_RESQUEST, Setting.DINOSAUR_API_GUILD_DATA_PATH, playerID, guildID);
 
             DebugPlayMode.Log("GuildLeaveRequest url:" + url);
             DebugPlayMode.Log("GuildLeaveRequest  length:" + url.Length);
@@ -415,7 +415,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_GUILD_JOIN_RESQUEST, ApiProto.BASE_URL_FOR_SERVER_GUILD, playerID, guildID);
+            string url = string.Format(URL_GET_GUILD_JOIN_RESQUEST, Setting.DINOSAUR_API_GUILD_DATA_PATH, playerID, guildID);
 
             DebugPlayMode.Log("GetGuildJoinRequest url:" + url);
             DebugPlayMode.Log("GetGuildJoinRequest  length:" + url.Length);
@@ -511,7 +511,7 @@ namespace DinosaurLib
             string errorMsg = "DinosaurAPI down";
 
             //url作成
-            string url = string.Format(URL_GET_GUILD_JOIN_APPROVAL, ApiProto.BASE_URL_FOR_SERVER_GUILD, 
+            string url = string.Format(URL_GET_GUILD_JOIN_APPROVAL, Setting.DINOSAUR_API_GUILD_DATA_PATH, 
                 guildId, approvalUid, requestUid,(int)guildJoinKind);
 
             DebugPlayMode.Log("GuildJoinApproval url:" + url);
@@ -582,7 +582,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "getGuildUserInfoDetailAPI down";
             GuildUserDetailInfo guildUserInfoDetail = new GuildUserDetailInfo();
-            string url = string.Format(URL_POST_USER_INFO_DETAIL, ApiProto.BASE_URL_FOR_SERVER_GUILD, uid, guildID, playerId);
+            string url = string.Format(URL_POST_USER_INFO_DETAIL, Setting.DINOSAUR_API_GUILD_DATA_PATH, uid, guildID, playerId);
 
             DebugPlayMode.Log("getGuildUserInfoDetail url:" + url);
             DebugPlayMode.Log("getGuildUserInfoDetail  length:" + url.Length);
@@ -681,7 +681,7 @@ namespace DinosaurLib
 
                    // {}等がずれずにサーバーに行くようにする
                     jsonString = WWW.EscapeURL(jsonString);
-                    url = string.Format(URL_POST_EDIT_GUILD, ApiProto.BASE_URL_FOR_SERVER_GUILD, guildID);
+                    url = string.Format(URL_POST_EDIT_GUILD, Setting.DINOSAUR_API_GUILD_DATA_PATH, guildID);
 
                     wwwForm.AddField("editGuild", jsonString);
 
@@ -783,7 +783,7 @@ namespace DinosaurLib
 
                     // {}等がずれずにサーバーに行くようにする
                     jsonString = WWW.EscapeURL(jsonString);
-                    url = string.Format(URL_POST_SEARCH_GUILD, ApiProto.BASE_URL_FOR_SERVER_GUILD, uid);
+                    url = string.Format(URL_POST_SEARCH_GUILD, Setting.DINOSAUR_API_GUILD_DATA_PATH, uid);
 
                     DebugPlayMode.Log("searchGuild url:" + url);
                     DebugPlayMode.Log("searchGuild  length:" + url.Length);
@@ -885,7 +885,7 @@ namespace DinosaurLib
                     // {}等がずれずにサーバーに行くようにする
                     jsonString = WWW.EscapeURL(jsonString);
 
-                    url = string.Format(URL_POST_SEARCH_FEATURED_GUILDS, ApiProto.BASE_URL_FOR_SERVER_GUILD, uid);
+                    url = string.Format(URL_POST_SEARCH_FEATURED_GUILDS, Setting.DINOSAUR_API_GUILD_DATA_PATH, uid);
 
                     DebugPlayMode.Log("searchGuild url:" + url);
                     DebugPlayMode.Log("searchGuild  length:" + url.Length);
@@ -967,7 +967,7 @@ namespace DinosaurLib
             string errorMsg = "DinosaurAPI down";
 
             //url作成
-            string url = string.Format(URL_GET_GUILD_INFO, ApiProto.BASE_URL_FOR_SERVER_GUILD, uid);
+            string url = string.Format(URL_GET_GUILD_INFO, Setting.DINOSAUR_API_GUILD_DATA_PATH, uid);
 
             DebugPlayMode.Log("GetGuildInfo url:" + url);
             DebugPlayMode.Log("GetGuildInfo  length:" + url.Length);

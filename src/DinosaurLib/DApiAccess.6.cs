@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DinosaurAPI.Core;
 using UnityEngine;
 using LitJson;
 
@@ -16,7 +15,7 @@ namespace DinosaurLib
 		{
 			bool dlFlag = false;
 			string errorMsg = "DinosaurAPI down";
-			string url = string.Format(URL_GET_GUILD_INFO_FOR_ID, DLibConst.RestApi, guildId);
+			string url = string.Format(URL_GET_GUILD_INFO_FOR_ID, Setting.DINOSAUR_API_GUILD_DATA_PATH, guildId);
 
 			DebugPlayMode.Log("GetGuildInfoForId url:" + url);
             DebugPlayMode.Log("GetGuildInfoForId length:" + url.Length);
@@ -125,7 +124,7 @@ namespace DinosaurLib
                     dataString = UnityEngine.WWW.EscapeURL(dataString);
 
                     //送信先URL作成
-                    url = string.Format(URL_POST_CREAT_GUILD, DLibConst.RestApi, uid);
+                    url = string.Format(URL_POST_CREAT_GUILD, Setting.DINOSAUR_API_GUILD_DATA_PATH, uid);
 
                     //送信データセット
                     form.AddField("createGuild", dataString);
@@ -213,7 +212,7 @@ namespace DinosaurLib
 		{
 			bool dlFlag = false;
 			string errorMsg = "DinosaurAPI down";
-			string url = string.Format(URL_GET_GUILD_TIME_LIME, DLibConst.RestApi, guildId, mode,chatId, eventId);
+			string url = string.Format(URL_GET_GUILD_TIME_LIME, Setting.DINOSAUR_API_GUILD_DATA_PATH, guildId, mode,chatId, eventId);
 
 			DebugPlayMode.Log("GetGuildTimeLine url:" + url);
 			DebugPlayMode.Log("GetGuildTimeLine length:" + url.Length);
@@ -287,7 +286,7 @@ namespace DinosaurLib
 			bool dlFlag = false;
 			string errorMsg = "DinosaurAPI down";
 			// The introduction is not in the URL; it is posted as form data below.
-			string url = string.Format(URL_GET_INVITE_GUILD, DLibConst.RestApi, uid, toUid,guildId);
+			string url = string.Format(URL_GET_INVITE_GUILD, Setting.DINOSAUR_API_GUILD_DATA_PATH, uid, toUid,guildId);
 
 			DebugPlayMode.Log("InviteGuild url:" + url);
 			DebugPlayMode.Log("InviteGuild length:" + url.Length);
@@ -365,7 +364,7 @@ namespace DinosaurLib
         /// </summary>
         public IEnumerator SetChatLog(int uid, int guildId, string message)
         {
-            string url = string.Format(URL_POST_SET_CHAT_LOG, DLibConst.RestApi, uid,guildId);
+            string url = string.Format(URL_POST_SET_CHAT_LOG, Setting.DINOSAUR_API_GUILD_DATA_PATH, uid,guildId);
 
             WWWForm wf = new WWWForm();
             // Unlike the other posts, the message is added without EscapeURL.
@@ -390,7 +389,7 @@ namespace DinosaurLib
 		{
 			bool dlFlag = false;
 			string errorMsg = "DinosaurAPI down";
-			string url = string.Format(URL_GET_GUILD_TREASURE_INFO, DLibConst.RestApi, uid);
+			string url = string.Format(URL_GET_GUILD_TREASURE_INFO, Setting.DINOSAUR_API_GUILD_DATA_PATH, uid);
 
 			DebugPlayMode.Log("GetGuildTreasureInfo url:" + url);
 
@@ -458,7 +457,7 @@ namespace DinosaurLib
 		{
 			bool dlFlag = false;
 			string errorMsg = "DinosaurAPI down";
-			string url = string.Format(URL_GET_FRIEND_MESSAGE, DLibConst.RestApi, uid);
+			string url = string.Format(URL_GET_FRIEND_MESSAGE, Setting.DINOSAUR_API_GUILD_DATA_PATH, uid);
 
 			DebugPlayMode.Log("GetFriendMessage url:" + url);
 			DebugPlayMode.Log("GetFriendMessage length:" + url.Length);
@@ -531,7 +530,7 @@ namespace DinosaurLib
 			string errorMsg = "DinosaurAPI down";
 			// status and inviteId go in the form, not in the URL; the URL carries both user ids
 			// and the guild id.
-			string url = string.Format(URL_SET_INVITE_GUILD, DLibConst.RestApi, approvalUid, requestUid,guildId);
+			string url = string.Format(URL_SET_INVITE_GUILD, Setting.DINOSAUR_API_GUILD_DATA_PATH, approvalUid, requestUid,guildId);
 
 			DebugPlayMode.Log("SetInviteGuild url:" + url);
 			DebugPlayMode.Log("SetInviteGuild length:" + url.Length);
@@ -612,7 +611,7 @@ namespace DinosaurLib
 		{
 			bool dlFlag = false;
 			string errorMsg = "DinosaurAPI down";
-			string url = string.Format(URL_GET_GUILD_TIME_LINE_UPDATE, DLibConst.RestApi, guildId);
+			string url = string.Format(URL_GET_GUILD_TIME_LINE_UPDATE, Setting.DINOSAUR_API_GUILD_DATA_PATH, guildId);
 
 			DebugPlayMode.Log("GetTimeLineUpdate url:" + url);
 			DebugPlayMode.Log("GetTimeLineUpdate length:" + url.Length);

@@ -24,7 +24,7 @@ namespace DinosaurLib
 
 			string url = string.Format(URL_GET_MASTER_ALL_DATA, new object[]
 				{
-					"https://prod.game-api.example/dinosaurPuzzleApi/HttpRequestsMasterdata/",
+					Setting.DINOSAUR_API_MASTERDATA_PATH,
 					PlatformManager.GetLocalLanguageCode(),
 					Util.osJudgment(),
 					adminPass
@@ -611,7 +611,7 @@ namespace DinosaurLib
 
 			string url = string.Format(URL_GET_MASTER_DINOSAUR, new object[]
 			{
-				"https://prod.game-api.example/dinosaurPuzzleApi/HttpRequestsMasterdata/"
+				Setting.DINOSAUR_API_MASTERDATA_PATH
 			});
 			DebugPlayMode.Log("url :" + url);
 
@@ -687,7 +687,7 @@ namespace DinosaurLib
 
 			string url = string.Format(URL_GET_MASTER_MAP_OBJECT, new object[]
 			{
-				"https://prod.game-api.example/dinosaurPuzzleApi/HttpRequestsMasterdata/",
+				Setting.DINOSAUR_API_MASTERDATA_PATH,
 				1
 			});
 			DebugPlayMode.Log("url :" + url);
@@ -759,7 +759,7 @@ namespace DinosaurLib
 
 			string url = string.Format(URL_GET_MASTER_MAP_OBJECT, new object[]
 			{
-				"https://prod.game-api.example/dinosaurPuzzleApi/HttpRequestsMasterdata/",
+				Setting.DINOSAUR_API_MASTERDATA_PATH,
 				2
 			});
 			DebugPlayMode.Log("url :" + url);
@@ -829,7 +829,7 @@ namespace DinosaurLib
 
 			string url = string.Format(URL_GET_MASTER_MAP_OBJECT, new object[]
 			{
-				"https://prod.game-api.example/dinosaurPuzzleApi/HttpRequestsMasterdata/",
+				Setting.DINOSAUR_API_MASTERDATA_PATH,
 				4
 			});
 			DebugPlayMode.Log("url :" + url);

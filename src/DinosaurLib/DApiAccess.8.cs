@@ -18,7 +18,7 @@ namespace DinosaurLib
 
             // This uses the same map-object URL template as GetMasterObstacle. Only the second
             // format argument differs, and it selects which set is returned.
-            string url = string.Format(URL_GET_MASTER_MAP_OBJECT, DApiUrlTable.HOST_PATH, 3);
+            string url = string.Format(URL_GET_MASTER_MAP_OBJECT, Setting.DINOSAUR_API_MASTERDATA_PATH, 3);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -97,7 +97,7 @@ namespace DinosaurLib
 
             // This shares its URL template with GetMasterNest and differs only in the second
             // format argument.
-            string url = string.Format(URL_GET_MASTER_MAP_OBJECT, DApiUrlTable.HOST_PATH, 5);
+            string url = string.Format(URL_GET_MASTER_MAP_OBJECT, Setting.DINOSAUR_API_MASTERDATA_PATH, 5);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -156,7 +156,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_MASTER__PURCHASE, DApiUrlTable.HOST_PATH);
+            string url = string.Format(URL_GET_MASTER__PURCHASE, Setting.DINOSAUR_API_MASTERDATA_PATH);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -216,7 +216,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_MASTER__FOOD, DApiUrlTable.HOST_PATH);
+            string url = string.Format(URL_GET_MASTER__FOOD, Setting.DINOSAUR_API_MASTERDATA_PATH);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -273,7 +273,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_MASTER__NAMELIST, DApiUrlTable.HOST_PATH);
+            string url = string.Format(URL_GET_MASTER__NAMELIST, Setting.DINOSAUR_API_MASTERDATA_PATH);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -330,7 +330,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_MASTER__DINOSAURATTRIBUTE, DApiUrlTable.HOST_PATH);
+            string url = string.Format(URL_GET_MASTER__DINOSAURATTRIBUTE, Setting.DINOSAUR_API_MASTERDATA_PATH);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -387,7 +387,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_MASTER_EXPAND, DApiUrlTable.HOST_PATH);
+            string url = string.Format(URL_GET_MASTER_EXPAND, Setting.DINOSAUR_API_MASTERDATA_PATH);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -447,7 +447,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_MASTER__PLAYER_LV_LIMIT, DApiUrlTable.HOST_PATH);
+            string url = string.Format(URL_GET_MASTER__PLAYER_LV_LIMIT, Setting.DINOSAUR_API_MASTERDATA_PATH);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -506,7 +506,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_MASTER__PLAYER_LVUP_TOTALEXP, DApiUrlTable.HOST_PATH);
+            string url = string.Format(URL_GET_MASTER__PLAYER_LVUP_TOTALEXP, Setting.DINOSAUR_API_MASTERDATA_PATH);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -570,7 +570,7 @@ namespace DinosaurLib
 
             // The URL is built while still on the Unity thread. It carries the user id, the local
             // language code, the clear id, the level and the OS value.
-            string url = string.Format(URL_GET_MASTER_GOAL, DApiUrlTable.HOST_PATH, uid, 
+            string url = string.Format(URL_GET_MASTER_GOAL, Setting.DINOSAUR_API_MASTERDATA_PATH, uid, 
                 PlatformManager.GetLocalLanguageCode(),
                 clearID, userLevel, Util.osJudgment());
             DebugPlayMode.Log("url GetUserMasterGoal :" + url);
@@ -644,7 +644,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_MASTER_ANNOUNCEMENT, DApiUrlTable.HOST_PATH);
+            string url = string.Format(URL_GET_MASTER_ANNOUNCEMENT, Setting.DINOSAUR_API_MASTERDATA_PATH);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -705,7 +705,7 @@ namespace DinosaurLib
             // only on success.
             Dictionary<string, object> mapObject = new Dictionary<string, object>();
             
-            string url = string.Format(URL_GET_INIT_MAP_INFO, DApiUrlTable.HOST_PATH, expand);
+            string url = string.Format(URL_GET_INIT_MAP_INFO, Setting.DINOSAUR_API_MASTERDATA_PATH, expand);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();
@@ -788,7 +788,7 @@ namespace DinosaurLib
             PlayerMapUnifyInfo mapObject = null;
             mapObject = new PlayerMapUnifyInfo();
                 
-            string url = string.Format(URL_GET_ALL_INIT_MAP_INFO, DApiUrlTable.HOST_PATH);
+            string url = string.Format(URL_GET_ALL_INIT_MAP_INFO, Setting.DINOSAUR_API_MASTERDATA_PATH);
             DebugPlayMode.Log("url :" + url);
 
             DApiAccessResult msg = new DApiAccessResult();

@@ -53,7 +53,7 @@ namespace DinosaurLib
             if (DApiReceiverData.masterBreedMaxPeriod < level) {
                 // 孵化情報取得
                 DebugPlayMode.Log("[MasterBreed]GetMasterBreed処理:マスタ取得");
-                string url = string.Format(URL_GET_MASTER_BREED, @"https://prod.api.example/dinosaurPuzzleApi/HttpRequestsMasterdata/", clearAreaId, level, Util.osJudgment());
+                string url = string.Format(URL_GET_MASTER_BREED, Setting.DINOSAUR_API_MASTERDATA_PATH, clearAreaId, level, Util.osJudgment());
                 DebugPlayMode.Log("url :" + url);
 
                 // Up to three attempts are made. Each failed attempt blocks the worker thread for
@@ -237,7 +237,7 @@ namespace DinosaurLib
             string errorMsg = "DinosaurAPI down";
             DeviceChangeCodeData deviceChangeCodeData = null;
             // The password travels in the query string, so the next line masks it before logging.
-            string url = string.Format(URL_GET_DEVICE_CHANGE_CODE, @"https://prod.api.example/dinosaurPuzzleApi/HttpRequestsGameAuthentication/", playerId, PlatformManager.GetUIID(), passward, PlatformManager.GetSocialID());
+            string url = string.Format(URL_GET_DEVICE_CHANGE_CODE, Setting.DINOSAUR_API_AUTHENTICATION_PATH, playerId, PlatformManager.GetUIID(), passward, PlatformManager.GetSocialID());
             // The mask only matches when "pass=" is followed by "&". If the format puts pass last,
             // the raw password is logged.
             DebugPlayMode.Log("url :" + url.Replace("pass=" + passward + "&", "pass=****&"));
@@ -304,7 +304,7 @@ namespace DinosaurLib
             form.AddField("continueId", deviceChangeCode);
             form.AddField("pass", password);
 
-            string url = string.Format(URL_GET_DEVICE_CHANGE, @"https://prod.api.example/dinosaurPuzzleApi/HttpRequestsGameAuthentication/", Util.osJudgment(), mode, AccountManager.GetStoragePlayerId(), token);
+            string url = string.Format(URL_GET_DEVICE_CHANGE, Setting.DINOSAUR_API_AUTHENTICATION_PATH, Util.osJudgment(), mode, AccountManager.GetStoragePlayerId(), token);
             // Everything after the last '/' is masked in the log, because the token is formatted
             // at the end of the URL.
             DebugPlayMode.Log("url :" + url.Substring(0, url.LastIndexOf('/') + 1) + "****");
@@ -359,7 +359,7 @@ namespace DinosaurLib
 		/// </summary>
         public IEnumerator UpdateContinuePassword(int uid, string token, string pass)
         {
-            string url = string.Format(URL_GET_UPDATE_CONTINUE_PASSWORD, @"https://prod.api.example/dinosaurPuzzleApi/HttpRequestsGameAuthentication/", uid);
+            string url = string.Format(URL_GET_UPDATE_CONTINUE_PASSWORD, Setting.DINOSAUR_API_AUTHENTICATION_PATH, uid);
 
             // The token and the new password go in the POST body, and only uid appears in the URL.
             WWWForm form = new WWWForm();
@@ -412,7 +412,7 @@ namespace DinosaurLib
         {
             // The token is escaped because it is placed straight into the query string.
             token = WWW.EscapeURL(token);
-            string url = string.Format(URL_PUSH_NOTIFICATION_TOKEN, @"https://prod.api.example/dinosaurPuzzleApi/HttpRequestsGameAuthentication/", playerId, token);
+            string url = string.Format(URL_PUSH_NOTIFICATION_TOKEN, Setting.DINOSAUR_API_AUTHENTICATION_PATH, playerId, token);
             // The request is started and then not awaited, so its result and any error are never
             // checked.
             WWW www=new WWW(url);
@@ -423,7 +423,7 @@ namespace DinosaurLib
         {
             // The registration id is escaped because it is placed into the query string.
             registrationId = WWW.EscapeURL(registrationId);
-            string url = string.Format(URL_FCM_TOKEN, @"https://prod.api.example/dinosaurPuzzleApi/HttpRequestsGameAuthentication/", uid, registrationId);
+            string url = string.Format(URL_FCM_TOKEN, Setting.DINOSAUR_API_AUTHENTICATION_PATH, uid, registrationId);
             // A fire-and-forget request: the response is never read.
             WWW www=new WWW(url);
             DebugPlayMode.Log("FCM Notification Url:" + url);

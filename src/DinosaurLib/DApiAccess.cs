@@ -572,7 +572,7 @@ namespace DinosaurLib
             DinosaurApiVersion apiVersion = null;
 
             // {1} is filled with the OS code from Util.osJudgment.
-            string url = string.Format(URL_GET_DINOSAUR_API_VERSION, "https://prod.gameserver.example/dinosaurPuzzleApi/HttpRequests/", Util.osJudgment());
+            string url = string.Format(URL_GET_DINOSAUR_API_VERSION, Setting.DINOSAUR_API_HTTP_PATH, Util.osJudgment());
 
             DebugPlayMode.Log("DinosaurAPI  url:" + url);
 
@@ -656,7 +656,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = "https://prod.gameserver.example/dinosaurPuzzleApi/HttpRequestsPlayerdata/getPstDate/";
+            string url = Setting.DINOSAUR_API_PLAYER_DATA_PATH + "getPstDate/";
 
             DebugPlayMode.Log("DinosaurAPI  url:" + url);
 
@@ -765,7 +765,7 @@ namespace DinosaurLib
             bool dlFlag = false;
             string errorMsg = "DinosaurAPI down";
 
-            string url = string.Format(URL_GET_PLAYER_STATUS, "https://prod.gameserver.example/dinosaurPuzzleApi/HttpRequestsPlayerdata/", playerNo);
+            string url = string.Format(URL_GET_PLAYER_STATUS, Setting.DINOSAUR_API_PLAYER_DATA_PATH, playerNo);
 
             DebugPlayMode.Log("DinosaurAPI  url:" + url);
 
@@ -950,7 +950,7 @@ namespace DinosaurLib
             string errorMsg = "DinosaurAPI down";
             bool dlFlag = false;
 
-            string url = string.Format(URL_GET_ALL_MAP_OBJECT_DATA, "https://prod.gameserver.example/dinosaurPuzzleApi/HttpRequestsPlayerdata/", playerNo);
+            string url = string.Format(URL_GET_ALL_MAP_OBJECT_DATA, Setting.DINOSAUR_API_PLAYER_DATA_PATH, playerNo);
 
             DebugPlayMode.Log("DinosaurAPI  url:" + url);
 
@@ -1143,7 +1143,7 @@ namespace DinosaurLib
 
             receipt = UnityWebRequest.EscapeURL(receipt);
 
-            string url = String.Format("https://prod.gameserver.example/dinosaurPuzzleApi/HttpRequestsPayment/iosItunesVerifyReceipt/{0}/?receiptData={1}&productId={2}",
+            string url = String.Format(Setting.DINOSAUR_API_IOS_PURCHASE_PATH,
             uid, String.Empty, productId);
 
             DebugPlayMode.Log("DinosaurAPI  url:" + url);

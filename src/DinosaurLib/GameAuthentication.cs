@@ -135,7 +135,7 @@ namespace DinosaurLib
 			
 			DApiAccessResult msg = new DApiAccessResult();
 			// nickName is already escaped at this point, so it goes into the URL as is.
-			string url = string.Format(URL_GET_CREATE_PLAYER_ID, urlPrefixTop,Util.osJudgment(), PlatformManager.GetLocalLanguageCode(), nickName, PlatformManager.GetLocalCountryCode(), PlatformManager.GetAppVersion());
+			string url = string.Format(URL_GET_CREATE_PLAYER_ID, Setting.DINOSAUR_API_AUTHENTICATION_PATH,Util.osJudgment(), PlatformManager.GetLocalLanguageCode(), nickName, PlatformManager.GetLocalCountryCode(), PlatformManager.GetAppVersion());
 			DebugPlayMode.Log("url :" + url);
 			// Up to three tries, 5 s apart; only code 1 counts as success. SendMsg runs once,
 			// after the loop.
@@ -180,7 +180,7 @@ namespace DinosaurLib
 		public IEnumerator DelDuplePlayerInfo(string playerId, string uiid)
 		{
 			playerId = Util.DColonReplace(playerId);
-			string url = string.Format(URL_GET_AUTHENTICATION_DEL_PLAYER_INFO, urlPrefixTop, playerId, uiid, Util.osJudgment());
+			string url = string.Format(URL_GET_AUTHENTICATION_DEL_PLAYER_INFO, Setting.DINOSAUR_API_AUTHENTICATION_PATH, playerId, uiid, Util.osJudgment());
 			DebugPlayMode.Log("url :" + url);
 			for (int i = 0; i < 3; i++)
 			{
@@ -225,7 +225,7 @@ namespace DinosaurLib
 			//nullじゃなかったら通信してレスポンスを受け取る
 			if (form != null)
 			{
-				string url = string.Format(URL_GET_AUTHENTICATION_LOGOUT_INFO, urlPrefixTop, playerId, uiid);
+				string url = string.Format(URL_GET_AUTHENTICATION_LOGOUT_INFO, Setting.DINOSAUR_API_AUTHENTICATION_PATH, playerId, uiid);
 				DebugPlayMode.Log("Logout url:" + url);
 				//通信開始
 				for (int i = 0; i < 3; i++)
@@ -410,7 +410,7 @@ namespace DinosaurLib
 
 			// The token is replaced by *** in both log lines.
 			DebugPlayMode.Log("token:" + (string.IsNullOrEmpty(token) ? "none" : "***"));
-			string url = string.Format(URL_GET_AUTHENTICATION_TOKEN, urlPrefixTop, AccountManager.GetStoragePlayerId(), (int)mode, token, PlatformManager.GetUIID(), Util.osJudgment(), PlatformManager.GetLocalLanguageCode(), PlatformManager.GetLocalCountryCode(), PlatformManager.GetAppVersion());
+			string url = string.Format(URL_GET_AUTHENTICATION_TOKEN, Setting.DINOSAUR_API_AUTHENTICATION_PATH, AccountManager.GetStoragePlayerId(), (int)mode, token, PlatformManager.GetUIID(), Util.osJudgment(), PlatformManager.GetLocalLanguageCode(), PlatformManager.GetLocalCountryCode(), PlatformManager.GetAppVersion());
 			DebugPlayMode.Log("url :" + (string.IsNullOrEmpty(token) ? url : url.Replace(token, "***")));
 			
 			DApiAccessResult msg = new DApiAccessResult();
@@ -508,7 +508,7 @@ namespace DinosaurLib
 		/// </summary>
 		public IEnumerator AuthenticationIdPw(string uid, string id, string pass)
 		{
-			string url = string.Format(URL_GET_AUTHENTICATION_ID_PW, urlPrefixTop, uid);
+			string url = string.Format(URL_GET_AUTHENTICATION_ID_PW, Setting.DINOSAUR_API_AUTHENTICATION_PATH, uid);
 			WWWForm form = new WWWForm();
 			form.AddField("id", id);
 			form.AddField("pass", pass);
@@ -553,7 +553,7 @@ namespace DinosaurLib
 
 			DApiAccessResult tokenResult = null;
 			DebugPlayMode.Log("userId:" + userId);
-			string url = string.Format(URL_GET_REGIST_CONTRACT, urlPrefixTop, userId);
+			string url = string.Format(URL_GET_REGIST_CONTRACT, Setting.DINOSAUR_API_AUTHENTICATION_PATH, userId);
 			DebugPlayMode.Log("url :" + url);
 			
 			DApiAccessResult msg = new DApiAccessResult();

@@ -42,7 +42,7 @@ namespace DinosaurLib
 		public IEnumerator UserDel(int playerId)
 		{
 			// Builds the delete URL by filling the base address and player id into URL_USER_DEL.
-			string url = string.Format(URL_USER_DEL,"https://game-api.example/dinosaurPuzzleApi/HttpRequestsGameAuthentication/",playerId);
+			string url = string.Format(URL_USER_DEL,Setting.DINOSAUR_API_AUTHENTICATION_PATH,playerId);
 			DebugPlayMode.Log("url :"+url);
 			DApiAccessResult msg = new DApiAccessResult();
 			WWW www = new WWW (url);

@@ -7,29 +7,29 @@ namespace DinosaurLib
     /// </summary>
     public class Setting
     {
-        public const string DINOSAUR_API_PATH = "https://api.example/dinosaurPuzzleApi/";
+        public static readonly string DINOSAUR_API_PATH = System.Environment.GetEnvironmentVariable("DINOSAUR_API_PATH") ?? "https://api.example/dinosaurPuzzleApi/";
         public const string WIKI_PAGE = "http://wiki.example/";
         public const string GCM_PROJECT_NUMBER = "YOUR_GCM_PROJECT_NUMBER";
 
         /// <summary>
-        /// Every endpoint path is built on DINOSAUR_API_PATH, so changing that one constant moves
+        /// Every endpoint path is built on DINOSAUR_API_PATH (the environment variable of that name, else its default), so changing that one setting moves
         /// all of them.
         /// </summary>
-        public const string DINOSAUR_API_HTTP_PATH = DINOSAUR_API_PATH + "HttpRequests/";
-        public const string DINOSAUR_API_MASTERDATA_PATH = DINOSAUR_API_PATH + "HttpRequestsMasterdata/";
-        public const string DINOSAUR_API_PLAYER_DATA_PATH = DINOSAUR_API_PATH + "HttpRequestsPlayerdata/";
-        public const string DINOSAUR_API_AUTHENTICATION_PATH = DINOSAUR_API_PATH + "HttpRequestsGameAuthentication/";
-        public const string DINOSAUR_API_FRIEND_PATH = DINOSAUR_API_PATH + "HttpRequestsFriend/";
-        public const string DINOSAUR_API_GAME_HELP_PATH = DINOSAUR_API_PATH + "GameHelps/";
+        public static readonly string DINOSAUR_API_HTTP_PATH = DINOSAUR_API_PATH + "HttpRequests/";
+        public static readonly string DINOSAUR_API_MASTERDATA_PATH = DINOSAUR_API_PATH + "HttpRequestsMasterdata/";
+        public static readonly string DINOSAUR_API_PLAYER_DATA_PATH = DINOSAUR_API_PATH + "HttpRequestsPlayerdata/";
+        public static readonly string DINOSAUR_API_AUTHENTICATION_PATH = DINOSAUR_API_PATH + "HttpRequestsGameAuthentication/";
+        public static readonly string DINOSAUR_API_FRIEND_PATH = DINOSAUR_API_PATH + "HttpRequestsFriend/";
+        public static readonly string DINOSAUR_API_GAME_HELP_PATH = DINOSAUR_API_PATH + "GameHelps/";
 
 		/// <summary>
 		/// {0}, {1} and {2} are string.Format slots that callers fill. The receipt data goes into a
 		/// query string, so it has to be escaped before it is inserted.
 		/// </summary>
-		public const string DINOSAUR_API_IOS_PURCHASE_PATH = DINOSAUR_API_PATH + "HttpRequestsPayment/iosItunesVerifyReceipt/{0}/?receiptData={1}&productId={2}";
-        public const string DINOSAUR_API_ANDROID_PURCHASE_PATH = DINOSAUR_API_PATH + "HttpRequestsPayment/androidVerifyReceipt/{0}/?signed_data={1}&signature={2}";
+		public static readonly string DINOSAUR_API_IOS_PURCHASE_PATH = DINOSAUR_API_PATH + "HttpRequestsPayment/iosItunesVerifyReceipt/{0}/?receiptData={1}&productId={2}";
+        public static readonly string DINOSAUR_API_ANDROID_PURCHASE_PATH = DINOSAUR_API_PATH + "HttpRequestsPayment/androidVerifyReceipt/{0}/?signed_data={1}&signature={2}";
 
-        public const string DINOSAUR_API_GUILD_DATA_PATH = DINOSAUR_API_PATH + "HttpRequestsGuild/";
+        public static readonly string DINOSAUR_API_GUILD_DATA_PATH = DINOSAUR_API_PATH + "HttpRequestsGuild/";
 
         /// AssetBundleサーバパス(BASE)
         public const string ASSETBUNDLE_SERVER_PATH_BASE = "https://assets.example/dinosaurAssetBundles/";

@@ -8,7 +8,7 @@ namespace DinosaurLib
     {
         public override void Take()
         {
-            TutorialController.SetNextTutorialEvent(TutorialController.TUTORIAL_STEP.End);
+            TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH);
             DApiReceiverData.playerData.tutorialEnd = 1;
             DApiReceiverData.playerData.tutorialEndeTime = DinoDateTime.GetDinosaurPstTime(false);
         }

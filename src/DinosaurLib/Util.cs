@@ -340,7 +340,7 @@ namespace DinosaurLib
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static string ReplaceValueData(int value)
+        public static string ReplaceValueData(this int value)
         {
             // "#,0" uses the current culture's group separator, for example 1234567 becomes
             // "1,234,567".
@@ -499,7 +499,7 @@ namespace DinosaurLib
         }
         #endregion
         #region 順位取得
-        public static string OrdinalNumber(int number)
+        public static string OrdinalNumber(this int number)
         {
             Util.Language language = GetLanguage();
             string str = string.Empty;

@@ -129,28 +129,30 @@ namespace GameServer
 
 		void Handle(HttpListenerContext context)
 		{
-			Request request = Request.Read(context.Request, routes.ContainsKey);
-			lock (received) received.Add(request);
 			string body = null;
 			string contentType = "text/plain; charset=utf-8";
-			if (request.Route != null)
+			try
 			{
-				Reply reply;
-				try
+				Request request = Request.Read(context.Request, routes.ContainsKey);
+				lock (received) received.Add(request);
+				if (request.Route == null)
 				{
+					Console.Error.WriteLine("[GameServer] no route: " + request.Path);
+				}
+				else
+				{
+					Reply reply;
 					lock (Store) reply = routes[request.Route](request);
+					body = Encode(reply);
+					if (reply.Shape == Shape.Html) contentType = "text/html; charset=utf-8";
 				}
-				catch (Exception e) when (e is FormatException || e is JsonException || e is InvalidDataException || e is InvalidOperationException)
-				{
-					Console.Error.WriteLine("[GameServer] " + request.Route + ": " + e.Message);
-					reply = Refused();
-				}
-				body = Encode(reply);
-				if (reply.Shape == Shape.Html) contentType = "text/html; charset=utf-8";
 			}
-			else
+			catch (Exception e)
 			{
-				Console.Error.WriteLine("[GameServer] no route: " + request.Path);
+				// A request the server can't read (bad Base64, JSON or numbers) gets an error code,
+				// so the client's call ends instead of waiting.
+				Console.Error.WriteLine("[GameServer] " + context.Request.Url.AbsolutePath + ": " + e.Message);
+				body = Encode(Refused());
 			}
 			var response = context.Response;
 			try

@@ -1,0 +1,117 @@
+namespace DinosaurLib
+{
+	/// <summary>
+	/// 計測データの大分類. The number is sent to the server in category1 and cast back for the
+	/// Tapjoy events, whose names are the member names; zero is no category.
+	/// </summary>
+	public enum EnumEffectMeasureCategory1
+	{
+		ARENA_ORB_RECOVERY = 1,
+		BATTLE_RECOVERY_CONTINUE,
+		BREED,
+		BREED_HINT_BOOST,
+		COINPOT,
+		COINPOT_BUILD,
+		COINPOT_UPGRADE,
+		DECORATIONS,
+		EFFECT_MEASURE_ADVENTURE_CATEGORY1,
+		EFFECT_MEASURE_BUY_DINOSAUR_ADVENTURE_CATEGORY1,
+		EFFECT_MEASURE_BUY_FOOD_CATEGORY1,
+		EFFECT_MEASURE_BUY_SHOP_ITEM_CATEGORY1,
+		EFFECT_MEASURE_BUY_SHOP_ITEM_CATEGORY1_2,
+		EFFECT_MEASURE_BUY_SHOP_ITEM_CATEGORY1_3,
+		EFFECT_MEASURE_DECORE_CATEGORY1,
+		EFFECT_MEASURE_DINOSAUR_ADD_INVENTORY_CATEGORY1,
+		EFFECT_MEASURE_DINOSAUR_HOUSE_CATEGORY1,
+		EFFECT_MEASURE_EXPAND_CATEGORY1,
+		EFFECT_MEASURE_FOOD_HOUSE_CATEGORY1,
+		EFFECT_MEASURE_GET_DINOSAUR_ADVENTURE_CATEGORY1,
+		EFFECT_MEASURE_HABITAT_HOUSE_CATEGORY1,
+		EFFECT_MEASURE_LEVEL_UP_CATEGORY1,
+		EFFECT_MEASURE_MAGIC_TEMPLE_CATEGORY1,
+		EFFECT_MEASURE_MELRANOR_MANSION_CATEGORY1,
+		EFFECT_MEASURE_MIX_FOOD,
+		EFFECT_MEASURE_OBSTACLE_CATEGORY1,
+		EFFECT_MEASURE_SEARCH_HABITAT_CATEGORY1,
+		EFFECT_MEASURE_SKILL_TRAINING_CATEGORY1,
+		EFFECT_MEASURE_TRANSITION_DINOSAURS_ADTVENTURE_CATEGORY1,
+		EGGS,
+		EVOLUTION_BREED,
+		EVOLUTION_TEMPLE_BUILD,
+		EVO_HINT,
+		EXPANSION,
+		FOODHOUSE,
+		FOODS,
+		GOAL,
+		HABITATS,
+		HABITATS_BUILD,
+		HABITATS_UPGRADE,
+		HATCH,
+		JEWELMINE_BUILD,
+		LAB,
+		MAGIC_TEMPLE,
+		MAKE_FOODS,
+		MELRANOR_MANSION,
+		NEST,
+		OBSTACLE,
+		SEINE_GENERATING,
+		STORAGE_BUILD,
+		STORAGE_UPGRADE,
+		TRADE_COIN,
+		TRADE_ENEGY,
+		TRADE_FOOD,
+		TRADE_JEWEL_PACK,
+		TRADE_STONE
+	}
+
+	/// <summary>
+	/// 計測データの小分類 (what was done), sent and read back like EnumEffectMeasureCategory1.
+	/// </summary>
+	public enum EnumEffectMeasureCategory2
+	{
+		BUY = 1,
+		BUY_ANOTHER,
+		ELIMINATE,
+		MAKE,
+		PATH,
+		SPEEDUP,
+		UNLOCK,
+		UPGRADE,
+		EFFECT_MEASURE_FOOD_HOUSE_CATEGORY2_INGREDIENT
+	}
+
+	/// <summary>
+	/// 消費通貨. Read back from EffectMeasureCoinJewel.currency, which is written from
+	/// EnumMasterDataParam, so coin and jewel keep the same numbers there.
+	/// </summary>
+	public enum EnumEffectMeasureCurrency
+	{
+		EFFECT_MEASURE_COIN = 1,
+		EFFECT_MEASURE_JEWEL = 2
+	}
+
+	/// <summary>
+	/// 通貨種類 as the measure calls pass it: coin, jewel and food, whatever the names say.
+	/// </summary>
+	public enum EnumMasterDataParam
+	{
+		SELL_FLAG_ON = 1,
+		DINO_KIND_MEAT = 2,
+		DINO_KIND_HERBIVOROUS = 3
+	}
+
+	/// <summary>
+	/// Where an egg or a dinosaur came from. Stored as an int in getDinosaurKind and sent in
+	/// EffectMeasureEgg.kind; zero, the default of an unset field, is a normal one.
+	/// </summary>
+	public enum EnumDataStatus
+	{
+		DINOSAUR_NORMAL = 0,
+		DINOSAUR_LAB_BUSY = 1,
+		PLAYER_VIEW_FACTORY_EVOLUTION_TEMPLE_INDEX = 2,
+		PLAYER_VIEW_FACTORY_HUGE2_FOODHOUSE_INDEX = 3,
+		PLAYER_VIEW_FACTORY_JEWELMINE_LARGE_INDEX = 4,
+		PLAYER_VIEW_FACTORY_LAB_INDEX = 5,
+		PLAYER_VIEW_FACTORY_MELRANOR_MANSION_INDEX = 6
+	}
+}

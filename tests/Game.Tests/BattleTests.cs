@@ -1,0 +1,1 @@
+namespace Game.Tests { public class BattleEmpty { [Xunit.Fact] public void Nothing() { } } }

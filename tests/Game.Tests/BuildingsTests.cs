@@ -1,0 +1,9 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class BuildingsTests
+	{
+	}
+}

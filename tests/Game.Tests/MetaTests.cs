@@ -1,0 +1,10 @@
+using Xunit;
+
+namespace Game.Tests
+{
+	public class MetaTests
+	{
+		[Fact]
+		public void Placeholder() { }
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class TownTests
+	{
+		[Fact]
+		public void Smoke()
+		{
+			EngineLoop.Reset();
+		}
+	}
+}
