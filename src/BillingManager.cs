@@ -447,7 +447,7 @@ public class BillingManager : MonoBehaviour {
 		}
 		else {//internal error
 			_billingManager._billingBusy = false;
-			purchaseEvent(BillingReturn.Error);
+			if (purchaseEvent != null) purchaseEvent(BillingReturn.Error);
 			_billingManager.StartCoroutine(dapi.SetUserActionLog("ConsumePurchase", "ConsumePurchase false:" + productId));
 		}
 	}
@@ -820,7 +820,7 @@ public class BillingManager : MonoBehaviour {
 		//販売元に確認してみます
 
 		billingManager._billingBusy = false;
-		purchaseEvent(BillingReturn.SDKError);
+		if (purchaseEvent != null) purchaseEvent(BillingReturn.SDKError);
 
 	}
 
@@ -854,7 +854,7 @@ public class BillingManager : MonoBehaviour {
 		_billingManager.StartCoroutine(dapi.SetUserActionLog("CallBackValidateSignature", "Google CallBackValidateSignature code:" + code));
 
 		if (!code) {//サーバー側でレシートの検証に失敗したので、課金失敗扱い
-			purchaseEvent (BillingReturn.ReceiptCheckError);
+			if (purchaseEvent != null) purchaseEvent (BillingReturn.ReceiptCheckError);
 		}
 	}
 
@@ -876,6 +876,6 @@ public class BillingManager : MonoBehaviour {
 		PlatformManager.FinishLoading();
 		PlatformManager.CreateAlert(msgTitle, msg);
 		//販売元に確認してみます
-		purchaseEvent (BillingReturn.ReceiptCheckError);
+		if (purchaseEvent != null) purchaseEvent (BillingReturn.ReceiptCheckError);
 	}
 }

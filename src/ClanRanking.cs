@@ -147,7 +147,7 @@ public class ClanRanking : MonoBehaviour {
 		string msg = string.Format("GetRankingInfoReceiver code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log (msg);
 				
-		if (p.code == DApiAccess.Result.SUCCEEDED && p.apiObjData != null) {
+		if (p.code == DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null) {
 			_clanRankingList = (List<GuildTopRankInfo>)p.apiObjData;
                 
 			StartCoroutine(SetClanRankingListView());

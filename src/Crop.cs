@@ -63,7 +63,7 @@ public class Crop : MonoBehaviour {
 
 			// Make pixel perfectによってxが狂うので、初期位置に戻す
 			crop.gameObject.transform.localPosition = cropTemp;
-			Unity2dSpriteConverter.ConverterSpriteRenderer(crop);
+			Unity2dSpriteConverter.ConverterSpriteRenderer(crop.gameObject);
 			break;
 			
 		}

@@ -280,7 +280,7 @@ public class JewelPackDialog : Dialog
 
 			AccountManager.SendPlayerData (null, AccountManager.PlayerDataSaveMode.Normal);
 			
-			DApiReceiverData.playerData.jewelPackStatus[_masterJewelPack.id - 1] = 1;
+			SaveJewelPackStatus(_masterJewelPack.grade);
 	}
 	
 	/// <summary>

@@ -780,7 +780,7 @@ public class LeagueRankingDialog : MonoBehaviour
     /// </summary>
     private void SetActive()
     {
-        if (LeagueRankingCategoryTab.selectTab == LeagueRankingCategoryTab.TAB.LEAGUE)
+        if (LeagueRankingCategoryTab.selectTab == LeagueRankingCategoryTab.TAB.MY_LEAGUE)
         {
             myLeague.SetActive(true);
             topPlayers.SetActive(false);

@@ -85,7 +85,7 @@ public class Nest : ObjectCollider
 
 	            cStand.SetEggs(item.index, item.dinosaurMasId);
 
-	            Unity2dSpriteConverter.ConverterSpriteRenderer(cStand.eggs[item.index]);
+	            Unity2dSpriteConverter.ConverterSpriteRenderer(cStand.eggs[item.index].gameObject);
 
 	            // A hatching value of 1 is read as hatching; it becomes 2 when the begin time is
 	            // not earlier than now, otherwise it stays 1.
@@ -290,7 +290,7 @@ public class Nest : ObjectCollider
                     cStand.SetEggs((int)i, (int)dinoMasId);
 
                     // スキン貼替え
-                    Unity2dSpriteConverter.ConverterSpriteRenderer(cStand.eggs[i]);
+                    Unity2dSpriteConverter.ConverterSpriteRenderer(cStand.eggs[i].gameObject);
 
 
 			EggGoalManager.SetPlaceNestEgg((int)dinoMasId);

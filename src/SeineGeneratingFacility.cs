@@ -93,7 +93,7 @@ public class SeineGeneratingFacility : ObjectCollider {
         cSeeds[cSeine.index] = cStand.seeds[cSeine.index].gameObject.AddComponent<Seed>();
         cSeeds[cSeine.index].Init(cSeine);
         cStand.SetSeeds(cSeine.index, cSeeds[cSeine.index].kind, cSeeds[cSeine.index].cMaster.attribute);
-        Unity2dSpriteConverter.ConverterSpriteRenderer(cStand.seeds[cSeine.index]);
+        Unity2dSpriteConverter.ConverterSpriteRenderer(cStand.seeds[cSeine.index].gameObject);
         if(cSeine.generating == 1){
           // A begin time that is now or in the future moves the seed to state 2. Any other value
           // at state 1 stays as it is.
@@ -299,7 +299,7 @@ public class SeineGeneratingFacility : ObjectCollider {
           SeineNum++;
           cSeeds[i].Init(kind, detail, this, i);
           cStand.SetSeeds(i, kind, detail.attribute);
-          Unity2dSpriteConverter.ConverterSpriteRenderer(cStand.seeds[i]);
+          Unity2dSpriteConverter.ConverterSpriteRenderer(cStand.seeds[i].gameObject);
           break;
         }
       }

@@ -45,7 +45,7 @@ public class SeineGeneratingSeedPoint : MonoBehaviour
             // afterwards.
             var tempPosition = tu.transform.localPosition;
             tu.gameObject.SetActive(true);
-            Unity2dSpriteConverter.ConverterSpriteRenderer(tu);
+            Unity2dSpriteConverter.ConverterSpriteRenderer(tu.gameObject);
             tu.transform.localPosition = tempPosition;
         }
     }

@@ -151,7 +151,7 @@ public class ShopGUI : MonoBehaviour
         TapjoyPlacementManager._callbackSpendCurrency += SpendCurrency;
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
         instance = null;
     }

@@ -1201,6 +1201,11 @@ public class TipsGUI : MonoBehaviour
 	}
 
 	public void RegistContractFromDialog(bool isTutorial = false) {
+		// A new game has no uid yet: InitPlayerReceiver registers the terms with the new uid.
+		if (isTutorial) {
+			contractFlag = true;
+			return;
+		}
 		this.RegistContract(_uid, isTutorial);
 	}
 

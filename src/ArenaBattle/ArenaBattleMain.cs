@@ -404,7 +404,7 @@ namespace ArenaBattle
 			string log = string.Format( "[Debug]SetArenaBattleHistoryBeginCallBack code:{0} p:{1}", p.code, p.msg );
             DebugPlayMode.Log(log);
 			
-			if( p.code == DApiAccessResult.Code.Success && p.apiObjData != null )
+			if( p.code == DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null )
 			{
 				ArenaBattleHistoryResult data = (ArenaBattleHistoryResult)p.apiObjData;
 				_treasureSeasonKind = data.treasureSeasonKind;
@@ -594,8 +594,8 @@ namespace ArenaBattle
                 charaStatus.name = battleMember.dragonName;
                 charaStatus.leader = battleMember.leader;
                 charaStatus.exp = battleMember.dragonExp;
-                int level = DinosaurLib.Dinosaur.CalcDinosaurLv(battleMember.dragonExp);
-                charaStatus.generation = DinosaurLib.Dinosaur.CalcGeneration(level);
+                int level = Dinosaur.CalcDinosaurLv(battleMember.dragonExp);
+                charaStatus.generation = Dinosaur.CalcGeneration(level);
                 
                 charaStatus.effects = new List<Battle.Effect.Status>();
                 charaStatus.abnormalStatus = Battle.Character.AbnormalStatus.Normal;
@@ -653,33 +653,33 @@ namespace ArenaBattle
         private void SetPlayerInfoOfTop()
         {
             GetGameObjectOfTop();
-            DinosaurLib.Dinosaur.DinoStatus playerStatus = default(Dinosaur.DinoStatus);
+            Dinosaur.DinoStatus playerStatus = default(Dinosaur.DinoStatus);
             // A player level of 4 or more selects the second-stage battle icon. Lower levels use
             // the first stage.
-            int lv = DinosaurLib.CalcPlayerLv.CalcLv(this.myPlayer.exp);
+            int lv = CalcPlayerLv.CalcLv(this.myPlayer.exp);
             if (lv >= 4)
             {
-                playerStatus = DinosaurLib.Dinosaur.DinoStatus.Battle2nd;
+                playerStatus = Dinosaur.DinoStatus.Battle2nd;
             }
             else
             {
-                playerStatus = DinosaurLib.Dinosaur.DinoStatus.Battle1St;
+                playerStatus = Dinosaur.DinoStatus.Battle1St;
             }
-            if (playerTopInfoIcon) { SetCharaIcon(DinosaurLib.Dinosaur.DinosaurIconName(getLeaderPlayer(), playerStatus), playerTopInfoIcon.GetComponent<UISprite>()); }
+            if (playerTopInfoIcon) { SetCharaIcon(Dinosaur.DinosaurIconName(getLeaderPlayer(), playerStatus), playerTopInfoIcon.GetComponent<UISprite>()); }
             if (playerNameText) { playerNameText.GetComponent<UILabel>().text = this.myPlayer.name.ToString(); }
             if (playerLevelText) { playerLevelText.GetComponent<UILabel>().text = "Lv" + lv.ToString(); }
 
-            DinosaurLib.Dinosaur.DinoStatus rivalstatus = default(Dinosaur.DinoStatus);
-            int rivallv = DinosaurLib.CalcPlayerLv.CalcLv(this.myRival.exp);
+            Dinosaur.DinoStatus rivalstatus = default(Dinosaur.DinoStatus);
+            int rivallv = CalcPlayerLv.CalcLv(this.myRival.exp);
             if (rivallv >= 4)
             {
-                rivalstatus = DinosaurLib.Dinosaur.DinoStatus.Battle2nd;
+                rivalstatus = Dinosaur.DinoStatus.Battle2nd;
             }
             else
             {
-                rivalstatus = DinosaurLib.Dinosaur.DinoStatus.Battle1St;
+                rivalstatus = Dinosaur.DinoStatus.Battle1St;
             }
-            if (rivalTopInfoIcon) { SetCharaIcon(DinosaurLib.Dinosaur.DinosaurIconName(getLeaderRival(), rivalstatus), rivalTopInfoIcon.GetComponent<UISprite>()); }
+            if (rivalTopInfoIcon) { SetCharaIcon(Dinosaur.DinosaurIconName(getLeaderRival(), rivalstatus), rivalTopInfoIcon.GetComponent<UISprite>()); }
             if (rivalnameText) { rivalnameText.GetComponent<UILabel>().text = this.myRival.name.ToString(); }
             if (rivalLevelTetx) { rivalLevelTetx.GetComponent<UILabel>().text = "Lv" + rivallv.ToString(); }
         }
@@ -1240,7 +1240,7 @@ namespace ArenaBattle
 		{
 			string log = string.Format( "[Debug]SetArenaBattleHistoryCallBack code:{0} p:{1}", p.code, p.msg );
             DebugPlayMode.Log(log);
-			if( p.code == DApiAccessResult.Code.Success )
+			if( p.code == DApiAccessResult.EnumResult.RECEV_OK )
 			{
 				if(p.apiObjData != null)
 				{

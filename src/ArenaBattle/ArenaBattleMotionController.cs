@@ -23,7 +23,7 @@ namespace ArenaBattle
 			// half-set range.
 			motionFile.Pause();
 
-			string _name = DinosaurLib.Util.MakeCharaSsAnimation(DinosaurLib.Util.SSFileKind.DragonRGBA, charaMstId, ration);
+			SsAnimation _name = DinosaurLib.Util.MakeCharaSsAnimation(DinosaurLib.Util.SSFileKind.DragonRGBA, charaMstId, ration);
 
 			motionFile.Animation = _name;
 			motionFile._animeFrame = 0f;
@@ -84,7 +84,7 @@ namespace ArenaBattle
 		/// </summary>
 		public static void SetAnimation(SsSprite motionFile, int charaMstId, Dinosaur.Generation ration, DinosaurLib.EnumMotionDinosaur motion, SsSprite.AnimationCallback finishAction = null)
 		{
-			string _name = DinosaurLib.Util.MakeCharaSsAnimation(DinosaurLib.Util.SSFileKind.DragonRGBA, charaMstId, ration);
+			SsAnimation _name = DinosaurLib.Util.MakeCharaSsAnimation(DinosaurLib.Util.SSFileKind.DragonRGBA, charaMstId, ration);
 
 			motionFile.Animation = _name;
 			motionFile._animeFrame = 0f;

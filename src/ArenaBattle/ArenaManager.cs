@@ -791,7 +791,7 @@ namespace ArenaBattle
 
 		public void CallBackGetArenaPlayerInfo(DApiAccessResult result)
 		{
-			if (result.code == DApiAccessResult.CODE.OK)
+			if (result.code == DApiAccessResult.EnumResult.RECEV_OK)
 			{
 				DinoArenaBattleData dinoArena =  (DinoArenaBattleData)result.apiObjData;
 				myPlayer = new DinoArenaBattleData();
@@ -817,7 +817,7 @@ namespace ArenaBattle
 
 		private void UpdatePlayerData()
 		{
-			for (int i = 0; i < (int)BattleMemberPosition.Max; i++)
+			for (int i = 0; i < BattleSettingParam.BATTLE_MEMBER_LIMIT; i++)
 			{
 				BattleMemberData battleMember = DApiReceiverData.playerData.battleMemberData[i];
 				DragonInfo dragonInfo = new DragonInfo();
@@ -858,7 +858,7 @@ namespace ArenaBattle
 			cAccess.SetSendMsg(base.gameObject, "CallBackArenaCompetitionPlayerInfo");
 			List<int> battleMemberDragonMasterIds = new List<int>();
 			
-			for (int i = 0; i < (int)BattleMemberPosition.Max; i++)
+			for (int i = 0; i < BattleSettingParam.BATTLE_MEMBER_LIMIT; i++)
 			{
 				BattleMemberData battleMember = DApiReceiverData.playerData.battleMemberData[i];
 				if (battleMember != null)
@@ -904,7 +904,7 @@ namespace ArenaBattle
 			// refetch either.
 			myRival = new DinoArenaBattleData();
 
-			if (result.code == DApiAccessResult.CODE.OK)
+			if (result.code == DApiAccessResult.EnumResult.RECEV_OK)
 			{
 				DinoArenaBattleData dinoArena =  (DinoArenaBattleData)result.apiObjData;
 				myRival = dinoArena;
@@ -972,7 +972,7 @@ namespace ArenaBattle
 		{
 			string log = string.Format("CallBackSetArenaBattleHistory code:{0} mgs:{1} data{2}:", p.code, p.msg, p.apiObjData);
 			DebugPlayMode.Log(log);
-			if (p.code == DApiAccessResult.CODE.OK)
+			if (p.code == DApiAccessResult.EnumResult.RECEV_OK)
 			{
 				if (instance.GetArenaMode() == Arena_Battle_Kind.Global)
 				{
@@ -1562,7 +1562,7 @@ namespace ArenaBattle
 					cAccess.SetSendMsg(base.gameObject, "CallBackCheckTryArenaLeague");
 					//サーバーに戦闘メンバーリストを送信する
 					List<int> battleMemberDragonMasterIds = new List<int>();
-					for (int i = 0; i < (int)BattleMemberPosition.Max; i++)
+					for (int i = 0; i < BattleSettingParam.BATTLE_MEMBER_LIMIT; i++)
 					{
 						BattleMemberData battleMember = DApiReceiverData.playerData.battleMemberData[i];
 						if (battleMember != null)
@@ -1604,7 +1604,7 @@ namespace ArenaBattle
 
 		private void CallBackCheckTryArenaLeague(DApiAccessResult p)
 		{
-			if (p.code == DApiAccessResult.CODE.OK)
+			if (p.code == DApiAccessResult.EnumResult.RECEV_OK)
 			{
 				CheckTryArenaLeagueResult result = (CheckTryArenaLeagueResult)p.apiObjData;
 				if (result.arenaLeageCheckResult == 1)
@@ -1657,7 +1657,7 @@ namespace ArenaBattle
 					cAccess.SetSendMsg(base.gameObject, "CallBackSetOrbRecovery");
 					// Requests a full refill to 3 orbs. The jewels are only deducted locally once
 					// the server replies OK.
-					StartCoroutine(cAccess.SetOrbRecovery(DinosaurLib.DApiReceiverData.playerData.playerNo, (int)DinosaurLib.DApiAccess.ReqSetOrbRecovery.Jewel, 3));
+					StartCoroutine(cAccess.SetOrbRecovery(DinosaurLib.DApiReceiverData.playerData.playerNo, (int)BattleOrbRecoveryKind.Jewel, 3));
 				}
 				else
 				{
@@ -1683,7 +1683,7 @@ namespace ArenaBattle
 		private void CallBackSetOrbRecovery(DApiAccessResult p)
 		{
 			DebugPlayMode.Log("[Debug]CallBackSetOrbRecovery:" + p.code);
-			if (p.code == DApiAccessResult.CODE.OK)
+			if (p.code == DApiAccessResult.EnumResult.RECEV_OK)
 			{
 				DApiReceiverData.playerData.statusInfo.jewels -= NUM_JEWELS_FOR_GETTING_ARENA_ORB_FULL;
 				// How many orbs the refill actually restored, computed before the count is set to

@@ -147,7 +147,7 @@ namespace ArenaBattle
         /// <param name="result">APIアクセス結果</param>
         public void CallBackGetArenaRankingList(DApiAccessResult result)
         {
-            if (result.code == (DApi.Code)DApiProjResult.OK)
+            if (result.code == DApiAccessResult.EnumResult.RECEV_OK)
             {
                 // ランキングを取得
                 System.Object buff = result.apiObjData;

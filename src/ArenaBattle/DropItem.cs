@@ -184,7 +184,7 @@ namespace ArenaBattle
 			UISprite sprite = this.gameObject.GetComponent<UISprite>();
 			if( sprite != null )
 			{
-				Unity2dSpriteConverter.ConverterSpriteRenderer( sprite );
+				Unity2dSpriteConverter.ConverterSpriteRenderer( sprite.gameObject );
 			}
 
 			// Puts the drop on the battle layer so the same camera draws it.

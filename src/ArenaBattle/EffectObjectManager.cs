@@ -154,8 +154,8 @@ namespace ArenaBattle
 		{
 			//通常攻撃時のメソッド攻撃(生命力)・回復(霊力)・威力(在らたー)ダメージ(体力)
 			GameObject effect = null;
-			// Any act type other than ATTACK uses the recovery counter prefab.
-			if( actType == Battle.Character.ACT_TYPE.ATTACK ) effect = (GameObject)Instantiate(Resources.Load(ATTACK_COUNTER));
+			// Any act type other than DAMAGE uses the recovery counter prefab.
+			if( actType == Battle.Character.ACT_TYPE.DAMAGE ) effect = (GameObject)Instantiate(Resources.Load(ATTACK_COUNTER));
 			else											  effect = (GameObject)Instantiate(Resources.Load(RECOVERY_COUNTER));
 
 			effect.transform.parent = instance._charaImage.transform;
@@ -166,7 +166,7 @@ namespace ArenaBattle
 			label.text = value.ToString();
 
 			//Value合わせて色を変える
-			if( actType == Battle.Character.ACT_TYPE.ATTACK ){
+			if( actType == Battle.Character.ACT_TYPE.DAMAGE ){
 				label.color = instance.ATTACK_COLOR;
 			}
 			else{

@@ -166,7 +166,7 @@ namespace ArenaBattle
 		/// </summary>
 		public static bool JudgmentDrop (float dropRate)
 		{
-			Battle.LeaderSkill.BattleUtil.LeaderSkillDebugLogKind4 (dropRate);
+			BattleUtil.LeaderSkillDebugLogKind4 (dropRate);
 
 			return DinosaurLib.Util.JudgmentProbability (dropRate);
 		}

@@ -45,7 +45,7 @@ namespace ArenaBattle
         /// </summary>
         private void OnClick()
         {
-            DebugParameArena(this.gameObject);
+            DebugParameArena(this.gameObject, false);
         }
 
         /// <summary>
@@ -812,10 +812,10 @@ namespace ArenaBattle
                 return ret;
             }
 
-            // Death effects play only once: abnormalStatus goes from None to Deaded before Dead is
+            // Death effects play only once: abnormalStatus goes from Normal to Deaded before Dead is
             // called, so later calls return false. A dead player with any other status is not
             // handled here.
-            if (this.dead && this.status.abnormalStatus == Character.AbnormalStatus.None)
+            if (this.dead && this.status.abnormalStatus == Character.AbnormalStatus.Normal)
             {
                 Vector3 pos = this.gameObject.transform.localPosition;
 

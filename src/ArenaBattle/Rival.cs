@@ -173,7 +173,7 @@ namespace ArenaBattle
             CalPreDamage(target, null);
 
             //アリーナのキャラの立ち位置を、通常攻撃の射程にあった位置に移動させる
-            if (!checkRangeAttack() && attackType == AttackType.MELEE)
+            if (!checkRangeAttack() && attackType == ATTACK_TYPE.MELEE)
             {
                 // Only z is taken from the base position at the target's place, so the attacker is
                 // drawn at the correct depth while it moves.
@@ -551,7 +551,7 @@ namespace ArenaBattle
             }
             // Death only runs once: setting the status to Deaded makes later calls skip it, and
             // Damage ignores all later hits.
-            if (dead && status.abnormalStatus == AbnormalStatus.AbNoMalNone) // ここはabNoMalStatusをチェックする
+            if (dead && status.abnormalStatus == AbnormalStatus.Normal) // ここはabNoMalStatusをチェックする
             {
                 Vector3 pos = gameObject.transform.localPosition;
                 pos = new Vector3(pos.x, pos.y + 32, pos.z);

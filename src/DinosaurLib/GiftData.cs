@@ -6,6 +6,20 @@ namespace DinosaurLib {
     /// </summary>
     [Serializable]
     public class GiftReceiveData {
+        /// <summary>kind: what the gift is (1 a friend's free gift ... 7 a top-player prize)</summary>
+        public enum EnumKind {
+            Kind_FriendGive = 1,
+            Kind_Prize = 2,
+            Kind_Event_Prize = 3,
+            Kind_InviteFriendReward = 4,
+            Kind_InviteFriendReward2 = 5,
+            Kind_Guild_Prize = 6,
+            Kind_Coop_Bonus = 7,
+        }
+        /// <summary>attribute of a friend's gift</summary>
+        public enum EnumAttribute {
+            Attribute_Gold = 1,
+        }
         public GiftReceiveData() {
         }
         public int giftId {

@@ -358,6 +358,8 @@ namespace DinosaurLib
 	[Serializable]
 	public class PurchaseItem
 	{
+		/// <summary>os: 1 iOS, 2 Android (Util.osJudgment), 0 both</summary>
+		public enum OS_TYPE { BOTH = 0 }
 		public int id{get;set;}
 		public string name{get;set;}
 		public int appkind{get;set;}

@@ -751,7 +751,7 @@ namespace DinosaurLib
     /// プレイヤーマップ配置データクラス
     /// </summary>
     [System.Serializable]
-    public class PlayerMapUnifyInfo : System.Runtime.Serialization.ISerializable
+    public class PlayerMapUnifyInfo : System.Runtime.Serialization.ISerializable, System.Runtime.Serialization.IDeserializationCallback
     {
         /// <summary>
         /// Declaring the deserialization constructor removes the implicit parameterless one. This
@@ -765,6 +765,15 @@ namespace DinosaurLib
         // 逆シリアル化(Generics使用不可のため配列から変換する)
         public PlayerMapUnifyInfo(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext ctxt)
         {
+            loadedInfo = info;
+        }
+
+        // The arrays read back are filled only once the whole graph is read, so the lists are made then.
+        private System.Runtime.Serialization.SerializationInfo loadedInfo;
+
+        public void OnDeserialization(object sender)
+        {
+            System.Runtime.Serialization.SerializationInfo info = loadedInfo;
             // ドラゴン配置情報
             DinosaurData[] _dinosaurDatas = (DinosaurData[])info.GetValue("dinosaurDatas", typeof(DinosaurData[]));
             // Each key read here must match the key written in GetObjectData. GetValue throws when

@@ -9,6 +9,8 @@ namespace UnityPlayer
 	public static class Player
 	{
 		public const string FirstScene = "Game";
+		/// The build's version, as the device's package reports it.
+		public const string AppVersion = "1.0.0";
 
 		/// Fills a scene as its file would: only the first scene exists.
 		public static void LoadScene(string name)
@@ -17,8 +19,15 @@ namespace UnityPlayer
 			new GameObject("GameStartUp").AddComponent<GameStartUp>();
 		}
 
+		/// What the game's Java plug-in on the device answers.
+		public static void SetUpDevice()
+		{
+			AndroidJavaObject.Answers["GetPackageName"] = AppVersion;
+		}
+
 		public static void Start()
 		{
+			SetUpDevice();
 			EngineLoop.SceneLoader = LoadScene;
 			EngineLoop.OpenScene(FirstScene);
 		}

@@ -1,8 +1,422 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DinosaurLib;
+using Prime31;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+	/// <summary>
+	/// Jobs of the shop: buying with coins and jewels, trading jewels, buying jewels for money (the
+	/// billing stand-in answers unpaid and the server stand-in refuses every receipt), the starter,
+	/// limited and discount packs, jewel packs, and the video and offer-wall rewards.
+	/// </summary>
 	public class ShopTests
 	{
+		static readonly DateTime Now = new DateTime(2024, 5, 1, 12, 0, 0);
+
+		static GameServer.Server Server { get { return TestServer.Server; } }
+
+		static void SetStatic(Type type, string field, object value)
+		{
+			type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
+		}
+
+		/// A player of level 3 (300 exp) with 1000 coins, 50 jewels and 100 food, whose tutorial
+		/// ended an hour ago, on the game clock at Now.
+		static PlayerData NewPlayer()
+		{
+			// What the last test left is destroyed as the game would destroy it, so that its
+			// OnDisable unhooks it from the plug-ins' static events (Reset alone does not).
+			foreach (GameObject go in EngineLoop.RootObjects.ToArray()) UnityEngine.Object.DestroyImmediate(go);
+			EngineLoop.Reset();
+			PlayerPrefs.DeleteAll();
+			SetStatic(typeof(DinoDateTime), "pstTime", Now);
+			SetStatic(typeof(DinoDateTime), "deltaTimeCnt", 0f);
+			CurrentPlayer.playerKind = CurrentPlayer.PlayerKind.PLAYER;
+			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH);
+			var p = new PlayerData();
+			p.init();
+			p.playerNo = 7;
+			p.totalExp = 300;
+			p.tutorialEnd = 1;
+			p.tutorialClearId = (int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH;
+			p.tutorialEndeTime = Now.AddHours(-1);
+			p.statusInfo.coins = 1000;
+			p.statusInfo.jewels = 50;
+			p.statusInfo.foods = 100;
+			DApiReceiverData.playerData = p;
+			DApiReceiverData.masterPlayerLvUpTotalExpeLists = new[] {
+				new MasterPlayerLvUpTotalExp { level = 1, nesExp = 0 },
+				new MasterPlayerLvUpTotalExp { level = 2, nesExp = 100 },
+				new MasterPlayerLvUpTotalExp { level = 3, nesExp = 300 } };
+			DApiReceiverData.masterPurchaseLists = new MasterPurchase { items = new PurchaseItem[0] };
+			DApiReceiverData.masterLimitedDiscountInfos = null;
+			DApiReceiverData.billingCnt = 0;
+			DApiReceiverData.billingTotalPrice = 0;
+			return p;
+		}
+
+		/// A starter pack of the purchase master: coin, jewel, food and egg in aValue; shown from
+		/// startSec to endSec after the tutorial's end, for remainTime seconds from its start.
+		static PurchaseItem StarterPack(int id, int uiKind, string country = "", int level = 1, int startSec = 0, int endSec = 86400, int remainTime = 86400, int countMin = 0)
+		{
+			return new PurchaseItem {
+				id = id, appkind = (int)PurchaseKind.StartPack, buyKind = 2, productID = "starter" + id, price = 1.99f,
+				sellFlag = 1, order = id, localCountryCode = country, aValue = "1000,30,500,0", os = 0, uiKind = uiKind,
+				countMin = countMin, remainTime = remainTime, appearanceCondition = new[] { 1, level, startSec, endSec } };
+		}
+
+		static int OfferedStarterPack()
+		{
+			LimitedTimeManager.InitMasterStarterPackPriceInfo();
+			var pack = LimitedTimeManager.GetPackPriceInfo();
+			return pack == null ? 0 : pack.discountPrice.masterID;
+		}
+
+		static long Pst(DateTime t) { return (long)(t - new DateTime(1970, 1, 1)).TotalSeconds; }
+
+		static MasterLimitedDiscountInfo Discount(int id, LimitedTimeManager.Type type, int countMin = 0, int countMax = 0, int priceMin = 0, int priceMax = 0)
+		{
+			return new MasterLimitedDiscountInfo {
+				id = id, masterID = id, type = (int)type, countMin = countMin, countMax = countMax, priceMin = priceMin, priceMax = priceMax,
+				startTime = Pst(Now.AddDays(-1)), endTime = Pst(Now.AddDays(1)), availableJewel = 100 };
+		}
+
+		static int ActionLogs(string message)
+		{
+			lock (Server.Store)
+				return Server.Store.Logs.Count(l => l.Kind == "action" && ((string)l.Value["message"]).StartsWith(message));
+		}
+
+		static int ReceiptsSent(string receipt)
+		{
+			lock (Server.Store) return Server.Store.Receipts.Count(r => r.Receipt == receipt);
+		}
+
+
+		// ---- the screens as their prefabs would hold them ----
+
+		/// T on an inactive object, each empty public or [SerializeField] GameObject or component
+		/// field filled with an object of its own (two levels under a holder, as the prefabs nest
+		/// their labels; arrays get eight). Activating it runs Awake with the fields in place.
+		static T Build<T>(string name, Transform parent = null) where T : Component
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			go.transform.parent = parent;
+			T c = go.AddComponent<T>();
+			Fill(c);
+			return c;
+		}
+
+		static void Fill(Component c)
+		{
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+					bool part = e == typeof(GameObject) || (typeof(Component).IsAssignableFrom(e) && !e.IsAbstract && e != typeof(Transform));
+					if (!part || (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null) continue;
+					var holder = new GameObject(f.Name);
+					holder.transform.parent = c.transform;
+					var items = Array.CreateInstance(e, f.FieldType.IsArray ? 8 : 1);
+					for (int i = 0; i < items.Length; i++)
+					{
+						var area = new GameObject(f.Name + "Area" + i);
+						area.transform.parent = holder.transform;
+						var go = new GameObject(f.Name + i);
+						go.transform.parent = area.transform;
+						items.SetValue(e == typeof(GameObject) ? (object)go : go.AddComponent(e), i);
+					}
+					f.SetValue(c, f.FieldType.IsArray ? items : items.GetValue(0));
+				}
+			}
+		}
+
+		/// A dialog prefab saved at path: the dialog on a UI panel.
+		static void DialogPrefab<T>(string path) where T : Component
+		{
+			T dialog = Build<T>(path.Substring(path.LastIndexOf('/') + 1));
+			dialog.gameObject.AddComponent<UIPanel>();
+			Resources.Register(path, dialog.gameObject);
+		}
+
+		/// The master data of the server stand-in's seed, and a new player made from it by
+		/// DinoDataInit as at the first start, with 1000 coins, 50 jewels and 100 food.
+		static PlayerData SeedPlayer()
+		{
+			NewPlayer();
+			var tips = new GameObject("Tips").AddComponent<MasterDataReceiver>();
+			var api = tips.gameObject.AddComponent<DApiAccess>();
+			api.SetSendMsg(tips.gameObject, "Received");
+			tips.StartCoroutine(api.GetAllMasterData());
+			Assert.True(EngineLoop.RunUntil(() => tips.result != null, 3000));
+			Assert.Equal(DApiAccessResult.EnumResult.RECEV_OK, tips.result.code);
+			var init = tips.gameObject.AddComponent<DinoDataInit>();
+			tips.StartCoroutine(init.PlayerDataInit(7, "Shopper", 0));
+			EngineLoop.RunFrames(2);
+			PlayerData p = DApiReceiverData.playerData;
+			p.statusInfo.coins = 1000;
+			p.statusInfo.jewels = 50;
+			p.statusInfo.foods = 100;
+			p.tutorialEnd = 1;
+			p.tutorialClearId = (int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH;
+			p.tutorialEndeTime = Now.AddHours(-1);
+			return p;
+		}
+
+		class MasterDataReceiver : MonoBehaviour
+		{
+			public DApiAccessResult result;
+			void Received(DApiAccessResult r) { result = r; }
+		}
+
+		/// What the shop reaches outside itself: the loading cover and the ads manager, which
+		/// GameObjects holds, and the main page the shop opens from (its MainGUI is not run here:
+		/// the shop only calls on its members). Returns the main page's root.
+		static GameObject MainPage()
+		{
+			var objects = new GameObject("GameObjects");
+			NowLoading loading = Build<NowLoading>("NowLoading", objects.transform);
+			new GameObject("Camera", typeof(Camera)).transform.parent = loading.transform;
+			new GameObject("Collider", typeof(BoxCollider)).transform.parent = loading.transform;
+			loading.gameObject.SetActive(true);
+			new GameObject("Tapjoy", typeof(TapjoyPlacementManager)).transform.parent = objects.transform;
+
+			var page = new GameObject("MainPage");
+			MainGUI gui = Build<MainGUI>("MainGUI", page.transform);
+			SetStatic(typeof(MainGUI), "_mainGUI", gui);
+			var camera = new GameObject("Camera", typeof(Camera));
+			camera.transform.parent = page.transform;
+			EngineLoop.RunFrames(1);
+			return page;
+		}
+
+		/// The shop as MainGUI.MakeShopPage opens it on the values tab, with its dialogs' prefabs.
+		static ShopGUI OpenShop(GameObject page)
+		{
+			Resources.Register("Prefab/Common/StatusPanel", Build<StatusPanel>("StatusPanel").gameObject);
+			DialogPrefab<AlertBt1Dialog>("Prefab/AlertDialog/AlertBt1Dialog");
+			DialogPrefab<AlertBt2Dialog>("Prefab/AlertDialog/AlertBt2Dialog");
+			DialogPrefab<ShortageDialog>("Prefab/AlertDialog/ShortageDialog");
+			ShopGUI shop = Build<ShopGUI>("Shop");
+			shop.gameObject.AddComponent<UIRoot>();
+			Fill(shop.tab);
+			shop.tab.tabToggle = shop.tab.tabToggle.Take(6).ToArray(); // one a tab
+			Fill(shop.sort);
+			var camera = new GameObject("Camera", typeof(Camera));
+			camera.transform.parent = shop.transform;
+			new GameObject("TopLeftAnchor").transform.parent = camera.transform;
+			shop.gameObject.SetActive(true);
+			shop.Init(CategoryTab.TAB.VALUES, SortUI.VALUE_ATTRIBUTE.NO, page);
+			EngineLoop.RunSeconds(1);
+			return shop;
+		}
+
+		/// Runs frames until a dialog of type T is open and done popping up.
+		static T Opened<T>(GameObject under) where T : Dialog
+		{
+			T dialog = null;
+			Assert.True(EngineLoop.RunUntil(() => (dialog = under.GetComponentInChildren<T>()) != null && !Dialog.BusyDialog(), 300));
+			return dialog;
+		}
+
+		// ---- jobs ----
+
+		[Fact]
+		public void BuyingAnExpansionWithCoinsTakesItsPriceAndStartsIt()
+		{
+			PlayerData player = SeedPlayer();
+			player.expansionInfo.no = 1;
+			player.statusInfo.coins = 1500;
+			GameObject page = MainPage();
+			ShopGUI shop = OpenShop(page);
+			Assert.False(page.activeSelf);
+			ExpandCondition east = DApiReceiverData.masterExpands.expandConditions.Single(c => c.no == 2);
+
+			// The info dialog's Buy button sends this to the shop.
+			shop.gameObject.SendMessage("Buy", new ShopItem(east));
+			Assert.True(EngineLoop.RunUntil(() => !shop, 300));
+
+			Assert.Equal(1500 - east.cost, player.statusInfo.coins);
+			Assert.Equal(2, player.expansionInfo.no);
+			Assert.Equal(1, player.expansionInfo.status);
+			Assert.Equal(Now.Date, player.expansionInfo.buildBeginDateTime.Date);
+			Assert.True(page.activeSelf);
+			Assert.Null(ShopGUI.GetShopGUI());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TradingJewelsForCoinsTakesTheJewelsOnceConfirmed()
+		{
+			PlayerData player = SeedPlayer();
+			ShopGUI shop = OpenShop(MainPage());
+			PurchaseItem pack = DApiReceiverData.masterPurchaseLists.items.Single(i => i.buyKind == (int)ShopCategory.COINS);
+
+			// A tap on the pack's card.
+			shop.gameObject.SendMessage("Purchase", new ShopItem(pack));
+			AlertBt2Dialog confirm = Opened<AlertBt2Dialog>(shop.gameObject);
+			Assert.Equal(50, player.statusInfo.jewels);
+			confirm.gameObject.SendMessage("ButtonMessageReceiver", "OKButton");
+
+			Assert.Equal(50 - (int)pack.price, player.statusInfo.jewels);
+			Assert.Equal(1000 + pack.amount + pack.bonus, player.statusInfo.coins);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void JewelsBoughtForMoneyAreNotCreditedWhileTheServerRefusesTheReceipt()
+		{
+			PlayerData player = NewPlayer();
+			DApiReceiverData.masterPurchaseLists.items = new[] {
+				new PurchaseItem { id = 1, appkind = (int)PurchaseKind.Normal, buyKind = (int)ShopCategory.JEWELS, amount = 100, productID = "jewel_100", price = 4.99f } };
+
+			BillingManager.BuyRequest("jewel_100", "Shop");
+			EngineLoop.RunFrames(10);
+			Assert.Equal(50, player.statusInfo.jewels);
+			Assert.Null(BillingManager.readReceiptInfo());
+
+			// The store's answers, raised by the test itself: bought, then consumed.
+			var purchase = new GooglePurchase { productId = "jewel_100", originalJson = "{\"orderId\":\"" + Guid.NewGuid() + "\"}", signature = "c2lnbmF0dXJl" };
+			int checks = ActionLogs("ValidateSignature end");
+			GoogleIABManager.purchaseSucceeded(purchase);
+			GoogleIABManager.consumePurchaseSucceeded(purchase);
+			Assert.True(EngineLoop.RunUntil(() => ActionLogs("ValidateSignature end") > checks, 3000));
+
+			Assert.Equal(50, player.statusInfo.jewels);
+			Assert.Equal(1, ReceiptsSent(purchase.originalJson));
+			Assert.Equal(purchase.originalJson, BillingManager.readReceiptInfo().receipt);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void StarterAndDiscountPacksAreOfferedByTheirRules()
+		{
+			NewPlayer();
+			DApiReceiverData.masterPurchaseLists.items = new[] {
+				StarterPack(10, 1, country: "US"), StarterPack(11, 3, level: 2), StarterPack(12, 5) };
+			DApiReceiverData.masterLimitedDiscountInfos = new[] {
+				Discount(1, LimitedTimeManager.Type.AND, countMin: 1, priceMin: 10), Discount(2, LimitedTimeManager.Type.OR, countMin: 5) };
+			DApiReceiverData.billingCnt = 2;
+			DApiReceiverData.billingTotalPrice = 20;
+
+			// At login TipsGUI asks the store for its prices, which also reads the packs.
+			BillingManager.billingManager.StartCheckInfo();
+
+			var pack = LimitedTimeManager.GetPackPriceInfo();
+			Assert.Equal(11, pack.discountPrice.masterID);
+			Assert.Equal(3, pack.uiKind);
+			Assert.Equal(30, pack.AvailableJewel);
+			Assert.True(LimitedTimeManager.IsLimitedDiscount("dd_limited1"));
+			Assert.Equal(1, LimitedTimeManager.GetEnableLimitedDiscountInfo().id);
+		}
+
+		// ---- the rules they rest on ----
+
+		[Fact]
+		public void AStarterPackIsOfferedOnlyInItsCountryLevelWindowAndPurchaseCount()
+		{
+			PlayerData player = NewPlayer();
+			var items = DApiReceiverData.masterPurchaseLists.items = new[] { StarterPack(10, 1) };
+			Assert.Equal(10, OfferedStarterPack());
+
+			// Country: empty is every country, "!XX" leaves out one, a list lets in only those.
+			items[0].localCountryCode = "!JP";
+			Assert.Equal(10, OfferedStarterPack());
+			items[0].localCountryCode = "US,CA";
+			Assert.Equal(0, OfferedStarterPack());
+			items[0].localCountryCode = "";
+
+			// Level 3 is needed.
+			items[0].appearanceCondition = new[] { 1, 4, 0, 86400 };
+			Assert.Equal(0, OfferedStarterPack());
+
+			// Window after the tutorial's end (an hour ago): from 2 hours on, or only for half an hour.
+			items[0].appearanceCondition = new[] { 1, 1, 7200, 86400 };
+			Assert.Equal(0, OfferedStarterPack());
+			items[0].appearanceCondition = new[] { 1, 1, 0, 86400 };
+			items[0].remainTime = 1800;
+			Assert.Equal(0, OfferedStarterPack());
+			items[0].remainTime = 86400;
+
+			// Bought once: a first-purchase pack is gone, one for repeat buyers appears.
+			items = DApiReceiverData.masterPurchaseLists.items = new[] { StarterPack(10, 1), StarterPack(11, 2, countMin: 1) };
+			Assert.Equal(10, OfferedStarterPack());
+			player.starterPackStatuses["10"].hasPurchased = true;
+			Assert.Equal(11, OfferedStarterPack());
+		}
+
+		[Fact]
+		public void ADiscountOfferFollowsPurchaseCountsTotalsTimeAndEarlierPurchases()
+		{
+			PlayerData player = NewPlayer();
+			var offer = Discount(3, LimitedTimeManager.Type.AND, countMin: 1, countMax: 3, priceMin: 10, priceMax: 50);
+			DApiReceiverData.masterLimitedDiscountInfos = new[] { offer };
+			Func<int> offered = () => { var d = LimitedTimeManager.GetEnableLimitedDiscountInfo(); return d == null ? 0 : d.id; };
+
+			DApiReceiverData.billingCnt = 2;
+			DApiReceiverData.billingTotalPrice = 20;
+			Assert.Equal(3, offered());
+			// AND needs both; OR either.
+			DApiReceiverData.billingTotalPrice = 60;
+			Assert.Equal(0, offered());
+			offer.type = (int)LimitedTimeManager.Type.OR;
+			Assert.Equal(3, offered());
+			DApiReceiverData.billingCnt = 4;
+			Assert.Equal(0, offered());
+			// Players who never paid: counts and totals both zero.
+			offer.countMax = offer.countMin = offer.priceMin = offer.priceMax = 0;
+			offer.type = (int)LimitedTimeManager.Type.AND;
+			DApiReceiverData.billingCnt = DApiReceiverData.billingTotalPrice = 0;
+			Assert.Equal(3, offered());
+
+			// Only inside its PST window, and not before the tutorial has been over long enough.
+			offer.endTime = Pst(Now.AddMinutes(-1));
+			Assert.Equal(0, offered());
+			offer.endTime = Pst(Now.AddDays(1));
+			offer.tutorialElapsedSec = 7200;
+			Assert.Equal(0, offered());
+			offer.tutorialElapsedSec = 1800;
+			Assert.Equal(3, offered());
+
+			// Bought once, never offered again.
+			player.discountPackDiscountBillingLists = new System.Collections.Generic.List<int> { 3 };
+			Assert.Equal(0, offered());
+		}
+
+		[Fact]
+		public void AJewelPackRunsForThreeDaysFromItsStartAfterTheTutorial()
+		{
+			NewPlayer();
+			var pack = new MasterJewelPack { id = 1, activeTime = 0 };
+			// The tutorial ended an hour ago: 3 days less an hour are left.
+			Assert.Equal(259200 - 3600, LimitedTimeManager.GetJewelPackRemainingTimeLeft(pack));
+			pack.activeTime = 7200;
+			Assert.Equal(0, LimitedTimeManager.GetJewelPackRemainingTimeLeft(pack));
+			pack.activeTime = -259200;
+			Assert.Equal(0, LimitedTimeManager.GetJewelPackRemainingTimeLeft(pack));
+		}
+
+		[Fact]
+		public void AReceiptKeptFromAnEarlierRunIsCheckedAgainAtStartAndRefused()
+		{
+			PlayerData player = NewPlayer();
+			string receipt = "{\"orderId\":\"" + Guid.NewGuid() + "\"}";
+			BillingManager.setReceiptInfo(0, "jewel_100", receipt, "c2lnbmF0dXJl", string.Empty);
+
+			// TipsGUI.FinishProgress, with no shop open to hear the result.
+			int checks = ActionLogs("ValidateSignature end");
+			BillingManager.billingManager.ReReceiptCheck();
+			Assert.True(EngineLoop.RunUntil(() => ActionLogs("ValidateSignature end") > checks, 3000));
+
+			Assert.Equal(50, player.statusInfo.jewels);
+			Assert.Equal(1, ReceiptsSent(receipt));
+			Assert.Equal(receipt, BillingManager.readReceiptInfo().receipt);
+		}
 	}
 }

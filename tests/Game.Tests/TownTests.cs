@@ -1,14 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using DinosaurLib;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+	/// <summary>
+	/// Jobs of the town screen: the map built from the player's lists, selecting, buying, moving,
+	/// selling and removing objects, collection rewards, energy, and the placement grid.
+	/// </summary>
 	public class TownTests
 	{
-		[Fact]
-		public void Smoke()
+		const int DECORATION = 1, PATH = 2;
+
+		// ---- what the inspector and the prefabs would hold ----
+
+		/// Fills each empty GameObject/Component field a prefab would wire with a child holding it.
+		static T Wire<T>(T c) where T : Component
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (f.GetValue(c) as UnityEngine.Object) continue;
+					var child = new GameObject(f.Name);
+					child.transform.parent = c.transform;
+					if (f.FieldType == typeof(GameObject)) f.SetValue(c, child);
+					else if (f.FieldType == typeof(Transform)) f.SetValue(c, child.transform);
+					else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, child.AddComponent(f.FieldType));
+					else if (f.FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType.GetElementType())) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else UnityEngine.Object.DestroyImmediate(child);
+				}
+			}
+			return c;
+		}
+
+		/// A map object's base prefab: a root with "Collider" (the script) and "GraphicRoot".
+		static void BasePrefab<T>(string path, string tag) where T : ObjectCollider
+		{
+			var root = new GameObject(Path.GetFileName(path)) { tag = tag };
+			var graphic = new GameObject("GraphicRoot");
+			graphic.transform.parent = root.transform;
+			var col = new GameObject("Collider");
+			col.transform.parent = root.transform;
+			col.AddComponent<BoxCollider>();
+			col.AddComponent<T>().traGraphicsRoot = graphic.transform;
+			Wire(col.GetComponent<T>());
+			Resources.Register(path, root);
+		}
+
+		static void UiPrefab<T>(string path) where T : Component
+		{
+			var go = new GameObject(Path.GetFileName(path));
+			go.AddComponent<UIAnchor>();
+			go.AddComponent<UIPanel>();
+			Wire(go.AddComponent<T>());
+			Resources.Register(path, go);
+		}
+
+		static void Set(object o, string field, object value)
+		{
+			for (Type t = o as Type ?? o.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f != null) { f.SetValue(o is Type ? null : o, value); return; }
+			}
+			throw new MissingFieldException(field);
+		}
+
+		static object Get(object o, string field)
+		{
+			for (Type t = o as Type ?? o.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f != null) return f.GetValue(o is Type ? null : o);
+			}
+			throw new MissingFieldException(field);
+		}
+
+		static readonly DateTime Now = new DateTime(2024, 5, 1, 12, 0, 0);
+
+		/// A player with 1000 coins and 50 jewels, the masters the town reads, and the game clock.
+		static void NewPlayer()
 		{
 			EngineLoop.Reset();
+			string dir = Path.Combine(Path.GetTempPath(), "town-tests");
+			Directory.CreateDirectory(dir);
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+			Set(typeof(DinoDateTime), "pstTime", Now);
+			Set(typeof(DinoDateTime), "deltaTimeCnt", 0f);
+			StageDirectorWithServer.makeMapObjectLoadEnd = false;
+			StageDirectorWithServer.makeMapMiddleObjectLoadEnd = false;
+
+			CurrentPlayer.playerKind = CurrentPlayer.PlayerKind.PLAYER;
+			Option.VisitType = Option.VISIT_TYPE.NORMAL;
+			var p = new PlayerData();
+			p.init();
+			p.statusInfo.coins = 1000;
+			p.statusInfo.jewels = 50;
+			p.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
+			p.expansionSpecialData = new ExpansionSpecialData { items = new ExpansionInfo[0] };
+			DApiReceiverData.masterExpands = new MasterExpand { expandConditions = new[] { new ExpandCondition { no = 2, expansionFlag = 1, expandTime = 600 } } };
+			DApiReceiverData.masterExpandSpecials = new MasterExpandSpecial { expandConditions = new ExpandCondition[0] };
+			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
+			DApiReceiverData.playerData = p;
+			DApiReceiverData.masterPlayerLvUpTotalExpeLists = new[] {
+				new MasterPlayerLvUpTotalExp { level = 1, nesExp = 0 }, new MasterPlayerLvUpTotalExp { level = 2, nesExp = 100 } };
+			DApiReceiverData.masterPlayerLevelLimitLists = new[] {
+				new MasterPlayerLevelLimit { energyLimit = 10 }, new MasterPlayerLevelLimit { energyLimit = 12 } };
+			DApiReceiverData.masterDecorationLists = new[] {
+				new MasterDecoration { id = DECORATION, name = "Tree", mode = 0, squareSize = 2, coinsToBuy = 100, exp = 5, prefabPath = "Deco/Tree" },
+				new MasterDecoration { id = PATH, name = "Road", mode = 1, squareSize = 1, coinsToBuy = 10, prefabPath = "Deco/Road" } };
+			DApiReceiverData.masterEvolutionTemples = new[] { new MasterEvolutionTemple { id = 1, prefabPath = "Temple" } };
+			DApiReceiverData.decorationDataLists = new List<DecorationData>();
+			ObjectCollider.goSelectedObject = null;
+			StageDirectorWithServer.eState = StageDirectorWithServer.State.STATE_NORMAL;
+		}
+
+		/// The town as TipsGUI.MakeMap builds it: GameRoot > StageDirector, then Init's frames.
+		static StageDirectorWithServer Town()
+		{
+			BasePrefab<CDecoration>("Prefab/Decoration/DecorationBase", "decoration");
+			BasePrefab<CPath>("Prefab/Decoration/PathBase", "path");
+			BasePrefab<EvolutionTemple>("Prefab/Factory/EvolutionTempleBase", "evolutionTemple");
+			BasePrefab<MapPortal>("Prefab/Map/MapPortal", "MapPortal");
+			BasePrefab<MapGuild>("Prefab/Map/MapGuild", "MapClan");
+			UiPrefab<NoneSelection>("Prefab/MainPage/Button/selectNon");
+			var splash = new GameObject("Splash");
+			Wire(splash.AddComponent<SplashAnimation>());
+			Resources.Register("Prefab/Item/Splash", splash);
+
+			var uiRoot = new GameObject("UIRoot");
+			uiRoot.AddComponent<UIRoot>();
+			var gui = new GameObject("MainGUI");
+			gui.SetActive(false);
+			gui.transform.parent = uiRoot.transform;
+			new GameObject("topLeftAnchor").transform.parent = gui.transform;
+			var main = Wire(gui.AddComponent<MainGUI>());
+			main._tutorialWindow.AddComponent<Tutorial>();
+			gui.SetActive(true);
+
+			var root = new GameObject("GameRoot");
+			var goStage = new GameObject("StageDirector");
+			goStage.transform.parent = root.transform;
+			var stage = goStage.AddComponent<StageDirectorWithServer>();
+			goStage.AddComponent<InputDirector>();
+			stage.StartCoroutine(stage.Init());
+			Assert.True(EngineLoop.RunUntil(() => StageDirectorWithServer.makeMapObjectLoadEnd, 300), string.Join("\n", EngineLoop.Exceptions));
+			return stage;
+		}
+
+		static CDecoration Decoration(int masterId) { return Objects<CDecoration>().First(d => d.cData.masterId == masterId); }
+		static IEnumerable<T> Objects<T>() where T : ObjectCollider
+		{
+			return GameObjectList.decoration.Where(g => g).Select(g => g.GetComponentInChildren<T>()).Where(c => c != null);
+		}
+
+		/// The game clock moves on as DinoDateTime.Update counts it.
+		static void Pass(float seconds)
+		{
+			Set(typeof(DinoDateTime), "deltaTimeCnt", (float)Get(typeof(DinoDateTime), "deltaTimeCnt") + seconds);
+			EngineLoop.RunFrames(1);
+		}
+
+
+		// ---- jobs ----
+
+		[Fact]
+		public void TownMapHasOneObjectPerEntryAtItsPosition()
+		{
+			NewPlayer();
+			DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 1, masterId = DECORATION, posX = 4, posZ = -6, expandVer = 7, status = 2 });
+			DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 2, masterId = PATH, posX = -3, posZ = 5, expandVer = 7, status = 1 });
+			Town();
+
+			Assert.Equal(2, GameObjectList.decoration.Count);
+			var tree = Decoration(DECORATION);
+			Assert.Equal(new Vector3(4, 0, -6), tree.transform.parent.localPosition);
+			Assert.Equal("Tree", tree.transform.parent.name);
+			var road = Objects<CPath>().Single();
+			Assert.Equal(new Vector3(-3, 0, 5), road.transform.parent.localPosition);
+			// The default temple is made and stored when the player has none.
+			Assert.Single(DApiReceiverData.evolutionTempleDataLists);
+			Assert.NotNull(GameObjectList.evolutionTemple);
+			// The grid marks the tree's two-by-two footprint.
+			var cell = ObjectCollider.Calc2DPos(tree.transform.parent);
+			Assert.Equal(MapData.ObjectType.DECORATION, StageDirectorWithServer.mapData[(int)cell.z, (int)cell.x]);
+			Assert.Equal(MapData.ObjectType.DECORATION, StageDirectorWithServer.mapData[(int)cell.z + 1, (int)cell.x + 1]);
+		}
+
+		[Fact]
+		public void LayingAPathTakesItsPriceAndRemovingItRefundsHalf()
+		{
+			NewPlayer();
+			var stage = Town();
+
+			stage.MSetObject(DApiReceiverData.masterDecorationLists[1]);
+			Assert.Equal(StageDirectorWithServer.State.STATE_PATH_EDIT, StageDirectorWithServer.eState);
+			stage.SendMessage("MSetPath", stage.transform.position + new Vector3(2, 0, 2));
+			EngineLoop.RunFrames(2);
+
+			var laid = Assert.Single(DApiReceiverData.decorationDataLists);
+			Assert.Equal(PATH, laid.masterId);
+			Assert.Equal(990, DApiReceiverData.playerData.statusInfo.coins);
+			var road = Objects<CPath>().Single();
+			var cell = road.position2D;
+			Assert.Equal(MapData.ObjectType.PATH, StageDirectorWithServer.mapData[(int)cell.z, (int)cell.x]);
+
+			road.MDestroy();
+			EngineLoop.RunFrames(2);
+			Assert.Empty(DApiReceiverData.decorationDataLists);
+			Assert.Equal(995, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Equal(MapData.ObjectType.NONE, StageDirectorWithServer.mapData[(int)cell.z, (int)cell.x]);
+		}
+
+		[Fact]
+		public void EnergyComesBackOnePerUpdateTime()
+		{
+			NewPlayer();
+			DApiReceiverData.masterEnergyUpdateTime = 30;
+			DApiReceiverData.playerData.nowEnergy = 2;
+			DApiReceiverData.playerData.energyUpdateTime = Now.AddSeconds(-65);
+			var energy = new GameObject("MainEnergy");
+			energy.SetActive(false);
+			Wire(energy.AddComponent<MainEnergy>());
+			energy.SetActive(true);
+
+			EngineLoop.RunFrames(1);
+			Assert.Equal(4, DApiReceiverData.playerData.nowEnergy);
+			Pass(26);
+			Assert.Equal(5, DApiReceiverData.playerData.nowEnergy);
+			// Never past the level's limit.
+			DApiReceiverData.playerData.energyUpdateTime = DinoDateTime.GetDinosaurPstTime(false).AddSeconds(-3600);
+			EngineLoop.RunFrames(1);
+			Assert.Equal(10, DApiReceiverData.playerData.nowEnergy);
+		}
+
+		// ---- rules ----
+
+		[Fact]
+		public void MapDataAnswersNoPlacementOutsideTheGrid()
+		{
+			var map = new MapData();
+			map.CreateMapData(3, 4);
+			map[2, 3] = MapData.ObjectType.HABITAT;
+			map[3, 0] = MapData.ObjectType.HABITAT;
+			Assert.Equal(MapData.ObjectType.HABITAT, map[2, 3]);
+			Assert.Equal(MapData.ObjectType.NONE, map[0, 0]);
+			Assert.Equal(MapData.ObjectType.NO_PLACEMENT, map[3, 0]);
+			Assert.Equal(MapData.ObjectType.NO_PLACEMENT, map[0, -1]);
+			Assert.Equal(3, map.GetLength(0));
+		}
+
+		[Fact]
+		public void EachExpansionReleasesMoreLandAndGridAndWorldPositionsRoundTrip()
+		{
+			NewPlayer();
+			DApiReceiverData.playerData.expansionInfo.no = 0;
+			Vector3 scale = StageDirectorWithServer.GetMapScale();
+			Assert.Equal(new Vector3(100, 0, 100), scale);
+			int Released()
+			{
+				StageDirectorWithServer.mapData = new MapData();
+				GameObjectList.Init();
+				StageDirectorWithServer.GetMapData();
+				int n = 0;
+				for (int z = 0; z < 100; z++) for (int x = 0; x < 100; x++) if (StageDirectorWithServer.mapData[z, x] == MapData.ObjectType.NONE) n++;
+				return n;
+			}
+			int first = Released();
+			DApiReceiverData.masterExpands = new MasterExpand { expandConditions = new[] { new ExpandCondition { no = 2, expansionFlag = 1 } } };
+			DApiReceiverData.playerData.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
+			int second = Released();
+			Assert.True(first > 0 && second > first);
+			// An expansion still being built does not count yet.
+			DApiReceiverData.playerData.expansionInfo.status = 1;
+			Assert.Equal(0, StageDirectorWithServer.CalcNumExpansion());
+
+			Vector3 world = ObjectCollider.Calc3DPos(40, 55, 2);
+			Vector3 cell = ObjectCollider.Calc2DPos(world, 2);
+			Assert.Equal(40, cell.x);
+			Assert.Equal(55, cell.z);
 		}
 	}
 }

@@ -1,0 +1,411 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using ArenaBattle;
+using DinosaurLib;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Jobs of the arena and the league: the lobby, rivals and orbs, a match fought to its end,
+	/// the rankings, the prizes and the class change; then the rules they rest on.
+	/// </summary>
+	public class ArenaTests : IDisposable
+	{
+		static GameServer.Server Server { get { return TestServer.Server; } }
+		static readonly DateTime Now = new DateTime(2024, 5, 1, 12, 0, 0);
+		readonly Func<DateTime> serverClock;
+
+		public ArenaTests()
+		{
+			serverClock = Server.Clock;
+			Server.Clock = () => Now;
+		}
+
+		public void Dispose()
+		{
+			Server.Clock = serverClock;
+		}
+
+		// ---- what the scene, the prefabs and the inspector would hold ----
+
+		/// The object at path under root, made with its parents when it isn't there.
+		static GameObject Node(GameObject root, string path)
+		{
+			Transform t = root.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform next = t.Find(name);
+				if (next == null)
+				{
+					next = new GameObject(name).transform;
+					next.parent = t;
+				}
+				t = next;
+			}
+			return t.gameObject;
+		}
+
+		static T Node<T>(GameObject root, string path) where T : Component
+		{
+			GameObject go = Node(root, path);
+			return go.GetComponent<T>() ?? go.AddComponent<T>();
+		}
+
+		/// Fills each empty field the inspector would set (public or [SerializeField]) with a child
+		/// holding it; an array of components gets three.
+		static T Wire<T>(T c) where T : Component
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+					if (type != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)) continue;
+					if (f.GetValue(c) != null && (!(f.GetValue(c) is UnityEngine.Object) || (UnityEngine.Object)f.GetValue(c))) continue;
+					Func<string, object> make = name =>
+					{
+						GameObject child = Node(c.gameObject, name);
+						return type == typeof(GameObject) ? (object)child : child.GetComponent(type) ?? child.AddComponent(type);
+					};
+					if (f.FieldType.IsArray)
+					{
+						Array items = Array.CreateInstance(type, 3);
+						for (int i = 0; i < 3; i++) items.SetValue(make(f.Name + "/" + f.Name + i), i);
+						f.SetValue(c, items);
+					}
+					else f.SetValue(c, make(f.Name));
+				}
+			}
+			return c;
+		}
+
+		/// A prefab at path: an object holding T, wired as the inspector would (and, when
+		/// wire is false, only what build adds).
+		static T Prefab<T>(string path, Action<T> build = null, bool wire = true) where T : Component
+		{
+			var go = new GameObject(System.IO.Path.GetFileName(path));
+			go.SetActive(false);
+			if (build == null) build = c => { };
+			T added = go.AddComponent<T>();
+			build(wire ? Wire(added) : added);
+			Resources.Register(path, go);
+			return added;
+		}
+
+		static object Get(object o, string field)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f != null) return f.GetValue(o);
+			}
+			throw new MissingFieldException(field);
+		}
+
+		static void SetStatic(Type type, string field, object value)
+		{
+			type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
+		}
+
+		/// The screen that asked: DApiAccess reports to it through SendMessage("Received").
+		class Screen : MonoBehaviour
+		{
+			public readonly List<DApiAccessResult> results = new List<DApiAccessResult>();
+			void Received(DApiAccessResult p) { results.Add(p); }
+		}
+
+		/// Runs one API call as a screen does and returns what it reported.
+		static DApiAccessResult Call(Func<DApiAccess, IEnumerator> call)
+		{
+			var go = new GameObject("Caller");
+			Screen screen = go.AddComponent<Screen>();
+			DApiAccess api = go.AddComponent<DApiAccess>();
+			api.SetSendMsg(go, "Received");
+			screen.StartCoroutine(call(api));
+			Assert.True(EngineLoop.RunUntil(() => screen.results.Count > 0, 2000));
+			UnityEngine.Object.Destroy(go);
+			return screen.results[0];
+		}
+
+		/// The dinosaurs in a team: master id, battle stats (strength, attack, def, heal).
+		static DinosaurData Dino(int no, int masterId, int strength, int attack, int def)
+		{
+			return new DinosaurData
+			{
+				no = new DateTime(2024, 1, 1).AddMinutes(no), dinosaurMasId = masterId, exp = 0, status = 1,
+				dinosaur_name = "Dino" + no,
+				dinosaurBattleData = new DinosaurBattleData { strength = strength, attack = attack, def = def, heal = 5 },
+			};
+		}
+
+		GameServer.Player me;
+
+		/// The game after its start: the clock and master data from the server, the loading
+		/// cover, and a signed-in player with a team of the given dinosaurs, 2000 coins, 50 jewels
+		/// and full orbs.
+		void Start(params DinosaurData[] team)
+		{
+			EngineLoop.Reset();
+			SetStatic(typeof(Dialog), "dialogBusy", false);
+			Dialog.dialogCountReset();
+
+			var loading = new GameObject("NowLoading");
+			loading.SetActive(false);
+			Node<Camera>(loading, "Camera");
+			loading.AddComponent<BoxCollider>();
+			Wire(loading.AddComponent<NowLoading>());
+			loading.SetActive(true);
+			new GameObject("TapjoyPlacementManager").AddComponent<TapjoyPlacementManager>();
+			new GameObject("DinoDateTime").AddComponent<DinoDateTime>();
+			Assert.Equal(DApiAccessResult.EnumResult.RECEV_OK, Call(api => api.GetAllMasterData()).code);
+			Assert.True(EngineLoop.RunUntil(() => DinoDateTime.GetDinosaurPstTime().Year == Now.Year, 100));
+
+			me = Server.CreatePlayer("Arena Me");
+			PlayerPrefs.SetInt("SAVE_PLAYER_ID", me.Uid);
+			PlayerPrefs.SetInt(ArenaManager.ARENA_BATTLE_KEY, 0);
+			PlayerPrefs.SetString(ArenaManager.ARENA_LEAGUE_BATTLE_KEY, string.Empty);
+			var p = new PlayerData();
+			p.init();
+			p.playerNo = me.Uid;
+			p.playerName = me.NickName;
+			p.statusInfo.coins = 2000;
+			p.statusInfo.jewels = 50;
+			p.nowArenaOrb = ArenaManager.ARENA_ORB_MAX;
+			p.arenaOrbUpdateTime = Now;
+			p.arenaViewCount = 1;
+			p.leagueViewCount = 1;
+			p.battleMemberData = new BattleMemberData[6];
+			for (int i = 0; i < p.battleMemberData.Length; i++)
+			{
+				DinosaurData d = i < team.Length ? team[i] : null;
+				p.battleMemberData[i] = new BattleMemberData
+				{
+					dragonId = d == null ? new DateTime(2000, 1, 1) : d.no, masterId = d == null ? 0 : d.dinosaurMasId, leader = i == 0,
+				};
+			}
+			DApiReceiverData.playerData = p;
+			DApiReceiverData.dinosaurDatas = team.ToList();
+			DApiReceiverData.leagueData = new LeagueData();
+			DApiReceiverData.leagueInfo = (LeagueInfo)Call(api => api.GetLeagueInfo(me.Uid)).apiObjData;
+		}
+
+		/// The town screen under GameRoot, as the scene holds it; the arena hides it, so it is not
+		/// run here.
+		static MainGUI Town()
+		{
+			var gui = Node(new GameObject("GameRoot"), "UI Root/MainGUI");
+			gui.SetActive(false);
+			MainGUI main = gui.AddComponent<MainGUI>();
+			SetStatic(typeof(MainGUI), "_mainGUI", main);
+			return main;
+		}
+
+		/// The lobby prefab (Prefab/Arena/ArenaBattle): the panels ArenaManager finds by path.
+		static void LobbyPrefab()
+		{
+			Prefab<ArenaManager>("Prefab/Arena/ArenaBattle", arena =>
+			{
+				GameObject go = arena.gameObject;
+				go.AddComponent<UIRoot>();
+				foreach (string path in new[] { "Camera/Menu/Confirm/top/topBar", "Camera/Menu/Confirm/StatusDisplay", "Camera/Menu/Confirm/RefreshButton",
+					"Camera/Menu/Confirm/BattleButton", "Camera/Menu/Confirm/LeagueBonusButton", "Camera/Menu/Confirm/ClanEventButton",
+					"Camera/Menu/Confirm/top/SeasonBg", "Camera/Menu/Confirm/Manage", "Camera/Menu/Confirm/Vs", "Camera/Menu/Confirm/BelongLeague" })
+					Node(go, path);
+				foreach (string side in new[] { "PlayerFrame", "RivalFrame" })
+				{
+					foreach (string label in new[] { "NickName", "Level", "chara/OnIconLevel", "VictoryOrDefeat" })
+						Node<UILabel>(go, "Camera/Menu/Confirm/StatusDisplay/" + side + "/" + label);
+					Node<UISprite>(go, "Camera/Menu/Confirm/StatusDisplay/" + side + "/chara/charaIcon");
+				}
+			});
+			Prefab<AlertBt1Dialog>("Prefab/AlertDialog/AlertBt1Dialog");
+			Prefab<AlertBt2Dialog>("Prefab/AlertDialog/AlertBt2Dialog");
+		}
+
+		/// The league lobby as MainGUI.SetArenaBattle opens it, against the given opponent (0: none).
+		static ArenaManager OpenLobby(MainGUI town, int opponentUid = 0)
+		{
+			LobbyPrefab();
+			var arena = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/Arena/ArenaBattle"));
+			arena.GetComponent<ArenaManager>().Init(town.transform.root.gameObject, ArenaManager.Arena_Battle_Kind.League, opponentUid);
+			Assert.True(EngineLoop.RunUntil(() => !((GameObject)Get(ArenaManager.instance, "loading")).activeSelf, 600), Errors());
+			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
+			return ArenaManager.instance;
+		}
+
+		static string Errors() { return string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString())); }
+
+		/// Presses a button as the UI does, once no dialog is opening or closing.
+		static void Press(Component ui, string button)
+		{
+			Assert.True(EngineLoop.RunUntil(() => !Dialog.BusyDialog(), 300));
+			ui.SendMessage("ButtonMessageReceiver", button);
+			EngineLoop.RunFrames(2);
+		}
+
+		/// The dialog of type T that opens next (not one of those given).
+		static T Opened<T>(params T[] not) where T : Component
+		{
+			T found = null;
+			Assert.True(EngineLoop.RunUntil(() => (found = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(d => !not.Contains(d))) != null, 300), Errors());
+			return found;
+		}
+
+		/// An arena player on the server with a team of the given master ids; a win over it takes
+		/// 30 points, a loss to it gives 20.
+		static GameServer.Player Rival(string name, int points, params int[] team)
+		{
+			GameServer.Player rival = Server.CreatePlayer(name);
+			lock (Server.Store)
+			{
+				rival.Team = team.ToList();
+				rival.LeaguePoint = points;
+				rival.SnatchWin = 30;
+				rival.SnatchLose = 20;
+			}
+			return rival;
+		}
+
+		/// The battle prefab (Prefab/Arena/Battle) and what it makes: fighters, boards, buffs,
+		/// counters and effects.
+		static void BattlePrefabs()
+		{
+			Prefab<ArenaBattleMain>("Prefab/Arena/Battle", main =>
+			{
+				GameObject go = main.gameObject;
+				go.AddComponent<UIRoot>();
+				Node<UILabel>(go, "Camera/UIPanel/bgTopPlayerInfor/CoolDownTimer").gameObject.AddComponent<BoxCollider>();
+				foreach (string path in new[] { "Camera/MainPanel/charaImage/DropItemArea", "Camera/UIPanel/charaButton", "Camera/MainPanel/charaImage/AttackEffectArea",
+					"Camera/BarTop", "Camera/MainPanel/BattleAlert/arenaLabel", "Camera/MainPanel/BattleAlert/battleLabel", "Camera/MainPanel/BattleAlert/fightLabel",
+					"Camera/BattleTimeUp/Label" })
+					Node(go, path);
+				foreach (string side in new[] { "RightUserInfo", "LeftUserInfo" })
+				{
+					Node<UILabel>(go, "Camera/UIPanel/bgTopPlayerInfor/" + side + "/level");
+					Node<UILabel>(go, "Camera/UIPanel/bgTopPlayerInfor/" + side + "/nickName");
+					Node<UISprite>(go, "Camera/UIPanel/bgTopPlayerInfor/" + side + "/charaFrame/icon");
+				}
+				((GameObject)Get(main, "CounterImg")).AddComponent<BoxCollider>();
+				((GameObject)Get(main, "_tapScreen")).AddComponent<BoxCollider>();
+				Node<ArenaBattle.EffectObjectManager>(go, "Camera/EffectObjectManager");
+				GameObject skills = Node(go, "Camera/BattleSkillController");
+				Node(skills, "SkillInfo");
+				Node(skills, "EnemySkillInfo");
+				Wire(skills.AddComponent<Battle.BattleSkillController>());
+				Wire(Node<ArenaBattle.Skill>(go, "Camera/Skill"));
+			});
+			Prefab<ArenaBattle.Player>("Prefab/Arena/player1", c => { }, false);
+			Prefab<Rival>("Prefab/Arena/rival1", c => { }, false);
+			foreach (GameObject fighter in new[] { Resources.Load("Prefab/Arena/player1"), Resources.Load("Prefab/Arena/rival1") })
+				fighter.AddComponent<SsSprite>();
+			Prefab<UISprite>("Prefab/Battle/BuffController", c => c.gameObject.AddComponent<Battle.BuffController>(), false);
+			foreach (string board in new[] { "Prefab/Arena/CharacterBoardPlayer", "Prefab/Arena/CharacterBoardRival" })
+				Prefab<UISprite>(board, c => { Wire(c.gameObject.AddComponent<ArenaBattle.CharacterBoard>()); Node<Animator>(c.gameObject, "charaInfo/charaFrame/charaIcon"); }, false);
+			foreach (string counter in new[] { "Prefab/Arena/BattleAttackCounter", "Prefab/Arena/BattleRecoveryCounter" })
+				Prefab<UILabel>(counter, null, false);
+			foreach (string effect in new[] { "SpKillCombo", "SpKillLucky", "SpKillDefend", "SpKillEffect" })
+				Prefab<UISprite>("Prefab/Arena/SpKillEffect/" + effect, c => { c.gameObject.AddComponent<TweenScale>(); c.gameObject.AddComponent<ArenaBattle.SpKillEffect>(); }, false);
+		}
+
+		static UILabel Label(ArenaManager arena, string path)
+		{
+			return arena.transform.Find("Camera/Menu/Confirm/StatusDisplay/" + path).GetComponent<UILabel>();
+		}
+
+		// ---- jobs ----
+
+		[Fact]
+		public void LobbyShowsThePlayersArenaRecordAndLeagueFromTheServer()
+		{
+			Start(Dino(1, 1, 300, 40, 10), Dino(2, 2, 300, 30, 10));
+			lock (Server.Store) { me.Win = 4; me.Lose = 1; me.Withdrawal = 2; me.LeaguePoint = 150; }
+			DApiReceiverData.leagueInfo = (LeagueInfo)Call(api => api.GetLeagueInfo(me.Uid)).apiObjData;
+
+			MainGUI town = Town();
+			ArenaManager arena = OpenLobby(town);
+
+			Assert.Equal(me.Uid, arena.myPlayer.uid);
+			Assert.Equal("Arena Me", Label(arena, "PlayerFrame/NickName").text);
+			Assert.Equal("W: 4   L: 3", Label(arena, "PlayerFrame/VictoryOrDefeat").text);
+			Assert.Equal("150", ((UILabel)Get(arena, "_playerPoint")).text);
+			// 150 points stand in the second class of the season.
+			Assert.Equal(2, DApiReceiverData.leagueInfo.infoBase.leagueClassId);
+			Assert.Equal("Icon_Battle_Mlt_LeagueIcon2", ((UISprite)Get(arena, "_belongLeague")).spriteName);
+			// The player's team as the lobby holds it.
+			Assert.Equal(new[] { 1, 2 }, arena.myPlayer.dragonInfo.Where(d => d.dragonMasId > 0).Select(d => d.dragonMasId));
+			Assert.Equal(300, arena.myPlayer.dragonInfo[0].dragonStrength);
+			// The town is hidden while the lobby is open.
+			Assert.False(town.transform.root.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void RefreshingTheRivalCostsCoinsAndJewelsRefillTheOrbs()
+		{
+			Start(Dino(1, 1, 300, 40, 10), Dino(2, 2, 300, 30, 10));
+			Rival("Refresh Rival", 0, 1, 2, 3, 4, 5);
+			ArenaManager arena = OpenLobby(Town());
+
+			Press(arena, "LeagueRefreshButton");
+			Assert.True(EngineLoop.RunUntil(() => arena.myRival != null && arena.myRival.uid > 0, 300), Errors());
+			// A refresh costs the player's level (1) times 100 coins.
+			Assert.Equal(1900, DApiReceiverData.playerData.statusInfo.coins);
+			GameServer.Player rival = Server.Store.Player(arena.myRival.uid);
+			Assert.NotEqual(me.Uid, rival.Uid);
+			Assert.Equal(rival.Name, Label(arena, "RivalFrame/NickName").text);
+			Assert.True(((GameObject)Get(arena, "_rivalFrame")).activeSelf);
+
+			// With no orb left, the battle button offers a refill of all three for 10 jewels.
+			DApiReceiverData.playerData.nowArenaOrb = 0;
+			Press(arena, "BattleButton");
+			AlertBt2Dialog useOrb = Opened<AlertBt2Dialog>();
+			Press(useOrb, "OKButton");
+			Press(Opened<AlertBt2Dialog>(useOrb), "OKButton");
+			Assert.True(EngineLoop.RunUntil(() => DApiReceiverData.playerData.nowArenaOrb == ArenaManager.ARENA_ORB_MAX, 300), Errors());
+			Assert.Equal(40, DApiReceiverData.playerData.statusInfo.jewels);
+			GameServer.Request sent = Server.LastReceived("setOrbRecovery");
+			Assert.Equal(new[] { me.Uid.ToString(), ((int)BattleOrbRecoveryKind.Jewel).ToString(), "3" }, sent.Args.Take(3));
+			Assert.Equal(1, me.OrbRecoveries);
+		}
+
+		[Fact]
+		public void AMatchIsFoughtToItsEndAndTheResultAndPointsGoToTheServer()
+		{
+			Start(Dino(1, 1, 5000, 400, 50), Dino(2, 2, 5000, 400, 50));
+			GameServer.Player rival = Rival("Weak Rival", 50, 1, 2, 3, 4, 5);
+			lock (Server.Store) me.LeaguePoint = 60;
+			BattlePrefabs();
+			// Revenge on a rival from the defence log: the lobby opens against that player.
+			ArenaManager arena = OpenLobby(Town(), rival.Uid);
+			Press(arena, "LeagueRefreshButton");
+			Assert.True(EngineLoop.RunUntil(() => arena.myRival != null && arena.myRival.uid == rival.Uid, 300), Errors());
+
+			Press(arena, "BattleButton");
+			Press(Opened<AlertBt2Dialog>(), "OKButton");
+			Assert.True(EngineLoop.RunUntil(() => ArenaBattleMain.instance != null, 600), Errors());
+			Assert.Equal(2, DApiReceiverData.playerData.nowArenaOrb);
+			ArenaBattleMain battle = ArenaBattleMain.instance;
+			Assert.Equal(2, battle.playeres.Count);
+			Assert.Equal(5, battle.rivals.Count);
+
+			Assert.True(EngineLoop.RunUntil(() => Server.Store.ArenaBattles.Any(b => b.Uid == me.Uid && b.Kind != (int)BattleResultKind.Begin), 20000), Errors());
+			Assert.True(EngineLoop.RunUntil(() => battle._battleStatus == ArenaBattleMain.BattleStatus.GameOver, 600), Errors());
+			var fought = Server.Store.ArenaBattles.Where(b => b.Uid == me.Uid).ToList();
+			Assert.Equal(new[] { (int)BattleResultKind.Begin, (int)BattleResultKind.Win }, fought.Select(b => b.Kind));
+			Assert.All(fought, b => Assert.Equal(rival.Uid, b.Opponent));
+			// A win takes the rival's 30 points, here and on the server.
+			Assert.Equal(30, fought[1].SnatchWin);
+			Assert.Equal(90, me.LeaguePoint);
+			Assert.Equal(20, rival.LeaguePoint);
+			Assert.Equal(90, battle.myPlayer.leaguePoint);
+			Assert.Equal("+30", ((UILabel)Get(battle, "totalPoint")).text);
+			Assert.True(battle.rivals.All(r => r.dead));
+			Assert.Equal(string.Empty, PlayerPrefs.GetString(ArenaManager.ARENA_LEAGUE_BATTLE_KEY));
+		}
+	}
+}
