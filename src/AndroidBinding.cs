@@ -33,7 +33,7 @@ public class AndroidBinding {
 			AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject obj = player.GetStatic<AndroidJavaObject>("currentActivity");
 			// The id becomes one path segment of the registration URL handed to the activity.
-			string url = "https://api.game.example/dinosaurPuzzleApi/HttpRequestsGameAuthentication/setGcmRegistId/" + id  + "/";
+			string url = DinosaurLib.Setting.DINOSAUR_API_AUTHENTICATION_PATH + "setGcmRegistId/" + id  + "/";
 			obj.Call("setRegistUrl", url);
 			
 			

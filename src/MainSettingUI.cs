@@ -573,7 +573,7 @@ public class MainSettingUI : MonoBehaviour
 
 	void OpenHelpPage()
 	{
-		var		url = "https://prod.game-api.example/dinosaurPuzzleApi/GameHelps/" + "ddhelp/" ;
+		var		url = DinosaurLib.Setting.DINOSAUR_API_GAME_HELP_PATH + "ddhelp/" ;
 
 		// One WebViewObject is created lazily and parented here, so it is destroyed with this
 		// screen. Later calls only reload the URL.

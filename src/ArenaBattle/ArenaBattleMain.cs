@@ -728,7 +728,7 @@ namespace ArenaBattle
         }
         /// <summary>
         /// Returns false while any living character has not finished. With wait=true, a character
-        /// still in ATTACK counts as finished, but any other unfinished state still blocks.
+        /// still in WAIT (not acted yet) counts as finished, but one in ATTACK still blocks.
         /// </summary>
         static bool TernCheck(Player[] charaes, bool wait = false)
         {
@@ -742,7 +742,7 @@ namespace ArenaBattle
                         UnityEngine.Debug.Log(" player - There are characters in action (or in Wait)");
                         return false;
                     }
-                    if (chara.action== Battle.Character.ATTACK_STATE.ATTACK)
+                    if (chara.action== Battle.Character.ATTACK_STATE.WAIT)
                     {
                         UnityEngine.Debug.Log("player - 1行動が終わったとみなす");
                     }
@@ -768,7 +768,7 @@ namespace ArenaBattle
                     {
                         return false;
                     }
-                    if (chara.action== Battle.Character.ATTACK_STATE.ATTACK)
+                    if (chara.action== Battle.Character.ATTACK_STATE.WAIT)
                     {
                         UnityEngine.Debug.Log("rival - 2行動が終わったとみなす");
                     }
@@ -820,8 +820,8 @@ namespace ArenaBattle
             // last attack is judged by survivors and damage.
             if ( instance.CheckTimeUpDoResultOfbattle() ) { return; }
 
-            // TernCheck with wait=true treats characters still in ATTACK as done. A wipe-out can
-            // end the battle while the last attack animation is still running.
+            // TernCheck with wait=true treats characters still in WAIT as done. A wipe-out ends the
+            // battle once the last attack has finished.
             if ( instance.AllRivalDeadCheck() && TernCheck( instance.playeres.ToArray(), true ) )
             {
                 DebugPlayMode.Log("FinishPlayerActionReceiver resultOfbattle start");

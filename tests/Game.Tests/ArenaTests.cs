@@ -147,9 +147,9 @@ namespace Game.Tests
 		GameServer.Player me;
 
 		/// The game after its start: the clock and master data from the server, the loading
-		/// cover, and a signed-in player with a team of the given dinosaurs, 2000 coins, 50 jewels
-		/// and full orbs.
-		void Start(params DinosaurData[] team)
+		/// cover, and a signed-in player with the given league points, a team of the given
+		/// dinosaurs, 2000 coins, 50 jewels and full orbs; then the league as the town loads it.
+		void Start(int points, params DinosaurData[] team)
 		{
 			EngineLoop.Reset();
 			SetStatic(typeof(Dialog), "dialogBusy", false);
@@ -162,11 +162,13 @@ namespace Game.Tests
 			Wire(loading.AddComponent<NowLoading>());
 			loading.SetActive(true);
 			new GameObject("TapjoyPlacementManager").AddComponent<TapjoyPlacementManager>();
+			new GameObject("AccountManager").AddComponent<AccountManager>();
 			new GameObject("DinoDateTime").AddComponent<DinoDateTime>();
 			Assert.Equal(DApiAccessResult.EnumResult.RECEV_OK, Call(api => api.GetAllMasterData()).code);
 			Assert.True(EngineLoop.RunUntil(() => DinoDateTime.GetDinosaurPstTime().Year == Now.Year, 100));
 
 			me = Server.CreatePlayer("Arena Me");
+			lock (Server.Store) me.LeaguePoint = points;
 			PlayerPrefs.SetInt("SAVE_PLAYER_ID", me.Uid);
 			PlayerPrefs.SetInt(ArenaManager.ARENA_BATTLE_KEY, 0);
 			PlayerPrefs.SetString(ArenaManager.ARENA_LEAGUE_BATTLE_KEY, string.Empty);
@@ -234,12 +236,25 @@ namespace Game.Tests
 			LobbyPrefab();
 			var arena = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/Arena/ArenaBattle"));
 			arena.GetComponent<ArenaManager>().Init(town.transform.root.gameObject, ArenaManager.Arena_Battle_Kind.League, opponentUid);
-			Assert.True(EngineLoop.RunUntil(() => !((GameObject)Get(ArenaManager.instance, "loading")).activeSelf, 600), Errors());
-			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
+			Loaded(ArenaManager.instance);
 			return ArenaManager.instance;
 		}
 
+		/// Waits for the lobby's loading cover to go.
+		static void Loaded(ArenaManager arena)
+		{
+			Assert.True(EngineLoop.RunUntil(() => !((GameObject)Get(arena, "loading")).activeSelf, 600), Errors());
+			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
+		}
+
 		static string Errors() { return string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString())); }
+
+		static string State(ArenaBattleMain b)
+		{
+			return "status " + b._battleStatus + " turn " + b._arenaTurn + " timer " + Get(b, "timerCoolDown") + " t " + Time.time + "\n" +
+				string.Join("\n", b.playeres.Select(p => "P " + p.status.hp + "/" + p.status.maxHp + " " + p.action + " dead " + p.dead + " pos " + p.transform.localPosition)) + "\n" +
+				string.Join("\n", b.rivals.Select(p => "R " + p.status.hp + "/" + p.status.maxHp + " " + p.action + " dead " + p.dead + " pos " + p.transform.localPosition));
+		}
 
 		/// Presses a button as the UI does, once no dialog is opening or closing.
 		static void Press(Component ui, string button)
@@ -272,6 +287,29 @@ namespace Game.Tests
 			return rival;
 		}
 
+		/// The rankings dialog (Prefab/Dialog/LeagueClanRankingDialog): the league and clan
+		/// pages, the league cards, and the clan page's rows.
+		static void RankingPrefabs()
+		{
+			Prefab<LeagueClanRankingDialog>("Prefab/Dialog/LeagueClanRankingDialog", dialog =>
+			{
+				LeagueRankingDialog league = Wire((LeagueRankingDialog)Get(dialog, "_leagueRankingDialog"));
+				foreach (string list in new[] { "_myLeagueGridParent", "_topRankingGridParent" })
+					((GameObject)Get(league, list)).AddComponent<UIScrollView>();
+				foreach (TabBase tab in new TabBase[] { Wire(dialog.tab), Wire(league.tab) })
+				{
+					tab.tabToggle = tab.tabToggle.Take(2).ToArray();
+					foreach (UIToggle toggle in tab.tabToggle) toggle.group = 1 + tab.GetInstanceID();
+				}
+				ClanRanking clans = Wire((ClanRanking)Get(dialog, "_clanRanking"));
+				var rows = (UIWrapContent)Get(clans, "con");
+				for (int i = 0; i < 4; i++) Wire(Node<ClanRankingCard>(rows.gameObject, "Row" + i));
+			});
+			Prefab<LeagueRankingCard>("Prefab/Dialog/LeagueRankingCard");
+		}
+
+		static string Text(Component card, string label) { return ((UILabel)Get(card, label)).text; }
+
 		/// The battle prefab (Prefab/Arena/Battle) and what it makes: fighters, boards, buffs,
 		/// counters and effects.
 		static void BattlePrefabs()
@@ -295,8 +333,8 @@ namespace Game.Tests
 				((GameObject)Get(main, "_tapScreen")).AddComponent<BoxCollider>();
 				Node<ArenaBattle.EffectObjectManager>(go, "Camera/EffectObjectManager");
 				GameObject skills = Node(go, "Camera/BattleSkillController");
-				Node(skills, "SkillInfo");
-				Node(skills, "EnemySkillInfo");
+				Wire(Node<Battle.SkillInfo>(skills, "SkillInfo"));
+				Wire(Node<Battle.EnemySkillInfo>(skills, "EnemySkillInfo"));
 				Wire(skills.AddComponent<Battle.BattleSkillController>());
 				Wire(Node<ArenaBattle.Skill>(go, "Camera/Skill"));
 			});
@@ -323,9 +361,8 @@ namespace Game.Tests
 		[Fact]
 		public void LobbyShowsThePlayersArenaRecordAndLeagueFromTheServer()
 		{
-			Start(Dino(1, 1, 300, 40, 10), Dino(2, 2, 300, 30, 10));
-			lock (Server.Store) { me.Win = 4; me.Lose = 1; me.Withdrawal = 2; me.LeaguePoint = 150; }
-			DApiReceiverData.leagueInfo = (LeagueInfo)Call(api => api.GetLeagueInfo(me.Uid)).apiObjData;
+			Start(150, Dino(1, 1, 300, 40, 10), Dino(2, 2, 300, 30, 10));
+			lock (Server.Store) { me.Win = 4; me.Lose = 1; me.Withdrawal = 2; }
 
 			MainGUI town = Town();
 			ArenaManager arena = OpenLobby(town);
@@ -347,12 +384,12 @@ namespace Game.Tests
 		[Fact]
 		public void RefreshingTheRivalCostsCoinsAndJewelsRefillTheOrbs()
 		{
-			Start(Dino(1, 1, 300, 40, 10), Dino(2, 2, 300, 30, 10));
 			Rival("Refresh Rival", 0, 1, 2, 3, 4, 5);
+			Start(0, Dino(1, 1, 300, 40, 10), Dino(2, 2, 300, 30, 10));
 			ArenaManager arena = OpenLobby(Town());
 
 			Press(arena, "LeagueRefreshButton");
-			Assert.True(EngineLoop.RunUntil(() => arena.myRival != null && arena.myRival.uid > 0, 300), Errors());
+			Loaded(arena);
 			// A refresh costs the player's level (1) times 100 coins.
 			Assert.Equal(1900, DApiReceiverData.playerData.statusInfo.coins);
 			GameServer.Player rival = Server.Store.Player(arena.myRival.uid);
@@ -376,14 +413,14 @@ namespace Game.Tests
 		[Fact]
 		public void AMatchIsFoughtToItsEndAndTheResultAndPointsGoToTheServer()
 		{
-			Start(Dino(1, 1, 5000, 400, 50), Dino(2, 2, 5000, 400, 50));
 			GameServer.Player rival = Rival("Weak Rival", 50, 1, 2, 3, 4, 5);
-			lock (Server.Store) me.LeaguePoint = 60;
+			Start(60, Dino(1, 1, 5000, 400, 50), Dino(2, 2, 5000, 400, 50));
 			BattlePrefabs();
 			// Revenge on a rival from the defence log: the lobby opens against that player.
 			ArenaManager arena = OpenLobby(Town(), rival.Uid);
 			Press(arena, "LeagueRefreshButton");
-			Assert.True(EngineLoop.RunUntil(() => arena.myRival != null && arena.myRival.uid == rival.Uid, 300), Errors());
+			Loaded(arena);
+			Assert.Equal(rival.Uid, arena.myRival.uid);
 
 			Press(arena, "BattleButton");
 			Press(Opened<AlertBt2Dialog>(), "OKButton");
@@ -393,8 +430,9 @@ namespace Game.Tests
 			Assert.Equal(2, battle.playeres.Count);
 			Assert.Equal(5, battle.rivals.Count);
 
-			Assert.True(EngineLoop.RunUntil(() => Server.Store.ArenaBattles.Any(b => b.Uid == me.Uid && b.Kind != (int)BattleResultKind.Begin), 20000), Errors());
-			Assert.True(EngineLoop.RunUntil(() => battle._battleStatus == ArenaBattleMain.BattleStatus.GameOver, 600), Errors());
+			// It runs by itself until one side is out or the time is up, then shows the result.
+			Assert.True(EngineLoop.RunUntil(() => ((GameObject)Get(battle, "leagueResultPanel")).activeSelf, 20000), Errors());
+			Assert.Equal(ArenaBattleMain.BattleStatus.GameOver, battle._battleStatus);
 			var fought = Server.Store.ArenaBattles.Where(b => b.Uid == me.Uid).ToList();
 			Assert.Equal(new[] { (int)BattleResultKind.Begin, (int)BattleResultKind.Win }, fought.Select(b => b.Kind));
 			Assert.All(fought, b => Assert.Equal(rival.Uid, b.Opponent));
@@ -406,6 +444,97 @@ namespace Game.Tests
 			Assert.Equal("+30", ((UILabel)Get(battle, "totalPoint")).text);
 			Assert.True(battle.rivals.All(r => r.dead));
 			Assert.Equal(string.Empty, PlayerPrefs.GetString(ArenaManager.ARENA_LEAGUE_BATTLE_KEY));
+			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
+		}
+
+		[Fact]
+		public void RankingsShowTheLeaguesTopPlayerAndTheClansByTheirPoints()
+		{
+			GameServer.Player top = Rival("Top Of Silver", 280, 1, 2);
+			Start(150, Dino(1, 1, 300, 40, 10));
+			// Level 3, the guild minimum for the clan page.
+			DApiReceiverData.playerData.totalExp = 300;
+			lock (Server.Store)
+			{
+				var strong = new GameServer.Guild { Id = 900 + me.Uid, Name = "Strong Clan " + me.Uid };
+				strong.Members.Add(new GameServer.Member { Uid = top.Uid, Status = GameServer.Member.Joined });
+				var small = new GameServer.Guild { Id = 901 + me.Uid, Name = "Small Clan " + me.Uid };
+				small.Members.Add(new GameServer.Member { Uid = me.Uid, Status = GameServer.Member.Joined });
+				Server.Store.Guilds.Add(strong.Id, strong);
+				Server.Store.Guilds.Add(small.Id, small);
+			}
+			RankingPrefabs();
+			ArenaManager arena = OpenLobby(Town());
+
+			Press(arena, "topRightBar");
+			LeagueClanRankingDialog rankings = Opened<LeagueClanRankingDialog>();
+			// The tab's toggle reports its change (onChange, as the prefab wires it).
+			rankings.tab.ChangeTab();
+			// The league page: the top player of the player's class (Silver), from the server's league.
+			LeagueRankingCard best = Opened<LeagueRankingCard>();
+			EngineLoop.RunFrames(2);
+			Assert.Equal("Top Of Silver", Text(best, "_nickName"));
+			Assert.Equal("280", Text(best, "_point"));
+			Assert.Equal("1", Text(best, "_rank"));
+
+			// The clan page: every clan by its members' points, from the server.
+			rankings.tab.tabToggle[(int)LeagueClanRankingCategoryTab.TAB.Clan].value = true;
+			rankings.tab.ChangeTab();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ClanRankingCard>().Any(c => Text(c, "_nickName") != ""), 300), Errors());
+			var rows = UnityEngine.Object.FindObjectsOfType<ClanRankingCard>().Where(c => Text(c, "_nickName") != "").ToDictionary(c => Text(c, "_nickName"));
+			ClanRankingCard strongRow = rows["Strong Clan " + me.Uid], smallRow = rows["Small Clan " + me.Uid];
+			Assert.Equal("280", Text(strongRow, "_point"));
+			Assert.Equal("150", Text(smallRow, "_point"));
+			Assert.True(int.Parse(Text(strongRow, "_rank")) < int.Parse(Text(smallRow, "_rank")));
+			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
+		}
+
+		[Fact]
+		public void APromotionRefillsTheOrbsAndShowsTheNewClassAndAPrizeIsCreditedOnOk()
+		{
+			Start(150, Dino(1, 1, 300, 40, 10));
+			MainGUI town = Town();
+			// The league as the server reports it after the season turned: class 1 before, the
+			// player's points now stand in class 2.
+			DApiReceiverData.leagueInfo.infoBase.beforeLeagueClassId = 1;
+			DApiReceiverData.leagueData.leagueClassUpdateTime = Now.AddDays(-30);
+			DApiReceiverData.playerData.nowArenaOrb = 0;
+
+			town.CheckLeagueChange();
+			Assert.Equal(ArenaManager.ARENA_ORB_MAX, DApiReceiverData.playerData.nowArenaOrb);
+			Assert.True((bool)Get(town, "opneLeagueClassChangeDialogFlag"));
+			// The dialog the town opens for it.
+			Prefab<LeagueClassChangeDialog>(LeagueClassChangeDialog.PB_PATH);
+			var change = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(LeagueClassChangeDialog.PB_PATH));
+			MainGUI.SetDialogPostion(change);
+			change.GetComponent<LeagueClassChangeDialog>().Initalize();
+			LeagueClassChangeDialog shown = change.GetComponent<LeagueClassChangeDialog>();
+			Assert.Equal("LeagueClassChangeDialogInfoPromoted", shown.info.text);
+			Assert.Equal(LeagueClassChangeDialog.BG_SPRITE_NAME_1, shown.innerBg.spriteName);
+			Assert.Equal("Icon_Battle_Mlt_LeagueIcon1", shown.leagueIconLeft.spriteName);
+			Assert.Equal("Icon_Battle_Mlt_LeagueIcon2", shown.leagueIconRight.spriteName);
+			Press(shown, "OKButton");
+
+			// A league prize in the gift list: 3rd place, 500 coins, 5 jewels and two stones.
+			DApiReceiverData.playerData.stoneData = new[] { new StoneData { stoneDetail = new[] { new StoneDetailData { mStoneID = 4, count = 1 } } } };
+			var gift = new GiftReceiveData
+			{
+				giftId = 7, kind = (int)GiftReceiveData.EnumKind.Kind_Prize, aValue = 3, acqCoin = 500, acqJewel = 5,
+				acqStones = new[] { new GiftStoneData { stoneId = 4, count = 2 } },
+			};
+			bool closed = false;
+			Prefab<LeaguePrizeDialog>(LeaguePrizeDialog.PREFAB_PATH);
+			var prize = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(LeaguePrizeDialog.PREFAB_PATH));
+			MainGUI.SetDialogPostion(prize);
+			prize.GetComponent<LeaguePrizeDialog>().Initalize(gift.aValue, gift, () => closed = true);
+			Assert.Equal(new[] { "500", "5", "2" }, prize.GetComponent<LeaguePrizeDialog>()._rewardWord.Select(l => l.text));
+			Press(prize.GetComponent<LeaguePrizeDialog>(), "OKButton");
+
+			Assert.True(closed);
+			Assert.Equal(2500, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Equal(55, DApiReceiverData.playerData.statusInfo.jewels);
+			Assert.Equal(3, DApiReceiverData.playerData.stoneData[0].stoneDetail[0].count);
+			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
 		}
 	}
 }

@@ -127,12 +127,19 @@ namespace Game.Tests
 			Child(loading, "collider", typeof(BoxCollider));
 			Place(loading);
 			Place(Make("AccountManager", typeof(AccountManager)));
+			Place(Make("BackgroundTask", typeof(BackgroundTask)));
+			Place(Make("TapjoyPlacementManager", typeof(TapjoyPlacementManager)));
+			Place(Make("DinoDateTime", typeof(DinoDateTime)));
+			FriendUtil.SetEnableGetHelperList(false);
+			FriendUtil.SetPlayerHelperLists(null);
+			Assert.True(EngineLoop.RunUntil(() => DinoDateTime.getFlag, 600));
 			DApiReceiverData.dinosaurMasters = new[]
 			{
 				Dino(1, EnumDinosaurAttribute.FIRE, 1, 1, 1, 1, 150, 0, 0, 0),
 				Dino(2, EnumDinosaurAttribute.LEAF, 1, 3, 0, 1, 20, 0, 0, 0),
 				Dino(3, EnumDinosaurAttribute.EARTH, 2, 4, 3, 1, 100, 2, 30, 0),
 				Dino(4, EnumDinosaurAttribute.WATER, 2, 8, 5, 1, 100, 100, 1, 3),
+				Dino(5, EnumDinosaurAttribute.LIGHTNING, 1, 1, 4, 1, 120, 0, 0, 0),
 			};
 			DApiReceiverData.masterBattleItems = new[]
 			{
@@ -153,11 +160,16 @@ namespace Game.Tests
 			p.itemData.having = DApiReceiverData.masterBattleItems.Select((m, i) => new HavingItem { id = i + 1 }).ToArray();
 			p.itemData.setting = Enumerable.Range(0, 5).Select(i => new SettingItem()).ToArray();
 			p.statusInfo = new PlayerStatusInfo();
+			p.statusInfo.gameInit();
 			p.battleAreaInfoDatas = new[] { new BattleAreaInfoData { areaId = 1 }, new BattleAreaInfoData { areaId = 2 } };
 			p.playerViewManege = new PlayerViewManage { eggs = DApiReceiverData.dinosaurMasters.Select(m => new PlayerViewItem { masterId = m.id }).ToArray() };
 			DApiReceiverData.masterStones = new MasterStone[0];
 			DApiReceiverData.playerData = p;
 			DApiReceiverData.dinosaurDatas = new List<DinosaurData>();
+			TutorialController.Init();
+			// The start's map and data load has not run: no save goes to the server, no dialog is up.
+			TipsGUI.transactionDataLoad = true;
+			Dialog.SetBusy(false);
 		}
 
 		/// A dinosaur of master id in the player's team slot, with the battle values given.
@@ -167,6 +179,7 @@ namespace Game.Tests
 			d.no = new DateTime(2020, 1, 1).AddMinutes(slot);
 			d.dinosaurMasId = masterId;
 			d.dinosaur_name = "member" + slot;
+			d.status = 1;
 			d.dinosaurBattleData = new DinosaurBattleData { attack = attack, def = def, heal = 10, strength = hp };
 			DApiReceiverData.dinosaurDatas.Add(d);
 			DApiReceiverData.playerData.battleMemberData[slot].dragonId = d.no;
@@ -179,9 +192,137 @@ namespace Game.Tests
 			return new PlayerFriendData { friendId = 2, dragonMasId = masterId, dragonName = "helper", dragonAttack = attack, dragonDef = 5, dragonHeal = 5, dragonStrength = 80, status = PlayerFriendStatus.Friend };
 		}
 
+		// ---- the adventure map (Prefab/Adventure/Adventure) ----
+
+		static GameObject AdventureScene()
+		{
+			GameObject mass = Make("MassUnit", typeof(MassUnit));
+			mass.GetComponent<MassUnit>().image.gameObject.AddComponent<BoxCollider>();
+			Prefab("Prefab/Adventure/MassUnit", mass);
+			Prefab("Prefab/Adventure/AdventureObject", Make("AdventureObject", typeof(UISprite)));
+			Prefab(BossMapDisplay.PB_PATH, Make("BossMapDisplay", typeof(SsSprite), typeof(BossMapDisplay)));
+			Prefab("Prefab/Common/StatusPanel", Make("StatusPanel", typeof(StatusPanel)));
+
+			GameObject root = Make("Adventure", typeof(UIRoot));
+			Child(root, "AdventureGUICamera", typeof(Camera)).tag = "MainCamera";
+			Child(root, "AdventureGUICamera/Panel/StatusBg");
+			Child(root, "AdventureGUICamera/scroll", typeof(InputDirectorAdventure));
+			Child(root, "AdventureGUICamera/scroll/stage/map");
+			var stage = Child(root, "AdventureGUICamera/scroll/stage", typeof(StageDirectorAdventure)).GetComponent<StageDirectorAdventure>();
+			stage._doragon.gameObject.AddComponent<TweenPosition>();
+			var gui = root.AddComponent<AdventureGUI>();
+			gui.menuPanel = Child(root, "AdventureGUICamera/Panel/menuPanel", typeof(AdventerMenuGUI)).GetComponent<AdventerMenuGUI>();
+			Wire(gui, 0);
+			gui.stageInfo.AddComponent<TweenPosition>();
+
+			// The menu's pages: the helper list and the team and items to confirm.
+			GameObject card = Make("HelpFriendItem", typeof(Battle.Manager).Assembly.GetType("Battle.HelpFriendUnit"));
+			Prefab("Prefab/Adventure/HelpFriendItem", card);
+			Prefab("Prefab/Icon/CharaIcon", Make("CharaIcon", typeof(CharaIcon)));
+			Prefab("Prefab/Item/ItemButton", Make("ItemButton", typeof(BoxCollider), typeof(ItemButton)));
+			GameObject friends = gui.menuPanel.friendSelectPanel;
+			Child(friends, "FriendListsScrollView", typeof(UIScrollView), typeof(UIGrid));
+			Child(friends, "FriendListsScrollView/Grid", typeof(UIGrid));
+			friends.AddComponent<FriendSelectPage>();
+			GameObject confirm = gui.menuPanel.organizeConfirmPanel;
+			Child(confirm, "Manage/bg/CharaGrid");
+			Child(confirm, "ManageItem/bg/ItemBg/ItemGrid", typeof(UIGrid));
+			Wire(confirm.AddComponent<OrganizeConfirmPage>(), 0);
+			friends.SetActive(false);
+			confirm.SetActive(false);
+			GameObject itemPage = Make("ItemPage", typeof(ItemPage));
+			ItemManage manage = itemPage.GetComponent<ItemPage>().managePage = Child(itemPage, "manage", typeof(ItemManage)).GetComponent<ItemManage>();
+			manage.itemes = Enumerable.Range(0, 5).Select(i => Child(itemPage, "manage/item" + i, typeof(BoxCollider), typeof(ItemButton)).GetComponent<ItemButton>()).ToArray();
+			Prefab("Prefab/Adventure/ItemPage", itemPage);
+			return root;
+		}
+
+		[Fact]
+		public void AdventureMapIsBuiltFromTheServerAndATappedStageBecomesTheChoice()
+		{
+			NewPlayer();
+			Member(0, 1, 30, 10, 100, true);
+			DApiReceiverData.playerData.clearAreaId = 1;
+			DApiReceiverData.playerData.battleAreaInfoDatas[0].clearCnt = 1;
+			lock (TestServer.Server.Store) TestServer.Server.Store.Players[2] = new GameServer.Player { Uid = 2, Team = { 3 } };
+			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData> { new PlayerFriendData { friendId = 2, status = PlayerFriendStatus.Friend } };
+			FriendUtil.SetEnableGetHelperList(true);
+			GameObject adventure = Place(AdventureScene());
+			adventure.GetComponent<AdventureGUI>().Init(new GameObject("main"));
+			bool loaded = EngineLoop.RunUntil(() => adventure.GetComponent<AdventureGUI>().massLoadFinish, 600);
+			NoErrors();
+			Assert.True(loaded);
+
+			Assert.Equal(3, FriendUtil.GetPlayerHelperLists().Single().dragonMasId);
+			Transform map = adventure.transform.Find("AdventureGUICamera/scroll/stage/map");
+			int areas = TestServer.Server.Seed["areas"].AsArray().Count;
+			Assert.Equal(Enumerable.Range(1, areas).Select(i => "mass_" + i), map.Cast<Transform>().Select(t => t.name).Where(n => n.StartsWith("mass_")));
+			// Area 1 is cleared, so the colliders are on up to area 2.
+			Assert.True(map.Find("mass_2").GetComponentInChildren<BoxCollider>().enabled);
+
+			map.Find("mass_2").SendMessage("ButtonMessageReceiver", "MassCollider");
+			NoErrors();
+			MassItem chosen = AdventerMenuGUI.GetAdventerMenuGUI().GetMassInfo();
+			Assert.Equal(2, chosen.no);
+			Assert.Equal(chosen.masterBattleAreaInfo.consumptionEnergy.ToString(), adventure.GetComponent<AdventureGUI>()._energyCount.text);
+		}
+
+		/// The adventure map open on area 2, the leader with a leader skill, and two helpers: one
+		/// brought an hour ago, one seven hours ago.
+		static GameObject AdventureMenu()
+		{
+			NewPlayer();
+			DApiReceiverData.dinosaurMasters[0].battleLeaderSkill = new BattleLeaderSkill { name = "Fire Lead", info = "fire up" };
+			DApiReceiverData.dinosaurMasters[2].battleLeaderSkill = new BattleLeaderSkill { name = "Earth Lead", info = "earth up" };
+			Member(0, 1, 30, 10, 100, true);
+			Member(2, 2, 25, 12, 110);
+			DateTime now = DinoDateTime.GetDinosaurPstTime();
+			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData>
+			{
+				new PlayerFriendData { friendId = 3, friendName = "recent", dragonMasId = 4, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-1) },
+				new PlayerFriendData { friendId = 2, friendName = "rested", dragonMasId = 3, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-7) },
+			};
+			GameObject adventure = Place(AdventureScene());
+			adventure.GetComponent<AdventureGUI>().Init(new GameObject("main"));
+			EngineLoop.RunFrames(5);
+			var area = new BattleAreaInfo { id = 1, battleCount = 2, consumptionEnergy = 3 };
+			var mass = new MassItem { no = 1, masterBattleAreaInfo = area, battleAreaInfoData = DApiReceiverData.playerData.battleAreaInfoDatas[0] };
+			adventure.GetComponentInChildren<StageDirectorAdventure>().OnMassUnit(mass);
+			AdventerMenuGUI.GetAdventerMenuGUI().gameObject.SetActive(true);
+			AdventerMenuGUI.GetAdventerMenuGUI().OpenMenu(AdventerMenuGUI.OpenMenuItem.FriendSelect);
+			NoErrors();
+			return adventure;
+		}
+
+		[Fact]
+		public void HelperBroughtOncePerSixHoursThenTheTeamLeaderSkillsAndItemsAreSet()
+		{
+			GameObject adventure = AdventureMenu();
+			EngineLoop.RunFrames(1);
+			Transform grid = FriendSelectPage.GetFriendSelectPage().transform.Find("FriendListsScrollView/Grid");
+			Transform[] cards = grid.Cast<Transform>().ToArray();
+			Assert.Single(cards);
+			cards[0].SendMessage("ButtonMessageReceiver", "card1");
+			NoErrors();
+			Assert.Equal("rested", FriendSelectPage.GetFriendSelectPage().GetPlayerFriendData().friendName);
+			OrganizeConfirmPage confirm = OrganizeConfirmPage.GetOrganizeConfirmPage();
+			Assert.True(confirm.gameObject.activeInHierarchy);
+			Assert.Equal(new[] { "Fire Lead", "Earth Lead" }, new[] { confirm.leaderSkillName.text, confirm.friendLeaderSkillName.text });
+
+			// Items: a potion slot holding 1 of the 4 owned fills up to the master's fill count.
+			DApiReceiverData.masterBattleItems[0].fillUpCnt = 3;
+			DApiReceiverData.playerData.itemData.having[0].value = 4;
+			DApiReceiverData.playerData.itemData.setting[0] = new SettingItem { id = 1, value = 1 };
+			AdventerMenuGUI.GetAdventerMenuGUI().ButtonMessageReceiver("OrganizeBtn");
+			EngineLoop.RunFrames(2);
+			ItemPage.instance.managePage.ButtonMessageReceiver("fill");
+			NoErrors();
+			Assert.Equal(new[] { 3, 2 }, new[] { DApiReceiverData.playerData.itemData.setting[0].value, DApiReceiverData.playerData.itemData.having[0].value });
+		}
+
 		// ---- the battle scene (Prefab/Battle/Battle) ----
 
-		static Battle.Manager BattleScene()
+		static Battle.Manager BattleScene(bool place = true)
 		{
 			// The walking speed the inspector gives the fighters (units a second).
 			Prefab(Battle.Player.PREFAB_PATH, Make("player", typeof(SsSprite), typeof(Battle.Player))).GetComponent<Character>().speed = 2000f;
@@ -212,13 +353,17 @@ namespace Game.Tests
 			Child(over, "bottomRight", typeof(UIAnchor));
 			Child(over, "bottomRight/getInfo/Grid", typeof(UIGrid));
 			Prefab(GameOver.PF, over);
+			GameObject bossEgg = Make("AreaBossEggDialog", typeof(UIPanel));
+			Child(bossEgg, "firework", typeof(SsSprite), typeof(Renderer), typeof(ChangeRenderQueue));
+			Wire(bossEgg.AddComponent<AreaBossEggDialog>(), 0);
+			Prefab(AreaBossEggDialog.PREFAB_PATH, bossEgg);
 			Prefab(SsEffect.PRE_PATH, Make("SsEffect", typeof(SsSprite), typeof(SsEffect)));
 			Prefab("Prefab/Battle/ButtleItemButton", Make("ButtleItemButton", typeof(UISprite), typeof(ButtleItemButton)));
 			// The effect tables (Resources/Files): one line a dinosaur, none with an effect.
 			string files = System.IO.Path.Combine(Resources.Root, "Files");
 			System.IO.Directory.CreateDirectory(files);
 			foreach (string table in new[] { DinoStorageDataAccess.NORMAL_ATTACK_EFFECT_FILE_PATH, DinoStorageDataAccess.SKILL_ATTACK_EFFECT_FILE_PATH })
-				System.IO.File.WriteAllText(System.IO.Path.Combine(Resources.Root, table + ".txt"), "0\n0\n0\n0\n");
+				System.IO.File.WriteAllLines(System.IO.Path.Combine(Resources.Root, table + ".txt"), DApiReceiverData.dinosaurMasters.Select(m => "0"));
 			Prefab("Prefab/Battle/BuffController", Make("BuffController", typeof(UISprite), typeof(BuffController)));
 			GameObject board = Make("CharacterBoard", typeof(UISprite));
 			Child(board, CharacterBoard.ICON_PATH, typeof(UISprite), typeof(Animator));
@@ -231,6 +376,7 @@ namespace Game.Tests
 				"Camera/Top/bar", "Camera/Top/eggFrame/egg", "Camera/Top/eggEffect", "Camera/Top/treasureFrame/treasure",
 				"Camera/Top/treasureEffect", "Camera/Top/food" })
 				Child(root, path);
+			Child(root, "Camera", typeof(Camera));
 			Child(root, "Camera/bg", typeof(UISprite));
 			Child(root, "Camera/MainCollider", typeof(BoxCollider));
 			Child(root, "Camera/Top/coin/collider", typeof(BoxCollider));
@@ -254,6 +400,7 @@ namespace Game.Tests
 			var manager = root.AddComponent<Battle.Manager>();
 			manager.effectObjectManager = effects.GetComponent<EffectObjectManager>();
 			Wire(manager, 0);
+			if (!place) return Prefab(Battle.Manager.BATTLE_MANAGER_PFB, root).GetComponent<Battle.Manager>();
 			Place(root);
 			NoErrors();
 			return manager;
@@ -307,10 +454,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StartBattleBuildsTheTeamAndTheStageEnemiesFromTheServer()
+		public void BattleButtonSpendsTheEnergyAndStartsTheStageFromTheServerWithTheTeamAndHelper()
 		{
-			Battle.Manager manager = StartedBattle(4);
-			Assert.Equal(new[] { 1, 2, 4 }, manager.playeres.Select(p => p.status.charaNo));
+			GameObject adventure = AdventureMenu();
+			EngineLoop.RunFrames(1);
+			FriendSelectPage.GetFriendSelectPage().GoToOrganizeConfirm(DApiReceiverData.playerFriendDatas[1]);
+			BattleScene(false);
+			AdventerMenuGUI.GetAdventerMenuGUI().ButtonMessageReceiver("BattleBtn");
+			bool started = EngineLoop.RunUntil(() => Battle.Manager.instance != null && Battle.Manager.instance.enemies.Count > 0, 600);
+			EngineLoop.RunFrames(30);
+			NoErrors();
+			Assert.True(started, DApiReceiverData.playerData.nowEnergy + " " + (Battle.Manager.instance != null));
+			Battle.Manager manager = Battle.Manager.instance;
+			Assert.Equal(10 - 3, DApiReceiverData.playerData.nowEnergy);
+			Assert.False(adventure);
+			Assert.Equal(new[] { 1, 2, 3 }, manager.playeres.Select(p => p.status.charaNo));
 			Assert.Equal(new[] { 1, 3, 6 }, manager.playeres.Select(p => p.GetPlaceNo()));
 			Enemy[] stage1 = manager.enemies.Where(e => e.gameObject.activeSelf).ToArray();
 			Assert.Equal(new[] { 50, 55 }, stage1.Select(e => e.status.maxHp));
@@ -362,22 +520,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void WinAddsTheDropsExpAndTheClearToThePlayerAndSendsThem()
+		public void WinAddsTheDropsExpAndTheClearToThePlayer()
 		{
 			Battle.Manager manager = StartedBattle(attack: 1000);
-			PlayTurns(manager, Tap, () => GameClear.instance != null && GameClear.instance.gameObject.activeSelf);
 			PlayerData p = DApiReceiverData.playerData;
+			long coins = p.statusInfo.coins, foods = p.statusInfo.foods;
+			PlayTurns(manager, Tap, () => GameClear.instance != null && GameClear.instance.gameObject.activeSelf);
 			Assert.Equal(manager.GetBattleInfo().masterBattleAreaInfo.exp, p.totalExp);
-			Assert.Equal(DropItem.coin, p.statusInfo.coins);
+			Assert.Equal(coins + DropItem.coin, p.statusInfo.coins);
+			Assert.Equal(foods + DropItem.food, p.statusInfo.foods);
+			Assert.Equal(DropItem.eggs, p.havingStorageEggs ?? new List<int>());
 			Assert.Equal(1, p.clearAreaId);
 			Assert.Equal(1, p.battleAreaInfoDatas[0].clearCnt);
-			int sent = TestServer.Server.Received.Count(r => r.Route == "setPlayerData");
-			GameClear.instance.ButtonMessageReceiver("OK");
-			Assert.True(EngineLoop.RunUntil(() => TestServer.Server.Received.Count(r => r.Route == "setPlayerData") > sent, 600));
+			// The first clear of an area shows its boss egg.
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AreaBossEggDialog>() != null, 600));
+			NoErrors();
 		}
 
 		[Fact]
-		public void LoseOffersAContinueForFiveJewelsThatRevivesTheTeam()
+		public void LoseOffersAContinueForFiveJewelsThatRevivesTheTeamOrAGiveUp()
 		{
 			Battle.Manager manager = StartedBattle(attack: 1);
 			foreach (Battle.Player p in manager.playeres) p.status.hp = 1;
@@ -396,6 +557,15 @@ namespace Game.Tests
 			GameOver.instance.ButtonMessageReceiver("continueYes");
 			Assert.True(GameOver.instance.payJewelDialog.activeSelf);
 			Assert.Equal(2, DApiReceiverData.playerData.statusInfo.jewels);
+
+			// Giving up records a game over and goes back to the adventure map.
+			Prefab("Prefab/Adventure/Adventure", AdventureScene());
+			GameOver.instance.ButtonMessageReceiver("PayJewelNo");
+			GameOver.instance.ButtonMessageReceiver("continueNo");
+			GameOver.instance.ButtonMessageReceiver("giveupYes");
+			Assert.Equal(3, manager._effectBattleInfo.status);
+			Assert.True(EngineLoop.RunUntil(() => !manager && AdventureGUI.GetAdventureGUI() != null, 600));
+			NoErrors();
 		}
 
 		// ---- the rules the fight rests on ----

@@ -107,6 +107,22 @@ namespace Game.Tests
 			throw new MissingFieldException(name);
 		}
 
+		/// A master as the server sends it: the values that masters keep hidden (XOR'ed in a
+		/// private "_name") are 0 where the test gives none.
+		static T Master<T>(T master)
+		{
+			const BindingFlags hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+			foreach (PropertyInfo shown in typeof(T).GetProperties())
+			{
+				object raw = null;
+				for (Type t = typeof(T); raw == null && t != null; t = t.BaseType)
+					raw = (object)t.GetField("_" + shown.Name, hidden | BindingFlags.DeclaredOnly) ?? t.GetProperty("_" + shown.Name, hidden | BindingFlags.DeclaredOnly);
+				object value = raw is FieldInfo ? ((FieldInfo)raw).GetValue(master) : raw is PropertyInfo ? ((PropertyInfo)raw).GetValue(master) : null;
+				if (value != null && Convert.ToInt64(value) == 0) shown.SetValue(master, Convert.ChangeType(0, shown.PropertyType));
+			}
+			return master;
+		}
+
 		// ---- the player and the town ----
 
 		static DateTime Clock { get { return DinoDateTime.GetDinosaurPstTime(false); } }
@@ -116,7 +132,11 @@ namespace Game.Tests
 		static PlayerData NewPlayer()
 		{
 			EngineLoop.Reset();
-			var clock = new GameObject("DinoDateTime").AddComponent<DinoDateTime>();
+			log = new System.IO.StringWriter(); Console.SetError(log);
+			// The resident objects (GameStartUp's "GameObjects"): the clock and the ad placements.
+			var resident = new GameObject("GameObjects");
+			resident.AddComponent<DinoDateTime>();
+			resident.AddComponent<TapjoyPlacementManager>();
 			Assert.True(EngineLoop.RunUntil(() => DinoDateTime.getFlag, 100000));
 
 			CurrentPlayer.playerKind = CurrentPlayer.PlayerKind.PLAYER;
@@ -133,14 +153,26 @@ namespace Game.Tests
 			DApiReceiverData.masterPlayerLvUpTotalExpeLists = new[] {
 				new MasterPlayerLvUpTotalExp { level = 1, nesExp = 0 }, new MasterPlayerLvUpTotalExp { level = 2, nesExp = 100000 } };
 			DApiReceiverData.masterPlayerLevelLimitLists = new[] { new MasterPlayerLevelLimit { energyLimit = 10, eggStorageLimit = 10 } };
-			DApiReceiverData.masterEvolutionTemples = new[] { new MasterEvolutionTemple { id = 1, name = "Temple", squareSize = 3, prefabPath = "Temple", buildTime = 60, exp = 7 } };
+			DApiReceiverData.masterEvolutionTemples = new[] { Master(new MasterEvolutionTemple { id = 1, name = "Temple", squareSize = 3, prefabPath = "Temple", buildTime = 60, exp = 7 }) };
 			DApiReceiverData.masterHabitatLists = new[] {
-				new MasterHabitat { id = 1, name = "Fire", squareSize = 2, buildTime = 60, exp = 10, coinsToBuy = 100, dinosaurCapacity = 2, upgradeId = 2, coinCapacity = 300, allowDinosaurAttributeId = 1, prefabPath = "Fire1" },
-				new MasterHabitat { id = 2, name = "Fire+", squareSize = 2, buildTime = 120, exp = 20, coinsToBuy = 500, dinosaurCapacity = 3, coinCapacity = 600, allowDinosaurAttributeId = 1, prefabPath = "Fire2" } };
+				Master(new MasterHabitat { id = 1, name = "Fire", squareSize = 2, buildTime = 60, exp = 10, coinsToBuy = 100, dinosaurCapacity = 2, upgradeId = 2, coinCapacity = 300, allowDinosaurAttributeId = 1, prefabPath = "Fire1" }),
+				Master(new MasterHabitat { id = 2, name = "Fire+", squareSize = 2, buildTime = 120, exp = 20, coinsToBuy = 500, dinosaurCapacity = 3, coinCapacity = 600, allowDinosaurAttributeId = 1, prefabPath = "Fire2" }) };
+			DApiReceiverData.masterCoinPotLists = new[] {
+				Master(new MasterCoinPot { id = 1, name = "Pot", squareSize = 2, buildTime = 60, exp = 10, coinsToBuy = 200, upgradeId = 2, coinCapacity = 600, rate = 120, prefabPath = "Pot1" }),
+				Master(new MasterCoinPot { id = 2, name = "Pot+", squareSize = 2, buildTime = 30, exp = 30, coinsToBuy = 700, coinCapacity = 1200, rate = 240, prefabPath = "Pot2" }) };
+			DApiReceiverData.masterMagicTemples = new[] {
+				Master(new MasterMagicTemple { id = 1, name = "Shrine", squareSize = 2, buildTime = 60, exp = 20, upgrade = 2, dinosaurAttributeId = 1, prefabPath = "Shrine1" }),
+				Master(new MasterMagicTemple { id = 2, name = "Shrine+", squareSize = 2, buildTime = 30, exp = 40, coinsToBuy = 300, dinosaurAttributeId = 1, prefabPath = "Shrine2" }) };
+			DApiReceiverData.masterStorages = new[] { Master(new MasterStorage { id = 1, name = "Storage", squareSize = 2, maxUpgrade = 3, prefabPath = "Prefab/Storage/Storage", masterStorageStatus = new[] {
+				new MasterStorageStatus { buildingTime = 0, cost = 0 }, new MasterStorageStatus { buildingTime = 30, cost = 250 }, new MasterStorageStatus { buildingTime = 60, cost = 500 } } }) };
+			DApiReceiverData.masterJewelMineLists = new[] { Master(new MasterJewelMine { id = 1, name = "Mine", squareSize = 2, jewelsToBuy = 50, jewelCapacity = 5, rate = 120, prefabPath = "Mine" }) };
+			DApiReceiverData.dinosaurMasters = new[] {
+				Master(new MasterDinosaur { id = 1, name = "Flare", dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 }, lvUpNecFoodLV = new[] { 1, 2, 3 }, lvUpNecFoodValue = new double[] { 10, 20, 30 }, coinsToBuy = 100, hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1, lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10, motion = new Motion { startFlame = new int[11], endFlame = new int[11] } }) };
 			foreach (string list in new[] { "habitatDataLists", "decorationDataLists", "nestDataLists", "labDataLists", "foodHouseDataLists", "obstacleDataLists",
 				"coinPotDataLists", "jewelMineDataLists", "storageDataLists", "evolutionTempleDataLists", "magicTempleDataLists", "melranorMansionDataLists" })
 				Field(typeof(DApiReceiverData), list, Activator.CreateInstance(typeof(DApiReceiverData).GetField(list).FieldType));
 			ObjectCollider.goSelectedObject = null;
+			StageDirectorWithServer.makeMapObjectLoadEnd = StageDirectorWithServer.makeMapMiddleObjectLoadEnd = false;
 			StageDirectorWithServer.eState = StageDirectorWithServer.State.STATE_NORMAL;
 			return p;
 		}
@@ -156,11 +188,37 @@ namespace Game.Tests
 			BasePrefab<EvolutionTemple>("Factory", "EvolutionTempleBase", t => t.goProgressBar = Bar(t));
 			BasePrefab<Habitat>("Habitat", "HabitatBase", h => h.goBarObject = Bar(h));
 			BasePrefab<CoinPot>("Factory", "CoinPotBase", c => c.goProgressBar = DinoBar(c));
+			BasePrefab<MagicTemple>("Factory", "MagicTempleBase", t => t.goBarObject = Bar(t));
+			BasePrefab<Storage>("Factory", "StorageBase", t => t.cProgressBar = DinoBar(t).GetComponent<DinosaurProgressBar>());
+			BasePrefab<JewelMine>("Factory", "JewelMineBase", t => t.goProgressBar = DinoBar(t));
+			var plane = Template("MovePlane");
+			plane.AddComponent<Renderer>();
+			Resources.Register("Prefab/Object/MovePlane", plane);
+			var storageGraphics = Template("Storage");
+			Inspector(storageGraphics.AddComponent<StorageUpgrader>());
+			Resources.Register("Prefab/Storage/Storage", storageGraphics);
+			var walk = Template("Fire1");
+			var line = new GameObject("walk");
+			line.transform.parent = walk.transform;
+			var point = new GameObject("point");
+			point.transform.parent = line.transform;
+			point.AddComponent<TargetPoint>();
+			walk.AddComponent<MoveLineRoot>().goWalkMoveLine = new[] { line };
+			Resources.Register("Fire1", walk);
+			var dinosaur = Template("Dinosaur");
+			dinosaur.AddComponent<SsSprite>();
+			dinosaur.AddComponent<DinosaurAnimation>();
+			Resources.Register("Prefab/Dragon/SsDragon", dinosaur);
 
 			var gui = new GameObject("MainGUI");
 			gui.SetActive(false);
 			// Only its Awake runs: the screen's own updates are not these jobs'.
-			Inspector(gui.AddComponent<MainGUI>()).enabled = false;
+			MainGUI main = gui.AddComponent<MainGUI>();
+			var tutorial = new GameObject("tutorial");
+			tutorial.transform.parent = gui.transform;
+			Inspector(tutorial.AddComponent<Tutorial>());
+			Field(main, "_tutorialWindow", tutorial);
+			Inspector(main).enabled = false;
 			gui.SetActive(true);
 
 			var root = new GameObject("GameRoot");
@@ -173,12 +231,16 @@ namespace Game.Tests
 			return stage;
 		}
 
-		static string Errors() { return string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Distinct().Take(4)); }
+		static System.IO.StringWriter log;
+		static string Errors() { return log + string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Distinct().Take(4)); }
 
 		static T Built<T>(List<GameObject> list) where T : ObjectCollider
 		{
 			return list.Select(g => g.GetComponentInChildren<T>()).Single();
 		}
+
+		/// What the input does when the player lets go of the object.
+		static void Tap(Component building) { building.SendMessage("NyOnMouseUp"); EngineLoop.RunFrames(2); }
 
 		// ---- jobs ----
 
@@ -186,18 +248,81 @@ namespace Game.Tests
 		public void BuildingsFinishOverTimeAndUpgradesTakeTheNextMaster()
 		{
 			PlayerData player = NewPlayer();
-			var habitat = new HabitatData { no = 1, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 1, buildBeginDateTime = Clock.AddSeconds(-58) };
-			DApiReceiverData.habitatDataLists.Add(habitat);
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 1, buildBeginDateTime = Clock.AddSeconds(-58) });
+			DApiReceiverData.coinPotDataLists.Add(new CoinPotData { no = 2, masterId = 1, posX = 0, posZ = -20, expandVer = 7, status = 2 });
+			DApiReceiverData.storageDataLists.Add(new StorageData { no = 3, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, upgradeLevel = 1 });
+			DApiReceiverData.magicTempleDataLists.Add(new MagicTempleData { no = 4, masterId = 1, posX = -20, posZ = 0, expandVer = 7, status = 2 });
 			Town();
-			Habitat building = Built<Habitat>(GameObjectList.habitats);
+			Habitat habitat = Built<Habitat>(GameObjectList.habitats);
+			CoinPot pot = Built<CoinPot>(GameObjectList.coinPot);
+			Storage storage = Built<Storage>(GameObjectList.storage);
+			MagicTemple temple = Built<MagicTemple>(GameObjectList.magicTemples);
 
+			// The habitat is done after its build time: its exp balloon shows, and a tap on it
+			// ends the build.
 			EngineLoop.RunSeconds(1);
-			Assert.False(building.goExpObject.activeSelf);
+			Assert.False(habitat.goExpObject.activeSelf);
 			EngineLoop.RunSeconds(2);
-			Assert.True(building.goExpObject.activeSelf);
-			building.SendMessage("CallbackExpAlertCollision");
-			Assert.Equal(2, habitat.status);
+			Assert.True(habitat.goExpObject.activeSelf);
+			habitat.SendMessage("CallbackExpAlertCollision");
+			Assert.Equal(2, habitat.cData.status);
 			Assert.Equal(10, player.totalExp);
+
+			// Upgrades: the dialog's "Upgrade", then the move's "ok" places the bigger building.
+			pot.SendMessage("Upgrade");
+			pot.MDoneMove();
+			temple.SendMessage("Upgrade");
+			temple.MDoneMove();
+			storage.Upgrade();
+			Assert.True(3 == pot.cData.status, Errors());
+			Assert.Equal(3, temple.cData.status);
+			Assert.Equal(3, storage.cData.status);
+			Assert.Equal(10000 - 700 - 300, player.statusInfo.coins);
+			Assert.Equal(1000 - 250, player.statusInfo.foods);
+
+			EngineLoop.RunSeconds(31);
+			// The player leaves the placed building (a tap on the map) and taps each balloon.
+			foreach (ObjectCollider building in new ObjectCollider[] { pot, temple, storage }) { building.MSleepObject(); Tap(building); }
+			Assert.Equal(2, pot.cData.status);
+			Assert.Equal(2, pot.cData.masterId);
+			Assert.Equal(2, temple.cData.status);
+			Assert.Equal(2, temple.cData.masterId);
+			Assert.Equal(2, storage.cData.status);
+			Assert.Equal(2, storage.cData.upgradeLevel);
+			Assert.Equal(10 + 30 + 40 + 250, player.totalExp);
+		}
+
+		[Fact]
+		public void CoinsGatherInHabitatsAndPotsAndJewelsInMines()
+		{
+			PlayerData player = NewPlayer();
+			DateTime dino = new DateTime(2020, 1, 1);
+			DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = dino, dinosaurMasId = 1, status = 1, exp = 0, dinosaurBattleData = new DinosaurBattleData() });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { dino } });
+			DApiReceiverData.coinPotDataLists.Add(new CoinPotData { no = 2, masterId = 1, posX = 0, posZ = -20, expandVer = 7, status = 2 });
+			DApiReceiverData.jewelMineDataLists.Add(new JewelMineData { no = 3, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, collectTime = Clock.AddSeconds(-3590) });
+			Town();
+			Habitat habitat = Built<Habitat>(GameObjectList.habitats);
+			CoinPot pot = Built<CoinPot>(GameObjectList.coinPot);
+			JewelMine mine = Built<JewelMine>(GameObjectList.jewelMine);
+
+			// 60 coins a minute in the habitat (its dinosaur's rate at level 1), 120 in the pot;
+			// the mine fills its 5 jewels in an hour.
+			EngineLoop.RunSeconds(60);
+			Assert.True(habitat.cData.savingCoin >= 58, habitat.cData.savingCoin + Errors());
+			Assert.InRange(pot.cData.savingCoin, 118, 120);
+			Assert.True(mine.goMoneyBalloon.activeSelf);
+
+			int habitatCoins = habitat.cData.savingCoin;
+			habitat.MCollect();
+			Assert.Equal(10000 + habitatCoins, player.statusInfo.coins);
+			Assert.Equal(0, habitat.cData.savingCoin);
+			int potCoins = pot.cData.savingCoin;
+			pot.MCollect();
+			Assert.Equal(10000 + habitatCoins + potCoins, player.statusInfo.coins);
+			Tap(mine);
+			Assert.Equal(105, player.statusInfo.jewels);
+			Assert.False(mine.goMoneyBalloon.activeSelf);
 		}
 	}
 }

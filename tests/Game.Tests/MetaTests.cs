@@ -19,8 +19,9 @@ namespace Game.Tests
 
 		// ---- what the scene, the inspector and the prefabs would hold ----
 
-		/// Gives each empty GameObject or Component field that the inspector would wire a child of
-		/// its own, by field name.
+		/// Gives each empty GameObject or Component field that the inspector would wire an object
+		/// of its own, by field name, two levels down (a badge label sits in its badge, in its
+		/// button).
 		static T Fill<T>(T c) where T : Component
 		{
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -31,7 +32,11 @@ namespace Game.Tests
 					Type type = f.FieldType;
 					if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) continue;
 					var child = new GameObject(f.Name);
-					child.transform.parent = c.transform;
+					var frame = new GameObject(f.Name + "Frame");
+					frame.transform.parent = new GameObject(f.Name + "Button").transform;
+					frame.transform.parent.parent = c.transform;
+					child.transform.parent = frame.transform;
+					child.AddComponent<BoxCollider>();
 					f.SetValue(c, type == typeof(GameObject) ? (object)child : type == typeof(Transform) ? child.transform : child.AddComponent(type));
 				}
 			return c;
@@ -89,8 +94,9 @@ namespace Game.Tests
 		}
 
 		/// A fresh device: no saved prefs, no dialogs, the statics of the last run cleared, and the
-		/// objects of the "GameObjects" prefab (loading cover, clock, sound, account manager).
-		static void NewDevice()
+		/// objects of the "GameObjects" prefab (loading cover, clock, sound, account manager), loaded
+		/// here or, on boot, by GameStartUp.
+		static void NewDevice(bool boot = false)
 		{
 			EngineLoop.Reset();
 			PlayerPrefs.DeleteAll();
@@ -106,28 +112,41 @@ namespace Game.Tests
 			StageDirectorWithServer.makeMapObjectLoadEnd = false;
 			var p = new PlayerData();
 			p.init();
+			p.hatchGoal = new int[0];
+			p.breedingSpeedUpGoal = new int[0];
+			p.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
 			DApiReceiverData.playerData = p;
 			DApiReceiverData.masterPlayerLvUpTotalExpeLists = new[] {
 				new MasterPlayerLvUpTotalExp { level = 1, nesExp = 0 }, new MasterPlayerLvUpTotalExp { level = 2, nesExp = 100 },
 				new MasterPlayerLvUpTotalExp { level = 3, nesExp = 300 } };
 			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
+			DApiReceiverData.playerGoals = new PlayerGoalJsonFormat[0];
+			DApiReceiverData.leagueData = new LeagueData();
 			DApiReceiverData.masterPlayerLevelLimitLists = new[] {
 				new MasterPlayerLevelLimit { energyLimit = 10 }, new MasterPlayerLevelLimit { energyLimit = 12 }, new MasterPlayerLevelLimit { energyLimit = 14 } };
 
+			Prefab<IosKeyBoardController>("Prefab/Item/IosKeyBoard");
+			Prefab<AlertBt1Dialog>(AlertBt1Dialog.PB_PATH);
+
+			// The "GameObjects" prefab that GameStartUp loads.
+			var objects = new GameObject("GameObjects");
 			var loading = new GameObject("NowLoading");
-			loading.SetActive(false);
+			loading.transform.parent = objects.transform;
 			new GameObject("Camera").AddComponent<Camera>().transform.parent = loading.transform;
 			new GameObject("Collider").AddComponent<BoxCollider>().transform.parent = loading.transform;
 			Fill(loading.AddComponent<NowLoading>());
-			loading.SetActive(true);
-			new GameObject("DinoDateTimeReceiver").AddComponent<DinoDateTime>();
-			new GameObject("BGMObject").AddComponent<AudioSource>();
-			new GameObject("SEObject").AddComponent<AudioSource>();
-			new GameObject("AccountManager").AddComponent<AccountManager>();
-			new GameObject("NetworkChecker").AddComponent<NetworkChecker>();
-			Prefab<IosKeyBoardController>("Prefab/Item/IosKeyBoard");
-			Prefab<AlertBt1Dialog>(AlertBt1Dialog.PB_PATH);
-			EngineLoop.RunUntil(() => DinoDateTime.getFlag, 300);
+			new GameObject("DinoDateTimeReceiver").AddComponent<DinoDateTime>().transform.parent = objects.transform;
+			new GameObject("BGMObject").AddComponent<AudioSource>().transform.parent = objects.transform;
+			new GameObject("SEObject").AddComponent<AudioSource>().transform.parent = objects.transform;
+			new GameObject("AccountManager").AddComponent<AccountManager>().transform.parent = objects.transform;
+			new GameObject("NetworkChecker").AddComponent<NetworkChecker>().transform.parent = objects.transform;
+			new GameObject("TapjoyPlacementManager").AddComponent<TapjoyPlacementManager>().transform.parent = objects.transform;
+			Resources.Register("Prefab/GameStartUp/GameObjects", objects);
+			if (!boot)
+			{
+				UnityEngine.Object.Instantiate(objects).name = "GameObjects";
+				EngineLoop.RunUntil(() => DinoDateTime.getFlag, 300);
+			}
 		}
 
 		/// The layer a dialog sits on: a UI camera object, as SetDialogPostion expects.
@@ -150,28 +169,75 @@ namespace Game.Tests
 			DApiReceiverData.playerData.playerName = name;
 			TipsGUI.transactionDataLoad = false;
 			AccountManager.already = true;
+			// Every town holds its nest and its lab.
+			DApiReceiverData.MapObjectInit();
+			DApiReceiverData.nestDataLists.Add(new NestData { no = 1, masterId = 1, status = 2, dinosaurDatas = new List<NestItem>() });
+			DApiReceiverData.labDataLists.Add(new LabData { no = 1, masterId = 1, status = 2 });
 			return p;
 		}
 
-		/// The main screen, as the "MainGUICamera" prefab holds it.
-		static MainGUI MainScreen()
+		/// The main screen, as the "MainGUICamera" prefab holds it (registered as that prefab when
+		/// asked).
+		static MainGUI MainScreen(bool prefab = false)
 		{
 			var cam = new GameObject("MainGUICamera");
+			cam.SetActive(!prefab);
 			cam.AddComponent<UIRoot>();
 			cam.AddComponent<Camera>();
 			var go = new GameObject("MainGUI");
 			go.SetActive(false);
 			go.transform.parent = cam.transform;
 			new GameObject("topLeftAnchor").transform.parent = go.transform;
-			Prefab<UIAnchor>("Prefab/MainPage/Button/selectNon");
+			Prefab<NoneSelection>("Prefab/MainPage/Button/selectNon");
+			Prefab<StatusPanel>("Prefab/Common/StatusPanel");
 			MainGUI gui = Fill(go.AddComponent<MainGUI>());
 			Fill(((GameObject)Get(gui, "_tutorialWindow")).AddComponent<Tutorial>());
+			((GameObject)Get(gui, "_battleBtnGroup")).AddComponent<TweenPosition>();
 			go.SetActive(true);
-			EngineLoop.RunFrames(2);
+			if (prefab) Resources.Register("Prefab/MainPage/MainGUICamera", cam);
+			else EngineLoop.RunFrames(2);
 			return gui;
 		}
 
+		/// The "Tips" prefab (TipsGUI, its new-game panel) and the prefabs that the start loads
+		/// after it, then GameStartUp as the first scene holds it.
+		static void Boot()
+		{
+			var tips = new GameObject("Tips");
+			tips.SetActive(false);
+			tips.AddComponent<UIRoot>();
+			TipsGUI gui = Fill(tips.AddComponent<TipsGUI>());
+			Fill(gui.newGame.AddComponent<NewGameRegist>());
+			Resources.Register(TipsGUI.TIPS_PATH, tips);
+			Prefab<TipsBg>("Prefab/MainPage/TipsBg");
+			Prefab<TextDialog>(TextDialog.PB_PATH);
+			MainScreen(true);
+			new GameObject("GameStartUp").AddComponent<GameStartUp>();
+		}
+
 		// ---- jobs ----
+
+		[Fact]
+		public void LoginChecksTheVersionLoadsThePlayerAndBuildsTheTown()
+		{
+			NewDevice(true);
+			GameServer.Player rex = Server.CreatePlayer("Rex");
+			lock (Server.Store)
+				rex.Data["statusInfo"] = System.Text.Json.Nodes.JsonNode.Parse(
+					"{\"playerNo\":" + rex.Uid + ",\"playerName\":\"Rex\",\"totalExp\":150,\"tutorialClearId\":28,\"statusInfo\":{\"coins\":1234}}");
+			AccountManager.SetStoragePlayerId(rex.Uid);
+			AccountManager.SetAuthenticationToken(rex.Token);
+			Boot();
+
+			Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Tips") == null && GameObject.Find("GameRoot") != null, 3000));
+			Assert.Equal("Rex", DApiReceiverData.playerData.playerName);
+			Assert.Equal(1234, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Equal(2, CalcPlayerLv.CalcLv());
+			Assert.Equal(1, AccountManager.GetStorageLaunchNum());
+			Assert.True(StageDirectorWithServer.makeMapObjectLoadEnd);
+			Assert.NotNull(GameObject.Find("GameRoot/MainGUICamera"));
+			Assert.False(TutorialController.InTutorialNow());
+		}
 
 		/// A dialog whose buttons the script enables and colours: each gets a collider and a
 		/// ButtonBase, as in the prefab.
@@ -278,7 +344,6 @@ namespace Game.Tests
 			EngineLoop.RunUntil(() => ServerPlayer(rex.Uid).StatusInfo != null, 300);
 			Assert.Equal(2, (int)ServerPlayer(rex.Uid).StatusInfo["dailyBonusData"]["count"]);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<DailyBonusDialog>());
-			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
 }

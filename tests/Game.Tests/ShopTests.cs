@@ -145,20 +145,27 @@ namespace Game.Tests
 			Resources.Register(path, dialog.gameObject);
 		}
 
-		/// The master data of the server stand-in's seed, and a new player made from it by
-		/// DinoDataInit as at the first start, with 1000 coins, 50 jewels and 100 food.
+		/// A new player as TipsGUI makes one at the first start: an account on the server stand-in,
+		/// the master data of its seed, the fresh save of DinoDataInit and the initial map; then
+		/// 1000 coins, 50 jewels and 100 food.
 		static PlayerData SeedPlayer()
 		{
 			NewPlayer();
+			GameServer.Player account = Server.CreatePlayer("Shopper");
+			AccountManager.SetStoragePlayerId(account.Uid);
+			AccountManager.SetAuthenticationToken(account.Token);
 			var tips = new GameObject("Tips").AddComponent<MasterDataReceiver>();
 			var api = tips.gameObject.AddComponent<DApiAccess>();
 			api.SetSendMsg(tips.gameObject, "Received");
 			tips.StartCoroutine(api.GetAllMasterData());
 			Assert.True(EngineLoop.RunUntil(() => tips.result != null, 3000));
 			Assert.Equal(DApiAccessResult.EnumResult.RECEV_OK, tips.result.code);
-			var init = tips.gameObject.AddComponent<DinoDataInit>();
-			tips.StartCoroutine(init.PlayerDataInit(7, "Shopper", 0));
+			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0]; // the login's goal list, here empty
+			tips.StartCoroutine(tips.gameObject.AddComponent<DinoDataInit>().PlayerDataInit(account.Uid, "Shopper", 0));
 			EngineLoop.RunFrames(2);
+			tips.result = null;
+			tips.StartCoroutine(api.InitMapInfoData());
+			Assert.True(EngineLoop.RunUntil(() => tips.result != null, 3000));
 			PlayerData p = DApiReceiverData.playerData;
 			p.statusInfo.coins = 1000;
 			p.statusInfo.jewels = 50;
@@ -166,6 +173,7 @@ namespace Game.Tests
 			p.tutorialEnd = 1;
 			p.tutorialClearId = (int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH;
 			p.tutorialEndeTime = Now.AddHours(-1);
+			TipsGUI.transactionDataLoad = false; // as after TipsGUI.MakeMap: saves may go out
 			return p;
 		}
 
@@ -176,8 +184,9 @@ namespace Game.Tests
 		}
 
 		/// What the shop reaches outside itself: the loading cover and the ads manager, which
-		/// GameObjects holds, and the main page the shop opens from (its MainGUI is not run here:
-		/// the shop only calls on its members). Returns the main page's root.
+		/// GameObjects holds, and the main page the shop opens from, whose UI camera holds its
+		/// dialogs (its MainGUI is not run here, the town's tests run it: the shop only calls on
+		/// its members). Returns the main page's root.
 		static GameObject MainPage()
 		{
 			var objects = new GameObject("GameObjects");
@@ -186,14 +195,22 @@ namespace Game.Tests
 			new GameObject("Collider", typeof(BoxCollider)).transform.parent = loading.transform;
 			loading.gameObject.SetActive(true);
 			new GameObject("Tapjoy", typeof(TapjoyPlacementManager)).transform.parent = objects.transform;
+			new GameObject("AccountManager", typeof(AccountManager)).transform.parent = objects.transform;
 
 			var page = new GameObject("MainPage");
-			MainGUI gui = Build<MainGUI>("MainGUI", page.transform);
-			SetStatic(typeof(MainGUI), "_mainGUI", gui);
-			var camera = new GameObject("Camera", typeof(Camera));
-			camera.transform.parent = page.transform;
+			SetStatic(typeof(MainGUI), "_mainGUI", Build<MainGUI>("MainGUI", page.transform));
+			new GameObject("Camera", typeof(Camera)).transform.parent = page.transform;
 			EngineLoop.RunFrames(1);
 			return page;
+		}
+
+		/// A dialog of the main page, opened on its UI camera as MainGUI opens it.
+		static T MainDialog<T>(GameObject page) where T : Dialog
+		{
+			T dialog = Build<T>(typeof(T).Name, page.transform.Find("Camera"));
+			dialog.gameObject.AddComponent<UIPanel>();
+			dialog.gameObject.SetActive(true);
+			return dialog;
 		}
 
 		/// The shop as MainGUI.MakeShopPage opens it on the values tab, with its dialogs' prefabs.
@@ -314,6 +331,60 @@ namespace Game.Tests
 			Assert.Equal(30, pack.AvailableJewel);
 			Assert.True(LimitedTimeManager.IsLimitedDiscount("dd_limited1"));
 			Assert.Equal(1, LimitedTimeManager.GetEnableLimitedDiscountInfo().id);
+		}
+
+		[Fact]
+		public void BuyingAJewelPackTakesItsJewelsAndGivesItsCoinsFoodAndEgg()
+		{
+			PlayerData player = SeedPlayer();
+			player.statusInfo.jewels = 100;
+			GameObject page = MainPage();
+			DialogPrefab<LimitedPackEggDialog>("Prefab/Dialog/LimitedPackEggDialog");
+			GameObject firework = Resources.Load<GameObject>("Prefab/Dialog/LimitedPackEggDialog").GetComponent<LimitedPackEggDialog>().firework.gameObject;
+			firework.AddComponent<Renderer>();
+			firework.AddComponent<ChangeRenderQueue>();
+			MasterJewelPack platinum = DApiReceiverData.masterJewelPacks.Single(p => p.grade == (int)JewelPackGrade.Platinum);
+
+			// The selection dialog's platinum card opens it.
+			JewelPackDialog dialog = MainDialog<JewelPackDialog>(page);
+			dialog.GetComponentInChildren<SsSprite>().gameObject.AddComponent<Renderer>();
+			dialog.Initalize(platinum);
+			Opened<JewelPackDialog>(page);
+			dialog.gameObject.SendMessage("ButtonMessageReceiver", "PurchaseButton");
+
+			Assert.Equal(100 - platinum.jewelCost, player.statusInfo.jewels);
+			Assert.Equal(1000 + platinum.coinAmount, player.statusInfo.coins);
+			Assert.Equal(100 + platinum.foodAmount, player.statusInfo.foods);
+			Assert.Equal(new[] { platinum.dragonId }, player.havingStorageEggs);
+			// Sold out as the selection dialog reads it: platinum at 1, gold at 0, silver at 2.
+			Assert.Equal(new[] { 0, 1, 0 }, player.jewelPackStatus);
+			Assert.NotNull(Opened<LimitedPackEggDialog>(dialog.gameObject));
+			// The save went to the server with the jewels taken.
+			Assert.True(EngineLoop.RunUntil(() => { lock (Server.Store) return Server.Store.Player(player.playerNo).StatusInfo != null; }, 300));
+			lock (Server.Store) Assert.Equal(100 - platinum.jewelCost, (int)Server.Store.Player(player.playerNo).StatusInfo["statusInfo"]["jewels"]);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void AVideoGivesNoJewelWhileTheAdsHaveNoContent()
+		{
+			PlayerData player = SeedPlayer();
+			player.totalExp = 1500;
+			GameObject page = MainPage();
+			// MainGUI.Start asks the ads for the video ahead of time.
+			TapjoyPlacementManager.RequestContent(TapjoyPlacementManager.PlacementTag.Movie, false, null);
+
+			MovieDialog dialog = MainDialog<MovieDialog>(page);
+			bool? watched = null;
+			dialog.Initalize(yes => watched = yes);
+			Opened<MovieDialog>(page);
+			dialog.gameObject.SendMessage("ButtonMessageReceiver", "OKButton");
+			EngineLoop.RunSeconds(10);
+
+			Assert.Null(watched);
+			Assert.Equal(50, player.statusInfo.jewels);
+			Assert.Equal(0, player.movieEndTime.ToBinary());
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 
 		// ---- the rules they rest on ----

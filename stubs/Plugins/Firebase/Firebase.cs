@@ -21,5 +21,6 @@ namespace Firebase.Analytics
 	public static class FirebaseAnalytics
 	{
 		public static void SetUserId(string userId) { }
+		public static void LogEvent(string name) { }
 	}
 }
