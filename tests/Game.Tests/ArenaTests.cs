@@ -108,6 +108,11 @@ namespace Game.Tests
 			throw new MissingFieldException(field);
 		}
 
+		static void SetField(object o, string field, object value)
+		{
+			o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
+		}
+
 		static void SetStatic(Type type, string field, object value)
 		{
 			type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
@@ -310,6 +315,21 @@ namespace Game.Tests
 
 		static string Text(Component card, string label) { return ((UILabel)Get(card, label)).text; }
 
+		/// Revenge on a rival from the defence log: the lobby opens against that player, the
+		/// refresh brings it, and the battle button spends an orb on the match.
+		ArenaBattleMain Fight(GameServer.Player rival)
+		{
+			BattlePrefabs();
+			ArenaManager arena = OpenLobby(Town(), rival.Uid);
+			Press(arena, "LeagueRefreshButton");
+			Loaded(arena);
+			Assert.Equal(rival.Uid, arena.myRival.uid);
+			Press(arena, "BattleButton");
+			Press(Opened<AlertBt2Dialog>(), "OKButton");
+			Assert.True(EngineLoop.RunUntil(() => ArenaBattleMain.instance != null, 600), Errors());
+			return ArenaBattleMain.instance;
+		}
+
 		/// The battle prefab (Prefab/Arena/Battle) and what it makes: fighters, boards, buffs,
 		/// counters and effects.
 		static void BattlePrefabs()
@@ -415,18 +435,8 @@ namespace Game.Tests
 		{
 			GameServer.Player rival = Rival("Weak Rival", 50, 1, 2, 3, 4, 5);
 			Start(60, Dino(1, 1, 5000, 400, 50), Dino(2, 2, 5000, 400, 50));
-			BattlePrefabs();
-			// Revenge on a rival from the defence log: the lobby opens against that player.
-			ArenaManager arena = OpenLobby(Town(), rival.Uid);
-			Press(arena, "LeagueRefreshButton");
-			Loaded(arena);
-			Assert.Equal(rival.Uid, arena.myRival.uid);
-
-			Press(arena, "BattleButton");
-			Press(Opened<AlertBt2Dialog>(), "OKButton");
-			Assert.True(EngineLoop.RunUntil(() => ArenaBattleMain.instance != null, 600), Errors());
+			ArenaBattleMain battle = Fight(rival);
 			Assert.Equal(2, DApiReceiverData.playerData.nowArenaOrb);
-			ArenaBattleMain battle = ArenaBattleMain.instance;
 			Assert.Equal(2, battle.playeres.Count);
 			Assert.Equal(5, battle.rivals.Count);
 
@@ -494,26 +504,24 @@ namespace Game.Tests
 		{
 			Start(150, Dino(1, 1, 300, 40, 10));
 			MainGUI town = Town();
-			// The league as the server reports it after the season turned: class 1 before, the
-			// player's points now stand in class 2.
+			// The league as the server reports it after the classes were updated (not yet shown on
+			// this device): class 1 before, the player's points now stand in class 2.
 			DApiReceiverData.leagueInfo.infoBase.beforeLeagueClassId = 1;
-			DApiReceiverData.leagueData.leagueClassUpdateTime = Now.AddDays(-30);
 			DApiReceiverData.playerData.nowArenaOrb = 0;
 
 			town.CheckLeagueChange();
 			Assert.Equal(ArenaManager.ARENA_ORB_MAX, DApiReceiverData.playerData.nowArenaOrb);
 			Assert.True((bool)Get(town, "opneLeagueClassChangeDialogFlag"));
-			// The dialog the town opens for it.
+			// The dialog the town opens for it (over the town, which is not run here).
 			Prefab<LeagueClassChangeDialog>(LeagueClassChangeDialog.PB_PATH);
 			var change = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(LeagueClassChangeDialog.PB_PATH));
-			MainGUI.SetDialogPostion(change);
+			Dialog.SetDialogPostion(change, town.transform.parent);
 			change.GetComponent<LeagueClassChangeDialog>().Initalize();
 			LeagueClassChangeDialog shown = change.GetComponent<LeagueClassChangeDialog>();
 			Assert.Equal("LeagueClassChangeDialogInfoPromoted", shown.info.text);
 			Assert.Equal(LeagueClassChangeDialog.BG_SPRITE_NAME_1, shown.innerBg.spriteName);
 			Assert.Equal("Icon_Battle_Mlt_LeagueIcon1", shown.leagueIconLeft.spriteName);
 			Assert.Equal("Icon_Battle_Mlt_LeagueIcon2", shown.leagueIconRight.spriteName);
-			Press(shown, "OKButton");
 
 			// A league prize in the gift list: 3rd place, 500 coins, 5 jewels and two stones.
 			DApiReceiverData.playerData.stoneData = new[] { new StoneData { stoneDetail = new[] { new StoneDetailData { mStoneID = 4, count = 1 } } } };
@@ -525,16 +533,46 @@ namespace Game.Tests
 			bool closed = false;
 			Prefab<LeaguePrizeDialog>(LeaguePrizeDialog.PREFAB_PATH);
 			var prize = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(LeaguePrizeDialog.PREFAB_PATH));
-			MainGUI.SetDialogPostion(prize);
+			Dialog.SetDialogPostion(prize, town.transform.parent);
 			prize.GetComponent<LeaguePrizeDialog>().Initalize(gift.aValue, gift, () => closed = true);
 			Assert.Equal(new[] { "500", "5", "2" }, prize.GetComponent<LeaguePrizeDialog>()._rewardWord.Select(l => l.text));
 			Press(prize.GetComponent<LeaguePrizeDialog>(), "OKButton");
 
-			Assert.True(closed);
+			Assert.True(closed, Errors());
 			Assert.Equal(2500, DApiReceiverData.playerData.statusInfo.coins);
 			Assert.Equal(55, DApiReceiverData.playerData.statusInfo.jewels);
 			Assert.Equal(3, DApiReceiverData.playerData.stoneData[0].stoneDetail[0].count);
+			// (Closing the dialog hands back to the town, which is not run here.)
 			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
+		}
+
+		// ---- rules ----
+
+		[Theory]
+		// More survivors win, whatever the damage.
+		[InlineData(4, 2000, BattleResultKind.Win, "540", "4000")]
+		// As many survivors: more damage dealt wins.
+		[InlineData(3, 200, BattleResultKind.Lose, "340", "400")]
+		// A tie in damage goes to the player, shown one point ahead.
+		[InlineData(3, 170, BattleResultKind.Win, "341", "340")]
+		public void AtTimeUpSurvivorsDecideThenTheDamageDealt(int rivalsDown, int playerDamageTaken, BattleResultKind result, string dealt, string taken)
+		{
+			GameServer.Player rival = Rival("Time Rival", 50, 1, 2, 3, 4, 5);
+			Start(60, Dino(1, 1, 5000, 400, 50), Dino(2, 2, 5000, 400, 50));
+			ArenaBattleMain battle = Fight(rival);
+			// Before the first turn: the rivals' strength is 100, 110, 130, 200, 220.
+			foreach (Rival down in battle.rivals.Take(rivalsDown)) down.Damage(down.status.hp, 1);
+			foreach (ArenaBattle.Player hit in battle.playeres) hit.Damage(playerDamageTaken, 1);
+			SetField(battle, "timerCoolDown", 0f);
+			ArenaBattleMain.FinishPlayerActionReceiver();
+
+			Assert.True(EngineLoop.RunUntil(() => ((GameObject)Get(battle, "leagueResultPanel")).activeSelf, 600), Errors());
+			Assert.Equal((int)result, Server.Store.ArenaBattles.Last(b => b.Uid == me.Uid).Kind);
+			if (rivalsDown == 3)
+			{
+				Assert.Equal(dealt, ((UILabel)Get(battle, "playerTotalDamage")).text);
+				Assert.Equal(taken, ((UILabel)Get(battle, "rivalTotalDamage")).text);
+			}
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -162,7 +161,9 @@ namespace Game.Tests
 			p.statusInfo = new PlayerStatusInfo();
 			p.statusInfo.gameInit();
 			p.battleAreaInfoDatas = new[] { new BattleAreaInfoData { areaId = 1 }, new BattleAreaInfoData { areaId = 2 } };
-			p.playerViewManege = new PlayerViewManage { eggs = DApiReceiverData.dinosaurMasters.Select(m => new PlayerViewItem { masterId = m.id }).ToArray() };
+			p.playerViewManege = new PlayerViewManage {
+				eggs = DApiReceiverData.dinosaurMasters.Select(m => new PlayerViewItem { masterId = m.id }).ToArray(),
+				battleItems = DApiReceiverData.masterBattleItems.Select(m => new PlayerViewItem { masterId = m.id }).ToArray() };
 			DApiReceiverData.masterStones = new MasterStone[0];
 			DApiReceiverData.playerData = p;
 			DApiReceiverData.dinosaurDatas = new List<DinosaurData>();
@@ -249,9 +250,8 @@ namespace Game.Tests
 			FriendUtil.SetEnableGetHelperList(true);
 			GameObject adventure = Place(AdventureScene());
 			adventure.GetComponent<AdventureGUI>().Init(new GameObject("main"));
-			bool loaded = EngineLoop.RunUntil(() => adventure.GetComponent<AdventureGUI>().massLoadFinish, 600);
+			Assert.True(EngineLoop.RunUntil(() => adventure.GetComponent<AdventureGUI>().massLoadFinish, 600));
 			NoErrors();
-			Assert.True(loaded);
 
 			Assert.Equal(3, FriendUtil.GetPlayerHelperLists().Single().dragonMasId);
 			Transform map = adventure.transform.Find("AdventureGUICamera/scroll/stage/map");
@@ -341,7 +341,9 @@ namespace Game.Tests
 			Child(egg, "base", typeof(UISprite));
 			Prefab(RewardEggIcon.PREFAB_PATH, egg);
 			Prefab("Prefab/Battle/Acquier", Make("Acquier", typeof(UISprite), typeof(TweenScale), typeof(Acquier)));
-			Prefab(RewardItmeIcon.PREFAB_PATH, Make("RewardItmeIcon", typeof(RewardItmeIcon)));
+			GameObject item = Make("RewardItmeIcon", typeof(RewardItmeIcon));
+			Child(item, "base", typeof(UISprite));
+			Prefab(RewardItmeIcon.PREFAB_PATH, item);
 			Prefab(RewardStoneIcon.PREFAB_PATH, Make("RewardStoneIcon", typeof(RewardStoneIcon)));
 			foreach (string caption in WinCaption.PREFAB_PATHS)
 				Prefab(caption, Make("caption", typeof(UISprite), typeof(TweenScale), typeof(WinCaption))).GetComponent<TweenScale>().delay = 0.2f;
@@ -461,10 +463,9 @@ namespace Game.Tests
 			FriendSelectPage.GetFriendSelectPage().GoToOrganizeConfirm(DApiReceiverData.playerFriendDatas[1]);
 			BattleScene(false);
 			AdventerMenuGUI.GetAdventerMenuGUI().ButtonMessageReceiver("BattleBtn");
-			bool started = EngineLoop.RunUntil(() => Battle.Manager.instance != null && Battle.Manager.instance.enemies.Count > 0, 600);
+			Assert.True(EngineLoop.RunUntil(() => Battle.Manager.instance != null && Battle.Manager.instance.enemies.Count > 0, 600));
 			EngineLoop.RunFrames(30);
 			NoErrors();
-			Assert.True(started, DApiReceiverData.playerData.nowEnergy + " " + (Battle.Manager.instance != null));
 			Battle.Manager manager = Battle.Manager.instance;
 			Assert.Equal(10 - 3, DApiReceiverData.playerData.nowEnergy);
 			Assert.False(adventure);
@@ -491,9 +492,9 @@ namespace Game.Tests
 			Swipe(manager.boardes[2], 100);
 			Assert.Equal(0, skiller.status.bb);
 
-			bool ok = EngineLoop.RunUntil(() => Battle.Player.countTurn == 1 && manager._battleStatus == Battle.Manager.BattleStatus.Normal, 3000);
+			// Every player has acted: the enemies answer and the next turn begins.
+			Assert.True(EngineLoop.RunUntil(() => Battle.Player.countTurn == 1 && manager._battleStatus == Battle.Manager.BattleStatus.Normal, 3000));
 			NoErrors();
-			Assert.True(ok, Battle.Player.countTurn + " " + manager._battleStatus + " " + string.Join(",", manager.playeres.Select(p => p.action + ":" + p.status.hp)) + " | " + string.Join(",", manager.enemies.Select(e => e.status == null ? "-" : e.action + ":" + e.status.hp)));
 			Assert.True(skiller.CheckBuffDebuffActive(BuffController.BuffDeBuffMark.BuffUPBcRateUp));
 			Assert.Contains(manager.playeres, p => p.status.hp < p.status.maxHp);
 			// The crystals fall by the area's reduction rate each player turn.

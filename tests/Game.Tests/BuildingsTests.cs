@@ -166,12 +166,19 @@ namespace Game.Tests
 			DApiReceiverData.masterStorages = new[] { Master(new MasterStorage { id = 1, name = "Storage", squareSize = 2, maxUpgrade = 3, prefabPath = "Prefab/Storage/Storage", masterStorageStatus = new[] {
 				new MasterStorageStatus { buildingTime = 0, cost = 0 }, new MasterStorageStatus { buildingTime = 30, cost = 250 }, new MasterStorageStatus { buildingTime = 60, cost = 500 } } }) };
 			DApiReceiverData.masterJewelMineLists = new[] { Master(new MasterJewelMine { id = 1, name = "Mine", squareSize = 2, jewelsToBuy = 50, jewelCapacity = 5, rate = 120, prefabPath = "Mine" }) };
+			DApiReceiverData.masterFoodHouseLists = new[] { Master(new MasterFoodHouse { id = 1, name = "Farm", squareSize = 3, buildTime = 30, exp = 5, coinsToBuy = 100, prefabPath = "Farm", attributeFood = 1 }) };
+			DApiReceiverData.masterFoods = new[] {
+				new MasterFood { id = 1, name = "Berries", foodQuantity = 50, coinsToBuy = 10, buildTime = 30, exp = 1, unlockCost = 0 },
+				new MasterFood { id = 2, name = "Melons", foodQuantity = 200, coinsToBuy = 40, buildTime = 300, exp = 3, unlockCost = 100 } };
+			DApiReceiverData.masterAttributeFoods = new[] { new MasterAttributeFood { kind = 1, items = new[] {
+				new MasterAttributeFoodDetail { id = 1, name = "Fire food", attribute = 1, foodQuantity = 10, agingFoodQuantity = 30, nesSeedMakingQuantity = 100, seedMakingTime = 20, foodMakingTime = 20, agingFoodMakingTime = 20, exp = 4, enable = 1 } } } };
 			DApiReceiverData.dinosaurMasters = new[] {
 				Master(new MasterDinosaur { id = 1, name = "Flare", dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 }, lvUpNecFoodLV = new[] { 1, 2, 3 }, lvUpNecFoodValue = new double[] { 10, 20, 30 }, coinsToBuy = 100, hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1, lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10, motion = new Motion { startFlame = new int[11], endFlame = new int[11] } }) };
 			foreach (string list in new[] { "habitatDataLists", "decorationDataLists", "nestDataLists", "labDataLists", "foodHouseDataLists", "obstacleDataLists",
 				"coinPotDataLists", "jewelMineDataLists", "storageDataLists", "evolutionTempleDataLists", "magicTempleDataLists", "melranorMansionDataLists" })
 				Field(typeof(DApiReceiverData), list, Activator.CreateInstance(typeof(DApiReceiverData).GetField(list).FieldType));
 			ObjectCollider.goSelectedObject = null;
+			Field(typeof(Dialog), "dialogBusy", false);
 			StageDirectorWithServer.makeMapObjectLoadEnd = StageDirectorWithServer.makeMapMiddleObjectLoadEnd = false;
 			StageDirectorWithServer.eState = StageDirectorWithServer.State.STATE_NORMAL;
 			return p;
@@ -191,6 +198,9 @@ namespace Game.Tests
 			BasePrefab<MagicTemple>("Factory", "MagicTempleBase", t => t.goBarObject = Bar(t));
 			BasePrefab<Storage>("Factory", "StorageBase", t => t.cProgressBar = DinoBar(t).GetComponent<DinosaurProgressBar>());
 			BasePrefab<JewelMine>("Factory", "JewelMineBase", t => t.goProgressBar = DinoBar(t));
+			BasePrefab<FoodHouse>("Factory", "FoodHouseBase", t => { t.goProgressBar = Bar(t); t.goAttributeAlert = new GameObject("alert"); t.goAttributeAlert.transform.parent = t.transform; t.goAttributeAlert.AddComponent<UISprite>(); });
+			UiPrefab<AttributeFoodAgingDialog>("Prefab/Dialog/AttributeFoodAgingDialog");
+			foreach (string bar in Unity2DProgressBar.PROGRESBAR_FORGROUND_SPRITE_NAME) Resources.Register(bar, new Texture2D(4, 4));
 			var plane = Template("MovePlane");
 			plane.AddComponent<Renderer>();
 			Resources.Register("Prefab/Object/MovePlane", plane);
@@ -323,6 +333,54 @@ namespace Game.Tests
 			Tap(mine);
 			Assert.Equal(105, player.statusInfo.jewels);
 			Assert.False(mine.goMoneyBalloon.activeSelf);
+		}
+	
+		[Fact]
+		public void FoodIsMadeAndHarvestedRecipesUnlockAndAttributeFoodAges()
+		{
+			PlayerData player = NewPlayer();
+			player.attributeFoods = new int[17];
+			DApiReceiverData.foodHouseDataLists.Add(new FoodHouseData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, making = 1, research = 1 });
+			DApiReceiverData.foodHouseDataLists.Add(new FoodHouseData { no = 2, masterId = 1, posX = 0, posZ = -20, expandVer = 7, status = 2, making = 4, foodType = 1, foodMasId = 1 });
+			Town();
+			FoodHouse farm = GameObjectList.foodhouse[0].GetComponentInChildren<FoodHouse>();
+			FoodHouse field = GameObjectList.foodhouse[1].GetComponentInChildren<FoodHouse>();
+
+			// The recipe list's card asks its dialog to make Berries (10 coins, 30 s, 50 food).
+			var make = new GameObject("MakeFoodDialog").AddComponent<MakeFoodDialog>();
+			Field(make, "_foodHouse", farm);
+			make.SendMessage("StartMakeFood", 1);
+			Assert.Equal(2, farm.cData.making);
+			Assert.Equal(10000 - 10, player.statusInfo.coins);
+			EngineLoop.RunSeconds(31);
+			Assert.Equal(3, farm.cData.making);
+			Tap(farm);
+			Assert.Equal(1, farm.cData.making);
+			Assert.Equal(1000 + 50, player.statusInfo.foods);
+			Assert.Equal(1, player.totalExp);
+
+			// Unlocking the next recipe (research 1 is Melons, 100 coins).
+			var unlock = Inspector(new GameObject("FoodUnlockDialog").AddComponent<FoodUnlockDialog>());
+			Field(unlock, "_foodhouse", farm);
+			unlock.SendMessage("ButtonMessageReceiver", "OKButton");
+			Assert.Equal(2, farm.cData.research);
+			Assert.Equal(10000 - 10 - 100, player.statusInfo.coins);
+			EngineLoop.RunSeconds(1);
+
+			// The grown attribute food: a tap asks whether to age it, "AgingBtn" ages it, and
+			// once aged a tap brings in the aged quantity of its attribute.
+			Tap(field);
+			var aging = UnityEngine.Object.FindObjectOfType<AttributeFoodAgingDialog>();
+			Assert.True(aging != null, log.ToString().Substring(Math.Max(0, log.ToString().IndexOf("DEACT"))));
+			aging.SendMessage("ButtonMessageReceiver", "AgingBtn");
+			Assert.Equal(5, field.cData.making);
+			EngineLoop.RunSeconds(21);
+			Assert.Equal(3, field.cData.making);
+			Tap(field);
+			EngineLoop.RunSeconds(1);
+			Assert.Equal(30, player.attributeFoods[0]);
+			Assert.Equal(1 + 4, player.totalExp);
+			Assert.Equal(1, field.cData.making);
 		}
 	}
 }

@@ -127,6 +127,12 @@ namespace Game.Tests
 
 			Prefab<IosKeyBoardController>("Prefab/Item/IosKeyBoard");
 			Prefab<AlertBt1Dialog>(AlertBt1Dialog.PB_PATH);
+			// The motion tables the master data is read with (Resources/Files): none filled.
+			Directory.CreateDirectory(Path.Combine(Resources.Root, "Files"));
+			foreach (string table in new[] { DinoStorageDataAccess.MOTION_DINOSAUR_FILE_PATH, DinoStorageDataAccess.MOTION_NORMAL_ATTACK_DINOSAUR_FILE_PATH,
+				DinoStorageDataAccess.MOTION_SKILL_ATTACK_DINOSAUR_FILE_PATH, DinoStorageDataAccess.NORMAL_ATTACK_EFFECT_FILE_PATH,
+				DinoStorageDataAccess.SKILL_ATTACK_EFFECT_FILE_PATH, DinoStorageDataAccess.NORMAL_ATTACK_SE })
+				if (!File.Exists(Path.Combine(Resources.Root, table + ".txt"))) File.WriteAllText(Path.Combine(Resources.Root, table + ".txt"), "");
 
 			// The "GameObjects" prefab that GameStartUp loads.
 			var objects = new GameObject("GameObjects");
@@ -141,6 +147,7 @@ namespace Game.Tests
 			new GameObject("AccountManager").AddComponent<AccountManager>().transform.parent = objects.transform;
 			new GameObject("NetworkChecker").AddComponent<NetworkChecker>().transform.parent = objects.transform;
 			new GameObject("TapjoyPlacementManager").AddComponent<TapjoyPlacementManager>().transform.parent = objects.transform;
+			new GameObject("GiftManager").AddComponent<GiftManager>().transform.parent = objects.transform;
 			Resources.Register("Prefab/GameStartUp/GameObjects", objects);
 			if (!boot)
 			{
@@ -222,9 +229,20 @@ namespace Game.Tests
 		{
 			NewDevice(true);
 			GameServer.Player rex = Server.CreatePlayer("Rex");
+			// What the player saved last time, as the game packs it.
+			var saved = new PlayerData();
+			saved.init();
+			saved.playerNo = rex.Uid;
+			saved.playerName = "Rex";
+			saved.totalExp = 150;
+			saved.tutorialClearId = 28;
+			saved.statusInfo.coins = 1234;
+			saved.dinosaurCollections = new int[Server.Seed["master"]["masterDinosaurInfo"].AsArray().Count];
 			lock (Server.Store)
-				rex.Data["statusInfo"] = System.Text.Json.Nodes.JsonNode.Parse(
-					"{\"playerNo\":" + rex.Uid + ",\"playerName\":\"Rex\",\"totalExp\":150,\"tutorialClearId\":28,\"statusInfo\":{\"coins\":1234}}");
+			{
+				rex.Contract = 1;
+				rex.Data["statusInfo"] = System.Text.Json.Nodes.JsonNode.Parse(LitJson.JsonMapper.ToJson(saved));
+			}
 			AccountManager.SetStoragePlayerId(rex.Uid);
 			AccountManager.SetAuthenticationToken(rex.Token);
 			Boot();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using DinosaurLib;
@@ -76,6 +77,7 @@ namespace Game.Tests
 			return pack == null ? 0 : pack.discountPrice.masterID;
 		}
 
+		/// Seconds since 1970 on the game's PST clock, as the discount master holds its times.
 		static long Pst(DateTime t) { return (long)(t - new DateTime(1970, 1, 1)).TotalSeconds; }
 
 		static MasterLimitedDiscountInfo Discount(int id, LimitedTimeManager.Type type, int countMin = 0, int countMax = 0, int priceMin = 0, int priceMax = 0)
@@ -95,7 +97,6 @@ namespace Game.Tests
 		{
 			lock (Server.Store) return Server.Store.Receipts.Count(r => r.Receipt == receipt);
 		}
-
 
 		// ---- the screens as their prefabs would hold them ----
 
@@ -147,7 +148,7 @@ namespace Game.Tests
 
 		/// A new player as TipsGUI makes one at the first start: an account on the server stand-in,
 		/// the master data of its seed, the fresh save of DinoDataInit and the initial map; then
-		/// 1000 coins, 50 jewels and 100 food.
+		/// 1000 coins, 50 jewels and 100 food, the tutorial over an hour ago.
 		static PlayerData SeedPlayer()
 		{
 			NewPlayer();
@@ -166,6 +167,8 @@ namespace Game.Tests
 			tips.result = null;
 			tips.StartCoroutine(api.InitMapInfoData());
 			Assert.True(EngineLoop.RunUntil(() => tips.result != null, 3000));
+			// TipsGUI.MakeMap then builds the town, where Nest.Init gives each nest its egg list.
+			foreach (NestData nest in DApiReceiverData.nestDataLists) nest.dinosaurDatas = new List<NestItem>();
 			PlayerData p = DApiReceiverData.playerData;
 			p.statusInfo.coins = 1000;
 			p.statusInfo.jewels = 50;
@@ -368,8 +371,7 @@ namespace Game.Tests
 		[Fact]
 		public void AVideoGivesNoJewelWhileTheAdsHaveNoContent()
 		{
-			PlayerData player = SeedPlayer();
-			player.totalExp = 1500;
+			PlayerData player = NewPlayer();
 			GameObject page = MainPage();
 			// MainGUI.Start asks the ads for the video ahead of time.
 			TapjoyPlacementManager.RequestContent(TapjoyPlacementManager.PlacementTag.Movie, false, null);
@@ -456,7 +458,7 @@ namespace Game.Tests
 			Assert.Equal(3, offered());
 
 			// Bought once, never offered again.
-			player.discountPackDiscountBillingLists = new System.Collections.Generic.List<int> { 3 };
+			player.discountPackDiscountBillingLists = new List<int> { 3 };
 			Assert.Equal(0, offered());
 		}
 

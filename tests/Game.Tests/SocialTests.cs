@@ -79,6 +79,8 @@ namespace Game.Tests
 		static MainGUI Town()
 		{
 			Prefab<NoneSelection>("Prefab/MainPage/Button/selectNon");
+			Prefab<MainSelectButton>("Prefab/MainPage/Button/MainSelectButton", "Base").transform.Find("Base").gameObject.AddComponent<UISprite>();
+			PlayerPrefs.SetInt(MainGUI.KEY_ALERT_DEVICECHANGE_SHOW, 1);
 			var camera = new GameObject("MainGUICamera");
 			camera.transform.parent = new GameObject("GameRoot").transform;
 			var uiRoot = new GameObject("UIRoot");
@@ -89,10 +91,14 @@ namespace Game.Tests
 			gui.transform.parent = uiRoot.transform;
 			new GameObject("topLeftAnchor").transform.parent = gui.transform;
 			var main = gui.AddComponent<MainGUI>();
-			// The goal badge (with its animator) holds a frame that holds the count.
-			Child(gui.transform, "GoalsBadge").AddComponent<Animator>();
-			Set(main, "goalsRewardNumber", Child(gui.transform, "GoalsBadge/Frame/Number").AddComponent<UILabel>());
+			// Each count sits in a frame inside its badge (which has an animator), as the menu shows them.
+			foreach (FieldInfo f in typeof(MainGUI).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(UILabel)))
+			{
+				Child(gui.transform, f.Name + "Badge").AddComponent<Animator>();
+				f.SetValue(main, Child(gui.transform, f.Name + "Badge/Frame/" + f.Name).AddComponent<UILabel>());
+			}
 			Wire(main);
+			Arrays(main, 1);
 			main._tutorialWindow.AddComponent<Tutorial>();
 			gui.SetActive(true);
 			Run();

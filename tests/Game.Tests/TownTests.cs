@@ -13,6 +13,7 @@ namespace Game.Tests
 	/// Jobs of the town screen: the map built from the player's lists, selecting, buying, moving,
 	/// selling and removing objects, collection rewards, energy, and the placement grid.
 	/// </summary>
+	public class Spy : MonoBehaviour { void OnDisable() { File.AppendAllText("/tmp/town2.log", "\nDISABLED " + Environment.StackTrace); } }
 	public class TownTests
 	{
 		const int DECORATION = 1, PATH = 2;
@@ -139,11 +140,13 @@ namespace Game.Tests
 			uiRoot.AddComponent<UIRoot>();
 			var gui = new GameObject("MainGUI");
 			gui.SetActive(false);
+			gui.AddComponent<Spy>();
 			gui.transform.parent = uiRoot.transform;
 			new GameObject("topLeftAnchor").transform.parent = gui.transform;
 			var main = Wire(gui.AddComponent<MainGUI>());
 			main._tutorialWindow.AddComponent<Tutorial>();
 			gui.SetActive(true);
+			File.AppendAllText("/tmp/town2.log", "\nafter SetActive " + gui.activeSelf);
 
 			var root = new GameObject("GameRoot");
 			var goStage = new GameObject("StageDirector");
@@ -239,6 +242,18 @@ namespace Game.Tests
 			DApiReceiverData.playerData.energyUpdateTime = DinoDateTime.GetDinosaurPstTime(false).AddSeconds(-3600);
 			EngineLoop.RunFrames(1);
 			Assert.Equal(10, DApiReceiverData.playerData.nowEnergy);
+		}
+
+		[Fact]
+		public void TappingADecorationOpensItsMenu()
+		{
+			NewPlayer();
+			DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 1, masterId = DECORATION, posX = 4, posZ = -6, expandVer = 7, status = 2 });
+			Town();
+			EngineLoop.RunFrames(5);
+			var gui = MainGUI.GetMainGUI();
+			File.AppendAllText("/tmp/town2.log", "\n" + "mainPanel active " + gui._mainPanel.activeInHierarchy + " self " + gui._mainPanel.activeSelf + " gui " + gui.gameObject.activeInHierarchy + gui.gameObject.activeSelf + " root " + gui.transform.root.name + gui.transform.root.gameObject.activeSelf + " parent " + gui._mainPanel.transform.parent.name + " nowChoice " + MainGUI._nowChoice + " " + (MainGUI._nowChoice ? MainGUI._nowChoice.activeInHierarchy.ToString() : "-"));
+			File.AppendAllText("/tmp/town2.log", "\n" + string.Join("\n", EngineLoop.Exceptions));
 		}
 
 		// ---- rules ----

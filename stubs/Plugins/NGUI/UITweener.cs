@@ -79,7 +79,6 @@ public abstract class UITweener : MonoBehaviour
 		mForward = forward;
 		mStarted = false;
 		enabled = true;
-		Update();
 	}
 
 	/// Back to the start of the current direction, with the start value applied.
