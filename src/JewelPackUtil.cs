@@ -88,7 +88,7 @@ public class JewelPackUtil : MonoBehaviour {
     /// </summary>
     public static bool CheckForPlatinumPackAvailability() {
         // Indexed by the PLATINUM enum value, so the array must be at least that long.
-        if (DApiReceiverData.playerData.jewelPackStatus[(int)JewelPackType.PLATINUM] == 0) {
+        if (DApiReceiverData.playerData.jewelPackStatus[(int)JewelPackGrade.Platinum] == 0) {
             return true;
         }
 

@@ -107,14 +107,6 @@ namespace DinosaurLib
 	}
 
 	/// <summary>
-	/// Index into playerData.jewelPackStatus, which follows masterJewelPacks.
-	/// </summary>
-	public enum JewelPackType
-	{
-		PLATINUM = 0
-	}
-
-	/// <summary>
 	/// Friend status as the server keeps it in PlayerFriendData.status: 0 denied, 1 applying,
 	/// 2 friend, 3 a request waiting for this player's answer.
 	/// </summary>

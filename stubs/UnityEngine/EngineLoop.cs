@@ -56,7 +56,7 @@ namespace UnityEngine
 		/// Empties the scene and the loop, and sets the clock to zero.
 		public static void Reset()
 		{
-			foreach (var go in s_Roots.ToArray()) MarkDestroyed(go);
+			foreach (var go in s_Roots.ToArray()) DestroyNow(go);
 			s_Roots.Clear(); s_Scripts.Clear(); s_Routines.Clear(); s_Invokes.Clear(); s_Destroys.Clear();
 			Exceptions.Clear();
 			s_PendingScene = null; ActiveScene = ""; QuitRequested = false;

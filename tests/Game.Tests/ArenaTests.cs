@@ -550,7 +550,7 @@ namespace Game.Tests
 
 		[Theory]
 		// More survivors win, whatever the damage.
-		[InlineData(4, 2000, BattleResultKind.Win, "540", "4000")]
+		[InlineData(4, 2000, BattleResultKind.Win, null, null)]
 		// As many survivors: more damage dealt wins.
 		[InlineData(3, 200, BattleResultKind.Lose, "340", "400")]
 		// A tie in damage goes to the player, shown one point ahead.
@@ -568,11 +568,63 @@ namespace Game.Tests
 
 			Assert.True(EngineLoop.RunUntil(() => ((GameObject)Get(battle, "leagueResultPanel")).activeSelf, 600), Errors());
 			Assert.Equal((int)result, Server.Store.ArenaBattles.Last(b => b.Uid == me.Uid).Kind);
-			if (rivalsDown == 3)
+			if (dealt != null)
 			{
 				Assert.Equal(dealt, ((UILabel)Get(battle, "playerTotalDamage")).text);
 				Assert.Equal(taken, ((UILabel)Get(battle, "rivalTotalDamage")).text);
 			}
+		}
+
+		/// The game clock as the server set it, and the orb period of the master data.
+		static void Clock(DateTime now)
+		{
+			EngineLoop.Reset();
+			SetStatic(typeof(DinoDateTime), "pstTime", now);
+			SetStatic(typeof(DinoDateTime), "deltaTimeCnt", 0f);
+			DApiReceiverData.masterArenaOrbUpdateTime = ArenaManager.ARENA_ORB_UPDATE_TIME;
+			DApiReceiverData.playerData = new PlayerData { nowArenaOrb = 0 };
+		}
+
+		[Fact]
+		public void OrbsComeBackOnePerWholePeriodUpToThreeAndThePartPeriodCarriesOver()
+		{
+			Clock(Now);
+			Assert.Equal(1, ArenaManager.CalcArenaOrb(20000));
+			Assert.Equal(0, ArenaManager.CalcArenaOrb(14399));
+
+			// 30000 s: two orbs, and 1200 s of the next period already gone.
+			DApiReceiverData.playerData.arenaOrbUpdateTime = Now.AddSeconds(-30000);
+			ArenaManager.ArenaOrbUp();
+			Assert.Equal(2, DApiReceiverData.playerData.nowArenaOrb);
+			Assert.Equal(Now.AddSeconds(-1200), DApiReceiverData.playerData.arenaOrbUpdateTime);
+
+			// Exactly one period is not yet past it.
+			DApiReceiverData.playerData.arenaOrbUpdateTime = Now.AddSeconds(-14400);
+			ArenaManager.ArenaOrbUp();
+			Assert.Equal(2, DApiReceiverData.playerData.nowArenaOrb);
+
+			// A long absence fills up to three; the surplus is dropped, the clock keeps running.
+			DApiReceiverData.playerData.arenaOrbUpdateTime = Now.AddSeconds(-5 * 14400 - 60);
+			ArenaManager.ArenaOrbUp();
+			Assert.Equal(ArenaManager.ARENA_ORB_MAX, DApiReceiverData.playerData.nowArenaOrb);
+			Assert.Equal(Now.AddSeconds(-60), DApiReceiverData.playerData.arenaOrbUpdateTime);
+		}
+
+		[Fact]
+		public void TheSeasonRunsFromItsBeginToItsEndBothIncluded()
+		{
+			Clock(Now);
+			DApiReceiverData.leagueInfo = null;
+			Assert.False(ArenaManager.IsArenaSeason());
+
+			DApiReceiverData.leagueInfo = new LeagueInfo { infoBase = new LeagueInfoBase { beginDatetime = Now, endDatetime = Now.AddDays(7) } };
+			Assert.True(ArenaManager.IsArenaSeason());
+			DApiReceiverData.leagueInfo.infoBase.endDatetime = Now;
+			Assert.True(ArenaManager.IsArenaSeason());
+			DApiReceiverData.leagueInfo.infoBase.endDatetime = Now.AddSeconds(-1);
+			Assert.False(ArenaManager.IsArenaSeason());
+			DApiReceiverData.leagueInfo.infoBase = new LeagueInfoBase { beginDatetime = Now.AddSeconds(1), endDatetime = Now.AddDays(7) };
+			Assert.False(ArenaManager.IsArenaSeason());
 		}
 	}
 }

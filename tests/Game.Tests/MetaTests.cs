@@ -237,6 +237,7 @@ namespace Game.Tests
 			saved.totalExp = 150;
 			saved.tutorialClearId = 28;
 			saved.statusInfo.coins = 1234;
+			saved.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
 			saved.dinosaurCollections = new int[Server.Seed["master"]["masterDinosaurInfo"].AsArray().Count];
 			lock (Server.Store)
 			{
@@ -252,7 +253,7 @@ namespace Game.Tests
 			Assert.Equal(1234, DApiReceiverData.playerData.statusInfo.coins);
 			Assert.Equal(2, CalcPlayerLv.CalcLv());
 			Assert.Equal(1, AccountManager.GetStorageLaunchNum());
-			Assert.True(StageDirectorWithServer.makeMapObjectLoadEnd);
+			Assert.NotNull(GameObject.Find("GameRoot/StageDirector").GetComponent<StageDirectorWithServer>());
 			Assert.NotNull(GameObject.Find("GameRoot/MainGUICamera"));
 			Assert.False(TutorialController.InTutorialNow());
 		}

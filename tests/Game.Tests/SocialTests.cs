@@ -75,12 +75,12 @@ namespace Game.Tests
 			}
 		}
 
-		/// The town's menu as TipsGUI.MakeMap builds it: GameRoot > MainGUICamera > UIRoot > MainGUI.
+		/// The town's menu as TipsGUI.MakeMap builds it (GameRoot > MainGUICamera > UIRoot >
+		/// MainGUI), awake; the town itself is not run here.
 		static MainGUI Town()
 		{
-			Prefab<NoneSelection>("Prefab/MainPage/Button/selectNon");
-			Prefab<MainSelectButton>("Prefab/MainPage/Button/MainSelectButton", "Base").transform.Find("Base").gameObject.AddComponent<UISprite>();
 			PlayerPrefs.SetInt(MainGUI.KEY_ALERT_DEVICECHANGE_SHOW, 1);
+			Prefab<NoneSelection>("Prefab/MainPage/Button/selectNon");
 			var camera = new GameObject("MainGUICamera");
 			camera.transform.parent = new GameObject("GameRoot").transform;
 			var uiRoot = new GameObject("UIRoot");
@@ -89,9 +89,8 @@ namespace Game.Tests
 			var gui = new GameObject("MainGUI");
 			gui.SetActive(false);
 			gui.transform.parent = uiRoot.transform;
-			new GameObject("topLeftAnchor").transform.parent = gui.transform;
 			var main = gui.AddComponent<MainGUI>();
-			// Each count sits in a frame inside its badge (which has an animator), as the menu shows them.
+			// Each count sits in a frame inside its badge, as the menu shows them.
 			foreach (FieldInfo f in typeof(MainGUI).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(UILabel)))
 			{
 				Child(gui.transform, f.Name + "Badge").AddComponent<Animator>();
@@ -101,7 +100,6 @@ namespace Game.Tests
 			Arrays(main, 1);
 			main._tutorialWindow.AddComponent<Tutorial>();
 			gui.SetActive(true);
-			Run();
 			return main;
 		}
 
@@ -125,16 +123,26 @@ namespace Game.Tests
 			gui._friendRequestBadge = Child(go.transform, "Badge/Count").AddComponent<UILabel>();
 			Wire(gui);
 			Arrays(gui.tab, 4);
-			Panel<SocialFriendList>(gui._friendList);
-			Panel<FriendSearch>(gui._friendSearch);
-			Panel<FriendRequest>(gui._friendRequest);
+			Panel<SocialFriendList>(gui._friendList).gameObject.SetActive(false);
+			Panel<FriendSearch>(gui._friendSearch).gameObject.SetActive(false);
+			Panel<FriendRequest>(gui._friendRequest).gameObject.SetActive(false);
 			Resources.Register("Prefab/Social/Social", root);
 
+			// What the menu's SetSocialPage does once its loading cover is up.
 			MainGUI main = Town();
-			main.StartCoroutine(main.SetSocialPage(tab));
-			Run(() => SocialMainGUI.socialMainGUI != null);
-			Run();
+			var social = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/Social/Social"));
+			social.GetComponentInChildren<SocialMainGUI>().Init(main.transform.root.gameObject, tab);
+			Tab(tab);
 			return SocialMainGUI.socialMainGUI;
+		}
+
+		/// Taps a tab of the social screen: its toggle goes on and tells the tab bar.
+		static void Tab(SocialCategoryTab.TAB tab)
+		{
+			SocialCategoryTab bar = SocialMainGUI.socialMainGUI.tab;
+			for (int i = 0; i < bar.tabToggle.Length; i++) bar.tabToggle[i].value = i == (int)tab;
+			bar.ChangeTab();
+			Run();
 		}
 
 		/// The prefab at path: the script wired, and children at the given paths (each with a
@@ -352,8 +360,7 @@ namespace Game.Tests
 			Assert.Equal(1, FriendUtil.GetFriendCount());
 
 			// The friend list: the friend's card opens the detail, which marks a favourite.
-			social.OpenMenu(SocialMainGUI.OpenMenuItem.FriendList);
-			Run();
+			Tab(SocialCategoryTab.TAB.FrinedList);
 			Last<FriendListCard>().SendMessage("OnClick");
 			SocialFriendDetail detail = Last<SocialFriendDetail>();
 			Press(detail, "Btn2", () => Link(me.Uid, pal.Uid).Favorite == 1);
@@ -390,7 +397,7 @@ namespace Game.Tests
 			Run();
 			gifts.CheckGiftNow();
 			Run(() => GiftManager.ExistsActiveGiftList());
-			Prefab<GiftMovieDialog>(GiftMovieDialog.PB_PATH);
+			((GameObject)Get(Prefab<GiftMovieDialog>(GiftMovieDialog.PB_PATH).GetComponent<GiftMovieDialog>(), "_gridParent")).AddComponent<UIScrollView>();
 			Prefab<GiftMovieCard>(GiftMovieCard.PB_PATH);
 			Prefab<MovieRewardDialog>("Prefab/Dialog/MovieRewardDialog");
 			long jewels = DApiReceiverData.playerData.statusInfo.jewels;

@@ -13,7 +13,6 @@ namespace Game.Tests
 	/// Jobs of the town screen: the map built from the player's lists, selecting, buying, moving,
 	/// selling and removing objects, collection rewards, energy, and the placement grid.
 	/// </summary>
-	public class Spy : MonoBehaviour { void OnDisable() { File.AppendAllText("/tmp/town2.log", "\nDISABLED " + Environment.StackTrace); } }
 	public class TownTests
 	{
 		const int DECORATION = 1, PATH = 2;
@@ -42,26 +41,57 @@ namespace Game.Tests
 		}
 
 		/// A map object's base prefab: a root with "Collider" (the script) and "GraphicRoot".
-		static void BasePrefab<T>(string path, string tag) where T : ObjectCollider
+		static void BasePrefab<T>(string path, string tag, Action<T> extra = null) where T : ObjectCollider
 		{
 			var root = new GameObject(Path.GetFileName(path)) { tag = tag };
+			root.SetActive(false);
 			var graphic = new GameObject("GraphicRoot");
 			graphic.transform.parent = root.transform;
 			var col = new GameObject("Collider");
 			col.transform.parent = root.transform;
 			col.AddComponent<BoxCollider>();
 			col.AddComponent<T>().traGraphicsRoot = graphic.transform;
+			if (extra != null) extra(col.GetComponent<T>());
 			Wire(col.GetComponent<T>());
 			Resources.Register(path, root);
 		}
 
-		static void UiPrefab<T>(string path) where T : Component
+		/// A page or dialog prefab: the script on a root with an anchor and a panel.
+		static T UiPrefab<T>(string path) where T : Component
 		{
 			var go = new GameObject(Path.GetFileName(path));
+			go.SetActive(false);
 			go.AddComponent<UIAnchor>();
 			go.AddComponent<UIPanel>();
-			Wire(go.AddComponent<T>());
+			T ui = go.AddComponent<T>();
 			Resources.Register(path, go);
+			return ui;
+		}
+
+		/// A button set of the main page: its title label on the title's background sprite.
+		static void Selection<T>(string name) where T : MainSelection
+		{
+			T menu = UiPrefab<T>(MainGUI.MAIN_BUTTON_PATH + name);
+			var titleBg = new GameObject("titleBg");
+			titleBg.transform.parent = menu.transform;
+			titleBg.AddComponent<UISprite>();
+			var title = new GameObject("title");
+			title.transform.parent = titleBg.transform;
+			Set(menu, "_titleLabel", title.AddComponent<UILabel>());
+			Wire(menu);
+		}
+
+		/// A button of a button set: its collider and its "Base" sprite.
+		static void ButtonPrefab(string name)
+		{
+			var button = new GameObject(name);
+			button.SetActive(false);
+			button.AddComponent<BoxCollider>();
+			var frame = new GameObject("Base");
+			frame.transform.parent = button.transform;
+			frame.AddComponent<UISprite>();
+			Wire(button.AddComponent<MainSelectButton>());
+			Resources.Register(MainGUI.MAIN_BUTTON_PATH + name, button);
 		}
 
 		static void Set(object o, string field, object value)
@@ -128,10 +158,23 @@ namespace Game.Tests
 		{
 			BasePrefab<CDecoration>("Prefab/Decoration/DecorationBase", "decoration");
 			BasePrefab<CPath>("Prefab/Decoration/PathBase", "path");
-			BasePrefab<EvolutionTemple>("Prefab/Factory/EvolutionTempleBase", "evolutionTemple");
+			BasePrefab<EvolutionTemple>("Prefab/Factory/EvolutionTempleBase", "evolutionTemple", t =>
+			{
+				t.goProgressBar = new GameObject("bar");
+				t.goProgressBar.transform.parent = t.transform;
+				Wire(t.goProgressBar.AddComponent<Unity2DProgressBar>());
+			});
 			BasePrefab<MapPortal>("Prefab/Map/MapPortal", "MapPortal");
 			BasePrefab<MapGuild>("Prefab/Map/MapGuild", "MapClan");
-			UiPrefab<NoneSelection>("Prefab/MainPage/Button/selectNon");
+			Selection<NoneSelection>("selectNon");
+			Selection<DecorationSelection>("selectDecoration");
+			Selection<EvolutionTempleSelection>("selectEvolutionTemple");
+			Selection<ShopSelection>("selectShop");
+			Selection<MoveSelection>("selectMove");
+			ButtonPrefab("MainSelectButton");
+			ButtonPrefab("NoneSelectionButton");
+			Wire(UiPrefab<SellDialog>(SellDialog.PREFAB_PATH));
+			Wire(UiPrefab<FinishDialog>(FinishDialog.PREFAB_PATH));
 			var splash = new GameObject("Splash");
 			Wire(splash.AddComponent<SplashAnimation>());
 			Resources.Register("Prefab/Item/Splash", splash);
@@ -140,13 +183,13 @@ namespace Game.Tests
 			uiRoot.AddComponent<UIRoot>();
 			var gui = new GameObject("MainGUI");
 			gui.SetActive(false);
-			gui.AddComponent<Spy>();
 			gui.transform.parent = uiRoot.transform;
 			new GameObject("topLeftAnchor").transform.parent = gui.transform;
-			var main = Wire(gui.AddComponent<MainGUI>());
+			var main = gui.AddComponent<MainGUI>();
+			Fixtures.MainGuiBadges(main);
+			Wire(main);
 			main._tutorialWindow.AddComponent<Tutorial>();
 			gui.SetActive(true);
-			File.AppendAllText("/tmp/town2.log", "\nafter SetActive " + gui.activeSelf);
 
 			var root = new GameObject("GameRoot");
 			var goStage = new GameObject("StageDirector");
@@ -162,6 +205,31 @@ namespace Game.Tests
 		static IEnumerable<T> Objects<T>() where T : ObjectCollider
 		{
 			return GameObjectList.decoration.Where(g => g).Select(g => g.GetComponentInChildren<T>()).Where(c => c != null);
+		}
+
+		static void AddTree() { DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 1, masterId = DECORATION, posX = 4, posZ = -6, expandVer = 7, status = 2 }); }
+
+		static T Menu<T>() where T : MainSelection { return MainGUI._nowChoice ? MainGUI._nowChoice.GetComponent<T>() : null; }
+		static IEnumerable<string> Buttons(MainSelection menu) { return menu.GetComponentsInChildren<MainSelectButton>().Select(b => b.name); }
+
+		/// What the input does when the player lets go of the object, then the menu's animation.
+		static void Tap(ObjectCollider o) { o.SendMessage("NyOnMouseUp"); EngineLoop.RunSeconds(1.5f); }
+
+		/// A button of the menu showing, as NGUI clicks it.
+		static void Press(string button)
+		{
+			MainGUI._nowChoice.GetComponentsInChildren<MainSelectButton>().Single(b => b.name == button).SendMessage("OnClick");
+			EngineLoop.RunSeconds(1.5f);
+		}
+
+		/// The dialog open on the main page, answered once its opening animation is over.
+		static T Answer<T>(string button) where T : Dialog
+		{
+			var dialog = MainGUI.GetMainGUI().GetComponentInChildren<T>();
+			Assert.True(EngineLoop.RunUntil(() => !Dialog.BusyDialog(), 100));
+			dialog.SendMessage("ButtonMessageReceiver", button);
+			EngineLoop.RunSeconds(1);
+			return dialog;
 		}
 
 		/// The game clock moves on as DinoDateTime.Update counts it.
@@ -245,15 +313,96 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TappingADecorationOpensItsMenu()
+		public void TappingAnObjectOpensItsMenu()
 		{
 			NewPlayer();
-			DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 1, masterId = DECORATION, posX = 4, posZ = -6, expandVer = 7, status = 2 });
+			AddTree();
 			Town();
-			EngineLoop.RunFrames(5);
-			var gui = MainGUI.GetMainGUI();
-			File.AppendAllText("/tmp/town2.log", "\n" + "mainPanel active " + gui._mainPanel.activeInHierarchy + " self " + gui._mainPanel.activeSelf + " gui " + gui.gameObject.activeInHierarchy + gui.gameObject.activeSelf + " root " + gui.transform.root.name + gui.transform.root.gameObject.activeSelf + " parent " + gui._mainPanel.transform.parent.name + " nowChoice " + MainGUI._nowChoice + " " + (MainGUI._nowChoice ? MainGUI._nowChoice.activeInHierarchy.ToString() : "-"));
-			File.AppendAllText("/tmp/town2.log", "\n" + string.Join("\n", EngineLoop.Exceptions));
+			Assert.NotNull(Menu<NoneSelection>());
+
+			Tap(Decoration(DECORATION));
+			Assert.Equal(StageDirectorWithServer.State.STATE_DECORATION, StageDirectorWithServer.eState);
+			Assert.Equal(new[] { "move", "sell", "info" }, Buttons(Menu<DecorationSelection>()));
+		}
+
+		[Fact]
+		public void BuyingFromTheShopPlacesTheObjectAndTakesItsPrice()
+		{
+			NewPlayer();
+			var stage = Town();
+
+			stage.MSetObject(DApiReceiverData.masterDecorationLists[0]);
+			EngineLoop.RunSeconds(1.5f);
+			Assert.Equal(new[] { "cancel", "ok" }, Buttons(Menu<ShopSelection>()));
+			Press("ok");
+
+			var bought = Assert.Single(DApiReceiverData.decorationDataLists);
+			Assert.Equal(DECORATION, bought.masterId);
+			Assert.Equal(900, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Equal(5, DApiReceiverData.playerData.totalExp);
+			var tree = Decoration(DECORATION);
+			Assert.Equal(tree.transform.parent.localPosition.x, bought.posX);
+			Assert.Equal(tree.transform.parent.localPosition.z, bought.posZ);
+			var cell = ObjectCollider.Calc2DPos(tree.transform.parent);
+			Assert.Equal(MapData.ObjectType.DECORATION, StageDirectorWithServer.mapData[(int)cell.z, (int)cell.x]);
+		}
+
+		[Fact]
+		public void MovingSavesTheNewPositionAndCancelPutsItBack()
+		{
+			NewPlayer();
+			AddTree();
+			Town();
+			var tree = Decoration(DECORATION);
+			Tap(tree);
+
+			Press("move");
+			Assert.Equal(new[] { "cancel", "ok" }, Buttons(Menu<MoveSelection>()));
+			tree.transform.parent.localPosition = new Vector3(10, 0, 10);
+			Press("ok");
+			Assert.Equal(10, tree.cData.posX);
+			Assert.Equal(10, tree.cData.posZ);
+
+			Press("move");
+			tree.transform.parent.localPosition = new Vector3(-10, 0, 20);
+			Press("cancel");
+			Assert.Equal(new Vector3(10, 0, 10), tree.transform.parent.localPosition);
+			Assert.Equal(10, tree.cData.posX);
+		}
+
+		[Fact]
+		public void SellingRemovesTheObjectAndRefundsHalfItsPrice()
+		{
+			NewPlayer();
+			AddTree();
+			Town();
+			Tap(Decoration(DECORATION));
+
+			Press("sell");
+			Answer<SellDialog>("OKButton");
+			Assert.Empty(DApiReceiverData.decorationDataLists);
+			Assert.Equal(1050, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Empty(GameObjectList.decoration.Where(g => g));
+		}
+
+		[Fact]
+		public void JewelsFinishABuildingAtOnce()
+		{
+			NewPlayer();
+			DApiReceiverData.masterEvolutionTemples[0].buildTime = 5400;
+			DApiReceiverData.masterEvolutionTemples[0].exp = 7;
+			DApiReceiverData.evolutionTempleDataLists = new List<EvolutionTempleData> {
+				new EvolutionTempleData { no = 1, masterId = 1, posX = 4, posZ = -6, expandVer = 7, status = 1, evolution = 1, buildBeginDateTime = Now } };
+			Town();
+			var temple = GameObjectList.evolutionTemple.GetComponentInChildren<EvolutionTemple>();
+			Tap(temple);
+
+			// An hour and a half left: two jewels.
+			Press("finish");
+			Answer<FinishDialog>("OKButton");
+			Assert.Equal(48, DApiReceiverData.playerData.statusInfo.jewels);
+			Assert.Equal(2, temple.cData.status);
+			Assert.Equal(7, DApiReceiverData.playerData.totalExp);
 		}
 
 		// ---- rules ----
