@@ -732,6 +732,8 @@ public class TipsGUI : MonoBehaviour
 		yield return StartCoroutine(cAccess.InitMapInfoData());
 		yield return (StartCoroutine (DBErrorStop ()));
 		TutorialController.Init(0);
+		// The new player's data is complete here; AccountManager sends nothing while the flag is set.
+		TipsGUI.transactionDataLoad = false;
 		AccountManager.SendPlayerData (null, AccountManager.PlayerDataSaveMode.Normal);
 
 		yield return (StartCoroutine (MakeMap ()));

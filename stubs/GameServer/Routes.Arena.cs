@@ -31,6 +31,7 @@ namespace GameServer
 					.OrderBy(x => Math.Abs(Level(x.TotalExp) - level)).ThenBy(x => random.Next()).FirstOrDefault();
 				JsonNode data = rival != null ? ArenaData(rival)
 					: Copy(Seed["arenaOpponents"].AsArray().OrderBy(n => Math.Abs((int)n["level"] - level)).First());
+				Five(data["dragonInfo"].AsArray());
 				return new JsonObject { ["DinoArenaBattleData"] = data };
 			}));
 
@@ -153,8 +154,15 @@ namespace GameServer
 				["leagueRanking"] = ranked.Where(x => (int)LeagueClass(x.LeaguePoint)["id"] == myClass).ToList().IndexOf(p) + 1,
 				["leaguePoint"] = p.LeaguePoint, ["titleMark"] = guild == null ? 0 : guild.TitleMark,
 				["snatchPoint"] = new JsonObject { ["snatchWin"] = p.SnatchWin, ["snatchLose"] = p.SnatchLose, ["snatcBonus"] = Copy(League["snatchBonus"]) },
-				["dragonInfo"] = Dragons(p, true),
+				["dragonInfo"] = Five(Dragons(p, true)),
 			};
+		}
+
+		/// The client reads a team of five places; an empty place has master id 0.
+		static JsonArray Five(JsonArray team)
+		{
+			while (team.Count < 5) team.Add(new JsonObject { ["dragonMasId"] = 0 });
+			return team;
 		}
 
 		JsonObject LeagueInfo(Player me)

@@ -254,13 +254,6 @@ namespace Game.Tests
 
 		static string Errors() { return string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString())); }
 
-		static string State(ArenaBattleMain b)
-		{
-			return "status " + b._battleStatus + " turn " + b._arenaTurn + " timer " + Get(b, "timerCoolDown") + " t " + Time.time + "\n" +
-				string.Join("\n", b.playeres.Select(p => "P " + p.status.hp + "/" + p.status.maxHp + " " + p.action + " dead " + p.dead + " pos " + p.transform.localPosition)) + "\n" +
-				string.Join("\n", b.rivals.Select(p => "R " + p.status.hp + "/" + p.status.maxHp + " " + p.action + " dead " + p.dead + " pos " + p.transform.localPosition));
-		}
-
 		/// Presses a button as the UI does, once no dialog is opening or closing.
 		static void Press(Component ui, string button)
 		{
@@ -317,7 +310,7 @@ namespace Game.Tests
 
 		/// Revenge on a rival from the defence log: the lobby opens against that player, the
 		/// refresh brings it, and the battle button spends an orb on the match.
-		ArenaBattleMain Fight(GameServer.Player rival)
+		static ArenaBattleMain Fight(GameServer.Player rival)
 		{
 			BattlePrefabs();
 			ArenaManager arena = OpenLobby(Town(), rival.Uid);

@@ -361,11 +361,6 @@ namespace Game.Tests
 			Prefab(AreaBossEggDialog.PREFAB_PATH, bossEgg);
 			Prefab(SsEffect.PRE_PATH, Make("SsEffect", typeof(SsSprite), typeof(SsEffect)));
 			Prefab("Prefab/Battle/ButtleItemButton", Make("ButtleItemButton", typeof(UISprite), typeof(ButtleItemButton)));
-			// The effect tables (Resources/Files): one line a dinosaur, none with an effect.
-			string files = System.IO.Path.Combine(Resources.Root, "Files");
-			System.IO.Directory.CreateDirectory(files);
-			foreach (string table in new[] { DinoStorageDataAccess.NORMAL_ATTACK_EFFECT_FILE_PATH, DinoStorageDataAccess.SKILL_ATTACK_EFFECT_FILE_PATH })
-				System.IO.File.WriteAllLines(System.IO.Path.Combine(Resources.Root, table + ".txt"), DApiReceiverData.dinosaurMasters.Select(m => "0"));
 			Prefab("Prefab/Battle/BuffController", Make("BuffController", typeof(UISprite), typeof(BuffController)));
 			GameObject board = Make("CharacterBoard", typeof(UISprite));
 			Child(board, CharacterBoard.ICON_PATH, typeof(UISprite), typeof(Animator));

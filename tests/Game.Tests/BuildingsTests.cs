@@ -35,8 +35,11 @@ namespace Game.Tests
 						continue;
 					}
 					if (kind != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(kind) && !kind.IsAbstract)) continue;
+					// Each in a box of its own, so that hiding its parent hides only it.
+					var box = new GameObject(field.Name + "Box");
+					box.transform.parent = script.transform;
 					var holder = new GameObject(field.Name);
-					holder.transform.parent = script.transform;
+					holder.transform.parent = box.transform;
 					if (kind == typeof(GameObject)) field.SetValue(script, holder);
 					else if (kind == typeof(Transform)) field.SetValue(script, holder.transform);
 					else field.SetValue(script, holder.AddComponent(kind));
@@ -252,6 +255,14 @@ namespace Game.Tests
 		/// What the input does when the player lets go of the object.
 		static void Tap(Component building) { building.SendMessage("NyOnMouseUp"); EngineLoop.RunFrames(2); }
 
+		/// A button of a dialog or menu, once its pop-up has ended.
+		static void Press(Component ui, string button)
+		{
+			EngineLoop.RunSeconds(1);
+			ui.SendMessage("ButtonMessageReceiver", button);
+			EngineLoop.RunFrames(2);
+		}
+
 		// ---- jobs ----
 
 		[Fact]
@@ -347,7 +358,7 @@ namespace Game.Tests
 			FoodHouse field = GameObjectList.foodhouse[1].GetComponentInChildren<FoodHouse>();
 
 			// The recipe list's card asks its dialog to make Berries (10 coins, 30 s, 50 food).
-			var make = new GameObject("MakeFoodDialog").AddComponent<MakeFoodDialog>();
+			var make = Inspector(new GameObject("MakeFoodDialog").AddComponent<MakeFoodDialog>());
 			Field(make, "_foodHouse", farm);
 			make.SendMessage("StartMakeFood", 1);
 			Assert.Equal(2, farm.cData.making);
@@ -362,17 +373,16 @@ namespace Game.Tests
 			// Unlocking the next recipe (research 1 is Melons, 100 coins).
 			var unlock = Inspector(new GameObject("FoodUnlockDialog").AddComponent<FoodUnlockDialog>());
 			Field(unlock, "_foodhouse", farm);
-			unlock.SendMessage("ButtonMessageReceiver", "OKButton");
+			Press(unlock, "OKButton");
 			Assert.Equal(2, farm.cData.research);
 			Assert.Equal(10000 - 10 - 100, player.statusInfo.coins);
-			EngineLoop.RunSeconds(1);
 
 			// The grown attribute food: a tap asks whether to age it, "AgingBtn" ages it, and
 			// once aged a tap brings in the aged quantity of its attribute.
 			Tap(field);
 			var aging = UnityEngine.Object.FindObjectOfType<AttributeFoodAgingDialog>();
-			Assert.True(aging != null, log.ToString().Substring(Math.Max(0, log.ToString().IndexOf("DEACT"))));
-			aging.SendMessage("ButtonMessageReceiver", "AgingBtn");
+			Assert.True(aging != null, Dialog.BusyDialog() + " " + ActionManager.action + field.cData.making + Errors());
+			Press(aging, "AgingBtn");
 			Assert.Equal(5, field.cData.making);
 			EngineLoop.RunSeconds(21);
 			Assert.Equal(3, field.cData.making);

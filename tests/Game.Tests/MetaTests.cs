@@ -199,6 +199,7 @@ namespace Game.Tests
 			Prefab<StatusPanel>("Prefab/Common/StatusPanel");
 			MainGUI gui = Fill(go.AddComponent<MainGUI>());
 			Fill(((GameObject)Get(gui, "_tutorialWindow")).AddComponent<Tutorial>());
+			Fill(((Tutorial)Get(gui, "endTutorial")).gameObject.AddComponent<TutorialFinish>());
 			((GameObject)Get(gui, "_battleBtnGroup")).AddComponent<TweenPosition>();
 			go.SetActive(true);
 			if (prefab) Resources.Register("Prefab/MainPage/MainGUICamera", cam);
@@ -220,6 +221,32 @@ namespace Game.Tests
 			Prefab<TextDialog>(TextDialog.PB_PATH);
 			MainScreen(true);
 			new GameObject("GameStartUp").AddComponent<GameStartUp>();
+		}
+
+		/// The settings screen ("SettingUI" prefab): its camera anchors, text view and status bar.
+		static MainSettingUI Settings()
+		{
+			Prefab<StatusPanel>("Prefab/Common/StatusPanel");
+			var go = new GameObject("SettingUI");
+			go.SetActive(false);
+			go.AddComponent<UIRoot>();
+			var cam = new GameObject("Camera");
+			cam.transform.parent = go.transform;
+			new GameObject("AnchorLeftTop").AddComponent<UIAnchor>().transform.parent = cam.transform;
+			new GameObject("StatusBg").transform.parent = cam.transform;
+			MainSettingUI ui = Fill(go.AddComponent<MainSettingUI>());
+			var text = (TextScrollView)Get(ui, "_textScrollView");
+			text.gameObject.AddComponent<UIPanel>();
+			Fill(text);
+			TermsPage(text);
+			ui.tab.tabToggle = new[] { ui.tab.gameObject.AddComponent<UIToggle>(), ui.tab.gameObject.AddComponent<UIToggle>(), ui.tab.gameObject.AddComponent<UIToggle>() };
+			ui.tab.tab1Widget = new UIWidget[] { ui.tab.gameObject.AddComponent<UISprite>() };
+			ui.tab.tab2Widget = new UIWidget[] { ui.tab.gameObject.AddComponent<UISprite>() };
+			ui.tab.tab3Widget = new UIWidget[] { ui.tab.gameObject.AddComponent<UISprite>() };
+			go.SetActive(true);
+			ui.Init(new GameObject("MainGUICamera"), SettingCategoryTab.TAB.Setting);
+			EngineLoop.RunFrames(2);
+			return ui;
 		}
 
 		// ---- jobs ----
@@ -256,6 +283,59 @@ namespace Game.Tests
 			Assert.NotNull(GameObject.Find("GameRoot/StageDirector").GetComponent<StageDirectorWithServer>());
 			Assert.NotNull(GameObject.Find("GameRoot/MainGUICamera"));
 			Assert.False(TutorialController.InTutorialNow());
+		}
+
+		/// The terms page (Resources/Files) with the privacy link in it, and the labels it is
+		/// laid out with.
+		static void TermsPage(Component dialog)
+		{
+			File.WriteAllText(Path.Combine(Resources.Root, "Files", "TermsOfContractENAndroid.txt"), "Terms of use&ExecMethod&Last words");
+			File.WriteAllText(Path.Combine(Resources.Root, "Files", "PrivacyPolicyEN.txt"), "Privacy&Policy");
+			((GameObject)Get(dialog, "_labelPrefab")).AddComponent<UILabel>();
+			var link = Get(dialog, "_labelButtonPrefab") as GameObject;
+			if (link != null) { link.AddComponent<UILabel>(); link.AddComponent<ButtonBase>(); }
+		}
+
+		[Fact]
+		public void NewGameTakesTheNameAndTermsThenCreatesAndSavesThePlayer()
+		{
+			NewDevice(true);
+			Boot();
+			var textDialog = (GameObject)Resources.Load(TextDialog.PB_PATH);
+			TermsPage(textDialog.GetComponent<TextDialog>());
+			Assert.True(EngineLoop.RunUntil(() => TipsGUI.GetTipsGUI() && TipsGUI.GetTipsGUI().newGame.activeInHierarchy, 1000));
+			var regist = TipsGUI.GetTipsGUI().newGame.GetComponent<NewGameRegist>();
+			Assert.Equal(NewGameRegist.Phase.WELCOME, regist.phase);
+
+			for (int i = 0; i < 4; i++) Press(regist, "NextBtn", 1);
+			Assert.Equal(NewGameRegist.Phase.NAME_EDIT, regist.phase);
+			Type("Rex");
+			Assert.Equal(NewGameRegist.Phase.NAME_CONFIRM, regist.phase);
+			Assert.Equal("Rex", PlayerPrefs.GetString(AccountManager.PLAYER_NAME_KEY));
+			Press(regist, "YES", 1);
+			Press(regist, "NextBtn");
+			var terms = UnityEngine.Object.FindObjectOfType<TextDialog>();
+			Assert.Equal(3, ((UITable)Get(terms, "_table")).transform.childCount);
+			Press(terms, "Accept");
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<TextDialog>());
+			Press(terms, "CheckContainer", 1);
+			Press(terms, "Accept");
+			Assert.Equal(NewGameRegist.Phase.NAME_EDIT_END, regist.phase);
+			Press(regist, "NextBtn", 1);
+
+			Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Tips") == null && GameObject.Find("GameRoot") != null, 3000));
+			int uid = AccountManager.GetStoragePlayerId();
+			GameServer.Player rex = ServerPlayer(uid);
+			Assert.Equal("Rex", rex.NickName);
+			Assert.Equal(rex.Token, AccountManager.GetAuthenticationToken());
+			Assert.Equal(rex.ContinueId, AccountManager.GetAuthenticationContinueId());
+			// The terms were agreed before the account existed: they are registered for the new uid.
+			Assert.True(EngineLoop.RunUntil(() => ServerPlayer(uid).Contract == 1, 300));
+			Assert.True(EngineLoop.RunUntil(() => ServerPlayer(uid).StatusInfo != null, 300));
+			Assert.Equal("Rex", (string)rex.StatusInfo["playerName"]);
+			Assert.NotNull(rex.Data["mapNestData"]);
+			Assert.True(TutorialController.InTutorialNow());
+			Assert.Equal((int)TutorialController.TutorialEvent.EVENT_GOALS, TutorialController.GetCurrentTutorialEvent());
 		}
 
 		/// A dialog whose buttons the script enables and colours: each gets a collider and a
@@ -363,6 +443,109 @@ namespace Game.Tests
 			EngineLoop.RunUntil(() => ServerPlayer(rex.Uid).StatusInfo != null, 300);
 			Assert.Equal(2, (int)ServerPlayer(rex.Uid).StatusInfo["dailyBonusData"]["count"]);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<DailyBonusDialog>());
+		}
+
+		[Fact]
+		public void PausingSavesAndLogsOutAndTheLogoutDialogLogsOutForGood()
+		{
+			NewDevice();
+			GameServer.Player rex = LoggedIn("Rex");
+			TutorialController.Init(28);
+			StageDirectorWithServer.makeMapObjectLoadEnd = true;
+			DApiReceiverData.playerData.statusInfo.coins = 77;
+
+			EngineLoop.Pause(true);
+			Assert.True(EngineLoop.RunUntil(() => Server.LastReceived("logout") != null, 300));
+			Assert.Equal(77, (int)ServerPlayer(rex.Uid).StatusInfo["statusInfo"]["coins"]);
+			Assert.Equal(rex.Uid, Server.LastReceived("logout").Int(0));
+			EngineLoop.Pause(false);
+			EngineLoop.RunFrames(30);
+
+			// Settings > Logout > OK: the server is told, then the app closes.
+			MainSettingUI settings = Settings();
+			Prefab<LogoutDialog>(LogoutDialog.PREFAB_PATH);
+			Press(settings, "LogoutBtn");
+			Press(UnityEngine.Object.FindObjectOfType<LogoutDialog>(), "OKButton");
+			Assert.False(AccountManager.already);
+			Assert.Equal(2, Server.Received.Count(r => r.Route == "logout" && r.Int(0) == rex.Uid));
+			Press(UnityEngine.Object.FindObjectOfType<AlertBt1Dialog>(), "OKButton");
+			Assert.True(EngineLoop.QuitRequested);
+		}
+
+		[Fact]
+		public void OptionButtonSwitchesTheSettingTheSavedFlagAndTheNotification()
+		{
+			NewDevice();
+			MainSettingUI settings = Settings();
+			var button = new GameObject("Eggs");
+			button.SetActive(false);
+			button.transform.parent = settings.transform;
+			button.AddComponent<UISprite>();
+			button.AddComponent<OptionButton>()._root = settings.gameObject;
+			button.SetActive(true);
+			EngineLoop.RunFrames(2);
+			DateTime hatch = new DateTime(2030, 1, 1);
+
+			button.SendMessage("OnClick");
+			Assert.False(Option.GetOption(Option.OPTION_TYPE.EGGS_NOTIFICATION_ENABLED));
+			Assert.Equal(0, DApiReceiverData.playerData.playerNotification.eggs);
+			Assert.Equal("Btn_Cmm_Slice_Gray2", button.GetComponent<UISprite>().spriteName);
+			NotificationSetting.SetLocalNotification(NotificationSetting.NOTIFICATION_TYPE.EGG, 60, hatch);
+			Assert.Equal(0, PlayerPrefs.GetInt("NotifiCationKey;" + hatch, 0));
+
+			button.SendMessage("OnClick");
+			Assert.Equal(1, DApiReceiverData.playerData.playerNotification.eggs);
+			NotificationSetting.SetLocalNotification(NotificationSetting.NOTIFICATION_TYPE.EGG, 60, hatch);
+			Assert.NotEqual(0, PlayerPrefs.GetInt("NotifiCationKey;" + hatch, 0));
+			NotificationSetting.CancelLocalNotification(hatch);
+			Assert.Equal(0, PlayerPrefs.GetInt("NotifiCationKey;" + hatch, 0));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TutorialStepsAdvanceAndTheLastTapEndsIt()
+		{
+			NewDevice();
+			LoggedIn("Rex");
+			TutorialController.Init(0);
+			Assert.True(TutorialController.InTutorialNow());
+			TutorialController.tutorialCount = 3;
+			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS);
+			Assert.Equal(0, TutorialController.tutorialCount);
+			Assert.Equal(1, DApiReceiverData.playerData.tutorialClearId);
+			Assert.True(TutorialController.InTutorialNow());
+
+			// The finish message is tapped away: the tutorial ends and its end is recorded.
+			MainGUI gui = MainScreen();
+			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH_MSG);
+			gui.SendMessage("OnTapTutorial");
+			Assert.Equal(28, TutorialController.GetCurrentTutorialEvent());
+			Assert.False(TutorialController.InTutorialNow());
+			Assert.Equal(1, DApiReceiverData.playerData.tutorialEnd);
+			// Loading a player past the tutorial does not start it again.
+			TutorialController.Init();
+			Assert.False(TutorialController.InTutorialNow());
+		}
+
+		[Fact]
+		public void SettingsShowTheTermsAndPrivacyPagesAndTheHelpPage()
+		{
+			NewDevice();
+			MainSettingUI settings = Settings();
+			var text = (TextScrollView)Get(settings, "_textScrollView");
+			var table = (UITable)Get(text, "_table");
+
+			Press(settings, "TermsBtn", 2);
+			Assert.Equal(new[] { "Terms of use", "Last words" }, table.GetComponentsInChildren<UILabel>().Select(l => l.text).Where(t => !t.StartsWith("Contract")).ToArray());
+			Assert.True(((GameObject)Get(text, "_backButton")).activeSelf);
+			Press(settings, "PrivacyTextButton", 2);
+			Assert.Equal(new[] { "Privacy", "Policy" }, table.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray());
+			Press(settings, "Back", 2);
+			Assert.False(((GameObject)Get(settings, "_textScrollViewContainer")).activeSelf);
+
+			Press(settings, "HowToBtn", 2);
+			Assert.NotNull(settings.GetComponentInChildren<WebViewObject>());
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
 }

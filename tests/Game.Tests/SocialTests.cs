@@ -34,6 +34,9 @@ namespace Game.Tests
 					var child = new GameObject(f.Name);
 					child.transform.parent = c.transform;
 					child.AddComponent<BoxCollider>();
+					// A list sits in a scroll view; a list's parent object is one.
+					if (type == typeof(UIGrid) || type == typeof(UITable)) child.transform.parent = Child(c.transform, f.Name + "ScrollView").AddComponent<UIScrollView>().transform;
+					if (f.Name.EndsWith("GridParent", StringComparison.OrdinalIgnoreCase)) child.AddComponent<UIScrollView>();
 					Component made = type == typeof(GameObject) ? null : type == typeof(Transform) ? child.transform : child.GetComponent(type) ?? child.AddComponent(type);
 					f.SetValue(c, made == null ? (object)child : made);
 					if (made is MonoBehaviour && type.Assembly == typeof(SocialMainGUI).Assembly && depth < 2) Wire(made, depth + 1);
@@ -62,33 +65,36 @@ namespace Game.Tests
 			return Wire(panel.AddComponent<T>());
 		}
 
-		/// Gives each empty array of components n children of its own (tabs and their widgets).
-		static void Arrays(Component c, int n)
+		/// Gives each empty array of objects or components n children of its own (tabs and their widgets).
+		static T Arrays<T>(T c, int n) where T : Component
 		{
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				Type e = f.FieldType.GetElementType();
-				if (e == null || !typeof(Component).IsAssignableFrom(e) || (f.GetValue(c) as Array)?.Length > 0) continue;
+				if (e == null || !(e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e)) || (f.GetValue(c) as Array)?.Length > 0) continue;
 				Array a = Array.CreateInstance(e, n);
-				for (int i = 0; i < n; i++) a.SetValue(Child(c.transform, f.Name + i).AddComponent(e), i);
+				for (int i = 0; i < n; i++)
+				{
+					GameObject item = Child(c.transform, f.Name + i);
+					a.SetValue(e == typeof(GameObject) ? (object)item : item.GetComponent(e) ?? item.AddComponent(e), i);
+				}
 				f.SetValue(c, a);
 			}
+			return c;
 		}
 
-		/// The town's menu as TipsGUI.MakeMap builds it (GameRoot > MainGUICamera > UIRoot >
-		/// MainGUI), awake; the town itself is not run here.
+		/// The town's menu as TipsGUI.MakeMap builds it (GameRoot > MainGUICamera > MainGUI), awake;
+		/// the town itself is not run here.
 		static MainGUI Town()
 		{
 			PlayerPrefs.SetInt(MainGUI.KEY_ALERT_DEVICECHANGE_SHOW, 1);
 			Prefab<NoneSelection>("Prefab/MainPage/Button/selectNon");
 			var camera = new GameObject("MainGUICamera");
+			camera.AddComponent<UIRoot>();
 			camera.transform.parent = new GameObject("GameRoot").transform;
-			var uiRoot = new GameObject("UIRoot");
-			uiRoot.AddComponent<UIRoot>();
-			uiRoot.transform.parent = camera.transform;
 			var gui = new GameObject("MainGUI");
 			gui.SetActive(false);
-			gui.transform.parent = uiRoot.transform;
+			gui.transform.parent = camera.transform;
 			var main = gui.AddComponent<MainGUI>();
 			// Each count sits in a frame inside its badge, as the menu shows them.
 			foreach (FieldInfo f in typeof(MainGUI).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(UILabel)))
@@ -136,12 +142,42 @@ namespace Game.Tests
 			return SocialMainGUI.socialMainGUI;
 		}
 
-		/// Taps a tab of the social screen: its toggle goes on and tells the tab bar.
-		static void Tab(SocialCategoryTab.TAB tab)
+		/// The guild room (Prefab/Guild/GuildRoom: the dialog, its views and tab bar), opened from the
+		/// town's menu on the chat tab, as MainGUI does; run until its first requests are answered.
+		static GuildDialog Guild()
 		{
-			SocialCategoryTab bar = SocialMainGUI.socialMainGUI.tab;
-			for (int i = 0; i < bar.tabToggle.Length; i++) bar.tabToggle[i].value = i == (int)tab;
-			bar.ChangeTab();
+			new GameObject("ChatManager").AddComponent<ChatManager>();
+			var room = new GameObject("GuildRoom");
+			room.SetActive(false);
+			room.AddComponent<UIRoot>();
+			Arrays(Wire(room.AddComponent<GuildRoom>()), 1);
+			Prefab<GuildChatEvent>("Prefab/Guild/GuildChatEvent");
+			Prefab<GuildChatMessage>("Prefab/Guild/GuildChatMessageOwn");
+			Prefab<GuildChatMessage>("Prefab/Guild/GuildChatMessageOther");
+			Prefab<GuildChatJoinRequest>("Prefab/Guild/GuildChatJoinRequest");
+			var dialog = Child(room.transform, "GuildDialog").AddComponent<GuildDialog>();
+			Set(dialog, "_alertMsg", Child(room.transform, "GuildDialog/Alert/Message").AddComponent<UILabel>());
+			Child(room.transform, "GuildDialog/Alert").AddComponent<UIPanel>();
+			Wire(dialog);
+			Arrays(dialog.tab, 3);
+			Resources.Register(GuildRoom.PB_PATH, room);
+
+			MainGUI main = Town();
+			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(GuildRoom.PB_PATH));
+			go.GetComponentInChildren<GuildRoom>().Initalize(GuildCategoryTab.TAB.CHAT, main.transform.root.gameObject);
+			Run(() => GuildManager.isWaitLatest);
+			Run();
+			return GuildDialog.GetGuildDialog();
+		}
+
+		/// Taps a tab of the social screen.
+		static void Tab(SocialCategoryTab.TAB tab) { Tab(SocialMainGUI.socialMainGUI.tab, (int)tab); }
+
+		/// Taps a tab: its toggle goes on, the others off, and the tab bar hears of it.
+		static void Tab(TabBase bar, int tab)
+		{
+			for (int i = 0; i < bar.tabToggle.Length; i++) bar.tabToggle[i].value = i == tab;
+			bar.SendMessage("ChangeTab");
 			Run();
 		}
 
@@ -397,7 +433,7 @@ namespace Game.Tests
 			Run();
 			gifts.CheckGiftNow();
 			Run(() => GiftManager.ExistsActiveGiftList());
-			((GameObject)Get(Prefab<GiftMovieDialog>(GiftMovieDialog.PB_PATH).GetComponent<GiftMovieDialog>(), "_gridParent")).AddComponent<UIScrollView>();
+			Prefab<GiftMovieDialog>(GiftMovieDialog.PB_PATH);
 			Prefab<GiftMovieCard>(GiftMovieCard.PB_PATH);
 			Prefab<MovieRewardDialog>("Prefab/Dialog/MovieRewardDialog");
 			long jewels = DApiReceiverData.playerData.statusInfo.jewels;
@@ -405,6 +441,48 @@ namespace Game.Tests
 			Press(Last<GiftMovieCard>(), "ReceiveButton", () => DApiReceiverData.playerData.statusInfo.jewels == jewels + 1);
 			Assert.Equal(1, Gifts(pal.Uid, me.Uid)[0].Status);
 			Assert.False(GiftManager.ExistsGiftList());
+		}
+
+		// ---- jobs: guilds ----
+
+		[Fact]
+		public void MakeAGuildForItsCoinsThenEditIt()
+		{
+			GameServer.Player me = Start("Leader", 1500);
+			GuildDialog dialog = Guild();
+			GuildMake make = (GuildMake)Get(dialog, "_guildMake");
+			Assert.True(make.gameObject.activeInHierarchy);
+
+			// Typing the name shows it in the field's label too.
+			((UIInput)Get(make, "_guildNameInput")).value = "Raptors";
+			((UILabel)Get(make, "_guildNameValue")).text = "Raptors";
+			Press(make, "MakeBtn");
+			Press(Last<AlertBt2Dialog>(), "OKButton", () => GuildManager.isJoinGuild);
+			Assert.Equal(500, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Equal("Raptors", GuildManager.guildBaseInfo.name);
+			GameServer.Guild guild;
+			lock (Server.Store) guild = Server.Store.GuildOf(me.Uid);
+			Assert.Equal(guild.Id, GuildManager.GetGuildId());
+			Assert.Equal((int)GuildSettingParam.GuildRole.Leader, GuildManager.GetUserRole(me.Uid));
+
+			// The guild's page (from the chat's info button), then its settings.
+			GameObject info = Prefab<GuildInfoTreasureDialog>(GuildInfoTreasureDialog.PREFAB_PATH);
+			Arrays(info.GetComponent<GuildInfoTreasureDialog>().tab, 2);
+			Prefab<GuildInfoCard>("Prefab/Guild/GuildInfoCard");
+			Prefab<GuildEditDialog>("Prefab/Guild/GuildEditDialog");
+			Assert.False(Dialog.BusyDialog(), "busy " + string.Join(",", UnityEngine.Object.FindObjectsOfType<Dialog>().Select(d => d.name + ":" + d.gameObject.activeInHierarchy)));
+			Press((GuildChat)Get(dialog, "_guildChat"), "InfoBtn", () => GuildInfoTreasureDialog.GetGUI() != null);
+			Tab(GuildInfoTreasureDialog.GetGUI().tab, 0);
+			GuildInfoDialog page = Last<GuildInfoDialog>();
+			Assert.True(((GameObject)Get(page, "_settingBtn")).activeSelf);
+			Press(page, "SettingBtn", () => Text(Last<GuildEditDialog>(), "_guildNameValueLabel") == "Raptors");
+
+			GuildEditDialog edit = Last<GuildEditDialog>();
+			((UIInput)Get(edit, "_descriptionInputForMobile")).value = "We hatch eggs";
+			((UILabel)Get(edit, "_descriptionValueLabel")).text = "We hatch eggs";
+			Press(edit, "TypeRightEditBtn");
+			Press(edit, "EditBtnGuild", () => guild.Introduction == "We hatch eggs");
+			Assert.Equal((int)GuildSettingParam.GuildType.ApplicationRequired, guild.Type);
 		}
 	}
 }

@@ -90,7 +90,8 @@ namespace Game.Tests
 			var frame = new GameObject("Base");
 			frame.transform.parent = button.transform;
 			frame.AddComponent<UISprite>();
-			Wire(button.AddComponent<MainSelectButton>());
+			// Its _root is found at the first click: the set two levels up.
+			Wire(button.AddComponent<MainSelectButton>())._root = null;
 			Resources.Register(MainGUI.MAIN_BUTTON_PATH + name, button);
 		}
 
@@ -147,7 +148,7 @@ namespace Game.Tests
 			DApiReceiverData.masterDecorationLists = new[] {
 				new MasterDecoration { id = DECORATION, name = "Tree", mode = 0, squareSize = 2, coinsToBuy = 100, exp = 5, prefabPath = "Deco/Tree" },
 				new MasterDecoration { id = PATH, name = "Road", mode = 1, squareSize = 1, coinsToBuy = 10, prefabPath = "Deco/Road" } };
-			DApiReceiverData.masterEvolutionTemples = new[] { new MasterEvolutionTemple { id = 1, prefabPath = "Temple" } };
+			DApiReceiverData.masterEvolutionTemples = new[] { new MasterEvolutionTemple { id = 1, name = "Temple", level = 1, releaseArea = 0, squareSize = 3, buildTime = 5400, exp = 7, prefabPath = "Temple" } };
 			DApiReceiverData.decorationDataLists = new List<DecorationData>();
 			ObjectCollider.goSelectedObject = null;
 			StageDirectorWithServer.eState = StageDirectorWithServer.State.STATE_NORMAL;
@@ -171,6 +172,9 @@ namespace Game.Tests
 			Selection<EvolutionTempleSelection>("selectEvolutionTemple");
 			Selection<ShopSelection>("selectShop");
 			Selection<MoveSelection>("selectMove");
+			var plane = new GameObject("MovePlane");
+			plane.AddComponent<Renderer>();
+			Resources.Register("Prefab/Object/MovePlane", plane);
 			ButtonPrefab("MainSelectButton");
 			ButtonPrefab("NoneSelectionButton");
 			Wire(UiPrefab<SellDialog>(SellDialog.PREFAB_PATH));
@@ -210,7 +214,8 @@ namespace Game.Tests
 		static void AddTree() { DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 1, masterId = DECORATION, posX = 4, posZ = -6, expandVer = 7, status = 2 }); }
 
 		static T Menu<T>() where T : MainSelection { return MainGUI._nowChoice ? MainGUI._nowChoice.GetComponent<T>() : null; }
-		static IEnumerable<string> Buttons(MainSelection menu) { return menu.GetComponentsInChildren<MainSelectButton>().Select(b => b.name); }
+		static IEnumerable<string> Buttons(MainSelection menu) { Assert.True(menu, MainGUI._nowChoice + Errors()); return menu.GetComponentsInChildren<MainSelectButton>().Select(b => b.name); }
+		static string Errors() { return string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Distinct().Where(e => !e.Contains("MainGUI.Update"))); }
 
 		/// What the input does when the player lets go of the object, then the menu's animation.
 		static void Tap(ObjectCollider o) { o.SendMessage("NyOnMouseUp"); EngineLoop.RunSeconds(1.5f); }
@@ -226,6 +231,7 @@ namespace Game.Tests
 		static T Answer<T>(string button) where T : Dialog
 		{
 			var dialog = MainGUI.GetMainGUI().GetComponentInChildren<T>();
+			Assert.True(dialog, Errors());
 			Assert.True(EngineLoop.RunUntil(() => !Dialog.BusyDialog(), 100));
 			dialog.SendMessage("ButtonMessageReceiver", button);
 			EngineLoop.RunSeconds(1);
@@ -389,8 +395,6 @@ namespace Game.Tests
 		public void JewelsFinishABuildingAtOnce()
 		{
 			NewPlayer();
-			DApiReceiverData.masterEvolutionTemples[0].buildTime = 5400;
-			DApiReceiverData.masterEvolutionTemples[0].exp = 7;
 			DApiReceiverData.evolutionTempleDataLists = new List<EvolutionTempleData> {
 				new EvolutionTempleData { no = 1, masterId = 1, posX = 4, posZ = -6, expandVer = 7, status = 1, evolution = 1, buildBeginDateTime = Now } };
 			Town();
