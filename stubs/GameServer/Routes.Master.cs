@@ -30,17 +30,18 @@ namespace GameServer
 			Route("getMasterPlayerLvUpTotalExp", r => Ok(Copy(Master["masterPlayerLvUpTotalExp"])));
 			Route("getMasterAnnouncement", r => Ok(Copy(Master["masterAnnouncement"])));
 
-			// getUserMasterGoal/{uid}/{lang}/{clearAreaId}/{level}/{os}: the goals of each type that
-			// the player's cleared area and level have released.
+			// getUserMasterGoal/{uid}/{lang}/{clearAreaId}/{level}/{os}: the goals that the player's
+			// cleared area and level have released, one group per goal type, the group at index N
+			// holding the goals of type N (the client indexes the groups by type).
 			Route("getUserMasterGoal", r =>
 			{
 				int clearArea = r.Int(2), level = r.Int(3);
+				var released = Seed["goals"].AsArray().SelectMany(group => group["items"].AsArray())
+					.Where(g => (int)g["level"] <= level && (int)g["releaseArea"] <= clearArea).ToList();
+				int types = released.Count == 0 ? 0 : released.Max(g => (int)g["type"]) + 1;
 				var goals = new JsonArray();
-				foreach (JsonNode group in Seed["goals"].AsArray())
-				{
-					var items = group["items"].AsArray().Where(g => (int)g["level"] <= level && (int)g["releaseArea"] <= clearArea);
-					goals.Add(new JsonObject { ["Type"] = (int)group["Type"], ["items"] = new JsonArray(items.Select(Copy).ToArray()) });
-				}
+				for (int type = 0; type < types; type++)
+					goals.Add(new JsonObject { ["Type"] = type, ["items"] = new JsonArray(released.Where(g => (int)g["type"] == type).Select(Copy).ToArray()) });
 				return Ok(goals);
 			});
 

@@ -13,6 +13,7 @@ namespace UnityEngine
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
 		public byte[] bytes { get { return m_Bytes; } }
+		public override string ToString() { return text; }
 	}
 
 	public class ResourceRequest : AsyncOperation

@@ -35,11 +35,11 @@ namespace Game.Tests
 						continue;
 					}
 					if (kind != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(kind) && !kind.IsAbstract)) continue;
-					// Each in a box of its own, so that hiding its parent hides only it.
-					var box = new GameObject(field.Name + "Box");
-					box.transform.parent = script.transform;
+					// Each two boxes deep, so that hiding its parents hides only it.
 					var holder = new GameObject(field.Name);
-					holder.transform.parent = box.transform;
+					holder.transform.parent = new GameObject("box").transform;
+					holder.transform.parent.parent = new GameObject("box").transform;
+					holder.transform.parent.parent.parent = script.transform;
 					if (kind == typeof(GameObject)) field.SetValue(script, holder);
 					else if (kind == typeof(Transform)) field.SetValue(script, holder.transform);
 					else field.SetValue(script, holder.AddComponent(kind));
@@ -175,11 +175,27 @@ namespace Game.Tests
 				new MasterFood { id = 2, name = "Melons", foodQuantity = 200, coinsToBuy = 40, buildTime = 300, exp = 3, unlockCost = 100 } };
 			DApiReceiverData.masterAttributeFoods = new[] { new MasterAttributeFood { kind = 1, items = new[] {
 				new MasterAttributeFoodDetail { id = 1, name = "Fire food", attribute = 1, foodQuantity = 10, agingFoodQuantity = 30, nesSeedMakingQuantity = 100, seedMakingTime = 20, foodMakingTime = 20, agingFoodMakingTime = 20, exp = 4, enable = 1 } } } };
+			DApiReceiverData.masterNestLists = new[] { Master(new MasterNest { id = 1, name = "Nest", squareSize = 2, upgrade = 2, prefabPath = "Nest" }) };
+			DApiReceiverData.masterDinosaurAttributes = new[] { new MasterDinosaurAttribute { id = 1, name = "Fire" } };
+			DApiReceiverData.masterDinosaurNameLists = new[] { new MasterNameList { id = 1, name = "Rex" } };
 			DApiReceiverData.dinosaurMasters = new[] {
-				Master(new MasterDinosaur { id = 1, name = "Flare", dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 }, lvUpNecFoodLV = new[] { 1, 2, 3 }, lvUpNecFoodValue = new double[] { 10, 20, 30 }, coinsToBuy = 100, hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1, lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10, motion = new Motion { startFlame = new int[11], endFlame = new int[11] } }) };
+				Master(new MasterDinosaur { id = 1, name = "Flare", dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 }, initFeedValue = 10, lvUpNecFoodLV = new[] { 1 }, lvUpNecFoodValue = new double[] { 1.5 }, foodKind = 1, coinsToBuy = 100, hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1, lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10, motion = new Motion { startFlame = new int[11], endFlame = new int[11] } }) };
 			foreach (string list in new[] { "habitatDataLists", "decorationDataLists", "nestDataLists", "labDataLists", "foodHouseDataLists", "obstacleDataLists",
 				"coinPotDataLists", "jewelMineDataLists", "storageDataLists", "evolutionTempleDataLists", "magicTempleDataLists", "melranorMansionDataLists" })
 				Field(typeof(DApiReceiverData), list, Activator.CreateInstance(typeof(DApiReceiverData).GetField(list).FieldType));
+			// The player's per-dinosaur tables, one entry a master as a new player has them.
+			int kinds = DApiReceiverData.dinosaurMasters.Length;
+			p.dinosaurCollections = new int[kinds];
+			p.dinosaurCollectionDetails = new DinosaurData[kinds];
+			p.hatchGoal = new int[kinds];
+			p.breedingSpeedUpGoal = new int[kinds];
+			p.dinosaurCollectionViewManages = new int[kinds];
+			p.collectionRewardViewNeedDragon = new RewardViewNeedDragon[0];
+			p.expansionSpecialData = new ExpansionSpecialData { items = new ExpansionInfo[0] };
+			DApiReceiverData.masterExpandSpecials = new MasterExpandSpecial { expandConditions = new ExpandCondition[0] };
+			DApiReceiverData.masterCollectionRewards = new MasterCollectionReward[0];
+			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
+			p.battleMemberData = Enumerable.Range(0, 6).Select(i => new BattleMemberData()).ToArray();
 			ObjectCollider.goSelectedObject = null;
 			Field(typeof(Dialog), "dialogBusy", false);
 			StageDirectorWithServer.makeMapObjectLoadEnd = StageDirectorWithServer.makeMapMiddleObjectLoadEnd = false;
@@ -203,6 +219,35 @@ namespace Game.Tests
 			BasePrefab<JewelMine>("Factory", "JewelMineBase", t => t.goProgressBar = DinoBar(t));
 			BasePrefab<FoodHouse>("Factory", "FoodHouseBase", t => { t.goProgressBar = Bar(t); t.goAttributeAlert = new GameObject("alert"); t.goAttributeAlert.transform.parent = t.transform; t.goAttributeAlert.AddComponent<UISprite>(); });
 			UiPrefab<AttributeFoodAgingDialog>("Prefab/Dialog/AttributeFoodAgingDialog");
+			UiPrefab<AlertBtPlace>("Prefab/AlertDialog/AlertBtPlace");
+			UiPrefab<CharaDetailDialog>("Prefab/Dialog/CharaDetailDialog", d => {
+				var bg = new GameObject("bg");
+				bg.transform.parent = new GameObject("Anchor").transform;
+				bg.transform.parent.parent = d.transform;
+				bg.AddComponent<UISprite>();
+				var motion = new GameObject("animationFile");
+				motion.transform.parent = d.transform;
+				motion.AddComponent<ChangeRenderQueue>();
+				Field(d, "_animationFile", motion.AddComponent<SsSprite>());
+			});
+			UiPrefab<FeedAnimation>("Prefab/Item/feedAnimation", f => f.gameObject.AddComponent<TweenPosition>());
+			Inspector(new GameObject("Value").AddComponent<MainValue>());
+			UiPrefab<SellDialog>("Prefab/AlertDialog/SellDialog");
+			BasePrefab<Nest>("Factory", "NestBase");
+			var nest = Template("Nest");
+			var points = nest.AddComponent<NestEggPoint>();
+			new GameObject("BackGround").transform.parent = nest.transform;
+			for (int i = 0; i < 2; i++)
+			{
+				points.eggs[i] = new GameObject("egg" + i).AddComponent<UISprite>();
+				points.stands[i] = new GameObject("stand" + i);
+				points.progressBar[i] = Bar(points).GetComponent<Unity2DProgressBar>();
+				points.eggs[i].transform.parent = points.stands[i].transform.parent = nest.transform;
+			}
+			points.eggs = points.eggs.Take(2).ToArray();
+			points.stands = points.stands.Take(2).ToArray();
+			points.progressBar = points.progressBar.Take(2).ToArray();
+			Resources.Register("Nest", nest);
 			foreach (string bar in Unity2DProgressBar.PROGRESBAR_FORGROUND_SPRITE_NAME) Resources.Register(bar, new Texture2D(4, 4));
 			var plane = Template("MovePlane");
 			plane.AddComponent<Renderer>();
@@ -225,6 +270,8 @@ namespace Game.Tests
 
 			var gui = new GameObject("MainGUI");
 			gui.SetActive(false);
+			gui.transform.parent = new GameObject("Camera").transform;
+			gui.transform.parent.parent = new GameObject("UI Root").transform;
 			// Only its Awake runs: the screen's own updates are not these jobs'.
 			MainGUI main = gui.AddComponent<MainGUI>();
 			var tutorial = new GameObject("tutorial");
@@ -232,6 +279,9 @@ namespace Game.Tests
 			Inspector(tutorial.AddComponent<Tutorial>());
 			Field(main, "_tutorialWindow", tutorial);
 			Inspector(main).enabled = false;
+			((Component)Field(main, "goalsRewardNumber")).transform.parent.parent.gameObject.AddComponent<Animator>();
+			// The screen's one-time start (announcements, league, guild...) has run.
+			Field(main, "mainGuiOnceActionFlag", true);
 			gui.SetActive(true);
 
 			var root = new GameObject("GameRoot");
@@ -255,12 +305,12 @@ namespace Game.Tests
 		/// What the input does when the player lets go of the object.
 		static void Tap(Component building) { building.SendMessage("NyOnMouseUp"); EngineLoop.RunFrames(2); }
 
-		/// A button of a dialog or menu, once its pop-up has ended.
+		/// A button of a dialog or menu, once its pop-up has ended; then the dialog closes.
 		static void Press(Component ui, string button)
 		{
 			EngineLoop.RunSeconds(1);
 			ui.SendMessage("ButtonMessageReceiver", button);
-			EngineLoop.RunFrames(2);
+			EngineLoop.RunSeconds(1);
 		}
 
 		// ---- jobs ----
@@ -370,7 +420,8 @@ namespace Game.Tests
 			Assert.Equal(1000 + 50, player.statusInfo.foods);
 			Assert.Equal(1, player.totalExp);
 
-			// Unlocking the next recipe (research 1 is Melons, 100 coins).
+			// Unlocking the next recipe of the selected farm (research 1 is Melons, 100 coins).
+			Tap(farm);
 			var unlock = Inspector(new GameObject("FoodUnlockDialog").AddComponent<FoodUnlockDialog>());
 			Field(unlock, "_foodhouse", farm);
 			Press(unlock, "OKButton");
@@ -381,7 +432,6 @@ namespace Game.Tests
 			// once aged a tap brings in the aged quantity of its attribute.
 			Tap(field);
 			var aging = UnityEngine.Object.FindObjectOfType<AttributeFoodAgingDialog>();
-			Assert.True(aging != null, Dialog.BusyDialog() + " " + ActionManager.action + field.cData.making + Errors());
 			Press(aging, "AgingBtn");
 			Assert.Equal(5, field.cData.making);
 			EngineLoop.RunSeconds(21);
@@ -391,6 +441,103 @@ namespace Game.Tests
 			Assert.Equal(30, player.attributeFoods[0]);
 			Assert.Equal(1 + 4, player.totalExp);
 			Assert.Equal(1, field.cData.making);
+		}
+	
+		[Fact]
+		public void EggsHatchInTheNestGoToAHabitatOrAreSold()
+		{
+			PlayerData player = NewPlayer();
+			DApiReceiverData.nestDataLists.Add(new NestData { no = 1, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 2, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2 });
+			Town();
+			Nest nest = GameObjectList.nest.GetComponentInChildren<Nest>();
+			Habitat habitat = Built<Habitat>(GameObjectList.habitats);
+
+			// Two eggs bought in the shop go into the nest and hatch after 30 s.
+			Assert.True(nest.MSetEgg(1, EnumDataStatus.DINOSAUR_NORMAL));
+			Assert.True(nest.MSetEgg(1, EnumDataStatus.DINOSAUR_NORMAL));
+			List<NestItem> eggs = DApiReceiverData.nestDataLists[0].dinosaurDatas;
+			Assert.Equal(new[] { 1, 1 }, eggs.Select(e => e.hatching));
+			EngineLoop.RunSeconds(31);
+			Assert.Equal(new[] { 2, 2 }, eggs.Select(e => e.hatching));
+
+			// The first egg's button: "place", then a tap on the habitat that shows it can take it.
+			nest.MSleepObject();
+			Tap(nest);
+			var menu = new GameObject("NestSelection").AddComponent<NestSelection>();
+			Field(menu, "_nest", nest);
+			menu.HatchAction(0);
+			Press(UnityEngine.Object.FindObjectOfType<AlertBtPlace>(), "SetButton");
+			Assert.True(habitat.goAllowObject.activeSelf);
+			Tap(habitat);
+			DinosaurData hatched = Assert.Single(DApiReceiverData.dinosaurDatas);
+			Assert.Equal(1, hatched.dinosaurMasId);
+			Assert.Equal(new List<DateTime> { hatched.no }, habitat.cData.dinosaurNo);
+			Assert.Single(eggs);
+
+			// The second is sold for half its price and its exp.
+			menu.HatchAction(1);
+			Press(UnityEngine.Object.FindObjectOfType<AlertBtPlace>(), "SellButton");
+			Press(UnityEngine.Object.FindObjectOfType<SellDialog>(), "OKButton");
+			Assert.Empty(eggs);
+			Assert.Equal(10000 + 50, player.statusInfo.coins);
+			Assert.Equal(5 + 5, player.totalExp);
+		}
+	
+		[Fact]
+		public void FedDinosaursLevelUpAndAreRenamedMovedAndSold()
+		{
+			PlayerData player = NewPlayer();
+			DateTime a = new DateTime(2020, 1, 1), b = new DateTime(2020, 1, 2);
+			foreach (DateTime no in new[] { a, b })
+				DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = no, dinosaurMasId = 1, status = 1, exp = 0, habitatNo = 1, dinosaur_name = "Flare",
+					dinosaurBattleData = new DinosaurBattleData { strength = 10, attack = 10, def = 10, heal = 10 } });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { a, b } });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 2, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2 });
+			Town();
+			Habitat home = GameObjectList.habitats[0].GetComponentInChildren<Habitat>(), other = GameObjectList.habitats[1].GetComponentInChildren<Habitat>();
+
+			// The habitat's dinosaur button opens the details of the first one.
+			CharaDetailDialog Details(Dinosaur dinosaur)
+			{
+				home.MSleepObject();
+				Tap(home);
+				var button = new GameObject("dinoDetail").AddComponent<DinosaurButton>();
+				button._dinosaur = dinosaur;
+				MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SetDragonDetailDaialog(button, home.transform.parent.gameObject));
+				EngineLoop.RunFrames(2);
+				return UnityEngine.Object.FindObjectOfType<CharaDetailDialog>();
+			}
+			Dinosaur first = home.cDinosaur[0], second = home.cDinosaur[1];
+			CharaDetailDialog detail = Details(first);
+
+			// Four feeds of 10 food make level 2, and each stat grows by its level-up gain.
+			for (int i = 0; i < 4; i++) Press(detail, "FoodBtn");
+			Assert.True(4 == first.cData.exp, (detail != null) + " " + Dialog.BusyDialog() + Errors());
+			Assert.Equal(2, Dinosaur.CalcDinosaurLv(first.cData.exp));
+			Assert.True(1000 - 40 == player.statusInfo.foods, string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Where(e => e.Contains("LvUp")).Distinct()));
+			Assert.Equal(40, player.totalExp);
+			Assert.Equal(12, first.cData.dinosaurBattleData.strength);
+			Assert.Equal(2, player.dinosaurCollections[0]);
+
+			((UILabel)Field(detail, "_nickName")).text = "Spike";
+			detail.OnsubmitDragonName();
+			Assert.Equal("Spike", first.cData.dinosaur_name);
+
+			// "Move", then a tap on the other habitat.
+			Press(detail, "MoveBtn");
+			Assert.True(other.goAllowObject.activeSelf);
+			Tap(other);
+			Assert.Equal(2, first.cData.habitatNo);
+			Assert.Equal(new List<DateTime> { a }, other.cData.dinosaurNo);
+
+			// The second is sold for half its price.
+			detail = Details(second);
+			Press(detail, "SellBtn");
+			Press(UnityEngine.Object.FindObjectOfType<SellDialog>(), "OKButton");
+			Assert.Equal(new[] { a }, DApiReceiverData.dinosaurDatas.Select(d => d.no));
+			Assert.Empty(home.cData.dinosaurNo);
+			Assert.Equal(10000 + 50, player.statusInfo.coins);
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Game.Tests
 
 		/// Gives each empty GameObject or Component field that the inspector would wire an object
 		/// of its own, by field name, two levels down (a badge label sits in its badge, in its
-		/// button).
+		/// button), with a collider to be tapped.
 		static T Fill<T>(T c) where T : Component
 		{
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -42,8 +42,8 @@ namespace Game.Tests
 			return c;
 		}
 
-		/// A UI object as its prefab holds it: anchor and panel, the script with its fields wired,
-		/// a collider and a button on each GameObject field (the buttons the script enables).
+		/// A UI object as its prefab holds it: anchor and panel, and the script with its fields
+		/// wired.
 		static T Ui<T>(string name, Transform parent = null) where T : Component
 		{
 			var go = new GameObject(name);
@@ -64,6 +64,11 @@ namespace Game.Tests
 			go.AddComponent<UIPanel>();
 			Fill(go.AddComponent<T>());
 			Resources.Register(path, go);
+		}
+
+		static void Set(object o, string field, object value)
+		{
+			o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 		}
 
 		static object Get(object o, string field)
@@ -94,9 +99,8 @@ namespace Game.Tests
 		}
 
 		/// A fresh device: no saved prefs, no dialogs, the statics of the last run cleared, and the
-		/// objects of the "GameObjects" prefab (loading cover, clock, sound, account manager), loaded
-		/// here or, on boot, by GameStartUp.
-		static void NewDevice(bool boot = false)
+		/// objects that stay from the start (loading cover, clock, sound, account manager).
+		static void NewDevice()
 		{
 			EngineLoop.Reset();
 			PlayerPrefs.DeleteAll();
@@ -116,9 +120,11 @@ namespace Game.Tests
 			p.breedingSpeedUpGoal = new int[0];
 			p.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
 			DApiReceiverData.playerData = p;
+			TutorialController.Init((int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH);
 			DApiReceiverData.masterPlayerLvUpTotalExpeLists = new[] {
 				new MasterPlayerLvUpTotalExp { level = 1, nesExp = 0 }, new MasterPlayerLvUpTotalExp { level = 2, nesExp = 100 },
 				new MasterPlayerLvUpTotalExp { level = 3, nesExp = 300 } };
+			DApiReceiverData.dinosaurMasters = new MasterDinosaur[0];
 			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
 			DApiReceiverData.playerGoals = new PlayerGoalJsonFormat[0];
 			DApiReceiverData.leagueData = new LeagueData();
@@ -127,33 +133,16 @@ namespace Game.Tests
 
 			Prefab<IosKeyBoardController>("Prefab/Item/IosKeyBoard");
 			Prefab<AlertBt1Dialog>(AlertBt1Dialog.PB_PATH);
-			// The motion tables the master data is read with (Resources/Files): none filled.
-			Directory.CreateDirectory(Path.Combine(Resources.Root, "Files"));
-			foreach (string table in new[] { DinoStorageDataAccess.MOTION_DINOSAUR_FILE_PATH, DinoStorageDataAccess.MOTION_NORMAL_ATTACK_DINOSAUR_FILE_PATH,
-				DinoStorageDataAccess.MOTION_SKILL_ATTACK_DINOSAUR_FILE_PATH, DinoStorageDataAccess.NORMAL_ATTACK_EFFECT_FILE_PATH,
-				DinoStorageDataAccess.SKILL_ATTACK_EFFECT_FILE_PATH, DinoStorageDataAccess.NORMAL_ATTACK_SE })
-				if (!File.Exists(Path.Combine(Resources.Root, table + ".txt"))) File.WriteAllText(Path.Combine(Resources.Root, table + ".txt"), "");
-
-			// The "GameObjects" prefab that GameStartUp loads.
-			var objects = new GameObject("GameObjects");
-			var loading = new GameObject("NowLoading");
-			loading.transform.parent = objects.transform;
-			new GameObject("Camera").AddComponent<Camera>().transform.parent = loading.transform;
-			new GameObject("Collider").AddComponent<BoxCollider>().transform.parent = loading.transform;
-			Fill(loading.AddComponent<NowLoading>());
+			// The "GameObjects" prefab's objects, and what else of it these pages reach: the server
+			// clock, the sound sources, the network check and the gift check at login.
+			GameObject objects = Fixtures.Resident();
 			new GameObject("DinoDateTimeReceiver").AddComponent<DinoDateTime>().transform.parent = objects.transform;
 			new GameObject("BGMObject").AddComponent<AudioSource>().transform.parent = objects.transform;
 			new GameObject("SEObject").AddComponent<AudioSource>().transform.parent = objects.transform;
-			new GameObject("AccountManager").AddComponent<AccountManager>().transform.parent = objects.transform;
 			new GameObject("NetworkChecker").AddComponent<NetworkChecker>().transform.parent = objects.transform;
-			new GameObject("TapjoyPlacementManager").AddComponent<TapjoyPlacementManager>().transform.parent = objects.transform;
 			new GameObject("GiftManager").AddComponent<GiftManager>().transform.parent = objects.transform;
-			Resources.Register("Prefab/GameStartUp/GameObjects", objects);
-			if (!boot)
-			{
-				UnityEngine.Object.Instantiate(objects).name = "GameObjects";
-				EngineLoop.RunUntil(() => DinoDateTime.getFlag, 300);
-			}
+			EngineLoop.RunFrames(1);
+			EngineLoop.RunUntil(() => DinoDateTime.getFlag, 300);
 		}
 
 		/// The layer a dialog sits on: a UI camera object, as SetDialogPostion expects.
@@ -169,14 +158,9 @@ namespace Game.Tests
 		/// A player of the server whose account this device holds, loaded as TipsGUI leaves it.
 		static GameServer.Player LoggedIn(string name)
 		{
-			GameServer.Player p = Server.CreatePlayer(name);
-			AccountManager.SetStoragePlayerId(p.Uid);
-			AccountManager.SetAuthenticationToken(p.Token);
-			DApiReceiverData.playerData.playerNo = p.Uid;
-			DApiReceiverData.playerData.playerName = name;
-			TipsGUI.transactionDataLoad = false;
-			AccountManager.already = true;
-			// Every town holds its nest and its lab.
+			GameServer.Player p = Fixtures.LoggedIn(name);
+			// Every town holds its nest and its lab, and the lists of its objects.
+			GameObjectList.Init();
 			DApiReceiverData.MapObjectInit();
 			DApiReceiverData.nestDataLists.Add(new NestData { no = 1, masterId = 1, status = 2, dinosaurDatas = new List<NestItem>() });
 			DApiReceiverData.labDataLists.Add(new LabData { no = 1, masterId = 1, status = 2 });
@@ -199,7 +183,9 @@ namespace Game.Tests
 			Prefab<StatusPanel>("Prefab/Common/StatusPanel");
 			MainGUI gui = Fill(go.AddComponent<MainGUI>());
 			Fill(((GameObject)Get(gui, "_tutorialWindow")).AddComponent<Tutorial>());
-			Fill(((Tutorial)Get(gui, "endTutorial")).gameObject.AddComponent<TutorialFinish>());
+			var end = ((Tutorial)Get(gui, "endTutorial")).gameObject;
+			end.AddComponent<TweenScale>();
+			Fill(end.AddComponent<TutorialFinish>());
 			((GameObject)Get(gui, "_battleBtnGroup")).AddComponent<TweenPosition>();
 			go.SetActive(true);
 			if (prefab) Resources.Register("Prefab/MainPage/MainGUICamera", cam);
@@ -223,6 +209,23 @@ namespace Game.Tests
 			new GameObject("GameStartUp").AddComponent<GameStartUp>();
 		}
 
+		/// A tab bar of three tabs: a toggle and a sprite each.
+		static void Tabs(TabBase tab)
+		{
+			tab.tabToggle = new[] { tab.gameObject.AddComponent<UIToggle>(), tab.gameObject.AddComponent<UIToggle>(), tab.gameObject.AddComponent<UIToggle>() };
+			foreach (FieldInfo f in tab.GetType().GetFields().Where(f => f.FieldType == typeof(UIWidget[])))
+				f.SetValue(tab, new UIWidget[] { tab.gameObject.AddComponent<UISprite>() });
+		}
+
+		/// The labels a terms page is laid out with: plain text, and the privacy link.
+		static void TermsPage(Component dialog)
+		{
+			((GameObject)Get(dialog, "_labelPrefab")).AddComponent<UILabel>();
+			var link = (GameObject)Get(dialog, "_labelButtonPrefab");
+			link.AddComponent<UILabel>();
+			link.AddComponent<ButtonBase>();
+		}
+
 		/// The settings screen ("SettingUI" prefab): its camera anchors, text view and status bar.
 		static MainSettingUI Settings()
 		{
@@ -238,11 +241,9 @@ namespace Game.Tests
 			var text = (TextScrollView)Get(ui, "_textScrollView");
 			text.gameObject.AddComponent<UIPanel>();
 			Fill(text);
+			Fill((UIScrollBar)Get(text, "_scrollBar"));
 			TermsPage(text);
-			ui.tab.tabToggle = new[] { ui.tab.gameObject.AddComponent<UIToggle>(), ui.tab.gameObject.AddComponent<UIToggle>(), ui.tab.gameObject.AddComponent<UIToggle>() };
-			ui.tab.tab1Widget = new UIWidget[] { ui.tab.gameObject.AddComponent<UISprite>() };
-			ui.tab.tab2Widget = new UIWidget[] { ui.tab.gameObject.AddComponent<UISprite>() };
-			ui.tab.tab3Widget = new UIWidget[] { ui.tab.gameObject.AddComponent<UISprite>() };
+			Tabs(ui.tab);
 			go.SetActive(true);
 			ui.Init(new GameObject("MainGUICamera"), SettingCategoryTab.TAB.Setting);
 			EngineLoop.RunFrames(2);
@@ -254,7 +255,7 @@ namespace Game.Tests
 		[Fact]
 		public void LoginChecksTheVersionLoadsThePlayerAndBuildsTheTown()
 		{
-			NewDevice(true);
+			NewDevice();
 			GameServer.Player rex = Server.CreatePlayer("Rex");
 			// What the player saved last time, as the game packs it.
 			var saved = new PlayerData();
@@ -285,21 +286,10 @@ namespace Game.Tests
 			Assert.False(TutorialController.InTutorialNow());
 		}
 
-		/// The terms page (Resources/Files) with the privacy link in it, and the labels it is
-		/// laid out with.
-		static void TermsPage(Component dialog)
-		{
-			File.WriteAllText(Path.Combine(Resources.Root, "Files", "TermsOfContractENAndroid.txt"), "Terms of use&ExecMethod&Last words");
-			File.WriteAllText(Path.Combine(Resources.Root, "Files", "PrivacyPolicyEN.txt"), "Privacy&Policy");
-			((GameObject)Get(dialog, "_labelPrefab")).AddComponent<UILabel>();
-			var link = Get(dialog, "_labelButtonPrefab") as GameObject;
-			if (link != null) { link.AddComponent<UILabel>(); link.AddComponent<ButtonBase>(); }
-		}
-
 		[Fact]
 		public void NewGameTakesTheNameAndTermsThenCreatesAndSavesThePlayer()
 		{
-			NewDevice(true);
+			NewDevice();
 			Boot();
 			var textDialog = (GameObject)Resources.Load(TextDialog.PB_PATH);
 			TermsPage(textDialog.GetComponent<TextDialog>());
@@ -315,7 +305,7 @@ namespace Game.Tests
 			Press(regist, "YES", 1);
 			Press(regist, "NextBtn");
 			var terms = UnityEngine.Object.FindObjectOfType<TextDialog>();
-			Assert.Equal(3, ((UITable)Get(terms, "_table")).transform.childCount);
+			Assert.Equal(new[] { "Terms of Service", "ContractPrivacyPolicyLink" }, ((UITable)Get(terms, "_table")).GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray());
 			Press(terms, "Accept");
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<TextDialog>());
 			Press(terms, "CheckContainer", 1);
@@ -370,7 +360,11 @@ namespace Game.Tests
 			EngineLoop.RunFrames(2);
 			Assert.Equal(rex.ContinueId, ((UILabel)Get(issue, "idLabel")).text);
 			Press(issue, "InputFrame");
+			Type("short");
+			Assert.False(((GameObject)Get(issue, "updateButton")).GetComponent<Collider>().enabled);
+			Press(issue, "InputFrame");
 			Type("newpass12");
+			Assert.True(((GameObject)Get(issue, "updateButton")).GetComponent<Collider>().enabled);
 			Press(issue, "UpdateButton");
 			Assert.Equal("newpass12", ServerPlayer(rex.Uid).ContinuePass);
 			Assert.Equal("newpass12", AccountManager.GetAuthenticationContinuePW());
@@ -517,7 +511,10 @@ namespace Game.Tests
 
 			// The finish message is tapped away: the tutorial ends and its end is recorded.
 			MainGUI gui = MainScreen();
+			StageDirectorWithServer.makeMapObjectLoadEnd = true;
 			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH_MSG);
+			gui.CheckTutorialID();
+			EngineLoop.RunFrames(2);
 			gui.SendMessage("OnTapTutorial");
 			Assert.Equal(28, TutorialController.GetCurrentTutorialEvent());
 			Assert.False(TutorialController.InTutorialNow());
@@ -536,16 +533,143 @@ namespace Game.Tests
 			var table = (UITable)Get(text, "_table");
 
 			Press(settings, "TermsBtn", 2);
-			Assert.Equal(new[] { "Terms of use", "Last words" }, table.GetComponentsInChildren<UILabel>().Select(l => l.text).Where(t => !t.StartsWith("Contract")).ToArray());
+			Assert.Equal(new[] { "Terms of Service", "ContractPrivacyPolicyLink" }, table.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray());
 			Assert.True(((GameObject)Get(text, "_backButton")).activeSelf);
 			Press(settings, "PrivacyTextButton", 2);
-			Assert.Equal(new[] { "Privacy", "Policy" }, table.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray());
+			Assert.Equal(new[] { "Privacy Policy" }, table.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray());
 			Press(settings, "Back", 2);
 			Assert.False(((GameObject)Get(settings, "_textScrollViewContainer")).activeSelf);
 
 			Press(settings, "HowToBtn", 2);
 			Assert.NotNull(settings.GetComponentInChildren<WebViewObject>());
 			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void AGoalIsCheckedItsRewardClaimedAndAnotherSkippedForJewels()
+		{
+			NewDevice();
+			LoggedIn("Rex");
+			// Two goals of "buy decorations": build two (rewards 100 coins, 20 exp), build five
+			// (skippable for 10 jewels). Both tables hold one slot a goal type.
+			const int type = (int)GoalsDirector.GOAL_TYPE.NUM_BUY_DECORATION;
+			var two = new MasterGoal { id = 1, type = type, level = 1, expand = -1, count = 2, acqCoin = 100, acqExp = 20 };
+			var five = new MasterGoal { id = 2, type = type, level = 1, expand = -1, count = 5, skipJewel = 10 };
+			DApiReceiverData.masterGoals = Enumerable.Range(0, type + 1).Select(t => new MasterGoalJsonFormat { Type = t, items = t == type ? new[] { two, five } : null }).ToArray();
+			DApiReceiverData.playerGoals = Enumerable.Range(0, type + 1).Select(t => new PlayerGoalJsonFormat { Type = t, items = new Dictionary<string, PlayerGoalInfo>() }).ToArray();
+			DApiReceiverData.playerGoals[type].items["1"] = new PlayerGoalInfo { id = 1 };
+			DApiReceiverData.playerGoals[type].items["2"] = new PlayerGoalInfo { id = 2 };
+			DApiReceiverData.playerData.statusInfo.jewels = 30;
+			DApiReceiverData.playerData.statusInfo.coins = 0;
+			GoalsDirector.Init();
+
+			GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_BUY_DECORATION);
+			Assert.Equal((int)GoalsDirector.STATUS.NORMAL, two.GetPlayerData().finish);
+			Assert.Equal(1, GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_BUY_DECORATION));
+			Assert.Equal((int)GoalsDirector.STATUS.CLEAR, two.GetPlayerData().finish);
+			Assert.Equal(2, five.GetPlayerData().count);
+
+			// The cleared goal's reward dialog pays it as it shows.
+			Transform cam = UiCamera();
+			var reward = Ui<GoalRewardDialog>("GoalRewardDialog", cam);
+			// Three reward frames, each holding its icon and amount.
+			var frames = Enumerable.Range(0, 3).Select(n => new GameObject("rewardFrame" + n).AddComponent<UISprite>()).ToArray();
+			foreach (UISprite f in frames) f.transform.parent = reward.transform;
+			reward._rewardIcon = frames.Select(f => { var g = new GameObject("icon"); g.transform.parent = f.transform; return g.AddComponent<UISprite>(); }).ToArray();
+			reward._rewardWord = frames.Select(f => { var g = new GameObject("word"); g.transform.parent = f.transform; return g.AddComponent<UILabel>(); }).ToArray();
+			Set(reward, "rewardFrame", frames);
+			reward.Initalize(two, null);
+			Assert.Equal(100, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Equal(20, DApiReceiverData.playerData.totalExp);
+			Assert.Equal(GoalRewardDialog.ICON_NAME[(int)GoalsDirector.GOAL_STONE.COIN], reward._rewardIcon[0].spriteName);
+
+			// The other is skipped from its row: the goal screen asks for the jewels of what is left.
+			var goals = Ui<GoalGUI>("GoalDialog", cam);
+			Prefab<FinishDialog>("Prefab/AlertDialog/FinishDialog");
+			var row = Ui<GoalItem>("GoalItem", goals.transform);
+			Set(row, "_masterGoal", five);
+			Set(row, "_root", goals.gameObject);
+			Set(row, "m_playerGoalInfo", five.GetPlayerData());
+			row.termTime = null;
+			EngineLoop.RunFrames(30);
+			Press(row, "skipBtn");
+			Press(UnityEngine.Object.FindObjectOfType<FinishDialog>(), "OKButton");
+			Assert.Equal(30 - 10 * 3 / 5, DApiReceiverData.playerData.statusInfo.jewels);
+			Assert.Equal((int)GoalsDirector.STATUS.CLEAR, five.GetPlayerData().finish);
+			Assert.True(((GameObject)Get(row, "m_rewardButton")).activeSelf);
+		}
+
+		[Fact]
+		public void UsingAnEnergyTicketFillsEnergyAndTheTicketIsGone()
+		{
+			NewDevice();
+			LoggedIn("Rex");
+			DApiReceiverData.mastermTicketLists = new[] { new MastermTicket { id = 1, name = "Energy", kind = (int)EnumPickData.Ticket.ENERGY_UP, aValue = 5 } };
+			DApiReceiverData.playerData.havingStorageTickets = new List<MapItemData> { new MapItemData { masterId = 1 } };
+			DApiReceiverData.playerData.nowEnergy = 2;
+			Prefab<StatusPanel>("Prefab/Common/StatusPanel");
+			Prefab<TicketStorageItem>("Prefab/EggStorage/TicketStorageItem");
+			Prefab<TicketUseDialog>("Prefab/Dialog/TicketUseDialog");
+			// The storage screen: its status bar, list views and tabs, and the ticket manager.
+			var go = new GameObject("EggStorage");
+			go.SetActive(false);
+			var cam = new GameObject("Camera");
+			cam.transform.parent = go.transform;
+			new GameObject("StatusBg").transform.parent = cam.transform;
+			go.AddComponent<TicketManager>();
+			EggStorage storage = Fill(go.AddComponent<EggStorage>());
+			foreach (string grid in new[] { "eggsGrid", "treasureGrid", "ticketGrid" })
+				((UIGrid)Get(storage, grid)).transform.parent.gameObject.AddComponent<UIScrollView>();
+			Tabs(storage.tab);
+			go.SetActive(true);
+			storage.Init(EggStorageCategoryTab.TAB.TICKET, new GameObject("MainGUICamera"));
+			storage.SendMessage("ChangeTab");
+			EngineLoop.RunFrames(5);
+
+			Press(UnityEngine.Object.FindObjectOfType<TicketStorageItem>(), "UseBtn");
+			Assert.Equal(7, DApiReceiverData.playerData.nowEnergy);
+			Assert.Null(DApiReceiverData.playerData.havingStorageTickets);
+			Assert.Equal("StorageEnergyUseDialogTitle", UnityEngine.Object.FindObjectOfType<TicketUseDialog>().title.text);
+			Press(UnityEngine.Object.FindObjectOfType<TicketUseDialog>(), "OKButton");
+			Assert.Null(UnityEngine.Object.FindObjectOfType<TicketUseDialog>());
+		}
+
+		// ---- rules ----
+
+		[Fact]
+		public void AnAppOlderThanTheForcedVersionStopsAtTheUpdateDialog()
+		{
+			NewDevice();
+			AndroidJavaObject.Answers["GetPackageName"] = "0.9.9";
+			int logins = Server.Received.Count(r => r.Route == "authenticationTokenGet");
+			Boot();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AlertBt1Dialog>() != null, 600));
+			EngineLoop.RunFrames(60);
+			Assert.Equal("ForcedUpdateTitle", ((UILabel)Get(UnityEngine.Object.FindObjectOfType<AlertBt1Dialog>(), "_title")).text);
+			Assert.Equal(logins, Server.Received.Count(r => r.Route == "authenticationTokenGet"));
+			Assert.True(TipsGUI.UpperVersion("1.2.10", "1.2.9"));
+			Assert.False(TipsGUI.UpperVersion("1.2.9", "1.3.0"));
+		}
+
+		[Fact]
+		public void TheDailyBonusTakenTodayCannotBeTakenAgain()
+		{
+			NewDevice();
+			LoggedIn("Rex");
+			DApiReceiverData.masterDailyBonusInfo = new DailyBonusInfo
+			{
+				id = 3, beginDatetime = new DateTime(2000, 1, 1), endDatetime = new DateTime(2099, 12, 31),
+				infoDetails = new[] { new DailyBonusInfoDetail { attribute = 1, count = 100 }, new DailyBonusInfoDetail { attribute = 2, count = 4 } },
+			};
+			DApiReceiverData.playerData.dailyBonusData = new DailyBonusData { bonusId = 3, count = 1, receiveDateTime = DinoDateTime.GetDinosaurPstTime() };
+			Prefab<DailyBonusDialog>(DailyBonusDialog.PB_PATH);
+			Prefab<DailyBonusCard>(DailyBonusCard.PB_PATH);
+			MainScreen().SetDailyBonusDialog();
+			EngineLoop.RunFrames(30);
+
+			var dialog = UnityEngine.Object.FindObjectOfType<DailyBonusDialog>();
+			Assert.False(((GameObject)Get(dialog, "_claimBtn")).GetComponent<Collider>().enabled);
+			Assert.Equal("DailyBonusDialogClaimBtnDoneLabel", ((UILabel)Get(dialog, "_claimBtnLabel")).text);
 		}
 	}
 }

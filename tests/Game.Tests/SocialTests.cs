@@ -160,6 +160,9 @@ namespace Game.Tests
 			Child(room.transform, "GuildDialog/Alert").AddComponent<UIPanel>();
 			Wire(dialog);
 			Arrays(dialog.tab, 3);
+			// The ranking's wrapped list holds a few cards that it fills as they scroll in.
+			var wrap = (UIWrapContent)Get(Get(dialog, "_guildRanking"), "con");
+			for (int i = 0; i < 3; i++) Wire(Child(wrap.transform, "Card" + i).AddComponent<GuildRankingCard>());
 			Resources.Register(GuildRoom.PB_PATH, room);
 
 			MainGUI main = Town();
@@ -248,11 +251,12 @@ namespace Game.Tests
 			Run(until);
 		}
 
-		/// Runs frames until the condition holds (or a while, for the server's replies).
+		/// Runs frames until the condition holds (or a while, for the server's replies), then a second
+		/// more for the screen to settle (dialogs close in half a second).
 		static void Run(Func<bool> until = null)
 		{
-			if (until == null) EngineLoop.RunFrames(60);
-			else Assert.True(EngineLoop.RunUntil(() => until() || EngineLoop.Exceptions.Count > 0, 100000), "timed out");
+			if (until != null) Assert.True(EngineLoop.RunUntil(() => until() || EngineLoop.Exceptions.Count > 0, 100000), "timed out");
+			EngineLoop.RunFrames(until == null ? 60 : 30);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
@@ -312,6 +316,8 @@ namespace Game.Tests
 			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
 			DApiReceiverData.playerGoals = new PlayerGoalJsonFormat[0];
 			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData>();
+			// The town loads the league standing on opening.
+			DApiReceiverData.leagueInfo = (ArenaBattle.LeagueInfo)Call(api => api.GetLeagueInfo(me.Uid)).apiObjData;
 			return me;
 		}
 
@@ -443,6 +449,41 @@ namespace Game.Tests
 			Assert.False(GiftManager.ExistsGiftList());
 		}
 
+		/// A guild the leader makes (open to anyone, or by approval), as GuildMake sends it.
+		static GameServer.Guild MakeGuild(GameServer.Player leader, string name, GuildSettingParam.GuildType type = GuildSettingParam.GuildType.Anyone)
+		{
+			Ok(Call(api => api.createGuild(leader.Uid, new GuildBaseInfo { name = name, type = (int)type, coatArms = 1, Introduction = "", guildTag = "", localCountryCode = "all" })));
+			lock (Server.Store) return Assert.IsType<GameServer.Guild>(Server.Store.GuildOf(leader.Uid));
+		}
+
+		/// A guild made by another player.
+		static GameServer.Guild OthersGuild(string name, GuildSettingParam.GuildType type) { return MakeGuild(Other(name + " leader"), name, type); }
+
+		static GameServer.Member Member(GameServer.Guild guild, int uid)
+		{
+			lock (Server.Store) return guild.Members.FirstOrDefault(m => m.Uid == uid);
+		}
+
+		/// The guild's page, opened from a search card.
+		static GuildInfoDialog OpenFromSearch(GuildSearch search, string name)
+		{
+			((UIInput)Get(search, "_searchInputForMobile")).value = name;
+			Press(search, "SearchBtn", () => Last<GuildSearchCard>() != null);
+			Last<GuildSearchCard>().SendMessage("ButtonMessageReceiver", "GuildSearchCard");
+			Run(() => GuildInfoTreasureDialog.GetGUI() != null);
+			Tab(GuildInfoTreasureDialog.GetGUI().tab, 0);
+			return Last<GuildInfoDialog>();
+		}
+
+		static void GuildPagePrefabs()
+		{
+			GameObject info = Prefab<GuildInfoTreasureDialog>(GuildInfoTreasureDialog.PREFAB_PATH);
+			Arrays(info.GetComponent<GuildInfoTreasureDialog>().tab, 2);
+			Prefab<GuildInfoCard>("Prefab/Guild/GuildInfoCard");
+			Prefab<GuildSearchCard>(GuildSearchCard.PB_PATH);
+			Prefab<GuildRequestDialog>("Prefab/Guild/GuildRequestDialog");
+		}
+
 		// ---- jobs: guilds ----
 
 		[Fact]
@@ -466,11 +507,8 @@ namespace Game.Tests
 			Assert.Equal((int)GuildSettingParam.GuildRole.Leader, GuildManager.GetUserRole(me.Uid));
 
 			// The guild's page (from the chat's info button), then its settings.
-			GameObject info = Prefab<GuildInfoTreasureDialog>(GuildInfoTreasureDialog.PREFAB_PATH);
-			Arrays(info.GetComponent<GuildInfoTreasureDialog>().tab, 2);
-			Prefab<GuildInfoCard>("Prefab/Guild/GuildInfoCard");
-			Prefab<GuildEditDialog>("Prefab/Guild/GuildEditDialog");
-			Assert.False(Dialog.BusyDialog(), "busy " + string.Join(",", UnityEngine.Object.FindObjectsOfType<Dialog>().Select(d => d.name + ":" + d.gameObject.activeInHierarchy)));
+			GuildPagePrefabs();
+			((GameObject)Get(Prefab<GuildEditDialog>(GuildEditDialog.PREFAB_PATH).GetComponent<GuildEditDialog>(), "_markIcon")).AddComponent<UISprite>();
 			Press((GuildChat)Get(dialog, "_guildChat"), "InfoBtn", () => GuildInfoTreasureDialog.GetGUI() != null);
 			Tab(GuildInfoTreasureDialog.GetGUI().tab, 0);
 			GuildInfoDialog page = Last<GuildInfoDialog>();
@@ -483,6 +521,322 @@ namespace Game.Tests
 			Press(edit, "TypeRightEditBtn");
 			Press(edit, "EditBtnGuild", () => guild.Introduction == "We hatch eggs");
 			Assert.Equal((int)GuildSettingParam.GuildType.ApplicationRequired, guild.Type);
+		}
+
+		[Fact]
+		public void SearchAGuildJoinItLeaveItThenAskToJoinAnother()
+		{
+			GameServer.Player me = Start("Joiner");
+			GameServer.Guild open = OthersGuild("Stegos", GuildSettingParam.GuildType.Anyone);
+			GameServer.Guild strict = OthersGuild("Herd", GuildSettingParam.GuildType.ApplicationRequired);
+			GuildPagePrefabs();
+			GuildDialog dialog = Guild();
+			Tab(dialog.tab, (int)GuildCategoryTab.TAB.SEARCH);
+			GuildSearch search = (GuildSearch)Get(dialog, "_guildSearch");
+
+			GuildInfoDialog page = OpenFromSearch(search, "Steg");
+			Assert.Equal("Stegos", Text(page, "_guildNameLabel"));
+			Assert.True(((GameObject)Get(page, "_joinBtn")).activeSelf);
+			Press(page, "JoinBtn", () => GuildManager.isJoinGuild);
+			Assert.Equal(GameServer.Member.Joined, Member(open, me.Uid).Status);
+			Assert.Equal(open.Id, GuildManager.GetGuildId());
+
+			// Its page again, from the chat tab the room turns to.
+			Tab(dialog.tab, (int)GuildCategoryTab.TAB.CHAT);
+			Press((GuildChat)Get(dialog, "_guildChat"), "InfoBtn", () => GuildInfoTreasureDialog.GetGUI() != null);
+			Tab(GuildInfoTreasureDialog.GetGUI().tab, 0);
+			page = Last<GuildInfoDialog>();
+			Assert.True(((GameObject)Get(page, "_secessionBtn")).activeSelf);
+			Press(page, "SecessionBtn");
+			Press(Last<AlertBt2Dialog>(), "OKButton", () => !GuildManager.isJoinGuild);
+			Assert.Null(Member(open, me.Uid));
+
+			Press(page, "Close", () => GuildInfoTreasureDialog.GetGUI() == null);
+			Tab(dialog.tab, (int)GuildCategoryTab.TAB.SEARCH);
+			page = OpenFromSearch(search, "Herd");
+			Assert.True(((GameObject)Get(page, "_requestBtn")).activeSelf);
+			Press(page, "RequestBtn", () => Member(strict, me.Uid) != null);
+			Assert.Equal(GameServer.Member.Petition, Member(strict, me.Uid).Status);
+			Assert.False(GuildManager.isJoinGuild);
+		}
+
+		[Fact]
+		public void TheLeaderTakesOrRefusesRequestsAndPromotesDemotesAndRemovesAMember()
+		{
+			GameServer.Player me = Start("Chief");
+			GameServer.Guild guild = MakeGuild(me, "Pack", GuildSettingParam.GuildType.ApplicationRequired);
+			GameServer.Player ann = Other("Ann"), bob = Other("Bob");
+			Ok(Call(api => api.getGuildJoinRequest(ann.Uid, guild.Id, "let me in")));
+			Ok(Call(api => api.getGuildJoinRequest(bob.Uid, guild.Id, "me too")));
+
+			// The requests show in the chat's time line.
+			GuildDialog dialog = Guild();
+			Func<GameServer.Player, GuildChatJoinRequest> request = p => UnityEngine.Object.FindObjectsOfType<GuildChatJoinRequest>().Single(r => r.GetRequestUid() == p.Uid);
+			Press(request(ann), "AcceptBtn", () => Member(guild, ann.Uid).Status == GameServer.Member.Joined);
+			Press(request(bob), "RejectBtn", () => Member(guild, bob.Uid) == null);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<GuildChatJoinRequest>());
+			Assert.Equal(2, GuildManager.GetGuildMemberCount(GuildManager.guildBaseInfo.members));
+
+			// Ann's card on the guild's page opens her details, where the leader manages her.
+			GuildPagePrefabs();
+			Arrays(Prefab<GuildUserInfoDetailDialog>(GuildUserInfoDetailDialog.PREFAB_PATH).GetComponent<GuildUserInfoDetailDialog>(), 5);
+			Press((GuildChat)Get(dialog, "_guildChat"), "InfoBtn", () => GuildInfoTreasureDialog.GetGUI() != null);
+			Tab(GuildInfoTreasureDialog.GetGUI().tab, 0);
+			GuildInfoCard card = UnityEngine.Object.FindObjectsOfType<GuildInfoCard>().Single(c => c.name == ann.Uid.ToString());
+			Press(card, "Card", () => Last<GuildUserInfoDetailDialog>() != null);
+			GuildUserInfoDetailDialog detail = Last<GuildUserInfoDetailDialog>();
+
+			Press(detail, "PromoteBtn");
+			Press(Last<AlertBt2Dialog>(), "OKButton", () => Member(guild, ann.Uid).Role == (int)GuildSettingParam.GuildRole.SubLeader);
+			Press(detail, "DemoteBtn");
+			Press(Last<AlertBt2Dialog>(), "OKButton", () => Member(guild, ann.Uid).Role == (int)GuildSettingParam.GuildRole.Members);
+			Press(detail, "KickBtn");
+			Press(Last<AlertBt2Dialog>(), "OKButton", () => Member(guild, ann.Uid) == null);
+		}
+
+		[Fact]
+		public void TheLeaderInvitesAFriendAndAnInvitedPlayerAcceptsFromTheMailbox()
+		{
+			// The leader's friend list offers to invite a friend of the guild's level.
+			GameServer.Player me = Start("Inviter");
+			GameServer.Player pal = Other("Pal");
+			int guildLevelExp = DApiReceiverData.masterPlayerLvUpTotalExpeLists.First(l => l.level == DApiReceiverData.masterGuildMinLv).nesExp;
+			lock (Server.Store) pal.Data["statusInfo"] = new System.Text.Json.Nodes.JsonObject { ["totalExp"] = guildLevelExp };
+			BeFriends(me, pal);
+			MakeGuild(me, "Flock");
+			// What the login loads of the guild.
+			GuildManager.SetGuildBaseInfo((GuildBaseInfo)Call(api => api.GetGuildInfo(me.Uid)).apiObjData);
+			GuildManager.SetIsJoinGuild(true);
+			Social(SocialCategoryTab.TAB.FrinedList);
+			FriendListCard card = Last<FriendListCard>();
+			Assert.True(card.showInvite);
+			Press(card, "InviteBtn", () => Server.Store.Invites.Any(i => i.To == pal.Uid));
+			Assert.Equal(GuildManager.GetGuildId(), Server.Store.Invites.Single(i => i.To == pal.Uid).GuildId);
+
+			// Another player is invited to another guild and takes it from the guild room's mailbox.
+			me = Start("Invitee");
+			GameServer.Guild pack = OthersGuild("Nest", GuildSettingParam.GuildType.ApplicationRequired);
+			int chief;
+			lock (Server.Store) chief = pack.Members[0].Uid;
+			Ok(Call(api => api.InviteGuild(chief, me.Uid, pack.Id, "join us")));
+			Prefab<GuildMessageBoxDialog>("Prefab/Guild/GuildMessageBoxDialog");
+			Prefab<GuildInviteApproval>(GuildInviteApproval.PB_PATH);
+			Prefab<GuildInviteRejection>(GuildInviteRejection.PB_PATH);
+			GuildDialog dialog = Guild();
+			Assert.True(((GameObject)Get(dialog, "_mailBadgeIcon")).activeSelf);
+			Press(dialog, "MailIcon", () => Last<GuildInviteApproval>() != null);
+			Press(Last<GuildInviteApproval>(), "ApprovalBtn", () => GuildManager.isJoinGuild);
+			Assert.Equal(GameServer.Member.Joined, Member(pack, me.Uid).Status);
+			Assert.Equal(pack.Id, GuildManager.GetGuildId());
+		}
+
+		[Fact]
+		public void GuildChatShowsTheTimeLineAndSendsThroughTheChatClient()
+		{
+			GameServer.Player me = Start("Talker");
+			GameServer.Guild guild = MakeGuild(me, "Talkers");
+			GameServer.Player ann = Other("Ann");
+			Ok(Call(api => api.getGuildJoinRequest(ann.Uid, guild.Id, null)));
+			// What the chat server's hook records of Ann's message.
+			var hook = new GameObject("ChatHook").AddComponent<DApiAccess>();
+			hook.StartCoroutine(hook.SetChatLog(ann.Uid, guild.Id, "hello all"));
+			Run(() => { lock (Server.Store) return guild.TimeLine.Any(e => e.Message == "hello all"); });
+
+			GuildDialog dialog = Guild();
+			GuildChat chat = (GuildChat)Get(dialog, "_guildChat");
+			Assert.Equal(3, GuildManager.guildTimeLines.Count);
+			Assert.Equal(2, chat.GetComponentsInChildren<GuildChatEvent>().Length);
+			GuildChatMessage said = chat.GetComponentsInChildren<GuildChatMessage>().Single();
+			Assert.Equal("hello all", Text(said, "_message"));
+			Assert.Equal(GuildManager.guildTimeLines.Last().id, GuildManager.GetChatMaxId());
+
+			// The chat client reaches no server: the room stops waiting for it, and what is typed is
+			// handed to it and the field cleared.
+			Assert.True(ChatManager.GetChatManager().isWaitConnect);
+			UIInput input = (UIInput)Get(chat, "_chatInputForMobile");
+			input.value = "hi Ann";
+			chat.OnChatSubmit();
+			Assert.Equal("", input.value);
+		}
+
+		[Fact]
+		public void GuildRankingListsGuildsByTheirMembersPointsAndOpensOne()
+		{
+			Start("Watcher");
+			GameServer.Guild low = OthersGuild("Low", GuildSettingParam.GuildType.Anyone), high = OthersGuild("High", GuildSettingParam.GuildType.Anyone);
+			lock (Server.Store)
+			{
+				Server.Store.Player(low.Members[0].Uid).LeaguePoint = 800000;
+				Server.Store.Player(high.Members[0].Uid).LeaguePoint = 900000;
+			}
+			GuildPagePrefabs();
+			GuildDialog dialog = Guild();
+			Tab(dialog.tab, (int)GuildCategoryTab.TAB.RANKING);
+
+			GuildRankingCard[] cards = ((Component)Get(Get(dialog, "_guildRanking"), "con")).GetComponentsInChildren<GuildRankingCard>();
+			Assert.Equal(new[] { "High", "Low" }, cards.Select(c => Text(c, "_nickName")).Take(2));
+			Assert.Equal("900000", Text(cards[0], "_point"));
+			Press(cards[0], "Card", () => GuildInfoTreasureDialog.GetGUI() != null);
+			Tab(GuildInfoTreasureDialog.GetGUI().tab, 0);
+			Assert.Equal("High", Text(Last<GuildInfoDialog>(), "_guildNameLabel"));
+		}
+
+		[Fact]
+		public void OpenTheGuildTreasureChestForItsItemsAndSendTheHistory()
+		{
+			GameServer.Player me = Start("Opener", 100);
+			GameServer.Guild guild = MakeGuild(me, "Hoard");
+			// The points the guild won in the arena this season reach the chest's first level.
+			lock (Server.Store)
+			{
+				guild.TreasurePoint = DApiReceiverData.masterGuildTreasure.masterGuildTreasureInfos[0].necTotalPoint;
+				guild.Members[0].TreasurePoint = 20;
+			}
+			// The chest dialog's animated parts: the chest, the turning light and the tweened icons.
+			var chest = Prefab<GuildTreasureOpenDialog>(GuildTreasureOpenDialog.PREFAB_PATH).GetComponent<GuildTreasureOpenDialog>();
+			((Component)Get(chest, "_treasurechest")).gameObject.AddComponent<Renderer>();
+			((Component)Get(chest, "_treasurechest")).gameObject.AddComponent<ChangeRenderQueue>();
+			((Component)Get(chest, "_light")).gameObject.AddComponent<LibRotaionContinuity>();
+			foreach (string tweened in new[] { "_rewardIcon", "_eggCard", "_light", "_title", "_badge", "_badgeWhite" })
+			{
+				GameObject go = ((Component)Get(chest, tweened)).gameObject;
+				go.AddComponent<TweenPosition>();
+				go.AddComponent<TweenAlpha>();
+				go.AddComponent<TweenScale>();
+			}
+			GuildDialog dialog = Guild();
+			long jewels = DApiReceiverData.playerData.statusInfo.jewels;
+
+			Press((GuildTreasureChest)Get(dialog, "_guildTreasureChest"), "ChestOpenBtn", () => Server.LastReceived("setTreasureGetItemHistories") != null);
+			MasterGuildTreasureItem[] items = DApiReceiverData.masterGuildTreasure.masterGuildTreasureInfos[0].masterGuildTreasurePatterns[0].masterGuildTreasureItems;
+			MasterGuildTreasureItem coin = items.Single(i => i.kind == 1), jewel = items.Single(i => i.kind == 2);
+			Assert.InRange(DApiReceiverData.playerData.statusInfo.coins - 100, (int)(coin.value * coin.minValueRate), (int)(coin.value * coin.maxValueRate));
+			Assert.Equal(jewels + jewel.value, DApiReceiverData.playerData.statusInfo.jewels);
+			lock (Server.Store) Assert.Equal(2, Server.Store.Logs.Last(l => l.Kind == "guildTreasureItemHistory" && l.Uid == me.Uid).Value.AsArray().Count);
+		}
+
+		// ---- jobs: Facebook ----
+
+		[Fact]
+		public void FacebookSignInIsNeverLoggedInSoTheGameRestartsWithoutIt()
+		{
+			Start("Launcher");
+			// The first launch of a device that has an account: no first-time prompt.
+			PlayerPrefs.SetString("USED_GAMECENTER_ID", "gc-1");
+			var town = new GameObject("GameRoot");
+			var manager = new GameObject("FacebookAccountManager").AddComponent<FacebookAccountManager>();
+			Run(() => town == null);
+			Assert.False(Facebook.Unity.FB.IsLoggedIn);
+			Assert.False(FacebookAccountManager.usedFacebook);
+			Assert.Null(FacebookAccountManager.facebookId);
+			Assert.Equal(FacebookAccountManager.FirstReciveKind.Non, FacebookAccountManager.firstCheckReceive);
+			Assert.True(manager != null);
+		}
+
+		// ---- the rules the jobs rest on ----
+
+		[Fact]
+		public void OnlyFriendsCountAndARequestIsNewUntilViewedAndGoneOnceAnswered()
+		{
+			EngineLoop.Reset();
+			var player = new PlayerData();
+			player.init();
+			DApiReceiverData.playerData = player;
+			DApiReceiverData.masterPlayerLevelLimitLists = new[] { new MasterPlayerLevelLimit { friendLimit = 5 }, new MasterPlayerLevelLimit { friendLimit = 8 } };
+			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData> {
+				new PlayerFriendData { id = 1, status = PlayerFriendStatus.Friend, dragonMasId = 1 },
+				new PlayerFriendData { id = 2, status = 1, dragonMasId = 1 },
+				new PlayerFriendData { id = 3, status = (int)PlayerFriendStatus.FR_STATUS.REQUEST_WAITING, dragonMasId = 1 },
+				new PlayerFriendData { id = 4, status = (int)PlayerFriendStatus.FR_STATUS.REQUEST_WAITING, dragonMasId = 0 } };
+
+			Assert.Equal(1, FriendUtil.GetFriendCount());
+			Assert.Equal(8, FriendUtil.GetMaxFriendCount(2));
+			Assert.True(FriendUtil.ExistsNewFriendRequest());
+			FriendUtil.UpdateFriendRequestViewList();
+			Assert.Equal(new List<int> { 3 }, player.friendRequestViewList);
+			Assert.False(FriendUtil.ExistsNewFriendRequest());
+
+			DApiReceiverData.playerFriendDatas[2].status = PlayerFriendStatus.Friend;
+			FriendUtil.ReductionFriendRequestViewList();
+			Assert.Null(player.friendRequestViewList);
+			Assert.Equal(2, FriendUtil.GetFriendCount());
+		}
+
+		[Fact]
+		public void AFreeGiftGoesOncePerFriendADayAndThreeOfEachKindCloseEveryOne()
+		{
+			GameServer.Player me = Start("Sender");
+			GameServer.Player pal = Other("Pal"), bea = Other("Bea");
+			BeFriends(me, pal);
+			BeFriends(me, bea);
+			Social(SocialCategoryTab.TAB.FrinedList);
+			FriendListCard[] cards = UnityEngine.Object.FindObjectsOfType<FriendListCard>();
+			Func<int, bool> open = uid => ((Component)Get(cards.Single(c => c.GetPlayerFriendData().friendId == uid), "_freeGiftButton")).GetComponent<Collider>().enabled;
+			Assert.True(open(pal.Uid) && open(bea.Uid));
+
+			DateTime now = DinoDateTime.GetDinosaurPstTime(false);
+			List<PlayerFriendData> sent = DApiReceiverData.playerData.friendGiftSendList;
+			sent.Add(new PlayerFriendData { friendId = pal.Uid, giftLastSendDateTime = now, giftSendKind = (int)SendGiftKind.Jewel, giftSendMasterId = 1 });
+			SocialFriendList.instance.CheckGiftCount();
+			Assert.False(open(pal.Uid));
+			Assert.True(open(bea.Uid));
+
+			// Yesterday's gift no longer counts, and is dropped.
+			sent[0].giftLastSendDateTime = now.AddDays(-1);
+			SocialFriendList.instance.CheckGiftCount();
+			Assert.True(open(pal.Uid));
+			Assert.Empty(sent);
+
+			// Three jewels, three orange and three white stones today: no more gifts to anyone.
+			for (int i = 0; i < 3; i++)
+			{
+				sent.Add(new PlayerFriendData { friendId = 100 + i, giftLastSendDateTime = now, giftSendKind = (int)SendGiftKind.Jewel, giftSendMasterId = GiftManager.SEND_JEWEL_MASTER_ID });
+				sent.Add(new PlayerFriendData { friendId = 200 + i, giftLastSendDateTime = now, giftSendKind = (int)SendGiftKind.Stone, giftSendMasterId = GiftManager.SEND_STONE_MASTER_ID_3 });
+				sent.Add(new PlayerFriendData { friendId = 300 + i, giftLastSendDateTime = now, giftSendKind = (int)SendGiftKind.Stone, giftSendMasterId = GiftManager.SEND_STONE_MASTER_ID_4 });
+			}
+			SocialFriendList.instance.CheckGiftCount();
+			Assert.False(open(pal.Uid) || open(bea.Uid));
+		}
+
+		[Fact]
+		public void GuildRolesMoveOneStepAndOnlyJoinedMembersCount()
+		{
+			EngineLoop.Reset();
+			CurrentPlayer.playerKind = CurrentPlayer.PlayerKind.PLAYER;
+			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
+			DApiReceiverData.playerGoals = new PlayerGoalJsonFormat[0];
+			var player = new PlayerData();
+			player.init();
+			player.playerNo = 3;
+			DApiReceiverData.playerData = player;
+			int leader = (int)GuildSettingParam.GuildRole.Leader, sub = (int)GuildSettingParam.GuildRole.SubLeader, member = (int)GuildSettingParam.GuildRole.Members;
+			int joined = (int)GuildSettingParam.GuildStatus.Join, asking = (int)GuildSettingParam.GuildStatus.Petition;
+			GuildManager.SetGuildBaseInfo(new GuildBaseInfo { id = 7, memberCount = 3, members = new[] {
+				new GuildMemberInfo { uid = 1, role = leader, status = joined }, new GuildMemberInfo { uid = 2, role = sub, status = joined },
+				new GuildMemberInfo { uid = 3, role = member, status = joined }, null, new GuildMemberInfo { uid = 4, role = member, status = asking } } });
+			GuildManager.SetIsJoinGuild(true);
+
+			Assert.Equal(sub, GuildManager.GetPromoteRole(member));
+			Assert.Equal(leader, GuildManager.GetPromoteRole(sub));
+			Assert.Equal(leader, GuildManager.GetPromoteRole(leader));
+			Assert.Equal(member, GuildManager.GetDemoteRole(sub));
+			Assert.Equal(leader, GuildManager.GetDemoteRole(leader));
+			Assert.Equal(sub, GuildManager.GetUserRole(2));
+			Assert.Equal(0, GuildManager.GetUserRole(9));
+			Assert.Equal(3, GuildManager.GetGuildMemberCount(GuildManager.guildBaseInfo.members));
+			Assert.True(GuildManager.CheckUserGuild(7, 3));
+			Assert.False(GuildManager.CheckUserGuild(7, 4));
+			Assert.False(GuildManager.CheckUserGuild(8, 3));
+
+			// An open invitation from someone else is news until read.
+			GuildManager.SetGuildFriendMessageLines(new List<FriendMessageInfo> {
+				new FriendMessageInfo { id = 5, friendId = 3, status = (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_INVITED },
+				new FriendMessageInfo { id = 6, friendId = 1, status = (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_REJECTION } });
+			Assert.False(GuildManager.CheckNewFriendMessage());
+			GuildManager.guildFriendMessageLines.Add(new FriendMessageInfo { id = 8, friendId = 1, status = (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_INVITED });
+			Assert.True(GuildManager.CheckNewFriendMessage());
+			player.guildFriendCheckedMessage = new List<int> { 8 };
+			Assert.False(GuildManager.CheckNewFriendMessage());
 		}
 	}
 }

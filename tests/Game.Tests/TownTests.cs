@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using DinosaurLib;
+using LitJson;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Fixtures;
 
 namespace Game.Tests
 {
@@ -18,27 +21,6 @@ namespace Game.Tests
 		const int DECORATION = 1, PATH = 2;
 
 		// ---- what the inspector and the prefabs would hold ----
-
-		/// Fills each empty GameObject/Component field a prefab would wire with a child holding it.
-		static T Wire<T>(T c) where T : Component
-		{
-			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-			{
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					if (f.GetValue(c) as UnityEngine.Object) continue;
-					var child = new GameObject(f.Name);
-					child.transform.parent = c.transform;
-					if (f.FieldType == typeof(GameObject)) f.SetValue(c, child);
-					else if (f.FieldType == typeof(Transform)) f.SetValue(c, child.transform);
-					else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, child.AddComponent(f.FieldType));
-					else if (f.FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType.GetElementType())) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-					else UnityEngine.Object.DestroyImmediate(child);
-				}
-			}
-			return c;
-		}
 
 		/// A map object's base prefab: a root with "Collider" (the script) and "GraphicRoot".
 		static void BasePrefab<T>(string path, string tag, Action<T> extra = null) where T : ObjectCollider
@@ -136,10 +118,14 @@ namespace Game.Tests
 			p.statusInfo.coins = 1000;
 			p.statusInfo.jewels = 50;
 			p.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
+			p.hatchGoal = new int[0];
+			p.breedingSpeedUpGoal = new int[0];
 			p.expansionSpecialData = new ExpansionSpecialData { items = new ExpansionInfo[0] };
-			DApiReceiverData.masterExpands = new MasterExpand { expandConditions = new[] { new ExpandCondition { no = 2, expansionFlag = 1, expandTime = 600 } } };
+			DApiReceiverData.masterExpands = new MasterExpand { expandConditions = new[] {
+				new ExpandCondition { no = 1, expansionFlag = 1 }, new ExpandCondition { no = 2, expansionFlag = 1, expandTime = 600 } } };
 			DApiReceiverData.masterExpandSpecials = new MasterExpandSpecial { expandConditions = new ExpandCondition[0] };
 			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
+			DApiReceiverData.masterPurchaseLists = new MasterPurchase { items = new PurchaseItem[0] };
 			DApiReceiverData.playerData = p;
 			DApiReceiverData.masterPlayerLvUpTotalExpeLists = new[] {
 				new MasterPlayerLvUpTotalExp { level = 1, nesExp = 0 }, new MasterPlayerLvUpTotalExp { level = 2, nesExp = 100 } };
@@ -154,7 +140,99 @@ namespace Game.Tests
 			StageDirectorWithServer.eState = StageDirectorWithServer.State.STATE_NORMAL;
 		}
 
-		/// The town as TipsGUI.MakeMap builds it: GameRoot > StageDirector, then Init's frames.
+		static T Child<T>(Component parent, string name) where T : Component
+		{
+			var go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			return go.AddComponent<T>();
+		}
+
+		/// The object at path under parent, made where missing.
+		static GameObject Node(Component parent, string path)
+		{
+			Transform t = parent.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform next = t.Find(name);
+				if (next == null)
+				{
+					next = new GameObject(name).transform;
+					next.parent = t;
+				}
+				t = next;
+			}
+			return t.gameObject;
+		}
+
+		/// A list of a page: its grid in its scroll view, in its panel.
+		static UIGrid List(Component page, string name)
+		{
+			Node(page, name + "/ScrollView").AddComponent<UIScrollView>();
+			return Node(page, name + "/ScrollView/Grid").AddComponent<UIGrid>();
+		}
+
+		/// The team page (Prefab/Manage/Manage): its five slots, its four tabs, the list of the
+		/// dinosaurs (hidden until a slot is tapped) and the thumbnails it shows.
+		static void ManagePrefab()
+		{
+			var manage = Prefab<Manage>("Prefab/Manage/Manage");
+			manage.gameObject.AddComponent<UIRoot>();
+			var gui = Child<ManageGUI>(manage, "ManageGUI");
+			Node(gui, "StatusBg");
+			var summary = Child<ManageSummary>(gui, "SummaryGUI");
+			summary.gameObject.SetActive(false);
+			summary.manageGui = gui;
+			List(summary, "Scroll");
+			gui.SummaryGUI = Wire(summary).gameObject;
+			gui._sortLabel = Child<UILabel>(Child<UISprite>(gui, "sortBg"), "_sortLabel");
+			gui.tab = Wire(Child<ManageCategoryTab>(gui, "tab"));
+			gui.tab.tabToggle = new[] { "EditTeam", "LeaderChange", "Placement", "Summary" }.Select(n => Child<UIToggle>(gui.tab, n)).ToArray();
+			foreach (UIToggle toggle in gui.tab.tabToggle) toggle.group = 1;
+			gui.tab.editTeamWidget = new UIWidget[] { gui.tab.tabToggle[0].gameObject.AddComponent<UISprite>() };
+			gui.tab.leaderChangeWidget = new UIWidget[] { gui.tab.tabToggle[1].gameObject.AddComponent<UISprite>() };
+			gui.tab.placementWidget = new UIWidget[] { gui.tab.tabToggle[2].gameObject.AddComponent<UISprite>() };
+			gui.tab.summaryWidge = new UIWidget[] { gui.tab.tabToggle[3].gameObject.AddComponent<UISprite>() };
+			gui.teamCharaUnit = Enumerable.Range(0, 5).Select(i =>
+			{
+				var slot = Child<TeamCharaUnit>(gui, "chara" + i);
+				Node(slot, "StatusInfo/StatusBg");
+				Wire(slot).chara.AddComponent<SsSprite>();
+				return slot;
+			}).ToArray();
+			Wire(gui);
+			Wire(UiPrefab<StatusPanel>("Prefab/Common/StatusPanel"));
+			var thumbnail = Prefab<CharaTeamEditThumbnail>(CharaTeamEditThumbnail.PREFAB_PATH);
+			Node(thumbnail, "RaraContainer/Grid").AddComponent<UIGrid>();
+			Wire(thumbnail);
+			Wire(Prefab<RareStar>(RareStar.PREFAB_PATH));
+		}
+
+		/// The collection page and what it opens: its lists, its two tabs, the status bar's anchor.
+		static void CollectionPrefab()
+		{
+			var page = UiPrefab<CollectionGUI>(CollectionGUI.PREFAB_PATH_COLLECTION);
+			page.gameObject.AddComponent<UIRoot>();
+			var anchor = new GameObject("TopLeftAnchor");
+			anchor.transform.parent = new GameObject("Camera").transform;
+			anchor.transform.parent.parent = page.transform;
+			Set(page, "collectionGrid", List(page.transform, "Collection"));
+			UIGrid rewards = List(page.transform, "Rewards");
+			Set(page, "rewardGrid", rewards);
+			page.rewardGridParent = rewards.transform.parent.gameObject;
+			page.tab = Wire(Child<CollectionCategoryTab>(page, "tab"));
+			page.tab.tabToggle = new[] { Child<UIToggle>(page.tab, "collection"), Child<UIToggle>(page.tab, "reward") };
+			page.tab.collectionWidget = new UIWidget[] { page.tab.tabToggle[0].gameObject.AddComponent<UISprite>() };
+			page.tab.rewardWidget = new UIWidget[] { page.tab.tabToggle[1].gameObject.AddComponent<UISprite>() };
+			page.sort = Wire(Child<SortUI>(page, "sort"));
+			page._rewardValue = Child<UILabel>(Child<UISprite>(page, "badge"), "_rewardValue");
+			Wire(page);
+			Wire(UiPrefab<StatusPanel>("Prefab/Common/StatusPanel"));
+			Wire(UiPrefab<CollectionRewardItem>(CollectionRewardItem.PREFAB_PATH));
+			Wire(UiPrefab<CollectionRewardCompDialog>(CollectionRewardCompDialog.PREFAB_PATH));
+		}
+
+		/// The town as TipsGUI.MakeMap builds it: GameRoot > StageDirector and MainGUICamera, then
+		/// Init's frames.
 		static StageDirectorWithServer Town()
 		{
 			BasePrefab<CDecoration>("Prefab/Decoration/DecorationBase", "decoration");
@@ -183,23 +261,16 @@ namespace Game.Tests
 			Wire(splash.AddComponent<SplashAnimation>());
 			Resources.Register("Prefab/Item/Splash", splash);
 
-			var uiRoot = new GameObject("UIRoot");
-			uiRoot.AddComponent<UIRoot>();
-			var gui = new GameObject("MainGUI");
-			gui.SetActive(false);
-			gui.transform.parent = uiRoot.transform;
-			new GameObject("topLeftAnchor").transform.parent = gui.transform;
-			var main = gui.AddComponent<MainGUI>();
-			Fixtures.MainGuiBadges(main);
-			Wire(main);
-			main._tutorialWindow.AddComponent<Tutorial>();
-			gui.SetActive(true);
+			MainScreenPrefab();
 
-			var root = new GameObject("GameRoot");
 			var goStage = new GameObject("StageDirector");
-			goStage.transform.parent = root.transform;
 			var stage = goStage.AddComponent<StageDirectorWithServer>();
 			goStage.AddComponent<InputDirector>();
+			var screen = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/MainPage/MainGUICamera"));
+			screen.name = "MainGUICamera";
+			var root = new GameObject("GameRoot");
+			goStage.transform.parent = root.transform;
+			screen.transform.parent = root.transform;
 			stage.StartCoroutine(stage.Init());
 			Assert.True(EngineLoop.RunUntil(() => StageDirectorWithServer.makeMapObjectLoadEnd, 300), string.Join("\n", EngineLoop.Exceptions));
 			return stage;
@@ -236,6 +307,13 @@ namespace Game.Tests
 			dialog.SendMessage("ButtonMessageReceiver", button);
 			EngineLoop.RunSeconds(1);
 			return dialog;
+		}
+
+		/// The loading screen builds the next town in place of this one, and goes.
+		static void Travel(StageDirectorWithServer from)
+		{
+			Assert.True(EngineLoop.RunUntil(() => StageDirectorWithServer.stageDirectorWithServer != from && StageDirectorWithServer.makeMapObjectLoadEnd
+				&& !UnityEngine.Object.FindObjectOfType<TipsGUI>(), 3000), Errors());
 		}
 
 		/// The game clock moves on as DinoDateTime.Update counts it.
@@ -407,6 +485,180 @@ namespace Game.Tests
 			Assert.Equal(48, DApiReceiverData.playerData.statusInfo.jewels);
 			Assert.Equal(2, temple.cData.status);
 			Assert.Equal(7, DApiReceiverData.playerData.totalExp);
+		}
+
+		[Fact]
+		public void ACompletedCollectionGivesItsJewelsOnce()
+		{
+			NewPlayer();
+			Resident();
+			var p = DApiReceiverData.playerData;
+			DApiReceiverData.dinosaurMasters = new MasterDinosaur[0];
+			DApiReceiverData.masterCollectionRewards = new[] {
+				new MasterCollectionReward { id = 1, title = "Fire", rewardJewel = 20, needDragons = new[] { new MasterCollectionRewardNeedDragon { dragonId = 1, level = 1 } } } };
+			p.dinosaurCollections = new[] { 1 };
+			p.collectionReward = new[] { (int)CollectionRewardRewardFlag.NOT_GET };
+			p.collectionRewardViewManages = new[] { 2 };
+			p.collectionRewardViewNeedDragon = new[] { new RewardViewNeedDragon { needDragon = new RewardNeedDragon[0] } };
+			p.collectionRewardComp = new[] { 1 };
+			CollectionPrefab();
+			Town();
+
+			MainGUI.GetMainGUI().GoCollectionPage(CollectionCategoryTab.TAB.REWARD);
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<CollectionRewardItem>(), 200), Errors());
+			UnityEngine.Object.FindObjectOfType<CollectionRewardItem>().SendMessage("OnClick");
+			EngineLoop.RunSeconds(1);
+			Assert.Equal(70, p.statusInfo.jewels);
+			Assert.Equal((int)CollectionRewardRewardFlag.GOT, p.collectionReward[0]);
+
+			// OK closes it and the list shows the reward taken: a tap now only shows it.
+			var dialog = UnityEngine.Object.FindObjectOfType<CollectionRewardCompDialog>();
+			dialog.SendMessage("ButtonMessageReceiver", "OKButton");
+			EngineLoop.RunSeconds(1);
+			var item = UnityEngine.Object.FindObjectOfType<CollectionRewardItem>();
+			Assert.True(item.condition3.activeSelf);
+			Assert.Equal(70, p.statusInfo.jewels);
+		}
+
+		[Fact]
+		public void ExpandingTheLandBuildsTheServersObstaclesAndGivesItsExp()
+		{
+			NewPlayer();
+			Resident();
+			DApiReceiverData.masterObstacleLists = new[] {
+				new MasterObstacle { id = 1, name = "Tree", squareSize = 1, prefabPath = "Tree" }, new MasterObstacle { id = 2, name = "Rock", squareSize = 2, prefabPath = "Rock" } };
+			DApiReceiverData.obstacleDataLists = new List<ObstacleData>();
+			ExpandCondition second = DApiReceiverData.masterExpands.expandConditions[1];
+			second.exp = 30;
+			// The second expansion bought and its time run out.
+			DApiReceiverData.playerData.expansionInfo = new ExpansionInfo { no = second.no, status = 1 };
+			BasePrefab<Obstacle>("Prefab/Obstacle/ObstacleBase", "obstacle", o =>
+			{
+				o.goProgressBar = new GameObject("bar");
+				o.goProgressBar.transform.parent = o.transform;
+				Wire(o.goProgressBar.AddComponent<Unity2DProgressBar>());
+			});
+			Wire(UiPrefab<ExpansionFinishDialog>(ExpansionFinishDialog.PREFAB_PATH));
+			var stage = Town();
+			int released = StageDirectorWithServer.CalcNumExpansion();
+
+			// What the shop does when the expansion is finished: the map maker asks the server for
+			// the new land's obstacles and answers the shop's handler, then the stage takes the land.
+			var shop = new GameObject("Shop");
+			shop.SetActive(false);
+			var shopGUI = shop.AddComponent<ShopGUI>();
+			Set(shopGUI, "_expandConditionItem", second);
+			var answer = (Action<bool>)typeof(ShopGUI).GetMethod("AppendExpandObstableDataServerResult", BindingFlags.Instance | BindingFlags.NonPublic).CreateDelegate(typeof(Action<bool>), shopGUI);
+			var maker = new GameObject("MapMaker").AddComponent<CMapMakerWithServer>();
+			maker.StartCoroutine(maker.AppendExpandObstableDataServer(second.no, answer));
+			Assert.True(EngineLoop.RunUntil(() => DApiReceiverData.playerData.expansionInfo.status == 2, 300), Errors());
+			stage.MSetExpansion(second);
+			EngineLoop.RunSeconds(2);
+
+			// The server's obstacles of that land (the seed's "3": a rock at 4, 30), built on the map.
+			var rock = Assert.Single(DApiReceiverData.obstacleDataLists);
+			Assert.Equal(2, rock.masterId);
+			var built = GameObjectList.obstacle.Single();
+			Assert.Equal(new Vector3((float)rock.posX, 0, (float)rock.posZ), built.transform.localPosition);
+			Assert.Equal(released + 1, StageDirectorWithServer.CalcNumExpansion());
+			Assert.NotNull(MainGUI.GetMainGUI().GetComponentInChildren<ExpansionFinishDialog>());
+			Assert.Equal(30, DApiReceiverData.playerData.totalExp);
+		}
+
+		[Fact]
+		public void VisitingAFriendOrARandomTownAndGoingHome()
+		{
+			NewPlayer();
+			Resident();
+			GameServer.Player me = LoggedIn("Rex");
+			AddTree();
+			// The friend's town as the game saved it: a road.
+			GameServer.Player friend = TestServer.Server.CreatePlayer("Tess");
+			var saved = new PlayerData();
+			saved.init();
+			saved.playerNo = friend.Uid;
+			saved.playerName = "Tess";
+			saved.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
+			lock (TestServer.Server.Store)
+			{
+				friend.Data["statusInfo"] = JsonNode.Parse(JsonMapper.ToJson(saved));
+				friend.Data["mapDecorationData"] = JsonNode.Parse(JsonMapper.ToJson(new List<DecorationData> {
+					new DecorationData { no = 1, masterId = PATH, posX = -3, posZ = 5, expandVer = 7, status = 2 } }));
+			}
+			BasePrefab<CPath>("Prefab/Decoration/FriendPathBase", "path");
+			BasePrefab<CDecoration>("Prefab/Decoration/FriendDecorationBase", "decoration");
+			TipsPrefab();
+			var home = Town();
+
+			// The friend list's "visit" sends this.
+			MainGUI.GetMainGUI().SendMessage("VisitFriendPlayer", friend.Uid);
+			Travel(home);
+			Assert.True(CurrentPlayer.IsFriend());
+			var road = Objects<CPath>().Single();
+			Assert.Equal(new Vector3(-3, 0, 5), road.transform.parent.localPosition);
+			Assert.Empty(Objects<CDecoration>());
+			Assert.Equal(new[] { "gohome" }, Buttons(Menu<NoneSelection>()));
+			// The player's town was saved before leaving.
+			Assert.NotNull(TestServer.Server.LastReceived("setPlayerData"));
+
+			var away = StageDirectorWithServer.stageDirectorWithServer;
+			EngineLoop.RunSeconds(1);
+			Press("gohome");
+			Travel(away);
+			Assert.True(CurrentPlayer.IsPlayer());
+			Assert.Equal(4, Decoration(DECORATION).cData.posX);
+			Assert.Empty(Objects<CPath>());
+
+			// A random town: the server picks a saved player who is not a friend.
+			home = StageDirectorWithServer.stageDirectorWithServer;
+			EngineLoop.RunSeconds(1);
+			MainGUI.GetMainGUI().SendMessage("VisitRandomPlayer");
+			Travel(home);
+			Assert.Equal(CurrentPlayer.PlayerKind.RANDOM_PLAYER, CurrentPlayer.playerKind);
+			Assert.NotEqual(me.Uid, CurrentPlayer.friendID);
+			Assert.Equal(new[] { "gohome", "beafriends" }, Buttons(Menu<NoneSelection>()));
+		}
+
+		[Fact]
+		public void EditingTheTeamAndItsLeaderIsSavedOnClose()
+		{
+			NewPlayer();
+			Resident();
+			GameServer.Player me = LoggedIn("Mia");
+			DApiReceiverData.dinosaurMasters = new[] {
+				new MasterDinosaur { id = 1, name = "Flare", dinosaurAttributeId = 1, rarity = 1 }, new MasterDinosaur { id = 2, name = "Leaf", dinosaurAttributeId = 2, rarity = 3 } };
+			var flare = new DinosaurData { no = new DateTime(2020, 1, 1), dinosaurMasId = 1, status = 1, dinosaurBattleData = new DinosaurBattleData() };
+			var leaf = new DinosaurData { no = new DateTime(2020, 1, 2), dinosaurMasId = 2, status = 1, dinosaurBattleData = new DinosaurBattleData() };
+			DApiReceiverData.dinosaurDatas.AddRange(new[] { flare, leaf });
+			DApiReceiverData.playerData.battleMemberData = Enumerable.Range(0, 6).Select(i => new BattleMemberData { dragonId = new DateTime(2000, 1, 1) }).ToArray();
+			DApiReceiverData.playerData.battleMemberData[0] = new BattleMemberData { dragonId = flare.no, masterId = 1, leader = true };
+			ManagePrefab();
+			Town();
+
+			MainGUI.GetMainGUI().ButtonMessageReceiver("manage");
+			Assert.True(EngineLoop.RunUntil(() => ManageGUI.GetManageGUI(), 100), Errors());
+			EngineLoop.RunSeconds(1);
+			ManageGUI gui = ManageGUI.GetManageGUI();
+
+			// The empty second slot, then Leaf in the list of dinosaurs.
+			gui.teamCharaUnit[1].OnClick();
+			EngineLoop.RunFrames(3);
+			UnityEngine.Object.FindObjectsOfType<CharaTeamEditThumbnail>().Single(t => t._dinosaurData == leaf).SendMessage("OnClick");
+			EngineLoop.RunFrames(3);
+			// The leader tab (its toggle's onChange is the tab's ChangeTab), then Leaf's slot.
+			gui.tab.tabToggle[(int)ManageCategoryTab.TAB.LeaderChange].SendMessage("OnClick");
+			gui.tab.ChangeTab();
+			EngineLoop.RunFrames(3);
+			gui.teamCharaUnit[1].OnClick();
+			gui.ButtonMessageReceiver("close");
+			Assert.True(EngineLoop.RunUntil(() => !ManageGUI.GetManageGUI(), 300), Errors());
+
+			JsonNode team;
+			lock (TestServer.Server.Store) team = TestServer.Server.Store.Player(me.Uid).StatusInfo["battleMemberData"].DeepClone();
+			Assert.Equal(2, (int)team[1]["masterId"]);
+			Assert.True((bool)team[1]["leader"]);
+			Assert.Equal(1, (int)team[0]["masterId"]);
+			Assert.False((bool)team[0]["leader"]);
 		}
 
 		// ---- rules ----
