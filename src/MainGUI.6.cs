@@ -361,14 +361,14 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialArrow(GOAL_ARROW_POSITION, 270, ArrowBase.TopLeft);
 			}
 			break;
-		case (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_EGG:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialArrow(OBJECT_BUTTON_ARROW_POSITION1, 0, ArrowBase.BottomRight);
 				SetTutorialWard(Localization.Get("TutorialBuyBeastEgg"));
 			}
 			break;
-		case (int)TutorialController.TutorialEvent.EVENT_BUILD_HABITATS:
+		case (int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS:
 			if(TutorialController.tutorialCount == 0)
 			{
 				SetTutorialArrow(OBJECT_BUTTON_ARROW_POSITION1, 0, ArrowBase.BottomRight);
@@ -389,7 +389,7 @@ public partial class MainGUI : MonoBehaviour
 				SetTutorialWard(Localization.Get("TutorialPlaceTheFireHabitat"));
 			}
 			break;
-		case (int)TutorialController.TutorialEvent.EVENT_FINISH_HABITATS:
+		case (int)TutorialController.TutorialEvent.EVENT_BUILD_HABITATS:
 			if (TutorialController.tutorialCount == 0)
 			{
 				TutorialController.tutorialCount++;
@@ -412,7 +412,7 @@ public partial class MainGUI : MonoBehaviour
 				}
 			}
 			break;
-		case (int)TutorialController.TutorialEvent.EVENT_BUY_EGG:
+		case (int)TutorialController.TutorialEvent.EVENT_FINISH_HABITATS:
 			if (TutorialController.tutorialCount == 0)
 			{
 				SetTutorialLocation(TUTORIAL_Y[1]);	

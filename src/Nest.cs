@@ -302,7 +302,7 @@ public class Nest : ObjectCollider
 
 						// During the dinosaur-get tutorial step the purchase is logged with a
 						// fixed value of 200 instead of the master price.
-						if (TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_2)
+						if (TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG)
 						{
 							EffectMeasureManager.AddUsedValueData(
 								DinosaurLib.EnumEffectMeasureCategory1.EGGS,

@@ -225,10 +225,13 @@ namespace Game.Tests
 				bg.transform.parent = new GameObject("Anchor").transform;
 				bg.transform.parent.parent = d.transform;
 				bg.AddComponent<UISprite>();
-				var motion = new GameObject("animationFile");
-				motion.transform.parent = d.transform;
-				motion.AddComponent<ChangeRenderQueue>();
-				Field(d, "_animationFile", motion.AddComponent<SsSprite>());
+				foreach (string animation in new[] { "_animationFile", "_effectFile" })
+				{
+					var motion = new GameObject(animation);
+					motion.transform.parent = d.transform;
+					motion.AddComponent<ChangeRenderQueue>();
+					Field(d, animation, motion.AddComponent<SsSprite>());
+				}
 			});
 			UiPrefab<FeedAnimation>("Prefab/Item/feedAnimation", f => f.gameObject.AddComponent<TweenPosition>());
 			Inspector(new GameObject("Value").AddComponent<MainValue>());
@@ -502,7 +505,7 @@ namespace Game.Tests
 			{
 				home.MSleepObject();
 				Tap(home);
-				var button = new GameObject("dinoDetail").AddComponent<DinosaurButton>();
+				var button = Inspector(new GameObject("dinoDetail").AddComponent<DinosaurButton>());
 				button._dinosaur = dinosaur;
 				MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SetDragonDetailDaialog(button, home.transform.parent.gameObject));
 				EngineLoop.RunFrames(2);
@@ -515,7 +518,7 @@ namespace Game.Tests
 			for (int i = 0; i < 4; i++) Press(detail, "FoodBtn");
 			Assert.True(4 == first.cData.exp, (detail != null) + " " + Dialog.BusyDialog() + Errors());
 			Assert.Equal(2, Dinosaur.CalcDinosaurLv(first.cData.exp));
-			Assert.True(1000 - 40 == player.statusInfo.foods, string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Where(e => e.Contains("LvUp")).Distinct()));
+			Assert.Equal(1000 - 40, player.statusInfo.foods);
 			Assert.Equal(40, player.totalExp);
 			Assert.Equal(12, first.cData.dinosaurBattleData.strength);
 			Assert.Equal(2, player.dinosaurCollections[0]);
@@ -526,7 +529,7 @@ namespace Game.Tests
 
 			// "Move", then a tap on the other habitat.
 			Press(detail, "MoveBtn");
-			Assert.True(other.goAllowObject.activeSelf);
+			Assert.True(other.goAllowObject.activeSelf, ObjectCollider.goSelectedObject + " " + string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Where(e => e.Contains("Move")).Distinct()));
 			Tap(other);
 			Assert.Equal(2, first.cData.habitatNo);
 			Assert.Equal(new List<DateTime> { a }, other.cData.dinosaurNo);

@@ -164,9 +164,10 @@ namespace Game.Tests
 			return t.gameObject;
 		}
 
-		/// A list of a page: its grid in its scroll view, in its panel.
+		/// A list of a page: its grid in its scroll view (a panel of its own), in its frame.
 		static UIGrid List(Component page, string name)
 		{
+			Node(page, name + "/ScrollView").AddComponent<UIPanel>();
 			Node(page, name + "/ScrollView").AddComponent<UIScrollView>();
 			return Node(page, name + "/ScrollView/Grid").AddComponent<UIGrid>();
 		}
@@ -182,7 +183,7 @@ namespace Game.Tests
 			var summary = Child<ManageSummary>(gui, "SummaryGUI");
 			summary.gameObject.SetActive(false);
 			summary.manageGui = gui;
-			List(summary, "Scroll");
+			Set(summary, "scrollView", List(summary, "Scroll").transform.parent.gameObject);
 			gui.SummaryGUI = Wire(summary).gameObject;
 			gui._sortLabel = Child<UILabel>(Child<UISprite>(gui, "sortBg"), "_sortLabel");
 			gui.tab = Wire(Child<ManageCategoryTab>(gui, "tab"));
@@ -662,6 +663,32 @@ namespace Game.Tests
 		}
 
 		// ---- rules ----
+
+		[Fact]
+		public void SpeedingUpCostsAJewelPerHourBegunAndWaitsForEnoughJewels()
+		{
+			NewPlayer();
+			DApiReceiverData.playerData.statusInfo.jewels = 1;
+			DApiReceiverData.evolutionTempleDataLists = new List<EvolutionTempleData> {
+				new EvolutionTempleData { no = 1, masterId = 1, posX = 4, posZ = -6, expandVer = 7, status = 1, evolution = 1, buildBeginDateTime = Now } };
+			Wire(UiPrefab<ShortageDialog>(ShortageDialog.PREFAB_PATH));
+			Town();
+			var temple = GameObjectList.evolutionTemple.GetComponentInChildren<EvolutionTemple>();
+			Tap(temple);
+			Press("finish");
+
+			// Two jewels asked, one held: the shortage dialog, nothing spent, still building.
+			var dialog = Answer<FinishDialog>("OKButton");
+			Assert.NotNull(MainGUI.GetMainGUI().GetComponentInChildren<ShortageDialog>());
+			Assert.Equal(1, DApiReceiverData.playerData.statusInfo.jewels);
+			Assert.Equal(1, temple.cData.status);
+
+			foreach (var (secondsLeft, jewels) in new[] { (0, 0), (1, 1), (3600, 1), (3601, 2), (7200, 2), (7201, 3) })
+			{
+				dialog.SetTimerInfo(secondsLeft);
+				Assert.Equal(jewels, (int)Get(dialog, "_needJewel"));
+			}
+		}
 
 		[Fact]
 		public void MapDataAnswersNoPlacementOutsideTheGrid()
