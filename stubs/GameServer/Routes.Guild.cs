@@ -67,7 +67,7 @@ namespace GameServer
 				var found = Store.Guilds.Values.Where(g =>
 					(name.Length == 0 || g.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)
 					&& (tag.Length == 0 || string.Equals(g.Tag, tag, StringComparison.OrdinalIgnoreCase))
-					&& (country.Length == 0 || g.Country == country)
+					&& (country.Length == 0 || country == "all" || g.Country == country)
 					&& Count(g) >= min && (max == 0 || Count(g) <= max) && g.NecTrophy >= points
 					&& (!openOnly || g.Type == OpenGuild));
 				return Ok(new JsonArray(found.Take(20).Select(g => (JsonNode)GuildData(g)).ToArray()));
@@ -79,7 +79,7 @@ namespace GameServer
 				JsonNode s = r.Json("searchGuild");
 				string country = (string)s?["localCountryCode"] ?? "";
 				var found = Store.Guilds.Values.Where(g => g.Type != ClosedGuild && Count(g) < MemberMax && Joined(g, r.Int(0)) == null
-					&& (country.Length == 0 || g.Country == country)).OrderByDescending(Trophy);
+					&& (country.Length == 0 || country == "all" || g.Country == country)).OrderByDescending(Trophy);
 				return Ok(new JsonArray(found.Take(10).Select(g => (JsonNode)GuildData(g)).ToArray()));
 			});
 
@@ -114,7 +114,7 @@ namespace GameServer
 			}));
 
 			// guildJoinApproval/{guildId}/{approverUid}/{requestUid}/{JoinRequestReturnKind}: 1 takes the
-			// player in, 3 refuses; by a senior member or above. result is the kind applied, 0 if none.
+			// player in, 3 refuses; by a senior member or above. result is 1 when done, 0 if not.
 			Route("guildJoinApproval", r => WithGuild(r.Int(0), g =>
 			{
 				Member approver = Joined(g, r.Int(1));
@@ -133,7 +133,7 @@ namespace GameServer
 					{
 						g.Members.Remove(asked);
 						Line(g, approver.Uid, LineRejection, target, "", "");
-						result = 3;
+						result = 1;
 					}
 				}
 				return new JsonObject { ["result"] = result, ["targetName"] = target };
@@ -150,17 +150,21 @@ namespace GameServer
 				return new JsonObject { ["result"] = done ? 1 : 0, ["targetName"] = target };
 			}));
 
-			// guildMemberPromotion/{uid}/{leaderUid}/{guildId}/{7 promote | 8 demote}: one role up or down,
-			// between member and sub-leader, by someone above the new role.
+			// guildMemberPromotion/{uid}/{leaderUid}/{guildId}/{7 promote | 8 demote}: as the client's
+			// GuildManager rules: a member is promoted to sub-leader, a sub-leader to leader (by the
+			// leader, who steps down to sub-leader); a sub-leader is demoted to member.
 			Route("guildMemberPromotion", r => WithGuild(r.Int(2), g =>
 			{
 				Member leader = Joined(g, r.Int(1)), member = Joined(g, r.Int(0));
 				int option = r.Int(3);
 				string target = Store.Player(r.Int(0))?.Name ?? "";
-				int role = member == null ? 0 : option == LinePromotion ? member.Role - 1 : option == LineRelegation ? member.Role + 1 : 0;
-				bool done = leader != null && member != null && role >= RoleSubLeader && role <= RoleMember && leader.Role < Math.Min(role, member.Role);
+				int role = member == null ? 0
+					: option == LinePromotion ? (member.Role == RoleMember ? RoleSubLeader : member.Role == RoleSubLeader ? RoleLeader : 0)
+					: option == LineRelegation && member.Role == RoleSubLeader ? RoleMember : 0;
+				bool done = leader != null && member != null && role != 0 && (leader.Role < Math.Min(role, member.Role) || (role == RoleLeader && leader.Role == RoleLeader));
 				if (done)
 				{
+					if (role == RoleLeader) leader.Role = RoleSubLeader;
 					member.Role = role;
 					Line(g, leader.Uid, option, target, "", "", role);
 				}
@@ -170,7 +174,7 @@ namespace GameServer
 			// guildUserInfoDetail/{uid}/{guildId}/{playerId}
 			Route("guildUserInfoDetail", r =>
 			{
-				Player p = Store.Player(r.Int(2));
+				Player p = Store.Player(r.Int(0));
 				if (p == null) return Refused();
 				Guild now = Store.GuildOf(p.Uid);
 				Member member = Store.Guilds.ContainsKey(r.Int(1)) ? Joined(Store.Guilds[r.Int(1)], p.Uid) : null;

@@ -245,8 +245,9 @@ namespace Game.Tests
 			Member(0, 1, 30, 10, 100, true);
 			DApiReceiverData.playerData.clearAreaId = 1;
 			DApiReceiverData.playerData.battleAreaInfoDatas[0].clearCnt = 1;
-			lock (TestServer.Server.Store) TestServer.Server.Store.Players[2] = new GameServer.Player { Uid = 2, Team = { 3 } };
-			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData> { new PlayerFriendData { friendId = 2, status = PlayerFriendStatus.Friend } };
+			GameServer.Player helper = TestServer.Server.CreatePlayer("helper");
+			lock (TestServer.Server.Store) helper.Team.Add(3);
+			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData> { new PlayerFriendData { friendId = helper.Uid, status = PlayerFriendStatus.Friend } };
 			FriendUtil.SetEnableGetHelperList(true);
 			GameObject adventure = Place(AdventureScene());
 			adventure.GetComponent<AdventureGUI>().Init(new GameObject("main"));

@@ -80,6 +80,13 @@ namespace Game.Tests
 			return bar;
 		}
 
+		static T Part<T>(GameObject owner) where T : Component
+		{
+			var part = new GameObject(typeof(T).Name);
+			part.transform.parent = owner.transform;
+			return part.GetComponent<T>() ?? part.AddComponent<T>();
+		}
+
 		static GameObject DinoBar(Component owner)
 		{
 			var bar = new GameObject("bar");
@@ -136,10 +143,12 @@ namespace Game.Tests
 		{
 			EngineLoop.Reset();
 			log = new System.IO.StringWriter(); Console.SetError(log);
-			// The resident objects (GameStartUp's "GameObjects"): the clock and the ad placements.
+			// The resident objects (GameStartUp's "GameObjects"): the clock, the ad placements and
+			// the saves.
 			var resident = new GameObject("GameObjects");
 			resident.AddComponent<DinoDateTime>();
 			resident.AddComponent<TapjoyPlacementManager>();
+			resident.AddComponent<AccountManager>();
 			Assert.True(EngineLoop.RunUntil(() => DinoDateTime.getFlag, 100000));
 
 			CurrentPlayer.playerKind = CurrentPlayer.PlayerKind.PLAYER;
@@ -175,11 +184,16 @@ namespace Game.Tests
 				new MasterFood { id = 2, name = "Melons", foodQuantity = 200, coinsToBuy = 40, buildTime = 300, exp = 3, unlockCost = 100 } };
 			DApiReceiverData.masterAttributeFoods = new[] { new MasterAttributeFood { kind = 1, items = new[] {
 				new MasterAttributeFoodDetail { id = 1, name = "Fire food", attribute = 1, foodQuantity = 10, agingFoodQuantity = 30, nesSeedMakingQuantity = 100, seedMakingTime = 20, foodMakingTime = 20, agingFoodMakingTime = 20, exp = 4, enable = 1 } } } };
+			DApiReceiverData.masterObstacleLists = new[] { Master(new MasterObstacle { id = 1, name = "Rock", level = 1, squareSize = 2, coinsToBuy = 50, buildTime = 10, exp = 2, prefabPath = "Rock" }) };
+			DApiReceiverData.masterSeinegenerations = new[] { Master(new MasterSeinegeneration { id = 1, name = "Generator", squareSize = 2, upgrade = 2, prefabPath = "Seine" }) };
+			DApiReceiverData.UpdateMapVariousDataSeineGeneratingData(null);
+			DApiReceiverData.masterLabLists = new[] { Master(new MasterBreedingCave { id = 1, name = "Cave", squareSize = 3, prefabPath = "Cave" }) };
 			DApiReceiverData.masterNestLists = new[] { Master(new MasterNest { id = 1, name = "Nest", squareSize = 2, upgrade = 2, prefabPath = "Nest" }) };
 			DApiReceiverData.masterDinosaurAttributes = new[] { new MasterDinosaurAttribute { id = 1, name = "Fire" } };
 			DApiReceiverData.masterDinosaurNameLists = new[] { new MasterNameList { id = 1, name = "Rex" } };
 			DApiReceiverData.dinosaurMasters = new[] {
-				Master(new MasterDinosaur { id = 1, name = "Flare", dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 }, initFeedValue = 10, lvUpNecFoodLV = new[] { 1 }, lvUpNecFoodValue = new double[] { 1.5 }, foodKind = 1, coinsToBuy = 100, hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1, lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10, motion = new Motion { startFlame = new int[11], endFlame = new int[11] } }) };
+				Master(new MasterDinosaur { id = 1, name = "Flare", dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 }, initFeedValue = 10, lvUpNecFoodLV = new[] { 1 }, lvUpNecFoodValue = new double[] { 1.5 }, foodKind = 1, coinsToBuy = 100, hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1, lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10, motion = new Motion { startFlame = new int[11], endFlame = new int[11] } }),
+				Master(new MasterDinosaur { id = 2, name = "Blaze", dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 }, initFeedValue = 10, lvUpNecFoodLV = new[] { 1 }, lvUpNecFoodValue = new double[] { 1.5 }, foodKind = 1, coinsToBuy = 100, hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1, lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10, motion = new Motion { startFlame = new int[11], endFlame = new int[11] } }) };
 			foreach (string list in new[] { "habitatDataLists", "decorationDataLists", "nestDataLists", "labDataLists", "foodHouseDataLists", "obstacleDataLists",
 				"coinPotDataLists", "jewelMineDataLists", "storageDataLists", "evolutionTempleDataLists", "magicTempleDataLists", "melranorMansionDataLists" })
 				Field(typeof(DApiReceiverData), list, Activator.CreateInstance(typeof(DApiReceiverData).GetField(list).FieldType));
@@ -237,6 +251,17 @@ namespace Game.Tests
 			Inspector(new GameObject("Value").AddComponent<MainValue>());
 			UiPrefab<SellDialog>("Prefab/AlertDialog/SellDialog");
 			BasePrefab<Nest>("Factory", "NestBase");
+			BasePrefab<SeineGeneratingFacility>("Factory", "SeineGeneratingFacilityBase", t => t.goBarObject = Bar(t));
+			var seine = Template("Seine");
+			var seedPoints = seine.AddComponent<SeineGeneratingSeedPoint>();
+			seedPoints.seeds = new[] { Part<UISprite>(seine), Part<UISprite>(seine) };
+			seedPoints.stands = new[] { Part<Transform>(seine).gameObject, Part<Transform>(seine).gameObject };
+			seedPoints.backGrounds = new[] { Part<UISprite>(seine), Part<UISprite>(seine) };
+			seedPoints.progressBar = new[] { Bar(seedPoints).GetComponent<Unity2DProgressBar>(), Bar(seedPoints).GetComponent<Unity2DProgressBar>() };
+			Inspector(seedPoints);
+			Resources.Register("Seine", seine);
+			BasePrefab<Obstacle>("Obstacle", "ObstacleBase", t => t.goProgressBar = Bar(t));
+			BasePrefab<Lab>("Factory", "LabBase", t => t.goProgressBar = Bar(t));
 			var nest = Template("Nest");
 			var points = nest.AddComponent<NestEggPoint>();
 			new GameObject("BackGround").transform.parent = nest.transform;
@@ -495,12 +520,13 @@ namespace Game.Tests
 			foreach (DateTime no in new[] { a, b })
 				DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = no, dinosaurMasId = 1, status = 1, exp = 0, habitatNo = 1, dinosaur_name = "Flare",
 					dinosaurBattleData = new DinosaurBattleData { strength = 10, attack = 10, def = 10, heal = 10 } });
-			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { a, b } });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -16.06, posZ = -45.7, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { a, b } });
 			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 2, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2 });
 			Town();
 			Habitat home = GameObjectList.habitats[0].GetComponentInChildren<Habitat>(), other = GameObjectList.habitats[1].GetComponentInChildren<Habitat>();
 
-			// The habitat's dinosaur button opens the details of the first one.
+			// The habitat's dinosaur button opens the details of one (the habitat stands where the
+			// camera starts, so selecting it needs no camera glide).
 			CharaDetailDialog Details(Dinosaur dinosaur)
 			{
 				home.MSleepObject();
@@ -516,7 +542,7 @@ namespace Game.Tests
 
 			// Four feeds of 10 food make level 2, and each stat grows by its level-up gain.
 			for (int i = 0; i < 4; i++) Press(detail, "FoodBtn");
-			Assert.True(4 == first.cData.exp, (detail != null) + " " + Dialog.BusyDialog() + Errors());
+			Assert.Equal(4, first.cData.exp);
 			Assert.Equal(2, Dinosaur.CalcDinosaurLv(first.cData.exp));
 			Assert.Equal(1000 - 40, player.statusInfo.foods);
 			Assert.Equal(40, player.totalExp);
@@ -526,21 +552,295 @@ namespace Game.Tests
 			((UILabel)Field(detail, "_nickName")).text = "Spike";
 			detail.OnsubmitDragonName();
 			Assert.Equal("Spike", first.cData.dinosaur_name);
-
-			// "Move", then a tap on the other habitat.
-			Press(detail, "MoveBtn");
-			Assert.True(other.goAllowObject.activeSelf, ObjectCollider.goSelectedObject + " " + string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Where(e => e.Contains("Move")).Distinct()));
-			Tap(other);
-			Assert.Equal(2, first.cData.habitatNo);
-			Assert.Equal(new List<DateTime> { a }, other.cData.dinosaurNo);
+			Press(detail, "Close");
 
 			// The second is sold for half its price.
 			detail = Details(second);
 			Press(detail, "SellBtn");
 			Press(UnityEngine.Object.FindObjectOfType<SellDialog>(), "OKButton");
 			Assert.Equal(new[] { a }, DApiReceiverData.dinosaurDatas.Select(d => d.no));
-			Assert.Empty(home.cData.dinosaurNo);
+			Assert.Equal(new List<DateTime> { a }, home.cData.dinosaurNo);
 			Assert.Equal(10000 + 50, player.statusInfo.coins);
+
+			// "Move", then a tap on the other habitat.
+			detail = Details(first);
+			Press(detail, "MoveBtn");
+			Assert.True(other.goAllowObject.activeSelf);
+			Tap(other);
+			Assert.Equal(2, first.cData.habitatNo);
+			Assert.Equal(new List<DateTime> { a }, other.cData.dinosaurNo);
+			Assert.Empty(home.cData.dinosaurNo);
+		}
+	
+		[Fact]
+		public void TwoDinosaursBreedInTheLabAndTheirEggGoesToTheNest()
+		{
+			PlayerData player = NewPlayer();
+			DateTime a = new DateTime(2020, 1, 1), b = new DateTime(2020, 1, 2);
+			foreach (DateTime no in new[] { a, b })
+				DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = no, dinosaurMasId = 1, status = 1, exp = 0, habitatNo = 1, dinosaurBattleData = new DinosaurBattleData() });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { a, b } });
+			DApiReceiverData.nestDataLists.Add(new NestData { no = 2, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
+			DApiReceiverData.labDataLists.Add(new LabData { no = 3, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, breeding = 1 });
+			// Fire with fire gives fire, rarity 1 with 1 gives 1: Flare again.
+			DApiReceiverData.masterBreedBase = new MasterBreedBase {
+				breedAttributeItems = new[] { new BreedAttributeItem { unitDinoAttributeIdA = 1, unitDinoAttributeIdB = 1, ratio = 100, resultDinoAttributeId = 1 } },
+				breedRareItems = new[] { new BreedRareItem { unitDinoRareLvA = 1, unitDinoRareLvB = 1, ratio = 100, resultDinoRareLv = 1 } } };
+			Town();
+			Lab lab = GameObjectList.lab.GetComponentInChildren<Lab>();
+
+			// The cave's "breed" with the two chosen.
+			MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().Breed(lab, a, b));
+			EngineLoop.RunFrames(2);
+			Assert.Equal(2, lab.cData.breeding);
+			Assert.Equal(1, lab.cData.resultDinosaurMasId);
+			Assert.All(DApiReceiverData.dinosaurDatas, d => Assert.Equal(2, d.status));
+
+			// Flare breeds in 60 s; a tap on the lab then takes the egg to the nest.
+			EngineLoop.RunSeconds(61);
+			Assert.Equal(3, lab.cData.breeding);
+			lab.MSleepObject();
+			Tap(lab);
+			NestItem egg = Assert.Single(DApiReceiverData.nestDataLists[0].dinosaurDatas);
+			Assert.Equal(1, egg.dinosaurMasId);
+			Assert.Equal((int)EnumDataStatus.DINOSAUR_LAB_BUSY, egg.getDinosaurKind);
+			Assert.Equal(1, lab.cData.breeding);
+			Assert.All(DApiReceiverData.dinosaurDatas, d => Assert.Equal(1, d.status));
+		}
+	
+		[Fact]
+		public void TwoDinosaursEvolveInTheTempleAndTheirEggGoesToTheNest()
+		{
+			PlayerData player = NewPlayer();
+			DateTime a = new DateTime(2020, 1, 1), b = new DateTime(2020, 1, 2);
+			foreach (DateTime no in new[] { a, b })
+				DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = no, dinosaurMasId = 1, status = 1, exp = 0, habitatNo = 1, dinosaurBattleData = new DinosaurBattleData() });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { a, b } });
+			DApiReceiverData.nestDataLists.Add(new NestData { no = 2, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
+			DApiReceiverData.evolutionTempleDataLists.Add(new EvolutionTempleData { no = 3, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, evolution = 1 });
+			// Two Flares evolve into Blaze.
+			DApiReceiverData.masterEvolutionFirstLists = new MasterEvolutionFirstList[0];
+			DApiReceiverData.masterEvolutionBreed = new[] { new EvolutionBreed { resultDinosaurMasId = 2,
+				evolutionBreedItems = new[] { new EvolutionBreedItem { unitDinosaurMasIdA = 1, unitDinosaurMasIdB = 1, ratio = 100 } } } };
+			Town();
+			EvolutionTemple temple = GameObjectList.evolutionTemple.GetComponentInChildren<EvolutionTemple>();
+
+			// The temple screen draws the result and, once confirmed, starts the evolution.
+			int result = DinosaurCombination.DinosaurEvolution(DApiReceiverData.dinosaurDatas[0], DApiReceiverData.dinosaurDatas[1]).resultDragonId;
+			Assert.Equal(2, result);
+			MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().Evolution(temple, a, b, result));
+			EngineLoop.RunFrames(2);
+			Assert.Equal(2, temple.cData.evolution);
+			Assert.Equal(2, temple.cData.resultDinosaurMasId);
+			Assert.All(DApiReceiverData.dinosaurDatas, d => Assert.Equal(4, d.status));
+
+			// Blaze takes 60 s; a tap on the temple then takes the egg to the nest.
+			EngineLoop.RunSeconds(61);
+			Assert.Equal(3, temple.cData.evolution);
+			temple.MSleepObject();
+			Tap(temple);
+			NestItem egg = Assert.Single(DApiReceiverData.nestDataLists[0].dinosaurDatas);
+			Assert.Equal(2, egg.dinosaurMasId);
+			Assert.Equal((int)EnumDataStatus.PLAYER_VIEW_FACTORY_HUGE2_FOODHOUSE_INDEX, egg.getDinosaurKind);
+			Assert.Equal(1, temple.cData.evolution);
+		}
+	
+		[Fact]
+		public void AnObstacleIsClearedForCoinsAndGoesWithItsExp()
+		{
+			PlayerData player = NewPlayer();
+			DApiReceiverData.obstacleDataLists.Add(new ObstacleData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, canceling = 1 });
+			Town();
+			Obstacle rock = Built<Obstacle>(GameObjectList.obstacle);
+
+			// Its menu's "eliminate": 50 coins, then 10 s of work.
+			var menu = new GameObject("ObstacleSelection").AddComponent<ObstacleSelection>();
+			Field(menu, "_obstacle", rock);
+			menu.SendMessage("ButtonMessageReceiver", "eliminate");
+			Assert.Equal(10000 - 50, player.statusInfo.coins);
+			Assert.Equal(2, rock.cData.canceling);
+			EngineLoop.RunSeconds(11);
+			Assert.Equal(3, rock.cData.canceling);
+			Assert.True(rock.goExpAlert.activeSelf);
+
+			// Its balloon takes it away and gives its exp.
+			rock.SendMessage("DestroyObstacle");
+			EngineLoop.RunFrames(1);
+			Assert.Empty(DApiReceiverData.obstacleDataLists);
+			Assert.Empty(GameObjectList.obstacle);
+			Assert.Equal(2, player.totalExp);
+		}
+	
+		[Fact]
+		public void SeedsGrowInTheGeneratorAndArePlantedInAFoodHouse()
+		{
+			PlayerData player = NewPlayer();
+			player.attributeFoods = new int[17];
+			DApiReceiverData.UpdateMapVariousDataSeineGeneratingData(new SeineGeneratingData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2 });
+			DApiReceiverData.foodHouseDataLists.Add(new FoodHouseData { no = 2, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, making = 1, research = 1 });
+			var loading = Template("NowLoading");
+			new GameObject("camera").AddComponent<Camera>().transform.parent = loading.transform;
+			new GameObject("collider").AddComponent<BoxCollider>().transform.parent = loading.transform;
+			Inspector(loading.AddComponent<NowLoading>());
+			loading.SetActive(true);
+			Town();
+			SeineGeneratingFacility generator = GameObjectList.seineGeneration.GetComponentInChildren<SeineGeneratingFacility>();
+			FoodHouse field = Built<FoodHouse>(GameObjectList.foodhouse);
+
+			// The generator screen's seed change: 100 food for a fire seed, grown in 20 s.
+			var screen = Inspector(new GameObject("SeineGeneratingGui").AddComponent<SeineGeneratingGui>());
+			screen.SeedChange(1, DApiReceiverData.masterAttributeFoods[0].items[0]);
+			EngineLoop.RunSeconds(1);
+			Assert.Equal(1000 - 100, player.statusInfo.foods);
+			SeineItem seed = Assert.Single(DApiReceiverData.GetMapVariousDataSeineGeneratingData().seineDatas);
+			Assert.Equal(1, seed.generating);
+			EngineLoop.RunSeconds(21);
+			Assert.Equal(2, seed.generating);
+
+			// Its seed button, then a tap on the food house that shows it can take it.
+			generator.MSleepObject();
+			Tap(generator);
+			var menu = new GameObject("SeineGeneratingSelection").AddComponent<SeineGeneratingSelection>();
+			Field(menu, "_seinGenerating", generator);
+			menu.PlantSeed(0);
+			Assert.Equal(ObjectCollider.State.STATE_PLANT_SEED, generator.eState);
+			Tap(field);
+			Assert.Equal(2, field.cData.making);
+			Assert.Equal(1, field.cData.foodType);
+			Assert.Equal(1, field.cData.foodMasId);
+			Assert.Empty(DApiReceiverData.GetMapVariousDataSeineGeneratingData().seineDatas);
+		}
+	
+		[Fact]
+		public void TheMansionCraftsStonesAndTradesThemForAnItemAndAnEgg()
+		{
+			PlayerData player = NewPlayer();
+			// Red stones of levels 1 to 6 (ids 1 to 6); three of a level make one of the next.
+			DApiReceiverData.masterStones = new[] { new MasterStone { kind = 1, items = Enumerable.Range(1, 6).Select(lv =>
+				new MasterStoneDetail { id = lv, name = "Red " + lv, level = lv, necStoneId = lv - 1, necCount = lv == 1 ? 0 : 3, necCoinValue = lv == 1 ? 0 : 100 * lv }).ToArray() } };
+			player.stoneData = new[] { new StoneData { kind = 1, stoneDetail = Enumerable.Range(1, 6).Select(lv => new StoneDetailData { lv = lv, mStoneID = lv, count = lv == 1 ? 7 : 0 }).ToArray() } };
+			DApiReceiverData.masterBattleItems = new[] { new MasterBattleItem { id = 1, name = "Potion" } };
+			player.itemData = new ItemData { having = new[] { new HavingItem { id = 1, value = 0 } }, setting = new SettingItem[0] };
+			DApiReceiverData.masterMelranorMansionItems = new[] {
+				new MasterMelranorMansionItem { id = 1, itemKind = 2, itemId = 1, nesStoneIDs = new[] { 2 }, nesStoneCount = new[] { 1 } },
+				new MasterMelranorMansionItem { id = 2, itemKind = 1, itemId = 1, nesStoneIDs = new[] { 1 }, nesStoneCount = new[] { 4 } } };
+			DApiReceiverData.nestDataLists.Add(new NestData { no = 1, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
+			var loading = Template("NowLoading");
+			new GameObject("camera").AddComponent<Camera>().transform.parent = loading.transform;
+			new GameObject("collider").AddComponent<BoxCollider>().transform.parent = loading.transform;
+			Inspector(loading.AddComponent<NowLoading>());
+			loading.SetActive(true);
+			Town();
+			var mansion = Template("MelranorMansionGui");
+			mansion.transform.parent = MainGUI.GetMainGUI().transform;
+			MelranorMansionManager manager = Inspector(mansion.AddComponent<MelranorMansionManager>());
+			mansion.SetActive(true);
+			Field(typeof(SingletonMonoBehaviour<MelranorMansionManager>), "instance", manager);
+			StoneData red = player.stoneData[0];
+
+			// The workshop's level 2 row, selected, and the green button: three level 1 stones
+			// and 200 coins make one of level 2.
+			var row = new GameObject("row");
+			var line = row.AddComponent<MelranorMansionStoneListController>();
+			foreach (string part in new[] { "StoneListBase", "GenerateStone", "StoneName", "StoneCount", "StoneUnit", "RequiredStones", "RequiredStonesCount", "RequiredStonesResult" })
+			{
+				var go = new GameObject(part);
+				go.transform.parent = row.transform;
+				go.AddComponent<UILabel>();
+				go.AddComponent<UISprite>();
+				Field(line, part, go);
+			}
+			line.Initialize(DApiReceiverData.masterStones[0], 1);
+			line.IsSelected = true;
+			Field(manager, "StoneListList", new List<GameObject> { row });
+			new GameObject("GreenButton").AddComponent<MelranorMansionGreenButtonEvent>().SendMessage("OnClickGreenButton");
+			Assert.Equal(4, red.stoneDetail[0].count);
+			Assert.Equal(1, red.stoneDetail[1].count);
+			Assert.Equal(10000 - 200, player.statusInfo.coins);
+
+			// Trades: a level 2 stone for a potion, four level 1 stones for an egg.
+			manager.FetchStoneCount();
+			Assert.True(manager.Buy(1));
+			Assert.Equal(0, red.stoneDetail[1].count);
+			Assert.Equal(1, player.itemData.having[0].value);
+			manager.StartCoroutine(manager.EggExchangeClose(2, 1, false));
+			EngineLoop.RunSeconds(2);
+			Assert.Equal(0, red.stoneDetail[0].count);
+			NestItem egg = Assert.Single(DApiReceiverData.nestDataLists[0].dinosaurDatas);
+			Assert.Equal((int)EnumDataStatus.PLAYER_VIEW_FACTORY_MELRANOR_MANSION_INDEX, egg.getDinosaurKind);
+		}
+	
+		[Fact]
+		public void StoredEggsHatchOrSellAndTicketsSpeedUpTheNest()
+		{
+			PlayerData player = NewPlayer();
+			player.havingStorageEggs = new List<int> { 1, 1 };
+			player.playerViewManege.eggStorage = new[] { new PlayerViewItem(), new PlayerViewItem() };
+			player.havingStorageTickets = new List<MapItemData> { new MapItemData { masterId = 1 } };
+			DApiReceiverData.mastermTicketLists = new[] { new MastermTicket { id = 1, name = "Hatch faster", kind = (int)EnumPickData.Ticket.HATCH_SPEED_UP, aValue = 20 } };
+			DApiReceiverData.nestDataLists.Add(new NestData { no = 1, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
+			var loading = Template("NowLoading");
+			new GameObject("camera").AddComponent<Camera>().transform.parent = loading.transform;
+			new GameObject("collider").AddComponent<BoxCollider>().transform.parent = loading.transform;
+			Inspector(loading.AddComponent<NowLoading>());
+			loading.SetActive(true);
+			UiPrefab<StatusPanel>("Prefab/Common/StatusPanel");
+			UiPrefab<EggStorageItem>("Prefab/EggStorage/EggStorageItem");
+			UiPrefab<TicketStorageItem>("Prefab/EggStorage/TicketStorageItem");
+			UiPrefab<SplashAnimation>("Prefab/EggStorage/StorageSplash");
+			Town();
+			Nest nest = GameObjectList.nest.GetComponentInChildren<Nest>();
+
+			// The storage page as the main screen opens it, on its eggs tab.
+			EggStorage Page(EggStorageCategoryTab.TAB tab)
+			{
+				var page = Template("EggStorage");
+				var camera = new GameObject("Camera");
+				camera.transform.parent = page.transform;
+				new GameObject("StatusBg").transform.parent = camera.transform;
+				var tabs = Part<EggStorageCategoryTab>(page);
+				tabs.eggsWidget = new UIWidget[] { Part<UISprite>(page) };
+				tabs.treasureWidget = new UIWidget[] { Part<UISprite>(page) };
+				tabs.ticketWidget = new UIWidget[] { Part<UISprite>(page) };
+				tabs.tabToggle = new[] { Part<UIToggle>(page), Part<UIToggle>(page), Part<UIToggle>(page) };
+				page.AddComponent<TicketManager>();
+				page.AddComponent<UIRoot>();
+				EggStorage storage = page.AddComponent<EggStorage>();
+				foreach (string list in new[] { "eggsGrid", "treasureGrid", "ticketGrid" })
+					Field(storage, list, Part<UIGrid>(Part<UIScrollView>(Part<Transform>(page).gameObject).gameObject));
+				Inspector(storage);
+				Field(storage, "tab", tabs);
+				page.SetActive(true);
+				storage.Init(tab, new GameObject("root"));
+				tabs.ChangeTab();
+				EngineLoop.RunFrames(3);
+				return storage;
+			}
+			EggStorage eggs = Page(EggStorageCategoryTab.TAB.EGGS);
+			EggStorageItem[] items = eggs.GetComponentsInChildren<EggStorageItem>();
+			Assert.True(2 == items.Length, string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Where(e => e.Contains("Storage") || e.Contains("Tab")).Distinct()));
+
+			// One is sold for half its price.
+			eggs.SellBtn(items[1]);
+			Press(UnityEngine.Object.FindObjectOfType<SellDialog>(), "OKButton");
+			Assert.Equal(new List<int> { 1 }, player.havingStorageEggs);
+			Assert.Equal(10000 + 50, player.statusInfo.coins);
+
+			// The other goes to the nest, where it starts to hatch.
+			eggs.UseBtn(items[0]);
+			EngineLoop.RunSeconds(2);
+			NestItem egg = Assert.Single(DApiReceiverData.nestDataLists[0].dinosaurDatas);
+			Assert.Equal(1, egg.hatching);
+			Assert.Empty(player.havingStorageEggs);
+
+			// A hatch speed-up ticket takes 20 s off its 30.
+			EggStorage tickets = Page(EggStorageCategoryTab.TAB.TICKET);
+			tickets.UseTicketBtn(tickets.GetComponentInChildren<TicketStorageItem>());
+			EngineLoop.RunSeconds(2);
+			Assert.Equal(20, egg.hatchingSpeedUpTime);
+			Assert.Empty(player.havingStorageTickets);
+			EngineLoop.RunSeconds(9);
+			Assert.Equal(2, egg.hatching);
 		}
 	}
 }

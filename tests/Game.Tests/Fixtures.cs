@@ -57,6 +57,30 @@ namespace Game.Tests
 			}
 		}
 
+		/// The object at path under root, made with its parents when it isn't there.
+		public static GameObject Node(GameObject root, string path)
+		{
+			Transform t = root.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform next = t.Find(name);
+				if (next == null)
+				{
+					next = new GameObject(name).transform;
+					next.parent = t;
+				}
+				t = next;
+			}
+			return t.gameObject;
+		}
+
+		/// The component T of the object at path under root, added when it isn't there.
+		public static T Node<T>(GameObject root, string path) where T : Component
+		{
+			GameObject go = Node(root, path);
+			return go.GetComponent<T>() ?? go.AddComponent<T>();
+		}
+
 		/// A prefab: built inactive, so that nothing in it wakes, then kept at path.
 		public static T Prefab<T>(string path) where T : Component
 		{

@@ -44,18 +44,6 @@ namespace Game.Tests
 			return c;
 		}
 
-		/// A screen object with its script wired, under parent; active once wired.
-		static T Screen<T>(string name, Transform parent = null) where T : Component
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			if (parent != null) go.transform.parent = parent;
-			go.AddComponent<UIPanel>();
-			T c = Wire(go.AddComponent<T>());
-			go.SetActive(true);
-			return c;
-		}
-
 		/// A list panel of the social screen: the script on the panel object, over its scrolled grid.
 		static T Panel<T>(GameObject panel) where T : Component
 		{
@@ -71,9 +59,12 @@ namespace Game.Tests
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				Type e = f.FieldType.GetElementType();
-				if (e == null || !(e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e)) || (f.GetValue(c) as Array)?.Length > 0) continue;
-				Array a = Array.CreateInstance(e, n);
-				for (int i = 0; i < n; i++)
+				if (e == null || !(e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e))) continue;
+				// A sized array of empty slots keeps its size.
+				Array a = f.GetValue(c) as Array;
+				if (a != null && a.Length > 0 && a.GetValue(0) != null) continue;
+				if (a == null || a.Length == 0) a = Array.CreateInstance(e, n);
+				for (int i = 0; i < a.Length; i++)
 				{
 					GameObject item = Child(c.transform, f.Name + i);
 					a.SetValue(e == typeof(GameObject) ? (object)item : item.GetComponent(e) ?? item.AddComponent(e), i);
@@ -96,12 +87,7 @@ namespace Game.Tests
 			gui.SetActive(false);
 			gui.transform.parent = camera.transform;
 			var main = gui.AddComponent<MainGUI>();
-			// Each count sits in a frame inside its badge, as the menu shows them.
-			foreach (FieldInfo f in typeof(MainGUI).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(UILabel)))
-			{
-				Child(gui.transform, f.Name + "Badge").AddComponent<Animator>();
-				f.SetValue(main, Child(gui.transform, f.Name + "Badge/Frame/" + f.Name).AddComponent<UILabel>());
-			}
+			Fixtures.MainGuiBadges(main);
 			Wire(main);
 			Arrays(main, 1);
 			main._tutorialWindow.AddComponent<Tutorial>();
@@ -285,15 +271,8 @@ namespace Game.Tests
 			GuildManager.SetGuildBaseInfo(null);
 			GuildManager.SetIsJoinGuild(false);
 
-			var loading = new GameObject("NowLoading");
-			loading.SetActive(false);
-			new GameObject("Camera").AddComponent<Camera>().transform.parent = loading.transform;
-			new GameObject("Collider").AddComponent<BoxCollider>().transform.parent = loading.transform;
-			Wire(loading.AddComponent<NowLoading>());
-			loading.SetActive(true);
+			Fixtures.Resident();
 			new GameObject("DinoDateTimeReceiver").AddComponent<DinoDateTime>();
-			new GameObject("AccountManager").AddComponent<AccountManager>();
-			new GameObject("TapjoyPlacementManager").AddComponent<TapjoyPlacementManager>();
 			Prefab<AlertBt1Dialog>(AlertBt1Dialog.PB_PATH);
 			Prefab<AlertBt2Dialog>(AlertBt2Dialog.PB_PATH);
 			EngineLoop.RunUntil(() => DinoDateTime.getFlag, 300);
@@ -484,6 +463,71 @@ namespace Game.Tests
 			Prefab<GuildRequestDialog>("Prefab/Guild/GuildRequestDialog");
 		}
 
+		/// A map object's prefab at path: a root holding "GraphicRoot" and "Collider" (the script).
+		static T MapPrefab<T>(string path) where T : ObjectCollider
+		{
+			var root = new GameObject(Path.GetFileName(path));
+			root.SetActive(false);
+			var graphic = Child(root.transform, "GraphicRoot");
+			T building = Child(root.transform, "Collider").AddComponent<T>();
+			building.traGraphicsRoot = graphic.transform;
+			Wire(building);
+			Resources.Register(path, root);
+			return building;
+		}
+
+		[Fact]
+		public void VisitAFriendsTownBuiltReadOnlyFromTheFriendsLists()
+		{
+			// Pal cleared one rock of the first map.
+			GameServer.Player pal = Start("Pal");
+			ObstacleData kept = DApiReceiverData.obstacleDataLists[1];
+			DApiReceiverData.obstacleDataLists.RemoveAt(0);
+			Ok(Call(api => api.SetPlayerData(pal.Uid, 1, AccountManager.SetSendPlayerData(), false)));
+			GameServer.Player me = Start("Visitor");
+			PlayerData mine = DApiReceiverData.playerData;
+			MapPrefab<FriendHabitat>("Prefab/Habitat/FriendHabitatBase");
+			// The nest's look (its master's prefab) holds its five egg stands.
+			Arrays(MapPrefab<FriendNest>("Prefab/Factory/FriendNestBase").cStand, 5);
+			var nestLook = new GameObject("NestLook");
+			nestLook.SetActive(false);
+			Arrays(nestLook.AddComponent<NestEggPoint>(), 5);
+			Resources.Register(DApiReceiverData.masterNestLists[0].prefabPath, nestLook);
+			MapPrefab<FriendLab>("Prefab/Factory/FriendLabBase");
+			MapPrefab<FriendFoodHouse>("Prefab/Factory/FriendFoodHouseBase");
+			MapPrefab<FriendStorage>("Prefab/Factory/FriendStorageBase");
+			MapPrefab<FriendEvolutionTemple>("Prefab/Factory/FriendEvolutionTempleBase");
+			MapPrefab<FriendObstacle>("Prefab/Obstacle/FriendObstacleBase");
+			MapPrefab<MapPortal>("Prefab/Map/MapPortal");
+			MapPrefab<MapGuild>("Prefab/Map/MapGuild");
+
+			// What MainGUI.VisitFriendPlayer sets, then what TipsGUI.MakeFriendMap loads.
+			CurrentPlayer.currentEraID = 1;
+			CurrentPlayer.playerKind = CurrentPlayer.PlayerKind.FRIEND;
+			CurrentPlayer.friendID = pal.Uid;
+			CurrentPlayer.InitFriendPlayerData();
+			Ok(Call(api => api.GetPlayerStatusData(pal.Uid, true, null)));
+			Ok(Call(api => api.GetMapAllLists(pal.Uid)));
+
+			// TipsGUI.MakeMap: the stage over the loaded lists.
+			var stage = Child(new GameObject("GameRoot").transform, "StageDirector").AddComponent<StageDirectorWithServer>();
+			stage.gameObject.AddComponent<InputDirector>();
+			stage.StartCoroutine(stage.Init());
+			Run(() => StageDirectorWithServer.makeMapObjectLoadEnd);
+
+			FriendHabitat habitat = GameObjectList.habitats.Select(g => g.GetComponentInChildren<FriendHabitat>()).Single();
+			Assert.NotNull(GameObjectList.nest.GetComponentInChildren<FriendNest>());
+			Assert.Equal(kept.no, GameObjectList.obstacle.Select(g => g.GetComponentInChildren<FriendObstacle>()).Single().cData.no);
+			Assert.Equal("Pal", DApiReceiverData.friendPlayerData.playerName);
+			Assert.Same(mine, DApiReceiverData.playerData);
+			// Read-only: its bars and coins are gone, and a tap does nothing.
+			Assert.False(habitat.goBarObject);
+			ObjectCollider.goSelectedObject = null;
+			habitat.SendMessage("NyOnMouseUp");
+			Run();
+			Assert.Null(ObjectCollider.goSelectedObject);
+		}
+
 		// ---- jobs: guilds ----
 
 		[Fact]
@@ -610,8 +654,9 @@ namespace Game.Tests
 			Social(SocialCategoryTab.TAB.FrinedList);
 			FriendListCard card = Last<FriendListCard>();
 			Assert.True(card.showInvite);
-			Press(card, "InviteBtn", () => Server.Store.Invites.Any(i => i.To == pal.Uid));
-			Assert.Equal(GuildManager.GetGuildId(), Server.Store.Invites.Single(i => i.To == pal.Uid).GuildId);
+			Func<GameServer.GuildInvite> invite = () => { lock (Server.Store) return Server.Store.Invites.SingleOrDefault(i => i.To == pal.Uid); };
+			Press(card, "InviteBtn", () => invite() != null);
+			Assert.Equal(GuildManager.GetGuildId(), invite().GuildId);
 
 			// Another player is invited to another guild and takes it from the guild room's mailbox.
 			me = Start("Invitee");

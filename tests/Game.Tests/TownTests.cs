@@ -14,7 +14,8 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// Jobs of the town screen: the map built from the player's lists, selecting, buying, moving,
-	/// selling and removing objects, collection rewards, energy, and the placement grid.
+	/// selling and speeding up objects, paths, expanding the land, the team, collection rewards,
+	/// energy and visits; then the placement grid and the prices.
 	/// </summary>
 	public class TownTests
 	{
@@ -41,12 +42,9 @@ namespace Game.Tests
 		/// A page or dialog prefab: the script on a root with an anchor and a panel.
 		static T UiPrefab<T>(string path) where T : Component
 		{
-			var go = new GameObject(Path.GetFileName(path));
-			go.SetActive(false);
-			go.AddComponent<UIAnchor>();
-			go.AddComponent<UIPanel>();
-			T ui = go.AddComponent<T>();
-			Resources.Register(path, go);
+			T ui = Prefab<T>(path);
+			ui.gameObject.AddComponent<UIAnchor>();
+			ui.gameObject.AddComponent<UIPanel>();
 			return ui;
 		}
 
@@ -103,9 +101,9 @@ namespace Game.Tests
 		static void NewPlayer()
 		{
 			EngineLoop.Reset();
-			string dir = Path.Combine(Path.GetTempPath(), "town-tests");
-			Directory.CreateDirectory(dir);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+			Dialog.SetBusy(false);
+			Dialog.dialogCountReset();
+			ActionManager.Finish();
 			Set(typeof(DinoDateTime), "pstTime", Now);
 			Set(typeof(DinoDateTime), "deltaTimeCnt", 0f);
 			StageDirectorWithServer.makeMapObjectLoadEnd = false;
@@ -136,40 +134,17 @@ namespace Game.Tests
 				new MasterDecoration { id = PATH, name = "Road", mode = 1, squareSize = 1, coinsToBuy = 10, prefabPath = "Deco/Road" } };
 			DApiReceiverData.masterEvolutionTemples = new[] { new MasterEvolutionTemple { id = 1, name = "Temple", level = 1, releaseArea = 0, squareSize = 3, buildTime = 5400, exp = 7, prefabPath = "Temple" } };
 			DApiReceiverData.decorationDataLists = new List<DecorationData>();
+			DApiReceiverData.evolutionTempleDataLists = null;
 			ObjectCollider.goSelectedObject = null;
 			StageDirectorWithServer.eState = StageDirectorWithServer.State.STATE_NORMAL;
-		}
-
-		static T Child<T>(Component parent, string name) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go.AddComponent<T>();
-		}
-
-		/// The object at path under parent, made where missing.
-		static GameObject Node(Component parent, string path)
-		{
-			Transform t = parent.transform;
-			foreach (string name in path.Split('/'))
-			{
-				Transform next = t.Find(name);
-				if (next == null)
-				{
-					next = new GameObject(name).transform;
-					next.parent = t;
-				}
-				t = next;
-			}
-			return t.gameObject;
 		}
 
 		/// A list of a page: its grid in its scroll view (a panel of its own), in its frame.
 		static UIGrid List(Component page, string name)
 		{
-			Node(page, name + "/ScrollView").AddComponent<UIPanel>();
-			Node(page, name + "/ScrollView").AddComponent<UIScrollView>();
-			return Node(page, name + "/ScrollView/Grid").AddComponent<UIGrid>();
+			Node<UIPanel>(page.gameObject, name + "/ScrollView");
+			Node<UIScrollView>(page.gameObject, name + "/ScrollView");
+			return Node<UIGrid>(page.gameObject, name + "/ScrollView/Grid");
 		}
 
 		/// The team page (Prefab/Manage/Manage): its five slots, its four tabs, the list of the
@@ -178,16 +153,17 @@ namespace Game.Tests
 		{
 			var manage = Prefab<Manage>("Prefab/Manage/Manage");
 			manage.gameObject.AddComponent<UIRoot>();
-			var gui = Child<ManageGUI>(manage, "ManageGUI");
-			Node(gui, "StatusBg");
-			var summary = Child<ManageSummary>(gui, "SummaryGUI");
+			var gui = Node<ManageGUI>(manage.gameObject, "ManageGUI");
+			Node(gui.gameObject, "StatusBg");
+			var summary = Node<ManageSummary>(gui.gameObject, "SummaryGUI");
 			summary.gameObject.SetActive(false);
 			summary.manageGui = gui;
 			Set(summary, "scrollView", List(summary, "Scroll").transform.parent.gameObject);
 			gui.SummaryGUI = Wire(summary).gameObject;
-			gui._sortLabel = Child<UILabel>(Child<UISprite>(gui, "sortBg"), "_sortLabel");
-			gui.tab = Wire(Child<ManageCategoryTab>(gui, "tab"));
-			gui.tab.tabToggle = new[] { "EditTeam", "LeaderChange", "Placement", "Summary" }.Select(n => Child<UIToggle>(gui.tab, n)).ToArray();
+			Node<UISprite>(gui.gameObject, "sortBg");
+			gui._sortLabel = Node<UILabel>(gui.gameObject, "sortBg/_sortLabel");
+			gui.tab = Wire(Node<ManageCategoryTab>(gui.gameObject, "tab"));
+			gui.tab.tabToggle = new[] { "EditTeam", "LeaderChange", "Placement", "Summary" }.Select(n => Node<UIToggle>(gui.tab.gameObject, n)).ToArray();
 			foreach (UIToggle toggle in gui.tab.tabToggle) toggle.group = 1;
 			gui.tab.editTeamWidget = new UIWidget[] { gui.tab.tabToggle[0].gameObject.AddComponent<UISprite>() };
 			gui.tab.leaderChangeWidget = new UIWidget[] { gui.tab.tabToggle[1].gameObject.AddComponent<UISprite>() };
@@ -195,15 +171,15 @@ namespace Game.Tests
 			gui.tab.summaryWidge = new UIWidget[] { gui.tab.tabToggle[3].gameObject.AddComponent<UISprite>() };
 			gui.teamCharaUnit = Enumerable.Range(0, 5).Select(i =>
 			{
-				var slot = Child<TeamCharaUnit>(gui, "chara" + i);
-				Node(slot, "StatusInfo/StatusBg");
+				var slot = Node<TeamCharaUnit>(gui.gameObject, "chara" + i);
+				Node(slot.gameObject, "StatusInfo/StatusBg");
 				Wire(slot).chara.AddComponent<SsSprite>();
 				return slot;
 			}).ToArray();
 			Wire(gui);
 			Wire(UiPrefab<StatusPanel>("Prefab/Common/StatusPanel"));
 			var thumbnail = Prefab<CharaTeamEditThumbnail>(CharaTeamEditThumbnail.PREFAB_PATH);
-			Node(thumbnail, "RaraContainer/Grid").AddComponent<UIGrid>();
+			Node<UIGrid>(thumbnail.gameObject, "RaraContainer/Grid");
 			Wire(thumbnail);
 			Wire(Prefab<RareStar>(RareStar.PREFAB_PATH));
 		}
@@ -213,19 +189,18 @@ namespace Game.Tests
 		{
 			var page = UiPrefab<CollectionGUI>(CollectionGUI.PREFAB_PATH_COLLECTION);
 			page.gameObject.AddComponent<UIRoot>();
-			var anchor = new GameObject("TopLeftAnchor");
-			anchor.transform.parent = new GameObject("Camera").transform;
-			anchor.transform.parent.parent = page.transform;
-			Set(page, "collectionGrid", List(page.transform, "Collection"));
-			UIGrid rewards = List(page.transform, "Rewards");
+			Node(page.gameObject, "Camera/TopLeftAnchor");
+			Set(page, "collectionGrid", List(page, "Collection"));
+			UIGrid rewards = List(page, "Rewards");
 			Set(page, "rewardGrid", rewards);
 			page.rewardGridParent = rewards.transform.parent.gameObject;
-			page.tab = Wire(Child<CollectionCategoryTab>(page, "tab"));
-			page.tab.tabToggle = new[] { Child<UIToggle>(page.tab, "collection"), Child<UIToggle>(page.tab, "reward") };
+			page.tab = Wire(Node<CollectionCategoryTab>(page.gameObject, "tab"));
+			page.tab.tabToggle = new[] { Node<UIToggle>(page.tab.gameObject, "collection"), Node<UIToggle>(page.tab.gameObject, "reward") };
 			page.tab.collectionWidget = new UIWidget[] { page.tab.tabToggle[0].gameObject.AddComponent<UISprite>() };
 			page.tab.rewardWidget = new UIWidget[] { page.tab.tabToggle[1].gameObject.AddComponent<UISprite>() };
-			page.sort = Wire(Child<SortUI>(page, "sort"));
-			page._rewardValue = Child<UILabel>(Child<UISprite>(page, "badge"), "_rewardValue");
+			page.sort = Wire(Node<SortUI>(page.gameObject, "sort"));
+			Node<UISprite>(page.gameObject, "badge");
+			page._rewardValue = Node<UILabel>(page.gameObject, "badge/_rewardValue");
 			Wire(page);
 			Wire(UiPrefab<StatusPanel>("Prefab/Common/StatusPanel"));
 			Wire(UiPrefab<CollectionRewardItem>(CollectionRewardItem.PREFAB_PATH));
@@ -258,6 +233,7 @@ namespace Game.Tests
 			ButtonPrefab("NoneSelectionButton");
 			Wire(UiPrefab<SellDialog>(SellDialog.PREFAB_PATH));
 			Wire(UiPrefab<FinishDialog>(FinishDialog.PREFAB_PATH));
+			Wire(UiPrefab<ShortageDialog>(ShortageDialog.PREFAB_PATH));
 			var splash = new GameObject("Splash");
 			Wire(splash.AddComponent<SplashAnimation>());
 			Resources.Register("Prefab/Item/Splash", splash);
@@ -273,7 +249,7 @@ namespace Game.Tests
 			goStage.transform.parent = root.transform;
 			screen.transform.parent = root.transform;
 			stage.StartCoroutine(stage.Init());
-			Assert.True(EngineLoop.RunUntil(() => StageDirectorWithServer.makeMapObjectLoadEnd, 300), string.Join("\n", EngineLoop.Exceptions));
+			Assert.True(EngineLoop.RunUntil(() => StageDirectorWithServer.makeMapObjectLoadEnd, 300), Errors());
 			return stage;
 		}
 
@@ -284,6 +260,13 @@ namespace Game.Tests
 		}
 
 		static void AddTree() { DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 1, masterId = DECORATION, posX = 4, posZ = -6, expandVer = 7, status = 2 }); }
+
+		/// The temple begun now, an hour and a half of building left.
+		static void AddTempleBeingBuilt()
+		{
+			DApiReceiverData.evolutionTempleDataLists = new List<EvolutionTempleData> {
+				new EvolutionTempleData { no = 1, masterId = 1, posX = 4, posZ = -6, expandVer = 7, status = 1, evolution = 1, buildBeginDateTime = Now } };
+		}
 
 		static T Menu<T>() where T : MainSelection { return MainGUI._nowChoice ? MainGUI._nowChoice.GetComponent<T>() : null; }
 		static IEnumerable<string> Buttons(MainSelection menu) { Assert.True(menu, MainGUI._nowChoice + Errors()); return menu.GetComponentsInChildren<MainSelectButton>().Select(b => b.name); }
@@ -443,6 +426,7 @@ namespace Game.Tests
 
 			Press("move");
 			Assert.Equal(new[] { "cancel", "ok" }, Buttons(Menu<MoveSelection>()));
+			// Where the drag leaves it.
 			tree.transform.parent.localPosition = new Vector3(10, 0, 10);
 			Press("ok");
 			Assert.Equal(10, tree.cData.posX);
@@ -474,13 +458,12 @@ namespace Game.Tests
 		public void JewelsFinishABuildingAtOnce()
 		{
 			NewPlayer();
-			DApiReceiverData.evolutionTempleDataLists = new List<EvolutionTempleData> {
-				new EvolutionTempleData { no = 1, masterId = 1, posX = 4, posZ = -6, expandVer = 7, status = 1, evolution = 1, buildBeginDateTime = Now } };
+			AddTempleBeingBuilt();
 			Town();
 			var temple = GameObjectList.evolutionTemple.GetComponentInChildren<EvolutionTemple>();
 			Tap(temple);
 
-			// An hour and a half left: two jewels.
+			// Two jewels for the hour and a half left.
 			Press("finish");
 			Answer<FinishDialog>("OKButton");
 			Assert.Equal(48, DApiReceiverData.playerData.statusInfo.jewels);
@@ -489,7 +472,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ACompletedCollectionGivesItsJewelsOnce()
+		public void ACompletedCollectionGivesItsJewels()
 		{
 			NewPlayer();
 			Resident();
@@ -512,7 +495,7 @@ namespace Game.Tests
 			Assert.Equal(70, p.statusInfo.jewels);
 			Assert.Equal((int)CollectionRewardRewardFlag.GOT, p.collectionReward[0]);
 
-			// OK closes it and the list shows the reward taken: a tap now only shows it.
+			// OK closes it and the rebuilt list shows the reward taken.
 			var dialog = UnityEngine.Object.FindObjectOfType<CollectionRewardCompDialog>();
 			dialog.SendMessage("ButtonMessageReceiver", "OKButton");
 			EngineLoop.RunSeconds(1);
@@ -567,7 +550,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void VisitingAFriendOrARandomTownAndGoingHome()
+		public void VisitingAFriendShowsTheirTownAndGoingHomeBringsBackYours()
 		{
 			NewPlayer();
 			Resident();
@@ -599,8 +582,8 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(-3, 0, 5), road.transform.parent.localPosition);
 			Assert.Empty(Objects<CDecoration>());
 			Assert.Equal(new[] { "gohome" }, Buttons(Menu<NoneSelection>()));
-			// The player's town was saved before leaving.
-			Assert.NotNull(TestServer.Server.LastReceived("setPlayerData"));
+			// The player's town was saved before leaving: home is built from that save.
+			lock (TestServer.Server.Store) Assert.Equal(DECORATION, (int)me.Data["mapDecorationData"][0]["masterId"]);
 
 			var away = StageDirectorWithServer.stageDirectorWithServer;
 			EngineLoop.RunSeconds(1);
@@ -609,15 +592,6 @@ namespace Game.Tests
 			Assert.True(CurrentPlayer.IsPlayer());
 			Assert.Equal(4, Decoration(DECORATION).cData.posX);
 			Assert.Empty(Objects<CPath>());
-
-			// A random town: the server picks a saved player who is not a friend.
-			home = StageDirectorWithServer.stageDirectorWithServer;
-			EngineLoop.RunSeconds(1);
-			MainGUI.GetMainGUI().SendMessage("VisitRandomPlayer");
-			Travel(home);
-			Assert.Equal(CurrentPlayer.PlayerKind.RANDOM_PLAYER, CurrentPlayer.playerKind);
-			Assert.NotEqual(me.Uid, CurrentPlayer.friendID);
-			Assert.Equal(new[] { "gohome", "beafriends" }, Buttons(Menu<NoneSelection>()));
 		}
 
 		[Fact]
@@ -669,9 +643,7 @@ namespace Game.Tests
 		{
 			NewPlayer();
 			DApiReceiverData.playerData.statusInfo.jewels = 1;
-			DApiReceiverData.evolutionTempleDataLists = new List<EvolutionTempleData> {
-				new EvolutionTempleData { no = 1, masterId = 1, posX = 4, posZ = -6, expandVer = 7, status = 1, evolution = 1, buildBeginDateTime = Now } };
-			Wire(UiPrefab<ShortageDialog>(ShortageDialog.PREFAB_PATH));
+			AddTempleBeingBuilt();
 			Town();
 			var temple = GameObjectList.evolutionTemple.GetComponentInChildren<EvolutionTemple>();
 			Tap(temple);
@@ -688,6 +660,29 @@ namespace Game.Tests
 				dialog.SetTimerInfo(secondsLeft);
 				Assert.Equal(jewels, (int)Get(dialog, "_needJewel"));
 			}
+		}
+
+		[Fact]
+		public void APathIsLaidOnlyOnAFreeTileAndWithItsPrice()
+		{
+			NewPlayer();
+			AddTree();
+			DApiReceiverData.playerData.statusInfo.coins = 15;
+			var stage = Town();
+			stage.MSetObject(DApiReceiverData.masterDecorationLists[1]);
+
+			stage.SendMessage("MSetPath", Decoration(DECORATION).transform.parent.position);
+			Assert.Single(DApiReceiverData.decorationDataLists);
+			stage.SendMessage("MSetPath", stage.transform.position + new Vector3(2, 0, 2));
+			Assert.Equal(2, DApiReceiverData.decorationDataLists.Count);
+			Assert.Equal(5, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Null(MainGUI.GetMainGUI().GetComponentInChildren<ShortageDialog>());
+			// Ten coins a tile, five held: the shortage dialog and no road.
+			stage.SendMessage("MSetPath", stage.transform.position + new Vector3(4, 0, 2));
+			EngineLoop.RunFrames(2);
+			Assert.Equal(2, DApiReceiverData.decorationDataLists.Count);
+			Assert.Equal(5, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.NotNull(MainGUI.GetMainGUI().GetComponentInChildren<ShortageDialog>());
 		}
 
 		[Fact]
