@@ -7,6 +7,7 @@ using ArenaBattle;
 using DinosaurLib;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Fixtures;
 
 namespace Game.Tests
 {
@@ -32,29 +33,6 @@ namespace Game.Tests
 		}
 
 		// ---- what the scene, the prefabs and the inspector would hold ----
-
-		/// The object at path under root, made with its parents when it isn't there.
-		static GameObject Node(GameObject root, string path)
-		{
-			Transform t = root.transform;
-			foreach (string name in path.Split('/'))
-			{
-				Transform next = t.Find(name);
-				if (next == null)
-				{
-					next = new GameObject(name).transform;
-					next.parent = t;
-				}
-				t = next;
-			}
-			return t.gameObject;
-		}
-
-		static T Node<T>(GameObject root, string path) where T : Component
-		{
-			GameObject go = Node(root, path);
-			return go.GetComponent<T>() ?? go.AddComponent<T>();
-		}
 
 		/// Fills each empty field the inspector would set (public or [SerializeField]) with a child
 		/// holding it; an array of components gets three.

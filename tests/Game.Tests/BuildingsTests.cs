@@ -831,16 +831,75 @@ namespace Game.Tests
 			EngineLoop.RunSeconds(2);
 			NestItem egg = Assert.Single(DApiReceiverData.nestDataLists[0].dinosaurDatas);
 			Assert.Equal(1, egg.hatching);
-			Assert.Empty(player.havingStorageEggs);
+			Assert.Null(player.havingStorageEggs);
 
 			// A hatch speed-up ticket takes 20 s off its 30.
 			EggStorage tickets = Page(EggStorageCategoryTab.TAB.TICKET);
 			tickets.UseTicketBtn(tickets.GetComponentInChildren<TicketStorageItem>());
 			EngineLoop.RunSeconds(2);
 			Assert.Equal(20, egg.hatchingSpeedUpTime);
-			Assert.Empty(player.havingStorageTickets);
+			Assert.Null(player.havingStorageTickets);
 			EngineLoop.RunSeconds(9);
 			Assert.Equal(2, egg.hatching);
+		}
+	
+		// ---- rules ----
+
+		[Fact]
+		public void LevelsComeEveryFourFeedsAndEachLevelCostsMoreFood()
+		{
+			MasterDinosaur flare = new MasterDinosaur { initFeedValue = 10, lvUpNecFoodLV = new[] { 1, 3 }, lvUpNecFoodValue = new[] { 1.5, 2.0 } };
+			Assert.Equal(new[] { 1, 1, 2, 3 }, new[] { 0, 3, 4, 8 }.Select(Dinosaur.CalcDinosaurLv));
+			// 10 at level 1, then times 1.5 up to level 2 (rounded half up), then times 2.
+			Assert.Equal(new[] { 10, 15, 30, 60 }, new[] { 1, 2, 3, 4 }.Select(level => Dinosaur.NeedFood(flare, level)));
+			// Without a usable table the cost doubles each level.
+			MasterDinosaur plain = new MasterDinosaur { initFeedValue = 10, lvUpNecFoodLV = new int[0], lvUpNecFoodValue = new double[0] };
+			Assert.Equal(new[] { 10, 20, 40 }, new[] { 1, 2, 3 }.Select(level => Dinosaur.NeedFood(plain, level)));
+			Assert.Equal(Dinosaur.Generation.GENERATION_1ST, Dinosaur.CalcGeneration(3));
+			Assert.Equal(Dinosaur.Generation.GENERATION_2ND, Dinosaur.CalcGeneration(4));
+		}
+
+		[Fact]
+		public void AProgressBarShowsItsValueOverTheSizeItWasGiven()
+		{
+			EngineLoop.Reset();
+			var go = new GameObject("bar");
+			go.SetActive(false);
+			DinosaurProgressBar bar = Inspector(go.AddComponent<DinosaurProgressBar>());
+			go.SetActive(true);
+			UIPanel panel = (UIPanel)Field(bar, "_panel");
+
+			bar.Init(new Vector2(200f, 44f), 0.25f);
+			Assert.Equal(new Vector4(-46f, -22f, 200f, 44f), panel.clipRange);
+			bar._finishProgress = 2f;
+			Assert.Equal(1f, bar._finishProgress);
+			Assert.Equal(104f, panel.clipRange.x);
+		}
+
+		[Fact]
+		public void CoinsMadeWhileAwayStopAtTheCapacityAndTheNestAtItsSlots()
+		{
+			PlayerData player = NewPlayer();
+			DApiReceiverData.coinPotDataLists.Add(new CoinPotData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2 });
+			DApiReceiverData.nestDataLists.Add(new NestData { no = 2, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
+			Town();
+			CoinPot pot = Built<CoinPot>(GameObjectList.coinPot);
+			Nest nest = GameObjectList.nest.GetComponentInChildren<Nest>();
+
+			// Back after 2 minutes: 120 a minute. After an hour: the 600 it holds.
+			player.lastPlayTime = Clock.AddSeconds(-120);
+			pot.SendMessage("OnApplicationPause", false);
+			EngineLoop.RunFrames(1);
+			Assert.InRange(pot.cData.savingCoin, 240, 242);
+			player.lastPlayTime = Clock.AddSeconds(-3600);
+			pot.SendMessage("OnApplicationPause", false);
+			EngineLoop.RunFrames(1);
+			Assert.Equal(600, pot.cData.savingCoin);
+
+			Assert.True(nest.MSetEgg(1, EnumDataStatus.DINOSAUR_NORMAL));
+			Assert.True(nest.MSetEgg(1, EnumDataStatus.DINOSAUR_NORMAL));
+			Assert.False(nest.MSetEgg(1, EnumDataStatus.DINOSAUR_NORMAL));
+			Assert.Equal(2, DApiReceiverData.nestDataLists[0].dinosaurDatas.Count);
 		}
 	}
 }
