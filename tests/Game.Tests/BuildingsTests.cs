@@ -71,15 +71,7 @@ namespace Game.Tests
 			Resources.Register("Prefab/" + folder + "/" + name, root);
 		}
 
-		/// A progress bar as the buildings' bar objects hold it.
-		static GameObject Bar(Component owner)
-		{
-			var bar = new GameObject("bar");
-			bar.transform.parent = owner.transform;
-			Inspector(bar.AddComponent<Unity2DProgressBar>());
-			return bar;
-		}
-
+		/// A part of a prefab: a child of owner holding T.
 		static T Part<T>(GameObject owner) where T : Component
 		{
 			var part = new GameObject(typeof(T).Name);
@@ -87,12 +79,10 @@ namespace Game.Tests
 			return part.GetComponent<T>() ?? part.AddComponent<T>();
 		}
 
-		static GameObject DinoBar(Component owner)
+		/// A progress bar (Unity2DProgressBar or DinosaurProgressBar) as the buildings hold it.
+		static GameObject Bar<T>(Component owner) where T : Component
 		{
-			var bar = new GameObject("bar");
-			bar.transform.parent = owner.transform;
-			Inspector(bar.AddComponent<DinosaurProgressBar>());
-			return bar;
+			return Inspector(Part<T>(owner.gameObject)).gameObject;
 		}
 
 		static void UiPrefab<T>(string path, Action<T> extra = null) where T : Component
@@ -135,6 +125,17 @@ namespace Game.Tests
 
 		// ---- the player and the town ----
 
+		/// A fire dinosaur: 60 coins a minute at level 1, 10 food for its first level, 30 s to
+		/// hatch, 60 s to breed or evolve.
+		static MasterDinosaur Dino(int id, string name)
+		{
+			return Master(new MasterDinosaur { id = id, name = name, dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 },
+				initFeedValue = 10, lvUpNecFoodLV = new[] { 1 }, lvUpNecFoodValue = new double[] { 1.5 }, foodKind = 1, coinsToBuy = 100,
+				hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1,
+				lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10,
+				motion = new Motion { startFlame = new int[11], endFlame = new int[11] } });
+		}
+
 		static DateTime Clock { get { return DinoDateTime.GetDinosaurPstTime(false); } }
 
 		/// A player with 10000 coins, 100 jewels and 1000 food; the clock running from the server
@@ -142,7 +143,6 @@ namespace Game.Tests
 		static PlayerData NewPlayer()
 		{
 			EngineLoop.Reset();
-			log = new System.IO.StringWriter(); Console.SetError(log);
 			// The resident objects (GameStartUp's "GameObjects"): the clock, the ad placements and
 			// the saves.
 			var resident = new GameObject("GameObjects");
@@ -191,9 +191,7 @@ namespace Game.Tests
 			DApiReceiverData.masterNestLists = new[] { Master(new MasterNest { id = 1, name = "Nest", squareSize = 2, upgrade = 2, prefabPath = "Nest" }) };
 			DApiReceiverData.masterDinosaurAttributes = new[] { new MasterDinosaurAttribute { id = 1, name = "Fire" } };
 			DApiReceiverData.masterDinosaurNameLists = new[] { new MasterNameList { id = 1, name = "Rex" } };
-			DApiReceiverData.dinosaurMasters = new[] {
-				Master(new MasterDinosaur { id = 1, name = "Flare", dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 }, initFeedValue = 10, lvUpNecFoodLV = new[] { 1 }, lvUpNecFoodValue = new double[] { 1.5 }, foodKind = 1, coinsToBuy = 100, hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1, lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10, motion = new Motion { startFlame = new int[11], endFlame = new int[11] } }),
-				Master(new MasterDinosaur { id = 2, name = "Blaze", dinosaurAttributeId = 1, maxLevel = 10, rateMinites = new[] { 60, 90, 120 }, initFeedValue = 10, lvUpNecFoodLV = new[] { 1 }, lvUpNecFoodValue = new double[] { 1.5 }, foodKind = 1, coinsToBuy = 100, hatchingTime = 30, breedingTime = 60, evolvingTime = 60, hatchingXP = 5, rarity = 1, sellFlag = 1, lvUpParamRateMin = 1, lvUpParamRateMax = 1, lvUpAttack = 2, lvUpDef = 2, lvUpHeal = 2, lvUpStrength = 2, attack = 10, def = 10, heal = 10, strength = 10, motion = new Motion { startFlame = new int[11], endFlame = new int[11] } }) };
+			DApiReceiverData.dinosaurMasters = new[] { Dino(1, "Flare"), Dino(2, "Blaze") };
 			foreach (string list in new[] { "habitatDataLists", "decorationDataLists", "nestDataLists", "labDataLists", "foodHouseDataLists", "obstacleDataLists",
 				"coinPotDataLists", "jewelMineDataLists", "storageDataLists", "evolutionTempleDataLists", "magicTempleDataLists", "melranorMansionDataLists" })
 				Field(typeof(DApiReceiverData), list, Activator.CreateInstance(typeof(DApiReceiverData).GetField(list).FieldType));
@@ -209,6 +207,10 @@ namespace Game.Tests
 			DApiReceiverData.masterExpandSpecials = new MasterExpandSpecial { expandConditions = new ExpandCondition[0] };
 			DApiReceiverData.masterCollectionRewards = new MasterCollectionReward[0];
 			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
+			// No goals to count or check.
+			GoalsDirector.activeGoalList.Clear();
+			GoalsDirector.SetMainGuiGoalCheckFlag(false);
+			GoalsDirector.ResetTermCheckTime();
 			p.battleMemberData = Enumerable.Range(0, 6).Select(i => new BattleMemberData()).ToArray();
 			ObjectCollider.goSelectedObject = null;
 			Field(typeof(Dialog), "dialogBusy", false);
@@ -225,13 +227,13 @@ namespace Game.Tests
 			Resources.Register("Prefab/Item/Splash", splash);
 			BasePrefab<MapPortal>("Map", "MapPortal");
 			BasePrefab<MapGuild>("Map", "MapGuild");
-			BasePrefab<EvolutionTemple>("Factory", "EvolutionTempleBase", t => t.goProgressBar = Bar(t));
-			BasePrefab<Habitat>("Habitat", "HabitatBase", h => h.goBarObject = Bar(h));
-			BasePrefab<CoinPot>("Factory", "CoinPotBase", c => c.goProgressBar = DinoBar(c));
-			BasePrefab<MagicTemple>("Factory", "MagicTempleBase", t => t.goBarObject = Bar(t));
-			BasePrefab<Storage>("Factory", "StorageBase", t => t.cProgressBar = DinoBar(t).GetComponent<DinosaurProgressBar>());
-			BasePrefab<JewelMine>("Factory", "JewelMineBase", t => t.goProgressBar = DinoBar(t));
-			BasePrefab<FoodHouse>("Factory", "FoodHouseBase", t => { t.goProgressBar = Bar(t); t.goAttributeAlert = new GameObject("alert"); t.goAttributeAlert.transform.parent = t.transform; t.goAttributeAlert.AddComponent<UISprite>(); });
+			BasePrefab<EvolutionTemple>("Factory", "EvolutionTempleBase", t => t.goProgressBar = Bar<Unity2DProgressBar>(t));
+			BasePrefab<Habitat>("Habitat", "HabitatBase", h => h.goBarObject = Bar<Unity2DProgressBar>(h));
+			BasePrefab<CoinPot>("Factory", "CoinPotBase", c => c.goProgressBar = Bar<DinosaurProgressBar>(c));
+			BasePrefab<MagicTemple>("Factory", "MagicTempleBase", t => t.goBarObject = Bar<Unity2DProgressBar>(t));
+			BasePrefab<Storage>("Factory", "StorageBase", t => t.cProgressBar = Bar<DinosaurProgressBar>(t).GetComponent<DinosaurProgressBar>());
+			BasePrefab<JewelMine>("Factory", "JewelMineBase", t => t.goProgressBar = Bar<DinosaurProgressBar>(t));
+			BasePrefab<FoodHouse>("Factory", "FoodHouseBase", t => { t.goProgressBar = Bar<Unity2DProgressBar>(t); t.goAttributeAlert = Part<UISprite>(t.gameObject).gameObject; });
 			UiPrefab<AttributeFoodAgingDialog>("Prefab/Dialog/AttributeFoodAgingDialog");
 			UiPrefab<AlertBtPlace>("Prefab/AlertDialog/AlertBtPlace");
 			UiPrefab<CharaDetailDialog>("Prefab/Dialog/CharaDetailDialog", d => {
@@ -250,31 +252,25 @@ namespace Game.Tests
 			UiPrefab<FeedAnimation>("Prefab/Item/feedAnimation", f => f.gameObject.AddComponent<TweenPosition>());
 			Inspector(new GameObject("Value").AddComponent<MainValue>());
 			UiPrefab<SellDialog>("Prefab/AlertDialog/SellDialog");
+			UiPrefab<BuyBreedingBoostHintDialog>("Prefab/Dialog/BuyBreedingBoostHintDialog");
 			BasePrefab<Nest>("Factory", "NestBase");
-			BasePrefab<SeineGeneratingFacility>("Factory", "SeineGeneratingFacilityBase", t => t.goBarObject = Bar(t));
+			BasePrefab<SeineGeneratingFacility>("Factory", "SeineGeneratingFacilityBase", t => t.goBarObject = Bar<Unity2DProgressBar>(t));
 			var seine = Template("Seine");
 			var seedPoints = seine.AddComponent<SeineGeneratingSeedPoint>();
 			seedPoints.seeds = new[] { Part<UISprite>(seine), Part<UISprite>(seine) };
 			seedPoints.stands = new[] { Part<Transform>(seine).gameObject, Part<Transform>(seine).gameObject };
 			seedPoints.backGrounds = new[] { Part<UISprite>(seine), Part<UISprite>(seine) };
-			seedPoints.progressBar = new[] { Bar(seedPoints).GetComponent<Unity2DProgressBar>(), Bar(seedPoints).GetComponent<Unity2DProgressBar>() };
+			seedPoints.progressBar = new[] { Part<Unity2DProgressBar>(seine), Part<Unity2DProgressBar>(seine) };
 			Inspector(seedPoints);
 			Resources.Register("Seine", seine);
-			BasePrefab<Obstacle>("Obstacle", "ObstacleBase", t => t.goProgressBar = Bar(t));
-			BasePrefab<Lab>("Factory", "LabBase", t => t.goProgressBar = Bar(t));
+			BasePrefab<Obstacle>("Obstacle", "ObstacleBase", t => t.goProgressBar = Bar<Unity2DProgressBar>(t));
+			BasePrefab<Lab>("Factory", "LabBase", t => t.goProgressBar = Bar<Unity2DProgressBar>(t));
 			var nest = Template("Nest");
 			var points = nest.AddComponent<NestEggPoint>();
 			new GameObject("BackGround").transform.parent = nest.transform;
-			for (int i = 0; i < 2; i++)
-			{
-				points.eggs[i] = new GameObject("egg" + i).AddComponent<UISprite>();
-				points.stands[i] = new GameObject("stand" + i);
-				points.progressBar[i] = Bar(points).GetComponent<Unity2DProgressBar>();
-				points.eggs[i].transform.parent = points.stands[i].transform.parent = nest.transform;
-			}
-			points.eggs = points.eggs.Take(2).ToArray();
-			points.stands = points.stands.Take(2).ToArray();
-			points.progressBar = points.progressBar.Take(2).ToArray();
+			points.eggs = new[] { Part<UISprite>(nest), Part<UISprite>(nest) };
+			points.stands = new[] { Part<Transform>(nest).gameObject, Part<Transform>(nest).gameObject };
+			points.progressBar = new[] { Part<Unity2DProgressBar>(nest), Part<Unity2DProgressBar>(nest) };
 			Resources.Register("Nest", nest);
 			foreach (string bar in Unity2DProgressBar.PROGRESBAR_FORGROUND_SPRITE_NAME) Resources.Register(bar, new Texture2D(4, 4));
 			var plane = Template("MovePlane");
@@ -284,17 +280,18 @@ namespace Game.Tests
 			Inspector(storageGraphics.AddComponent<StorageUpgrader>());
 			Resources.Register("Prefab/Storage/Storage", storageGraphics);
 			var walk = Template("Fire1");
-			var line = new GameObject("walk");
-			line.transform.parent = walk.transform;
-			var point = new GameObject("point");
-			point.transform.parent = line.transform;
-			point.AddComponent<TargetPoint>();
-			walk.AddComponent<MoveLineRoot>().goWalkMoveLine = new[] { line };
+			walk.AddComponent<MoveLineRoot>().goWalkMoveLine = new[] { Part<TargetPoint>(Part<Transform>(walk).gameObject).transform.parent.gameObject };
 			Resources.Register("Fire1", walk);
 			var dinosaur = Template("Dinosaur");
 			dinosaur.AddComponent<SsSprite>();
 			dinosaur.AddComponent<DinosaurAnimation>();
 			Resources.Register("Prefab/Dragon/SsDragon", dinosaur);
+
+			var loading = Template("NowLoading");
+			Part<Camera>(loading);
+			Part<BoxCollider>(loading);
+			Inspector(loading.AddComponent<NowLoading>());
+			loading.SetActive(true);
 
 			var gui = new GameObject("MainGUI");
 			gui.SetActive(false);
@@ -322,8 +319,8 @@ namespace Game.Tests
 			return stage;
 		}
 
-		static System.IO.StringWriter log;
-		static string Errors() { return log + string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Distinct().Take(4)); }
+		/// The first scripts' exceptions, for a failure's message.
+		static string Errors() { return string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Distinct().Take(4)); }
 
 		static T Built<T>(List<GameObject> list) where T : ObjectCollider
 		{
@@ -373,7 +370,7 @@ namespace Game.Tests
 			temple.SendMessage("Upgrade");
 			temple.MDoneMove();
 			storage.Upgrade();
-			Assert.True(3 == pot.cData.status, Errors());
+			Assert.Equal(3, pot.cData.status);
 			Assert.Equal(3, temple.cData.status);
 			Assert.Equal(3, storage.cData.status);
 			Assert.Equal(10000 - 700 - 300, player.statusInfo.coins);
@@ -408,7 +405,7 @@ namespace Game.Tests
 			// 60 coins a minute in the habitat (its dinosaur's rate at level 1), 120 in the pot;
 			// the mine fills its 5 jewels in an hour.
 			EngineLoop.RunSeconds(60);
-			Assert.True(habitat.cData.savingCoin >= 58, habitat.cData.savingCoin + Errors());
+			Assert.InRange(habitat.cData.savingCoin, 58, 60);
 			Assert.InRange(pot.cData.savingCoin, 118, 120);
 			Assert.True(mine.goMoneyBalloon.activeSelf);
 
@@ -573,7 +570,7 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void TwoDinosaursBreedInTheLabAndTheirEggGoesToTheNest()
+		public void TwoDinosaursBreedInTheLabBoostedAndTheirEggGoesToTheNest()
 		{
 			PlayerData player = NewPlayer();
 			DateTime a = new DateTime(2020, 1, 1), b = new DateTime(2020, 1, 2);
@@ -586,8 +583,21 @@ namespace Game.Tests
 			DApiReceiverData.masterBreedBase = new MasterBreedBase {
 				breedAttributeItems = new[] { new BreedAttributeItem { unitDinoAttributeIdA = 1, unitDinoAttributeIdB = 1, ratio = 100, resultDinoAttributeId = 1 } },
 				breedRareItems = new[] { new BreedRareItem { unitDinoRareLvA = 1, unitDinoRareLvB = 1, ratio = 100, resultDinoRareLv = 1 } } };
+			DApiReceiverData.masterBreedBoostCompounds = new[] { new MasterBreedBoostCompound { name = "HIGH", startRatio = 0, endRatio = 100 } };
+			player.breedHintBoosts = new[] { new BreedHintBoost(), new BreedHintBoost() };
 			Town();
 			Lab lab = GameObjectList.lab.GetComponentInChildren<Lab>();
+
+			// A hint's boost, raised one step and bought for its 5 jewels.
+			var card = new GameObject("BreedingBoostHintCard").AddComponent<BreedingBoostHintCard>();
+			card._hintData = new BreedingBoostHintCard.HintData { id = 1, nesJewel = 5, maxBoostUp = 3, boostRemainTime = 3600, ratio = 10 };
+			Inspector(new GameObject("BreedingBoostHintDialog").AddComponent<BreedingBoostHintDialog>()).SendMessage("OnBoostBtn", card);
+			var boost = UnityEngine.Object.FindObjectOfType<BuyBreedingBoostHintDialog>();
+			Press(boost, "PlusBtn");
+			Press(boost, "BoostBuyBtn");
+			Assert.Equal(100 - 5, player.statusInfo.jewels);
+			Assert.Equal(1, player.breedHintBoosts[0].boostUp);
+			Assert.Equal(Clock, player.breedHintBoosts[0].boostBeginDateTime, TimeSpan.FromSeconds(3));
 
 			// The cave's "breed" with the two chosen.
 			MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().Breed(lab, a, b));
@@ -678,11 +688,6 @@ namespace Game.Tests
 			player.attributeFoods = new int[17];
 			DApiReceiverData.UpdateMapVariousDataSeineGeneratingData(new SeineGeneratingData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2 });
 			DApiReceiverData.foodHouseDataLists.Add(new FoodHouseData { no = 2, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, making = 1, research = 1 });
-			var loading = Template("NowLoading");
-			new GameObject("camera").AddComponent<Camera>().transform.parent = loading.transform;
-			new GameObject("collider").AddComponent<BoxCollider>().transform.parent = loading.transform;
-			Inspector(loading.AddComponent<NowLoading>());
-			loading.SetActive(true);
 			Town();
 			SeineGeneratingFacility generator = GameObjectList.seineGeneration.GetComponentInChildren<SeineGeneratingFacility>();
 			FoodHouse field = Built<FoodHouse>(GameObjectList.foodhouse);
@@ -725,11 +730,6 @@ namespace Game.Tests
 				new MasterMelranorMansionItem { id = 1, itemKind = 2, itemId = 1, nesStoneIDs = new[] { 2 }, nesStoneCount = new[] { 1 } },
 				new MasterMelranorMansionItem { id = 2, itemKind = 1, itemId = 1, nesStoneIDs = new[] { 1 }, nesStoneCount = new[] { 4 } } };
 			DApiReceiverData.nestDataLists.Add(new NestData { no = 1, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
-			var loading = Template("NowLoading");
-			new GameObject("camera").AddComponent<Camera>().transform.parent = loading.transform;
-			new GameObject("collider").AddComponent<BoxCollider>().transform.parent = loading.transform;
-			Inspector(loading.AddComponent<NowLoading>());
-			loading.SetActive(true);
 			Town();
 			var mansion = Template("MelranorMansionGui");
 			mansion.transform.parent = MainGUI.GetMainGUI().transform;
@@ -771,22 +771,19 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void StoredEggsHatchOrSellAndTicketsSpeedUpTheNest()
+		public void StoredEggsHatchOrSellAndChestsGiveTicketsThatSpeedUpTheNest()
 		{
 			PlayerData player = NewPlayer();
 			player.havingStorageEggs = new List<int> { 1, 1 };
 			player.playerViewManege.eggStorage = new[] { new PlayerViewItem(), new PlayerViewItem() };
-			player.havingStorageTickets = new List<MapItemData> { new MapItemData { masterId = 1 } };
+			player.havingStorageTreasures = new List<MapItemData> { new MapItemData { masterId = 1 } };
+			DApiReceiverData.mastermTreasureLists = new[] { new MastermTreasure { id = 1, name = "Chest", ticketIds = new[] { 1 }, ticketRates = new[] { 100 }, ticketMaxCount = 1 } };
 			DApiReceiverData.mastermTicketLists = new[] { new MastermTicket { id = 1, name = "Hatch faster", kind = (int)EnumPickData.Ticket.HATCH_SPEED_UP, aValue = 20 } };
 			DApiReceiverData.nestDataLists.Add(new NestData { no = 1, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
-			var loading = Template("NowLoading");
-			new GameObject("camera").AddComponent<Camera>().transform.parent = loading.transform;
-			new GameObject("collider").AddComponent<BoxCollider>().transform.parent = loading.transform;
-			Inspector(loading.AddComponent<NowLoading>());
-			loading.SetActive(true);
 			UiPrefab<StatusPanel>("Prefab/Common/StatusPanel");
 			UiPrefab<EggStorageItem>("Prefab/EggStorage/EggStorageItem");
 			UiPrefab<TicketStorageItem>("Prefab/EggStorage/TicketStorageItem");
+			UiPrefab<TreasureStorageItem>("Prefab/EggStorage/TreasureStorageItem");
 			UiPrefab<SplashAnimation>("Prefab/EggStorage/StorageSplash");
 			Town();
 			Nest nest = GameObjectList.nest.GetComponentInChildren<Nest>();
@@ -806,6 +803,22 @@ namespace Game.Tests
 				page.AddComponent<TicketManager>();
 				page.AddComponent<UIRoot>();
 				EggStorage storage = page.AddComponent<EggStorage>();
+				// The chest that opens over the page, with its parts' tweens.
+				var chest = Part<TreasureOpen>(page);
+				foreach (string part in new[] { "treasurechest", "ticket", "ticketNum", "badge", "badgeWhite", "title", "light" })
+				{
+					var go = new GameObject(part);
+					go.transform.parent = chest.transform;
+					go.AddComponent<TweenPosition>();
+					go.AddComponent<TweenAlpha>();
+					go.AddComponent<TweenScale>();
+					go.AddComponent<ChangeRenderQueue>();
+					go.AddComponent<LibRotaionContinuity>();
+					Type kind = typeof(TreasureOpen).GetField(part, BindingFlags.Instance | BindingFlags.NonPublic).FieldType;
+					Field(chest, part, go.AddComponent(kind));
+				}
+				chest.rootObject = page;
+				storage.treasureOpen = chest;
 				foreach (string list in new[] { "eggsGrid", "treasureGrid", "ticketGrid" })
 					Field(storage, list, Part<UIGrid>(Part<UIScrollView>(Part<Transform>(page).gameObject).gameObject));
 				Inspector(storage);
@@ -818,7 +831,7 @@ namespace Game.Tests
 			}
 			EggStorage eggs = Page(EggStorageCategoryTab.TAB.EGGS);
 			EggStorageItem[] items = eggs.GetComponentsInChildren<EggStorageItem>();
-			Assert.True(2 == items.Length, string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString()).Where(e => e.Contains("Storage") || e.Contains("Tab")).Distinct()));
+			Assert.Equal(2, items.Length);
 
 			// One is sold for half its price.
 			eggs.SellBtn(items[1]);
@@ -832,6 +845,15 @@ namespace Game.Tests
 			NestItem egg = Assert.Single(DApiReceiverData.nestDataLists[0].dinosaurDatas);
 			Assert.Equal(1, egg.hatching);
 			Assert.Null(player.havingStorageEggs);
+
+			// The chest gives its one ticket once it is open and clicked.
+			EggStorage treasures = Page(EggStorageCategoryTab.TAB.TREASURE);
+			treasures.OpenTreasureBtn(treasures.GetComponentInChildren<TreasureStorageItem>());
+			EngineLoop.RunSeconds(2);
+			treasures.treasureOpen.SendMessage("OnClick");
+			EngineLoop.RunFrames(2);
+			Assert.Null(player.havingStorageTreasures);
+			Assert.Equal(1, Assert.Single(player.havingStorageTickets).masterId);
 
 			// A hatch speed-up ticket takes 20 s off its 30.
 			EggStorage tickets = Page(EggStorageCategoryTab.TAB.TICKET);

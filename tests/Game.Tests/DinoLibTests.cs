@@ -139,6 +139,7 @@ namespace Game.Tests
 			Run(screen, api.GetMasterBreed(1, 1));
 			Assert.NotEmpty(DApiReceiverData.masterBreedBase.breedAttributeItems);
 
+			UnityEngine.Random.InitState(3);
 			int[] bred = Enumerable.Range(0, 200).Select(i => DinosaurCombination.DinosaurBreed(Dino(1, 0), Dino(1, 0), 1, false).resultDragonId).Distinct().OrderBy(id => id).ToArray();
 			Assert.Equal(new[] { 1, 4 }, bred);
 
