@@ -12,8 +12,8 @@ namespace DinosaurLib
         public const string GCM_PROJECT_NUMBER = "YOUR_GCM_PROJECT_NUMBER";
 
         /// <summary>
-        /// Every endpoint path is built on DINOSAUR_API_PATH (the environment variable of that name, else its default), so changing that one setting moves
-        /// all of them.
+        /// Every endpoint path is built on DINOSAUR_API_PATH (the environment variable of that name,
+        /// else its default), so changing that one setting moves all of them.
         /// </summary>
         public static readonly string DINOSAUR_API_HTTP_PATH = DINOSAUR_API_PATH + "HttpRequests/";
         public static readonly string DINOSAUR_API_MASTERDATA_PATH = DINOSAUR_API_PATH + "HttpRequestsMasterdata/";

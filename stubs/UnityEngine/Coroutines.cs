@@ -16,8 +16,6 @@ namespace UnityEngine
 	{
 		public virtual bool isDone { get { return true; } }
 		public virtual float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
 	/// Waits while keepWaiting is true: the frame loop runs it as a nested IEnumerator.
@@ -36,6 +34,4 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 }

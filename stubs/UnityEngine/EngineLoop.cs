@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static event Action<string> SceneLoaded;
 		public static string ActiveScene { get; private set; } = "";
 		public static bool QuitRequested { get; private set; }
-		internal static float LevelLoadTime;
 
 		static readonly List<GameObject> s_Roots = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Scripts = new List<MonoBehaviour>();
@@ -48,7 +47,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour Target;
 			public string Method;
-			public float At, Repeat;
+			public float At;
 		}
 
 		public static IList<GameObject> RootObjects { get { return s_Roots.FindAll(g => !g.m_Destroyed).AsReadOnly(); } }
@@ -60,7 +59,7 @@ namespace UnityEngine
 			s_Roots.Clear(); s_Scripts.Clear(); s_Routines.Clear(); s_Invokes.Clear(); s_Destroys.Clear();
 			Exceptions.Clear();
 			s_PendingScene = null; ActiveScene = ""; QuitRequested = false;
-			Time.time = 0f; Time.unscaledTime = 0f; Time.frameCount = 0; Time.timeScale = 1f; LevelLoadTime = 0f;
+			Time.time = 0f; Time.unscaledTime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
 			Resources.Clear();
 		}
 
@@ -125,7 +124,6 @@ namespace UnityEngine
 		}
 
 		public static void Pause(bool paused) { SendToAll("OnApplicationPause", paused, true); }
-		public static void Focus(bool focused) { SendToAll("OnApplicationFocus", focused, true); }
 		public static void Quit()
 		{
 			SendToAll("OnApplicationQuit", null, false);
@@ -141,7 +139,6 @@ namespace UnityEngine
 			s_PendingScene = null;
 			foreach (var go in s_Roots.ToArray()) if (!go.m_KeepOnLoad) DestroyNow(go);
 			ActiveScene = name;
-			LevelLoadTime = Time.time;
 			if (SceneLoader != null) SceneLoader(name);
 			if (SceneLoaded != null) SceneLoaded(name);
 		}
@@ -405,15 +402,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour target, string method, float time)
 		{
-			s_Invokes.Add(new Invocation { Target = target, Method = method, At = Time.time + time, Repeat = repeat });
+			s_Invokes.Add(new Invocation { Target = target, Method = method, At = Time.time + time });
 		}
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			s_Invokes.RemoveAll(i => i.Target == target && (method == null || i.Method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour target, string method) { return s_Invokes.Exists(i => i.Target == target && i.Method == method); }
 
 		static void RunInvokes()
 		{
@@ -421,7 +413,7 @@ namespace UnityEngine
 			{
 				if (i.Target.m_Destroyed) { s_Invokes.Remove(i); continue; }
 				if (i.At > Time.time) continue;
-				if (i.Repeat < 0f) s_Invokes.Remove(i); else i.At += Mathf.Max(i.Repeat, FrameSeconds);
+				s_Invokes.Remove(i);
 				CallByName(i.Target, i.Method, null, false);
 			}
 		}

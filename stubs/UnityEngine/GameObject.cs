@@ -56,14 +56,6 @@ namespace UnityEngine
 			m_ActiveSelf = value;
 			if (was != activeInHierarchy) EngineLoop.ActivationChanged(this, !was);
 		}
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform child in m_Transform) child.gameObject.SetActiveRecursively(state);
-			SetActive(state);
-		}
-
-		public bool CompareTag(string t) { return tag == t; }
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type componentType)
 		{
@@ -122,15 +114,6 @@ namespace UnityEngine
 			for (int i = 0; i < result.Length; i++) result[i] = (T)(object)list[i];
 			return result;
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (var t = m_Transform; t != null; t = t.m_Parent)
-			{
-				var c = t.gameObject.GetComponent<T>();
-				if (c != null && t.gameObject.activeInHierarchy) return c;
-			}
-			return default(T);
-		}
 
 		static void Collect(GameObject go, Type type, bool includeInactive, List<Component> list)
 		{
@@ -154,11 +137,5 @@ namespace UnityEngine
 
 		/// Finds an active object by name, or by path ("a/b/c", "/root/child").
 		public static GameObject Find(string name) { return EngineLoop.FindByName(name); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in EngineLoop.FindAll(typeof(GameObject))) if (go.tag == tag) return go;
-			return null;
-		}
 	}
 }
