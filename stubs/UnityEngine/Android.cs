@@ -9,11 +9,10 @@ namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		readonly string m_ClassName;
 		/// What the device's Java side answers, by method name; the host fills it.
 		public static readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
 
-		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
+		public AndroidJavaObject(string className, params object[] args) { }
 
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName); }
@@ -22,7 +21,6 @@ namespace UnityEngine
 		public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName); }
 		public T GetStatic<T>(string fieldName) { return Empty<T>(); }
 		public void Dispose() { }
-		public override string ToString() { return m_ClassName; }
 
 		static T Answer<T>(string methodName)
 		{

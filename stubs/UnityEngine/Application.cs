@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11
+		OSXEditor = 0, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11
 	}
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -35,7 +35,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		/// Where PlayerPrefs and saved files go: UNITY_PERSISTENT_DATA_PATH (read on each use, so a
@@ -46,16 +45,6 @@ namespace UnityEngine
 			{
 				string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 				if (string.IsNullOrEmpty(path)) path = Path.Combine(Path.GetTempPath(), "UnityPlayer", "persistent");
-				Directory.CreateDirectory(path);
-				return path;
-			}
-		}
-
-		public static string temporaryCachePath
-		{
-			get
-			{
-				string path = Path.Combine(Path.GetTempPath(), "UnityPlayer", "cache");
 				Directory.CreateDirectory(path);
 				return path;
 			}
@@ -74,7 +63,7 @@ namespace UnityEngine
 		public static void OpenURL(string url) { }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { Portrait }
 
 	/// A fixed portrait screen.
 	public static class Screen
@@ -84,9 +73,9 @@ namespace UnityEngine
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Escape = 27 }
+	public enum KeyCode { Backspace = 8, Escape = 27 }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public struct Touch
 	{
@@ -106,7 +95,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return false; }
 	}
 
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+	public enum TouchScreenKeyboardType { ASCIICapable, NumberPad, NamePhonePad }
 
 	/// The on-screen keyboard: it holds the text it was opened with; no one types or closes it.
 	public class TouchScreenKeyboard

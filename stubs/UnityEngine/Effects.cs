@@ -28,7 +28,6 @@ namespace UnityEngine
 		public void Play() { m_Playing = true; m_PlayedBy = GetInstanceID(); m_PlayedAt = Time.time; }
 		public void Stop() { m_Playing = false; }
 		public void Pause() { m_Playing = false; }
-		public bool IsAlive() { return IsAlive(true); }
 		public bool IsAlive(bool withChildren) { return Age < duration + startLifetime && m_Playing; }
 	}
 
@@ -36,12 +35,10 @@ namespace UnityEngine
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true;
-		public bool enabled = true;
 		public float angularVelocity;
 		public float rndAngularVelocity;
 		public bool rndRotation;
 		public void Emit() { }
-		public void Emit(int count) { }
 	}
 
 	public struct AnimatorStateInfo
@@ -67,8 +64,6 @@ namespace UnityEngine
 
 		float Elapsed { get { return m_StartTime + (Time.time - m_PlayedAt) * m_Speed; } }
 
-		public void Play(string stateName) { Play(stateName, -1, 0f); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			m_State = stateName;
@@ -85,9 +80,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum WrapMode { Once = 1, Loop = 2, Default = 0, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Once = 1, Loop = 2 }
 
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum QueueMode { CompleteOthers = 0 }
 
 	/// The legacy animation component: plays nothing.
 	public class Animation : Behaviour

@@ -3,9 +3,5 @@ using System;
 
 namespace UnityEngine
 {
-	public class MissingReferenceException : SystemException
-	{
-		public MissingReferenceException() { }
-		public MissingReferenceException(string message) : base(message) { }
-	}
+	public class MissingReferenceException : SystemException { }
 }

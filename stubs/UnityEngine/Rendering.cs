@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public float depth;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
@@ -74,7 +73,6 @@ namespace UnityEngine
 		public Texture mainTexture;
 
 		internal Material() { }
-		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
 			name = source.name;
@@ -84,13 +82,7 @@ namespace UnityEngine
 			colors = new Dictionary<string, Color>(source.colors);
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-		public Color GetColor(string propertyName)
-		{
-			Color c;
-			return colors.TryGetValue(propertyName, out c) ? c : Color.white;
-		}
 	}
 
 	public class Sprite : Object
@@ -106,7 +98,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SpriteMeshType { FullRect, Tight }
+	public enum SpriteMeshType { FullRect }
 
 	/// A renderer holds one material of its own until others are set; nothing is drawn.
 	public class Renderer : Component
@@ -124,19 +116,14 @@ namespace UnityEngine
 
 	public class SpriteRenderer : Renderer
 	{
-		public Sprite sprite;
 		public Color color = Color.white;
 	}
 
-	public class TextMesh : Component
-	{
-		public string text;
-	}
+	public class TextMesh : Component { }
 
 	public class GUITexture : Behaviour
 	{
 		public Texture texture;
-		public Color color = Color.white;
 	}
 
 	/// OnGUI draws nothing and no button is ever pressed.

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene
 	{
@@ -45,6 +45,5 @@ namespace UnityEngine.SceneManagement
 			if (index != 0) throw new ArgumentException("Invalid scene index " + index);
 			return GetActiveScene();
 		}
-		public static void LoadScene(string sceneName) { EngineLoop.LoadScene(sceneName); }
 	}
 }

@@ -1,17 +1,12 @@
 // Stand-in of the Unity engine's UI (uGUI): Text and Image hold what is set on them; nothing is drawn.
 namespace UnityEngine.UI
 {
-	public class Graphic : Behaviour
-	{
-		public Color color = Color.white;
-	}
-
-	public class Text : Graphic
+	public class Text : Behaviour
 	{
 		public string text;
 	}
 
-	public class Image : Graphic
+	public class Image : Behaviour
 	{
 		public Sprite sprite;
 		float m_FillAmount = 1f;

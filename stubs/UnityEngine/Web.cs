@@ -145,7 +145,6 @@ namespace UnityEngine
 		public bool isDone { get { return true; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public string error { get { return m_Exchange.error; } }
-		public byte[] bytes { get { return m_Exchange.body; } }
 		public string text { get { return Encoding.UTF8.GetString(m_Exchange.body); } }
 		public Texture2D texture { get { return new Texture2D(); } }
 		public AssetBundle assetBundle { get { return error == null ? m_Bundle ?? (m_Bundle = new AssetBundle { mainAsset = new Texture2D() }) : null; } }

@@ -9,7 +9,7 @@ namespace Facebook.Unity
 	public delegate void HideUnityDelegate(bool isUnityShown);
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET }
 
 	public interface IResult
 	{
@@ -42,7 +42,6 @@ namespace Facebook.Unity
 		public IDictionary<string, object> ResultDictionary { get { return new Dictionary<string, object>(); } }
 		public string Url { get { return null; } }
 		public string TargetUrl { get { return null; } }
-		public override string ToString() { return Error ?? (Cancelled ? "cancelled" : string.Empty); }
 	}
 
 	public static class FB

@@ -43,7 +43,7 @@ public abstract class UIWidgetContainer : MonoBehaviour
 
 public class UIGrid : UIWidgetContainer
 {
-	public enum Arrangement { Horizontal, Vertical }
+	public enum Arrangement { Horizontal }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine;
@@ -64,7 +64,7 @@ public class UIGrid : UIWidgetContainer
 		var cells = new Vector2[list.Count];
 		for (int i = 0; i < list.Count; i++)
 		{
-			cells[i] = arrangement == Arrangement.Horizontal ? new Vector2(x, y) : new Vector2(y, x);
+			cells[i] = new Vector2(x, y);
 			maxX = Mathf.Max(maxX, (int)cells[i].x);
 			maxY = Mathf.Max(maxY, (int)cells[i].y);
 			if (++x >= maxPerLine && maxPerLine > 0)
@@ -86,7 +86,7 @@ public class UIGrid : UIWidgetContainer
 
 public class UITable : UIWidgetContainer
 {
-	public enum Direction { Down, Up }
+	public enum Direction { Down }
 	public enum Sorting { None, Alphabetic }
 
 	/// Cells a row; 0 puts every child in one row.
@@ -121,7 +121,7 @@ public class UITable : UIWidgetContainer
 				int i = row * cols + col;
 				Bounds b = bounds[i];
 				float px = left + padding.x - b.min.x;
-				float py = direction == Direction.Down ? -(rowTop + padding.y) - b.max.y : rowTop + padding.y - b.min.y;
+				float py = -(rowTop + padding.y) - b.max.y;
 				list[i].localPosition = new Vector3(px, py, list[i].localPosition.z);
 				left += colWidth[col] + padding.x * 2f;
 			}

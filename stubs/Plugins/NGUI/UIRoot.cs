@@ -13,7 +13,7 @@ public class UIRoot : MonoBehaviour
 
 public class UIAnchor : MonoBehaviour
 {
-	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
+	public enum Side { Bottom, Center }
 
 	public Camera uiCamera;
 	public Side side = Side.Center;
@@ -36,7 +36,7 @@ public class UICamera : MonoBehaviour
 
 public static class NGUIText
 {
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
+	public enum Alignment { Automatic, Left }
 
 	static readonly Regex Symbol = new Regex(@"\[(?:[0-9a-fA-F]{6}|[0-9a-fA-F]{8}|-|/?(?:b|i|u|s|c|sub|sup|url)|url=[^\]]*)\]");
 

@@ -1,7 +1,6 @@
 // Stand-in for NGUI's tweens and event delegates. Nothing is animated: once a tween plays (Play,
 // PlayForward, PlayReverse, or simply being enabled, at its next frame), it waits out its delay
-// and then jumps to its end value. A Once tween then turns itself off and calls its onFinished
-// handlers; a looping one stays at its end value.
+// and then jumps to its end value. It then turns itself off and calls its onFinished handlers.
 using System.Collections.Generic;
 using AnimationOrTween;
 using UnityEngine;
@@ -50,7 +49,7 @@ public class EventDelegate
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once }
 
 	public Style style = Style.Once;
 	public float delay;
@@ -101,7 +100,6 @@ public abstract class UITweener : MonoBehaviour
 		if (Time.time < mStartTime) return;
 		mFactor = mForward ? 1f : 0f;
 		OnUpdate(mFactor);
-		if (style != Style.Once) return;
 		enabled = false;
 		EventDelegate.Execute(onFinished);
 	}

@@ -83,8 +83,8 @@ public class UIWidget : UIRect
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline, Outline8 }
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Effect { None, Shadow, Outline }
+	public enum Overflow { ShrinkContent }
 
 	public string text = "";
 	public int fontSize = 16;

@@ -4,7 +4,7 @@
 // Disconnected state and OnDisconnected.
 namespace ExitGames.Client.Photon
 {
-	public enum DebugLevel : byte { OFF = 0, ERROR = 1, WARNING = 2, INFO = 3 }
+	public enum DebugLevel : byte { ERROR = 1, WARNING = 2 }
 }
 
 namespace ExitGames.Client.Photon.Chat
@@ -13,7 +13,6 @@ namespace ExitGames.Client.Photon.Chat
 
 	public static class ChatUserStatus
 	{
-		public const int Offline = 0;
 		public const int Online = 2;
 	}
 

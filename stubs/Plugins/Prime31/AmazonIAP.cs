@@ -1,6 +1,5 @@
 // Stand-in for Prime31's Amazon In-App Purchasing plug-in. Billing answers unpaid: there is no
-// store, so no call here ever raises an event. Only a test may raise one, itself, through the
-// manager's callback methods (named as the plug-in's native callbacks).
+// store, so no call here ever raises an event.
 using System;
 using System.Collections.Generic;
 
@@ -36,14 +35,5 @@ namespace Prime31
 		public static event Action<List<string>, List<AmazonReceipt>> purchaseUpdatesRequestSuccessfulEvent;
 		public static event Action<bool> onSdkAvailableEvent;
 		public static event Action<string> onGetUserIdResponseEvent;
-
-		public static void itemDataRequestFailed() { if (itemDataRequestFailedEvent != null) itemDataRequestFailedEvent(); }
-		public static void itemDataRequestFinished(List<string> unavailableSkus, List<AmazonItem> availableItems) { if (itemDataRequestFinishedEvent != null) itemDataRequestFinishedEvent(unavailableSkus, availableItems); }
-		public static void purchaseFailed(string reason) { if (purchaseFailedEvent != null) purchaseFailedEvent(reason); }
-		public static void purchaseSuccessful(AmazonReceipt receipt) { if (purchaseSuccessfulEvent != null) purchaseSuccessfulEvent(receipt); }
-		public static void purchaseUpdatesRequestFailed() { if (purchaseUpdatesRequestFailedEvent != null) purchaseUpdatesRequestFailedEvent(); }
-		public static void purchaseUpdatesRequestSuccessful(List<string> revokedSkus, List<AmazonReceipt> receipts) { if (purchaseUpdatesRequestSuccessfulEvent != null) purchaseUpdatesRequestSuccessfulEvent(revokedSkus, receipts); }
-		public static void onSdkAvailable(bool isTestMode) { if (onSdkAvailableEvent != null) onSdkAvailableEvent(isTestMode); }
-		public static void onGetUserIdResponse(string userId) { if (onGetUserIdResponseEvent != null) onGetUserIdResponseEvent(userId); }
 	}
 }

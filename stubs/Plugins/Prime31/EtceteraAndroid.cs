@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Etcetera Android plug-in (native alerts and local notifications). There
-// is no device: an alert is not shown, so no button is ever pressed unless a test presses one
-// through EtceteraAndroidManager.alertButtonClicked; a notification is only given an id.
+// is no device: an alert is not shown, so no button is ever pressed; a notification is only given
+// an id.
 using System;
 
 namespace Prime31
@@ -24,7 +24,5 @@ namespace Prime31
 	public static class EtceteraAndroidManager
 	{
 		public static event Action<string> alertButtonClickedEvent;
-
-		public static void alertButtonClicked(string positiveButton) { if (alertButtonClickedEvent != null) alertButtonClickedEvent(positiveButton); }
 	}
 }

@@ -5,12 +5,10 @@ using System.Text;
 
 namespace UnityEngine.Networking
 {
-	public class DownloadHandler : IDisposable
+	public class DownloadHandler
 	{
 		internal byte[] m_Data = new byte[0];
-		public byte[] data { get { return m_Data; } }
 		public string text { get { return Encoding.UTF8.GetString(m_Data); } }
-		public void Dispose() { }
 	}
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -43,9 +41,7 @@ namespace UnityEngine.Networking
 		public bool isNetworkError { get { return m_Exchange != null && m_Exchange.networkError; } }
 		/// As in Unity 5/2017.1: true for a failure of the transport, not for an HTTP error status.
 		public bool isError { get { return isNetworkError; } }
-		public bool isHttpError { get { return responseCode >= 400; } }
 		public string error { get { return m_Exchange == null ? null : m_Exchange.error; } }
-		public long responseCode { get { return m_Exchange == null ? 0 : m_Exchange.status; } }
 		public float downloadProgress { get { return isDone ? 1f : 0f; } }
 
 		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET"); }
