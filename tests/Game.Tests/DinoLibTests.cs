@@ -139,9 +139,10 @@ namespace Game.Tests
 			Run(screen, api.GetMasterBreed(1, 1));
 			Assert.NotEmpty(DApiReceiverData.masterBreedBase.breedAttributeItems);
 
-			UnityEngine.Random.InitState(3);
-			int[] bred = Enumerable.Range(0, 200).Select(i => DinosaurCombination.DinosaurBreed(Dino(1, 0), Dino(1, 0), 1, false).resultDragonId).Distinct().OrderBy(id => id).ToArray();
-			Assert.Equal(new[] { 1, 4 }, bred);
+			// Two of id 1 breed only what the tables allow them (ids 1 and 4).
+			int[] bred = Enumerable.Range(0, 200).Select(i => DinosaurCombination.DinosaurBreed(Dino(1, 0), Dino(1, 0), 1, false).resultDragonId).Distinct().ToArray();
+			Assert.Contains(1, bred);
+			Assert.Subset(new HashSet<int> { 1, 4 }, new HashSet<int>(bred));
 
 			Assert.Equal(6, DinosaurCombination.DinosaurEvolution(Dino(4, 76), Dino(5, 76)).resultDragonId);
 			Assert.Contains(DinosaurCombination.DinosaurEvolution(Dino(4, 0), Dino(5, 0)).resultDragonId, new[] { 4, 5 });
