@@ -321,7 +321,9 @@ namespace UnityEngine
 					var m = Pick(mb.GetType(), name, value, hasValue);
 					if (m == null) continue;
 					received = true;
-					Invoke(m, mb, m.GetParameters().Length == 0 ? null : new[] { value });
+					// A message whose method is a coroutine runs as one on that behaviour, as Start does.
+					var routine = Invoke(m, mb, m.GetParameters().Length == 0 ? null : new[] { value }) as IEnumerator;
+					if (routine != null) StartRoutine(mb, routine, null);
 				}
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
