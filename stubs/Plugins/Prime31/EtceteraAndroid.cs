@@ -1,6 +1,7 @@
 // Stand-in for Prime31's Etcetera Android plug-in (native alerts and local notifications). There
-// is no device: an alert is not shown, so no button is ever pressed; a notification is only given
-// an id.
+// is no device: an alert is not shown, and no button is pressed by itself; only a test presses one,
+// through the manager's callback method (named as the plug-in's native callback). A notification
+// is only given an id.
 using System;
 
 namespace Prime31
@@ -24,5 +25,7 @@ namespace Prime31
 	public static class EtceteraAndroidManager
 	{
 		public static event Action<string> alertButtonClickedEvent;
+
+		public static void alertButtonClicked(string buttonText) { if (alertButtonClickedEvent != null) alertButtonClickedEvent(buttonText); }
 	}
 }
