@@ -114,6 +114,8 @@ namespace Game.Tests
 			TipsGUI.apiVersion = null;
 			AccountManager.already = false;
 			StageDirectorWithServer.makeMapObjectLoadEnd = false;
+			// No native alert waits for an answer.
+			typeof(Prime31.EtceteraAndroidManager).GetField("alertButtonClickedEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			var p = new PlayerData();
 			p.init();
 			p.hatchGoal = new int[0];
@@ -447,12 +449,21 @@ namespace Game.Tests
 			TutorialController.Init(28);
 			StageDirectorWithServer.makeMapObjectLoadEnd = true;
 			DApiReceiverData.playerData.statusInfo.coins = 77;
+			// The first launch asks whether to sign in with Facebook.
+			FacebookAccountManager.Reset();
+			new GameObject("FacebookAccountManager").AddComponent<FacebookAccountManager>();
 
 			EngineLoop.Pause(true);
 			Assert.True(EngineLoop.RunUntil(() => Server.LastReceived("logout") != null, 300));
 			Assert.Equal(77, (int)ServerPlayer(rex.Uid).StatusInfo["statusInfo"]["coins"]);
 			Assert.Equal(rex.Uid, Server.LastReceived("logout").Int(0));
+			// The resume logs in again once the question is answered, "later" too.
+			Func<int> logins = () => Server.Received.Count(r => r.Route == "authenticationTokenGet" && r.Int(0) == rex.Uid);
 			EngineLoop.Pause(false);
+			EngineLoop.RunFrames(30);
+			Assert.Equal(0, logins());
+			Prime31.EtceteraAndroidManager.alertButtonClicked(Localization.Get("LATER"));
+			Assert.True(EngineLoop.RunUntil(() => logins() == 1, 300));
 			EngineLoop.RunFrames(30);
 
 			// Settings > Logout > OK: the server is told, then the app closes.
