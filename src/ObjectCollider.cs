@@ -136,8 +136,9 @@ public abstract class ObjectCollider : MonoBehaviour
             vecVelocity		= vecStartPosition - goMapCamera.transform.localPosition;
             vecVelocity.Normalize();
             // Each axis moves toward the target by its own share of the speed, so x and z arrive
-            // together along a straight line. MoveTowards never overshoots, so the exact equality
-            // test in the loop does end.
+            // together along a straight line. MoveTowards never overshoots, but an offset too small
+            // to normalize gives a zero direction and no step, so the loop ends there.
+            if (vecVelocity == Vector3.zero) break;
             goMapCamera.transform.localPosition	= (Vector3)new Vector3(Mathf.MoveTowards(goMapCamera.transform.localPosition.x, vecStartPosition.x, Mathf.Abs(fSpeed * vecVelocity.x * Time.deltaTime)),
                                                                             goMapCamera.transform.localPosition.y,
                                                                             Mathf.MoveTowards(goMapCamera.transform.localPosition.z, vecStartPosition.z, Mathf.Abs(fSpeed * vecVelocity.z * Time.deltaTime)));
@@ -157,11 +158,12 @@ public abstract class ObjectCollider : MonoBehaviour
         float					fSpeed				= (vecStartPosition - goMapCamera.transform.position).magnitude / 0.5f;
         Vector3					vecVelocity			= Vector3.zero;
         // This is the same camera glide as FocusOn, but it leaves eState alone, so only reaching
-        // the target ends it.
+        // the target (or an offset too small to normalize) ends it.
         while(vecStartPosition.x != goMapCamera.transform.localPosition.x || vecStartPosition.z != goMapCamera.transform.localPosition.z)
         {
             vecVelocity		= vecStartPosition - goMapCamera.transform.localPosition;
             vecVelocity.Normalize();
+            if (vecVelocity == Vector3.zero) break;
             goMapCamera.transform.localPosition	= new Vector3(Mathf.MoveTowards(goMapCamera.transform.localPosition.x, vecStartPosition.x, Mathf.Abs(fSpeed * vecVelocity.x * Time.deltaTime)),
                                                                 goMapCamera.transform.localPosition.y,
                                                                 Mathf.MoveTowards(goMapCamera.transform.localPosition.z,vecStartPosition.z, Mathf.Abs(fSpeed * vecVelocity.z * Time.deltaTime)));
@@ -1192,6 +1194,7 @@ public abstract class ObjectCollider : MonoBehaviour
         {
             vecVelocity = target - goMapCamera.transform.localPosition;
             vecVelocity.Normalize();
+            if (vecVelocity == Vector3.zero) break;
             goMapCamera.transform.localPosition	= new Vector3(Mathf.MoveTowards(goMapCamera.transform.localPosition.x, target.x, Mathf.Abs(fSpeed * vecVelocity.x * Time.deltaTime)),
                                                                 goMapCamera.transform.localPosition.y,
                                                                 Mathf.MoveTowards(goMapCamera.transform.localPosition.z, target.z, Mathf.Abs(fSpeed * vecVelocity.z * Time.deltaTime)));

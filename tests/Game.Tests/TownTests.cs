@@ -282,10 +282,10 @@ namespace Game.Tests
 			EngineLoop.RunSeconds(1.5f);
 		}
 
-		/// The dialog open on the main page, answered once its opening animation is over.
+		/// The dialog open on the main page (the last opened), answered once its opening animation is over.
 		static T Answer<T>(string button) where T : Dialog
 		{
-			var dialog = MainGUI.GetMainGUI().GetComponentInChildren<T>();
+			var dialog = MainGUI.GetMainGUI().GetComponentsInChildren<T>().LastOrDefault();
 			Assert.True(dialog, Errors());
 			Assert.True(EngineLoop.RunUntil(() => !Dialog.BusyDialog(), 100));
 			dialog.SendMessage("ButtonMessageReceiver", button);
@@ -432,6 +432,8 @@ namespace Game.Tests
 			Assert.Equal(10, tree.cData.posX);
 			Assert.Equal(10, tree.cData.posZ);
 
+			// A second move in the same town: tapped again, the camera glides to it first.
+			Tap(tree);
 			Press("move");
 			tree.transform.parent.localPosition = new Vector3(-10, 0, 20);
 			Press("cancel");
@@ -444,13 +446,18 @@ namespace Game.Tests
 		{
 			NewPlayer();
 			AddTree();
+			DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 2, masterId = DECORATION, posX = -8, posZ = -50, expandVer = 7, status = 2 });
 			Town();
-			Tap(Decoration(DECORATION));
 
-			Press("sell");
-			Answer<SellDialog>("OKButton");
+			// Two sold in the same town, one after the other.
+			foreach (CDecoration tree in Objects<CDecoration>().ToList())
+			{
+				Tap(tree);
+				Press("sell");
+				Answer<SellDialog>("OKButton");
+			}
 			Assert.Empty(DApiReceiverData.decorationDataLists);
-			Assert.Equal(1050, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Equal(1100, DApiReceiverData.playerData.statusInfo.coins);
 			Assert.Empty(GameObjectList.decoration.Where(g => g));
 		}
 
