@@ -259,7 +259,7 @@ namespace Game.Tests
 			return GameObjectList.decoration.Where(g => g).Select(g => g.GetComponentInChildren<T>()).Where(c => c != null);
 		}
 
-		static void AddTree() { DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 1, masterId = DECORATION, posX = 4, posZ = -6, expandVer = 7, status = 2 }); }
+		static void AddTree() { DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 1, masterId = DECORATION, posX = -6, posZ = -54, expandVer = 7, status = 2 }); }
 
 		/// The temple begun now, an hour and a half of building left.
 		static void AddTempleBeingBuilt()
@@ -278,7 +278,9 @@ namespace Game.Tests
 		/// A button of the menu showing, as NGUI clicks it.
 		static void Press(string button)
 		{
-			MainGUI._nowChoice.GetComponentsInChildren<MainSelectButton>().Single(b => b.name == button).SendMessage("OnClick");
+			MainSelectButton pressed = MainGUI._nowChoice.GetComponentsInChildren<MainSelectButton>().Single(b => b.name == button);
+			Assert.True(pressed.GetComponent<Collider>().enabled, button + " is off");
+			pressed.SendMessage("OnClick");
 			EngineLoop.RunSeconds(1.5f);
 		}
 
@@ -314,16 +316,16 @@ namespace Game.Tests
 		public void TownMapHasOneObjectPerEntryAtItsPosition()
 		{
 			NewPlayer();
-			DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 1, masterId = DECORATION, posX = 4, posZ = -6, expandVer = 7, status = 2 });
-			DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 2, masterId = PATH, posX = -3, posZ = 5, expandVer = 7, status = 1 });
+			AddTree();
+			DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 2, masterId = PATH, posX = -3, posZ = -50, expandVer = 7, status = 1 });
 			Town();
 
 			Assert.Equal(2, GameObjectList.decoration.Count);
 			var tree = Decoration(DECORATION);
-			Assert.Equal(new Vector3(4, 0, -6), tree.transform.parent.localPosition);
+			Assert.Equal(new Vector3(-6, 0, -54), tree.transform.parent.localPosition);
 			Assert.Equal("Tree", tree.transform.parent.name);
 			var road = Objects<CPath>().Single();
-			Assert.Equal(new Vector3(-3, 0, 5), road.transform.parent.localPosition);
+			Assert.Equal(new Vector3(-3, 0, -50), road.transform.parent.localPosition);
 			// The default temple is made and stored when the player has none.
 			Assert.Single(DApiReceiverData.evolutionTempleDataLists);
 			Assert.NotNull(GameObjectList.evolutionTemple);
@@ -341,7 +343,7 @@ namespace Game.Tests
 
 			stage.MSetObject(DApiReceiverData.masterDecorationLists[1]);
 			Assert.Equal(StageDirectorWithServer.State.STATE_PATH_EDIT, StageDirectorWithServer.eState);
-			stage.SendMessage("MSetPath", stage.transform.position + new Vector3(2, 0, 2));
+			stage.SendMessage("MSetPath", new Vector3(2, 0, 2));
 			EngineLoop.RunFrames(2);
 
 			var laid = Assert.Single(DApiReceiverData.decorationDataLists);
@@ -399,6 +401,7 @@ namespace Game.Tests
 			NewPlayer();
 			var stage = Town();
 
+			// Placed at the start view, without panning: its "ok" is on.
 			stage.MSetObject(DApiReceiverData.masterDecorationLists[0]);
 			EngineLoop.RunSeconds(1.5f);
 			Assert.Equal(new[] { "cancel", "ok" }, Buttons(Menu<ShopSelection>()));
@@ -427,18 +430,18 @@ namespace Game.Tests
 			Press("move");
 			Assert.Equal(new[] { "cancel", "ok" }, Buttons(Menu<MoveSelection>()));
 			// Where the drag leaves it.
-			tree.transform.parent.localPosition = new Vector3(10, 0, 10);
+			tree.transform.parent.localPosition = new Vector3(-8, 0, -50);
 			Press("ok");
-			Assert.Equal(10, tree.cData.posX);
-			Assert.Equal(10, tree.cData.posZ);
+			Assert.Equal(-8, tree.cData.posX);
+			Assert.Equal(-50, tree.cData.posZ);
 
 			// A second move in the same town: tapped again, the camera glides to it first.
 			Tap(tree);
 			Press("move");
-			tree.transform.parent.localPosition = new Vector3(-10, 0, 20);
+			tree.transform.parent.localPosition = new Vector3(-10, 0, -46);
 			Press("cancel");
-			Assert.Equal(new Vector3(10, 0, 10), tree.transform.parent.localPosition);
-			Assert.Equal(10, tree.cData.posX);
+			Assert.Equal(new Vector3(-8, 0, -50), tree.transform.parent.localPosition);
+			Assert.Equal(-8, tree.cData.posX);
 		}
 
 		[Fact]
@@ -597,7 +600,7 @@ namespace Game.Tests
 			Press("gohome");
 			Travel(away);
 			Assert.True(CurrentPlayer.IsPlayer());
-			Assert.Equal(4, Decoration(DECORATION).cData.posX);
+			Assert.Equal(-6, Decoration(DECORATION).cData.posX);
 			Assert.Empty(Objects<CPath>());
 		}
 
@@ -680,12 +683,12 @@ namespace Game.Tests
 
 			stage.SendMessage("MSetPath", Decoration(DECORATION).transform.parent.position);
 			Assert.Single(DApiReceiverData.decorationDataLists);
-			stage.SendMessage("MSetPath", stage.transform.position + new Vector3(2, 0, 2));
+			stage.SendMessage("MSetPath", new Vector3(2, 0, 2));
 			Assert.Equal(2, DApiReceiverData.decorationDataLists.Count);
 			Assert.Equal(5, DApiReceiverData.playerData.statusInfo.coins);
 			Assert.Null(MainGUI.GetMainGUI().GetComponentInChildren<ShortageDialog>());
 			// Ten coins a tile, five held: the shortage dialog and no road.
-			stage.SendMessage("MSetPath", stage.transform.position + new Vector3(4, 0, 2));
+			stage.SendMessage("MSetPath", new Vector3(4, 0, 2));
 			EngineLoop.RunFrames(2);
 			Assert.Equal(2, DApiReceiverData.decorationDataLists.Count);
 			Assert.Equal(5, DApiReceiverData.playerData.statusInfo.coins);
@@ -712,17 +715,27 @@ namespace Game.Tests
 			NewPlayer();
 			DApiReceiverData.playerData.expansionInfo.no = 0;
 			Vector3 scale = StageDirectorWithServer.GetMapScale();
-			Assert.Equal(new Vector3(100, 0, 100), scale);
+			Assert.Equal(new Vector3(120, 0, 120), scale);
 			int Released()
 			{
 				StageDirectorWithServer.mapData = new MapData();
 				GameObjectList.Init();
 				StageDirectorWithServer.GetMapData();
 				int n = 0;
-				for (int z = 0; z < 100; z++) for (int x = 0; x < 100; x++) if (StageDirectorWithServer.mapData[z, x] == MapData.ObjectType.NONE) n++;
+				for (int z = 0; z < 120; z++) for (int x = 0; x < 120; x++) if (StageDirectorWithServer.mapData[z, x] == MapData.ObjectType.NONE) n++;
 				return n;
 			}
 			int first = Released();
+			// The start view (the stage's start position turned round) and the tutorial's, mansion's
+			// and seed generator's spots are released from the first count, four tiles a side.
+			foreach (string spot in new[] { "MAP_START_POSITION", "HABITAT_TUTORIAL_BUILD_POSITION", "HABITAT_TUTORIAL_BUILD_POSITION_2",
+				"FOODHOUSE_TUTORIAL_BUILD_POSITION", "MELRANOR_MANSION_BUILD_POSITION", "SEINE_GENERATION_BUILD_POSITION" })
+			{
+				Vector3 point = (Vector3)Get(typeof(StageDirectorWithServer), spot);
+				Vector3 corner = ObjectCollider.Calc2DPos(spot == "MAP_START_POSITION" ? -point : point, 4);
+				for (int z = 0; z < 4; z++) for (int x = 0; x < 4; x++)
+					Assert.Equal(MapData.ObjectType.NONE, StageDirectorWithServer.mapData[(int)corner.z + z, (int)corner.x + x]);
+			}
 			DApiReceiverData.masterExpands = new MasterExpand { expandConditions = new[] { new ExpandCondition { no = 2, expansionFlag = 1 } } };
 			DApiReceiverData.playerData.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
 			int second = Released();
