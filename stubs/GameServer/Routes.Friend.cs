@@ -29,12 +29,18 @@ namespace GameServer
 			// getPlayerFriendLists/{playerId}/{level}: friends and requests both ways.
 			Route("getPlayerFriendLists", r => Ok(FriendList(r.Int(0))));
 
-			// getPlayerHelperLists/{playerId}/{level} [friendLists]: the listed players who exist.
+			// getPlayerHelperLists/{playerId}/{level} [friendLists]: the other players the server
+			// holds, but the friends sent, each as a player who is not a friend (status 0).
 			Route("getPlayerHelperLists", r =>
 			{
 				int me = r.Int(0);
-				var ids = r.Json("friendLists")?.AsArray().Select(x => (int)x) ?? Enumerable.Empty<int>();
-				return Ok(new JsonArray(ids.Where(id => Store.Player(id) != null).Select(id => FriendData(me, id)).ToArray()));
+				var sent = new HashSet<int>(r.Json("friendLists")?.AsArray().Select(x => (int)x) ?? Enumerable.Empty<int>());
+				return Ok(new JsonArray(Store.Players.Keys.Where(id => id != me && !sent.Contains(id)).Select(id =>
+				{
+					JsonObject helper = FriendData(me, id);
+					helper["status"] = Denied;
+					return (JsonNode)helper;
+				}).ToArray()));
 			});
 
 			Route("friendSearchFromUid", r =>
@@ -92,11 +98,11 @@ namespace GameServer
 				return Ok(1);
 			});
 
-			// getRamdomVisitPlayerId/{playerId}/{level}/: a saved player who is not a friend, the
+			// getRamdomVisitPlayerId/{playerId}/{totalExp}/: a saved player who is not a friend, the
 			// nearest in level; uid 0 when there is none.
 			Route("getRamdomVisitPlayerId", r =>
 			{
-				int me = r.Int(0), level = r.Int(1);
+				int me = r.Int(0), level = Level(r.Int(1));
 				Player pick = Store.Players.Values
 					.Where(p => p.Uid != me && p.StatusInfo != null && Link(me, p.Uid)?.Status != Friends)
 					.OrderBy(p => Math.Abs(Level(p.TotalExp) - level)).ThenBy(p => random.Next()).FirstOrDefault();

@@ -247,14 +247,14 @@ namespace Game.Tests
 			DApiReceiverData.playerData.battleAreaInfoDatas[0].clearCnt = 1;
 			GameServer.Player helper = TestServer.Server.CreatePlayer("helper");
 			lock (TestServer.Server.Store) helper.Team.Add(3);
-			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData> { new PlayerFriendData { friendId = helper.Uid, status = PlayerFriendStatus.Friend } };
+			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData>();
 			FriendUtil.SetEnableGetHelperList(true);
 			GameObject adventure = Place(AdventureScene());
 			adventure.GetComponent<AdventureGUI>().Init(new GameObject("main"));
 			Assert.True(EngineLoop.RunUntil(() => adventure.GetComponent<AdventureGUI>().massLoadFinish, 600));
 			NoErrors();
 
-			Assert.Equal(3, FriendUtil.GetPlayerHelperLists().Single().dragonMasId);
+			Assert.Equal(3, FriendUtil.GetPlayerHelperLists().Single(h => h.friendId == helper.Uid).dragonMasId);
 			Transform map = adventure.transform.Find("AdventureGUICamera/scroll/stage/map");
 			int areas = TestServer.Server.Seed["areas"].AsArray().Count;
 			Assert.Equal(Enumerable.Range(1, areas).Select(i => "mass_" + i), map.Cast<Transform>().Select(t => t.name).Where(n => n.StartsWith("mass_")));
@@ -268,8 +268,9 @@ namespace Game.Tests
 			Assert.Equal(chosen.masterBattleAreaInfo.consumptionEnergy.ToString(), adventure.GetComponent<AdventureGUI>()._energyCount.text);
 		}
 
-		/// The adventure map open on area 2, the leader with a leader skill, and two helpers: one
-		/// brought an hour ago, one seven hours ago.
+		/// The adventure map open on area 2, the leader with a leader skill, two friends (one
+		/// brought an hour ago, one seven hours ago) and a player who is not a friend, all with a
+		/// party on the server stand-in, which gives the helpers.
 		static GameObject AdventureMenu()
 		{
 			NewPlayer();
@@ -278,14 +279,17 @@ namespace Game.Tests
 			Member(0, 1, 30, 10, 100, true);
 			Member(2, 2, 25, 12, 110);
 			DateTime now = DinoDateTime.GetDinosaurPstTime();
+			GameServer.Player recent = TestServer.Server.CreatePlayer("recent"), rested = TestServer.Server.CreatePlayer("rested"), stranger = TestServer.Server.CreatePlayer("stranger");
+			lock (TestServer.Server.Store) { recent.Team.Add(4); rested.Team.Add(3); stranger.Team.Add(5); }
 			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData>
 			{
-				new PlayerFriendData { friendId = 3, friendName = "recent", dragonMasId = 4, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-1) },
-				new PlayerFriendData { friendId = 2, friendName = "rested", dragonMasId = 3, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-7) },
+				new PlayerFriendData { friendId = recent.Uid, friendName = "recent", dragonMasId = 4, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-1) },
+				new PlayerFriendData { friendId = rested.Uid, friendName = "rested", dragonMasId = 3, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-7) },
 			};
+			FriendUtil.SetEnableGetHelperList(true);
 			GameObject adventure = Place(AdventureScene());
 			adventure.GetComponent<AdventureGUI>().Init(new GameObject("main"));
-			EngineLoop.RunFrames(5);
+			Assert.True(EngineLoop.RunUntil(() => adventure.GetComponent<AdventureGUI>().massLoadFinish, 600));
 			var area = new BattleAreaInfo { id = 1, battleCount = 2, consumptionEnergy = 3 };
 			var mass = new MassItem { no = 1, masterBattleAreaInfo = area, battleAreaInfoData = DApiReceiverData.playerData.battleAreaInfoDatas[0] };
 			adventure.GetComponentInChildren<StageDirectorAdventure>().OnMassUnit(mass);
@@ -302,7 +306,15 @@ namespace Game.Tests
 			EngineLoop.RunFrames(1);
 			Transform grid = FriendSelectPage.GetFriendSelectPage().transform.Find("FriendListsScrollView/Grid");
 			Transform[] cards = grid.Cast<Transform>().ToArray();
-			Assert.Single(cards);
+			// The friend rested for six hours first, the other not at all, and then the helpers,
+			// among whom no friend comes again.
+			Type unit = typeof(Battle.Manager).Assembly.GetType("Battle.HelpFriendUnit");
+			FieldInfo shown = unit.GetField("_playerFriendData", BindingFlags.Instance | BindingFlags.NonPublic);
+			int[] ids = cards.Select(c => ((PlayerFriendData)shown.GetValue(c.GetComponent(unit))).friendId).ToArray();
+			int rested = DApiReceiverData.playerFriendDatas[1].friendId;
+			Assert.Equal(new[] { rested }, ids.Where(id => DApiReceiverData.playerFriendDatas.Any(f => f.friendId == id)));
+			Assert.Equal(rested, ids[0]);
+			Assert.True(ids.Length > 1);
 			cards[0].SendMessage("ButtonMessageReceiver", "card1");
 			NoErrors();
 			Assert.Equal("rested", FriendSelectPage.GetFriendSelectPage().GetPlayerFriendData().friendName);
@@ -469,7 +481,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { 1, 3, 6 }, manager.playeres.Select(p => p.GetPlaceNo()));
 			Enemy[] stage1 = manager.enemies.Where(e => e.gameObject.activeSelf).ToArray();
 			Assert.Equal(new[] { 50, 55 }, stage1.Select(e => e.status.maxHp));
-			Assert.Equal("2", TestServer.Server.LastReceived("setBattleBringInfo").Args[1]);
+			Assert.Equal(DApiReceiverData.playerFriendDatas[1].friendId.ToString(), TestServer.Server.LastReceived("setBattleBringInfo").Args[1]);
 		}
 
 		[Fact]
