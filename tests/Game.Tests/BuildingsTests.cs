@@ -150,6 +150,13 @@ namespace Game.Tests
 			resident.AddComponent<TapjoyPlacementManager>();
 			resident.AddComponent<AccountManager>();
 			Assert.True(EngineLoop.RunUntil(() => DinoDateTime.getFlag, 100000));
+			// The master data as TipsGUI loads it at the start, from the server stand-in's seed; the
+			// tables set below stand in for the rest.
+			var api = resident.AddComponent<DApiAccess>();
+			bool loaded = false;
+			System.Collections.IEnumerator Load() { yield return api.StartCoroutine(api.GetAllMasterData()); loaded = true; }
+			api.StartCoroutine(Load());
+			Assert.True(EngineLoop.RunUntil(() => loaded, 1000));
 
 			CurrentPlayer.playerKind = CurrentPlayer.PlayerKind.PLAYER;
 			Option.VisitType = Option.VISIT_TYPE.NORMAL;
@@ -172,9 +179,6 @@ namespace Game.Tests
 			DApiReceiverData.masterCoinPotLists = new[] {
 				Master(new MasterCoinPot { id = 1, name = "Pot", squareSize = 2, buildTime = 60, exp = 10, coinsToBuy = 200, upgradeId = 2, coinCapacity = 600, rate = 120, prefabPath = "Pot1" }),
 				Master(new MasterCoinPot { id = 2, name = "Pot+", squareSize = 2, buildTime = 30, exp = 30, coinsToBuy = 700, coinCapacity = 1200, rate = 240, prefabPath = "Pot2" }) };
-			DApiReceiverData.masterMagicTemples = new[] {
-				Master(new MasterMagicTemple { id = 1, name = "Shrine", squareSize = 2, buildTime = 60, exp = 20, upgrade = 2, dinosaurAttributeId = 1, prefabPath = "Shrine1" }),
-				Master(new MasterMagicTemple { id = 2, name = "Shrine+", squareSize = 2, buildTime = 30, exp = 40, coinsToBuy = 300, dinosaurAttributeId = 1, prefabPath = "Shrine2" }) };
 			DApiReceiverData.masterStorages = new[] { Master(new MasterStorage { id = 1, name = "Storage", squareSize = 2, maxUpgrade = 3, prefabPath = "Prefab/Storage/Storage", masterStorageStatus = new[] {
 				new MasterStorageStatus { buildingTime = 0, cost = 0 }, new MasterStorageStatus { buildingTime = 30, cost = 250 }, new MasterStorageStatus { buildingTime = 60, cost = 500 } } }) };
 			DApiReceiverData.masterJewelMineLists = new[] { Master(new MasterJewelMine { id = 1, name = "Mine", squareSize = 2, jewelsToBuy = 50, jewelCapacity = 5, rate = 120, prefabPath = "Mine" }) };
@@ -185,13 +189,12 @@ namespace Game.Tests
 			DApiReceiverData.masterAttributeFoods = new[] { new MasterAttributeFood { kind = 1, items = new[] {
 				new MasterAttributeFoodDetail { id = 1, name = "Fire food", attribute = 1, foodQuantity = 10, agingFoodQuantity = 30, nesSeedMakingQuantity = 100, seedMakingTime = 20, foodMakingTime = 20, agingFoodMakingTime = 20, exp = 4, enable = 1 } } } };
 			DApiReceiverData.masterObstacleLists = new[] { Master(new MasterObstacle { id = 1, name = "Rock", level = 1, squareSize = 2, coinsToBuy = 50, buildTime = 10, exp = 2, prefabPath = "Rock" }) };
-			DApiReceiverData.masterSeinegenerations = new[] { Master(new MasterSeinegeneration { id = 1, name = "Generator", squareSize = 2, upgrade = 2, prefabPath = "Seine" }) };
 			DApiReceiverData.UpdateMapVariousDataSeineGeneratingData(null);
 			DApiReceiverData.masterLabLists = new[] { Master(new MasterBreedingCave { id = 1, name = "Cave", squareSize = 3, prefabPath = "Cave" }) };
-			DApiReceiverData.masterNestLists = new[] { Master(new MasterNest { id = 1, name = "Nest", squareSize = 2, upgrade = 2, prefabPath = "Nest" }) };
 			DApiReceiverData.masterDinosaurAttributes = new[] { new MasterDinosaurAttribute { id = 1, name = "Fire" } };
 			DApiReceiverData.masterDinosaurNameLists = new[] { new MasterNameList { id = 1, name = "Rex" } };
-			DApiReceiverData.dinosaurMasters = new[] { Dino(1, "Flare"), Dino(2, "Blaze") };
+			// Two fire dinosaurs of the test's in place of the seed's first two; its others follow.
+			DApiReceiverData.dinosaurMasters = new[] { Dino(1, "Flare"), Dino(2, "Blaze") }.Concat(DApiReceiverData.dinosaurMasters.Skip(2)).ToArray();
 			foreach (string list in new[] { "habitatDataLists", "decorationDataLists", "nestDataLists", "labDataLists", "foodHouseDataLists", "obstacleDataLists",
 				"coinPotDataLists", "jewelMineDataLists", "storageDataLists", "evolutionTempleDataLists", "magicTempleDataLists", "melranorMansionDataLists" })
 				Field(typeof(DApiReceiverData), list, Activator.CreateInstance(typeof(DApiReceiverData).GetField(list).FieldType));
@@ -262,7 +265,7 @@ namespace Game.Tests
 			seedPoints.backGrounds = new[] { Part<UISprite>(seine), Part<UISprite>(seine) };
 			seedPoints.progressBar = new[] { Part<Unity2DProgressBar>(seine), Part<Unity2DProgressBar>(seine) };
 			Inspector(seedPoints);
-			Resources.Register("Seine", seine);
+			Resources.Register("Prefab/Seine/Generator", seine);
 			BasePrefab<Obstacle>("Obstacle", "ObstacleBase", t => t.goProgressBar = Bar<Unity2DProgressBar>(t));
 			BasePrefab<Lab>("Factory", "LabBase", t => t.goProgressBar = Bar<Unity2DProgressBar>(t));
 			var nest = Template("Nest");
@@ -271,7 +274,7 @@ namespace Game.Tests
 			points.eggs = new[] { Part<UISprite>(nest), Part<UISprite>(nest) };
 			points.stands = new[] { Part<Transform>(nest).gameObject, Part<Transform>(nest).gameObject };
 			points.progressBar = new[] { Part<Unity2DProgressBar>(nest), Part<Unity2DProgressBar>(nest) };
-			Resources.Register("Nest", nest);
+			Resources.Register("Prefab/Nest/Nest", nest);
 			foreach (string bar in Unity2DProgressBar.PROGRESBAR_FORGROUND_SPRITE_NAME) Resources.Register(bar, new Texture2D(4, 4));
 			var plane = Template("MovePlane");
 			plane.AddComponent<Renderer>();
@@ -353,6 +356,7 @@ namespace Game.Tests
 			CoinPot pot = Built<CoinPot>(GameObjectList.coinPot);
 			Storage storage = Built<Storage>(GameObjectList.storage);
 			MagicTemple temple = Built<MagicTemple>(GameObjectList.magicTemples);
+			MasterMagicTemple greater = DApiReceiverData.masterMagicTemples[temple.cMaster.upgrade - 1];
 
 			// The habitat is done after its build time: its exp balloon shows, and a tap on it
 			// ends the build.
@@ -373,19 +377,19 @@ namespace Game.Tests
 			Assert.Equal(3, pot.cData.status);
 			Assert.Equal(3, temple.cData.status);
 			Assert.Equal(3, storage.cData.status);
-			Assert.Equal(10000 - 700 - 300, player.statusInfo.coins);
+			Assert.Equal(10000 - 700 - greater.coinsToBuy, player.statusInfo.coins);
 			Assert.Equal(1000 - 250, player.statusInfo.foods);
 
-			EngineLoop.RunSeconds(31);
+			EngineLoop.RunSeconds(Math.Max(30, greater.buildTime) + 1);
 			// The player leaves the placed building (a tap on the map) and taps each balloon.
 			foreach (ObjectCollider building in new ObjectCollider[] { pot, temple, storage }) { building.MSleepObject(); Tap(building); }
 			Assert.Equal(2, pot.cData.status);
 			Assert.Equal(2, pot.cData.masterId);
 			Assert.Equal(2, temple.cData.status);
-			Assert.Equal(2, temple.cData.masterId);
+			Assert.Equal(greater.id, temple.cData.masterId);
 			Assert.Equal(2, storage.cData.status);
 			Assert.Equal(2, storage.cData.upgradeLevel);
-			Assert.Equal(10 + 30 + 40 + 250, player.totalExp);
+			Assert.Equal(10 + 30 + greater.exp + 250, player.totalExp);
 		}
 
 		[Fact]
@@ -583,7 +587,6 @@ namespace Game.Tests
 			DApiReceiverData.masterBreedBase = new MasterBreedBase {
 				breedAttributeItems = new[] { new BreedAttributeItem { unitDinoAttributeIdA = 1, unitDinoAttributeIdB = 1, ratio = 100, resultDinoAttributeId = 1 } },
 				breedRareItems = new[] { new BreedRareItem { unitDinoRareLvA = 1, unitDinoRareLvB = 1, ratio = 100, resultDinoRareLv = 1 } } };
-			DApiReceiverData.masterBreedBoostCompounds = new[] { new MasterBreedBoostCompound { name = "HIGH", startRatio = 0, endRatio = 100 } };
 			player.breedHintBoosts = new[] { new BreedHintBoost(), new BreedHintBoost() };
 			Town();
 			Lab lab = GameObjectList.lab.GetComponentInChildren<Lab>();
@@ -593,6 +596,8 @@ namespace Game.Tests
 			card._hintData = new BreedingBoostHintCard.HintData { id = 1, nesJewel = 5, maxBoostUp = 3, boostRemainTime = 3600, ratio = 10 };
 			Inspector(new GameObject("BreedingBoostHintDialog").AddComponent<BreedingBoostHintDialog>()).SendMessage("OnBoostBtn", card);
 			var boost = UnityEngine.Object.FindObjectOfType<BuyBreedingBoostHintDialog>();
+			// It names the hint's chance by the master's band for it.
+			Assert.Equal(DApiReceiverData.masterBreedBoostCompounds.First(c => c.startRatio <= card._hintData.ratio && card._hintData.ratio <= c.endRatio).name, ((UILabel)Field(boost, "_compoundLeftLabel")).text);
 			Press(boost, "PlusBtn");
 			Press(boost, "BoostBuyBtn");
 			Assert.Equal(100 - 5, player.statusInfo.jewels);
@@ -622,35 +627,40 @@ namespace Game.Tests
 		public void TwoDinosaursEvolveInTheTempleAndTheirEggGoesToTheNest()
 		{
 			PlayerData player = NewPlayer();
+			// The seed's evolution, its two parents each at the highest level it can be fed to: its
+			// master's max level, cut to its coin rates and to the shrines' cap, as the dinosaur's
+			// screen counts it.
+			EvolutionBreed evolution = Assert.Single(DApiReceiverData.masterEvolutionBreed);
+			EvolutionBreedItem parents = Assert.Single(evolution.evolutionBreedItems);
 			DateTime a = new DateTime(2020, 1, 1), b = new DateTime(2020, 1, 2);
-			foreach (DateTime no in new[] { a, b })
-				DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = no, dinosaurMasId = 1, status = 1, exp = 0, habitatNo = 1, dinosaurBattleData = new DinosaurBattleData() });
+			foreach ((DateTime no, int id) in new[] { (a, parents.unitDinosaurMasIdA), (b, parents.unitDinosaurMasIdB) })
+			{
+				MasterDinosaur parent = DApiReceiverData.dinosaurMasters[id - 1];
+				int top = Math.Min(Math.Min(parent.maxLevel, parent.rateMinites.Length), Dinosaur.GetCapDragonLv(parent.dinosaurAttributeId));
+				DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = no, dinosaurMasId = id, status = 1, exp = (top - 1) * 4, habitatNo = 1, dinosaurBattleData = new DinosaurBattleData() });
+			}
 			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { a, b } });
 			DApiReceiverData.nestDataLists.Add(new NestData { no = 2, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
 			DApiReceiverData.evolutionTempleDataLists.Add(new EvolutionTempleData { no = 3, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, evolution = 1 });
-			// Two Flares evolve into Blaze.
-			DApiReceiverData.masterEvolutionFirstLists = new MasterEvolutionFirstList[0];
-			DApiReceiverData.masterEvolutionBreed = new[] { new EvolutionBreed { resultDinosaurMasId = 2,
-				evolutionBreedItems = new[] { new EvolutionBreedItem { unitDinosaurMasIdA = 1, unitDinosaurMasIdB = 1, ratio = 100 } } } };
 			Town();
 			EvolutionTemple temple = GameObjectList.evolutionTemple.GetComponentInChildren<EvolutionTemple>();
 
 			// The temple screen draws the result and, once confirmed, starts the evolution.
 			int result = DinosaurCombination.DinosaurEvolution(DApiReceiverData.dinosaurDatas[0], DApiReceiverData.dinosaurDatas[1]).resultDragonId;
-			Assert.Equal(2, result);
+			Assert.Equal(evolution.resultDinosaurMasId, result);
 			MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().Evolution(temple, a, b, result));
 			EngineLoop.RunFrames(2);
 			Assert.Equal(2, temple.cData.evolution);
-			Assert.Equal(2, temple.cData.resultDinosaurMasId);
+			Assert.Equal(result, temple.cData.resultDinosaurMasId);
 			Assert.All(DApiReceiverData.dinosaurDatas, d => Assert.Equal(4, d.status));
 
-			// Blaze takes 60 s; a tap on the temple then takes the egg to the nest.
-			EngineLoop.RunSeconds(61);
+			// The result's evolving time; a tap on the temple then takes the egg to the nest.
+			EngineLoop.RunSeconds(DApiReceiverData.dinosaurMasters[result - 1].evolvingTime + 1);
 			Assert.Equal(3, temple.cData.evolution);
 			temple.MSleepObject();
 			Tap(temple);
 			NestItem egg = Assert.Single(DApiReceiverData.nestDataLists[0].dinosaurDatas);
-			Assert.Equal(2, egg.dinosaurMasId);
+			Assert.Equal(result, egg.dinosaurMasId);
 			Assert.Equal((int)EnumDataStatus.PLAYER_VIEW_FACTORY_HUGE2_FOODHOUSE_INDEX, egg.getDinosaurKind);
 			Assert.Equal(1, temple.cData.evolution);
 		}
@@ -720,15 +730,12 @@ namespace Game.Tests
 		public void TheMansionCraftsStonesAndTradesThemForAnItemAndAnEgg()
 		{
 			PlayerData player = NewPlayer();
-			// Red stones of levels 1 to 6 (ids 1 to 6); three of a level make one of the next.
-			DApiReceiverData.masterStones = new[] { new MasterStone { kind = 1, items = Enumerable.Range(1, 6).Select(lv =>
-				new MasterStoneDetail { id = lv, name = "Red " + lv, level = lv, necStoneId = lv - 1, necCount = lv == 1 ? 0 : 3, necCoinValue = lv == 1 ? 0 : 100 * lv }).ToArray() } };
-			player.stoneData = new[] { new StoneData { kind = 1, stoneDetail = Enumerable.Range(1, 6).Select(lv => new StoneDetailData { lv = lv, mStoneID = lv, count = lv == 1 ? 7 : 0 }).ToArray() } };
+			// The seed's stones, kept as DinoDataInit keeps them (each kind's levels in master
+			// order), with seven of the first red one; three of a level make one of the next.
+			player.stoneData = DApiReceiverData.masterStones.Select((kind, k) => new StoneData { kind = kind.kind, stoneDetail = kind.items.Select((stone, i) =>
+				new StoneDetailData { lv = i + 1, mStoneID = stone.id, count = k == 0 && i == 0 ? 7 : 0 }).ToArray() }).ToArray();
 			DApiReceiverData.masterBattleItems = new[] { new MasterBattleItem { id = 1, name = "Potion" } };
 			player.itemData = new ItemData { having = new[] { new HavingItem { id = 1, value = 0 } }, setting = new SettingItem[0] };
-			DApiReceiverData.masterMelranorMansionItems = new[] {
-				new MasterMelranorMansionItem { id = 1, itemKind = 2, itemId = 1, nesStoneIDs = new[] { 2 }, nesStoneCount = new[] { 1 } },
-				new MasterMelranorMansionItem { id = 2, itemKind = 1, itemId = 1, nesStoneIDs = new[] { 1 }, nesStoneCount = new[] { 4 } } };
 			DApiReceiverData.nestDataLists.Add(new NestData { no = 1, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
 			Town();
 			var mansion = Template("MelranorMansionGui");
@@ -739,7 +746,7 @@ namespace Game.Tests
 			StoneData red = player.stoneData[0];
 
 			// The workshop's level 2 row, selected, and the green button: three level 1 stones
-			// and 200 coins make one of level 2.
+			// and the level 2 stone's coins make one of level 2.
 			var row = new GameObject("row");
 			var line = row.AddComponent<MelranorMansionStoneListController>();
 			foreach (string part in new[] { "StoneListBase", "GenerateStone", "StoneName", "StoneCount", "StoneUnit", "RequiredStones", "RequiredStonesCount", "RequiredStonesResult" })
@@ -756,9 +763,9 @@ namespace Game.Tests
 			new GameObject("GreenButton").AddComponent<MelranorMansionGreenButtonEvent>().SendMessage("OnClickGreenButton");
 			Assert.Equal(4, red.stoneDetail[0].count);
 			Assert.Equal(1, red.stoneDetail[1].count);
-			Assert.Equal(10000 - 200, player.statusInfo.coins);
+			Assert.Equal(10000 - DApiReceiverData.masterStones[0].items[1].necCoinValue, player.statusInfo.coins);
 
-			// Trades: a level 2 stone for a potion, four level 1 stones for an egg.
+			// The seed's trades: a level 2 stone for a potion, four level 1 stones for an egg.
 			manager.FetchStoneCount();
 			Assert.True(manager.Buy(1));
 			Assert.Equal(0, red.stoneDetail[1].count);

@@ -55,6 +55,7 @@ namespace Game.Tests
 				new MasterPlayerLvUpTotalExp { level = 3, nesExp = 300 } };
 			DApiReceiverData.masterPurchaseLists = new MasterPurchase { items = new PurchaseItem[0] };
 			DApiReceiverData.masterLimitedDiscountInfos = null;
+			LimitedTimeManager._masterStarterPackItemInfos = null; // the packs read from the last test's master
 			DApiReceiverData.billingCnt = 0;
 			DApiReceiverData.billingTotalPrice = 0;
 			return p;
@@ -223,7 +224,12 @@ namespace Game.Tests
 			DialogPrefab<AlertBt1Dialog>("Prefab/AlertDialog/AlertBt1Dialog");
 			DialogPrefab<AlertBt2Dialog>("Prefab/AlertDialog/AlertBt2Dialog");
 			DialogPrefab<ShortageDialog>("Prefab/AlertDialog/ShortageDialog");
+			// An item card, its price on its frame; the item grid in its scroll view.
+			ShopItemCard card = Build<ShopItemCard>("ItemCard");
+			card.priceLabel.transform.parent.gameObject.AddComponent<UISprite>();
+			Resources.Register("Prefab/Shop/ItemCard", card.gameObject);
 			ShopGUI shop = Build<ShopGUI>("Shop");
+			shop.gridParent.AddComponent<UIScrollView>();
 			shop.gameObject.AddComponent<UIRoot>();
 			Fill(shop.tab);
 			shop.tab.tabToggle = shop.tab.tabToggle.Take(6).ToArray(); // one a tab
@@ -257,6 +263,15 @@ namespace Game.Tests
 			ShopGUI shop = OpenShop(page);
 			Assert.False(page.activeSelf);
 			ExpandCondition east = DApiReceiverData.masterExpands.expandConditions.Single(c => c.no == 2);
+
+			// The values toggle that Init set builds its page, then the Expansion tab's toggle
+			// builds the page that holds the east field's card.
+			shop.tab.ChangeTab();
+			EngineLoop.RunSeconds(1);
+			shop.tab.tabToggle[(int)CategoryTab.TAB.VALUES].value = false;
+			shop.tab.tabToggle[(int)CategoryTab.TAB.EXPAND].value = true;
+			shop.tab.ChangeTab();
+			Assert.True(EngineLoop.RunUntil(() => shop.grid.GetComponentsInChildren<ShopItemCard>().Any(c => c.itemNameLabel.text == east.name), 300));
 
 			// The info dialog's Buy button sends this to the shop.
 			shop.gameObject.SendMessage("Buy", new ShopItem(east));
