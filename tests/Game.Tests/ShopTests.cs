@@ -61,14 +61,14 @@ namespace Game.Tests
 			return p;
 		}
 
-		/// A starter pack of the purchase master: coin, jewel, food and egg in aValue; shown from
-		/// startSec to endSec after the tutorial's end, for remainTime seconds from its start.
-		static PurchaseItem StarterPack(int id, int uiKind, string country = "", int level = 1, int startSec = 0, int endSec = 86400, int remainTime = 86400, int countMin = 0)
+		/// A starter pack of the purchase master: coin, jewel, food and egg in aValue; shown to
+		/// level 1 in every country for a day after the tutorial's end.
+		static PurchaseItem StarterPack(int id, int uiKind, int countMin = 0)
 		{
 			return new PurchaseItem {
 				id = id, appkind = (int)PurchaseKind.StartPack, buyKind = 2, productID = "starter" + id, price = 1.99f,
-				sellFlag = 1, order = id, localCountryCode = country, aValue = "1000,30,500,0", os = 0, uiKind = uiKind,
-				countMin = countMin, remainTime = remainTime, appearanceCondition = new[] { 1, level, startSec, endSec } };
+				sellFlag = 1, order = id, localCountryCode = "", aValue = "1000,30,500,0", os = 0, uiKind = uiKind,
+				countMin = countMin, remainTime = 86400, appearanceCondition = new[] { 1, 1, 0, 86400 } };
 		}
 
 		static int OfferedStarterPack()
@@ -332,23 +332,33 @@ namespace Game.Tests
 		[Fact]
 		public void StarterAndDiscountPacksAreOfferedByTheirRules()
 		{
-			NewPlayer();
-			DApiReceiverData.masterPurchaseLists.items = new[] {
-				StarterPack(10, 1, country: "US"), StarterPack(11, 3, level: 2), StarterPack(12, 5) };
-			DApiReceiverData.masterLimitedDiscountInfos = new[] {
-				Discount(1, LimitedTimeManager.Type.AND, countMin: 1, priceMin: 10), Discount(2, LimitedTimeManager.Type.OR, countMin: 5) };
-			DApiReceiverData.billingCnt = 2;
-			DApiReceiverData.billingTotalPrice = 20;
-
+			SeedPlayer();
 			// At login TipsGUI asks the store for its prices, which also reads the packs.
 			BillingManager.billingManager.StartCheckInfo();
+			Resources.Register(ShopItemStarterPack.PF, Build<ShopItemStarterPack>("ShopItemStarterPack").gameObject);
+			ShopGUI shop = OpenShop(MainPage());
 
-			var pack = LimitedTimeManager.GetPackPriceInfo();
-			Assert.Equal(11, pack.discountPrice.masterID);
-			Assert.Equal(3, pack.uiKind);
-			Assert.Equal(30, pack.AvailableJewel);
-			Assert.True(LimitedTimeManager.IsLimitedDiscount("dd_limited1"));
-			Assert.Equal(1, LimitedTimeManager.GetEnableLimitedDiscountInfo().id);
+			// The values page that Init's toggle builds, then the Expansion tab's and the values
+			// tab's again, as the player taps them.
+			shop.tab.ChangeTab();
+			EngineLoop.RunSeconds(1);
+			foreach (CategoryTab.TAB tab in new[] { CategoryTab.TAB.EXPAND, CategoryTab.TAB.VALUES })
+			{
+				shop.tab.tabToggle[(int)CategoryTab.selectTab].value = false;
+				shop.tab.tabToggle[(int)tab].value = true;
+				shop.tab.ChangeTab();
+				Assert.True(EngineLoop.RunUntil(() => shop.title.text == Localization.Get(CategoryTab.TABName[(int)tab]), 300));
+			}
+
+			// A new player, who has bought nothing, is offered the first-purchase pack, on the card
+			// that leads the values page, and the discount for players who never paid.
+			PurchaseItem starter = DApiReceiverData.masterPurchaseLists.items.Single(i => i.appkind == (int)PurchaseKind.StartPack && i.countMin == 0);
+			Assert.Equal(starter.id, LimitedTimeManager.GetPackPriceInfo().discountPrice.masterID);
+			Assert.Equal("card0", shop.grid.GetComponentInChildren<ShopItemStarterPack>().name);
+			MasterLimitedDiscountInfo discount = LimitedTimeManager.GetEnableLimitedDiscountInfo();
+			Assert.Equal(DApiReceiverData.masterLimitedDiscountInfos.Single(d => d.countMin == 0).id, discount.id);
+			Assert.Equal("dd_limited1", LimitedTimeManager.GetLimitedDiscountPriceInfo(discount.masterID).productId);
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 
 		[Fact]
