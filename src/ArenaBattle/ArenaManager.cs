@@ -701,7 +701,7 @@ namespace ArenaBattle
 			return 1;
 		}
 
-		private IEnumerator endThis()
+		private IEnumerator DestroyAndUnload()
 		{
 			// Both objects are destroyed at the end of this frame, so the code below still runs
 			// this frame.
@@ -1051,7 +1051,7 @@ namespace ArenaBattle
 						
 						break;
 				case "EndButton":
-					StartCoroutine(endThis());
+					StartCoroutine(DestroyAndUnload());
 					break;
 
 				case "topRightBar":

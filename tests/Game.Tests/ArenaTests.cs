@@ -131,7 +131,8 @@ namespace Game.Tests
 
 		/// The game after its start: the clock and master data from the server, the loading
 		/// cover, and a signed-in player with the given league points, a team of the given
-		/// dinosaurs, 2000 coins, 50 jewels and full orbs; then the league as the town loads it.
+		/// dinosaurs, 2000 coins, 50 jewels and full orbs, past the tutorial, whose town holds
+		/// nothing else; then the league as the town loads it.
 		void Start(int points, params DinosaurData[] team)
 		{
 			EngineLoop.Reset();
@@ -175,6 +176,8 @@ namespace Game.Tests
 				};
 			}
 			DApiReceiverData.playerData = p;
+			TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH);
+			DApiReceiverData.MapObjectInit();
 			DApiReceiverData.dinosaurDatas = team.ToList();
 			DApiReceiverData.leagueData = new LeagueData();
 			DApiReceiverData.leagueInfo = (LeagueInfo)Call(api => api.GetLeagueInfo(me.Uid)).apiObjData;
@@ -342,6 +345,43 @@ namespace Game.Tests
 				Prefab<UISprite>("Prefab/Arena/SpKillEffect/" + effect, c => { c.gameObject.AddComponent<TweenScale>(); c.gameObject.AddComponent<ArenaBattle.SpKillEffect>(); }, false);
 		}
 
+		/// The team editor (Prefab/Manage/Manage) with its five slots and four tabs, its status
+		/// bar, and the shop (Prefab/Shop/Shop) with its six tabs that the bar opens.
+		static void TeamEditorAndShopPrefabs()
+		{
+			Prefab<Manage>("Prefab/Manage/Manage", manage =>
+			{
+				manage.gameObject.AddComponent<UIRoot>();
+				var gui = Node<ManageGUI>(manage.gameObject, "ManageGUI");
+				Node(gui.gameObject, "StatusBg");
+				gui.SummaryGUI = Node<ManageSummary>(gui.gameObject, "SummaryGUI").gameObject;
+				gui.SummaryGUI.SetActive(false);
+				gui.teamCharaUnit = Enumerable.Range(0, 5).Select(i =>
+				{
+					var slot = Node<TeamCharaUnit>(gui.gameObject, "chara" + i);
+					Node(slot.gameObject, "StatusInfo/StatusBg");
+					Wire(slot).chara.AddComponent<SsSprite>();
+					return slot;
+				}).ToArray();
+				gui._sortLabel = Node<UILabel>(gui.gameObject, "sortBg/_sortLabel");
+				gui._sortLabel.transform.parent.gameObject.AddComponent<UISprite>();
+				gui.tab = Wire(Node<ManageCategoryTab>(gui.gameObject, "tab"));
+				gui.tab.tabToggle = Enumerable.Range(0, 4).Select(i => Node<UIToggle>(gui.tab.gameObject, "tab" + i)).ToArray();
+				Wire(gui);
+			});
+			Prefab<StatusPanel>("Prefab/Common/StatusPanel");
+			Prefab<ShopGUI>("Prefab/Shop/Shop", shop =>
+			{
+				shop.gameObject.AddComponent<UIRoot>();
+				Node(shop.gameObject, "Camera/TopLeftAnchor");
+				// The counts stand in badges, which the shop hides.
+				foreach (string count in new[] { "limitNumber", "_eggValue", "_habitatValue", "_buildingValue", "_expandValue", "_decorValue" })
+					SetField(shop, count, Node<UILabel>(shop.gameObject, "Badges/" + count));
+				Wire(Wire(shop).tab).tabToggle = Enumerable.Range(0, 6).Select(i => Node<UIToggle>(shop.tab.gameObject, "tab" + i)).ToArray();
+				Wire(shop.sort);
+			}, false);
+		}
+
 		static UILabel Label(ArenaManager arena, string path)
 		{
 			return arena.transform.Find("Camera/Menu/Confirm/StatusDisplay/" + path).GetComponent<UILabel>();
@@ -425,6 +465,32 @@ namespace Game.Tests
 			Assert.Equal("+30", ((UILabel)Get(battle, "totalPoint")).text);
 			Assert.True(battle.rivals.All(r => r.dead));
 			Assert.Equal(string.Empty, PlayerPrefs.GetString(ArenaManager.ARENA_LEAGUE_BATTLE_KEY));
+			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
+		}
+
+		[Fact]
+		public void ABuyInTheTeamEditorsShopClosesTheArenaForTheTown()
+		{
+			Start(0, Dino(1, 1, 300, 40, 10));
+			// The first land bought and built; the save's "seen" mark of each expansion.
+			DApiReceiverData.playerData.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
+			DApiReceiverData.playerData.playerViewManege.expansion = DApiReceiverData.masterExpands.expandConditions.Select(c => new PlayerViewItem { masterId = c.id }).ToArray();
+			TeamEditorAndShopPrefabs();
+			MainGUI town = Town();
+			ArenaManager arena = OpenLobby(town);
+
+			Press(arena, "Manage");
+			Assert.True(EngineLoop.RunUntil(() => ManageGUI.GetManageGUI(), 300), Errors());
+			ManageGUI.GetManageGUI().GetComponentInChildren<StatusPanel>().ButtonMessageReceiver("coinBase");
+			Assert.True(EngineLoop.RunUntil(() => ShopGUI.GetShopGUI(), 300), Errors());
+			// The shop's info dialog sends Buy for the next expansion.
+			ExpandCondition next = DApiReceiverData.masterExpands.expandConditions.Single(c => c.no == 2);
+			ShopGUI.GetShopGUI().SendMessage("Buy", new ShopItem(next));
+
+			Assert.True(EngineLoop.RunUntil(() => !ShopGUI.GetShopGUI() && !arena, 300), Errors());
+			Assert.Equal(2000 - next.cost, DApiReceiverData.playerData.statusInfo.coins);
+			Assert.Equal(2, DApiReceiverData.playerData.expansionInfo.no);
+			Assert.True(town.transform.root.gameObject.activeSelf);
 			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
 		}
 
