@@ -604,7 +604,9 @@ namespace Game.Tests
 			ArenaBattleMain.FinishPlayerActionReceiver();
 
 			Assert.True(EngineLoop.RunUntil(() => ((GameObject)Get(battle, "leagueResultPanel")).activeSelf, 600), Errors());
-			Assert.Equal((int)result, Server.Store.ArenaBattles.Last(b => b.Uid == me.Uid).Kind);
+			// The battle's start sends its begin record unawaited, beside the verdict: the verdict is
+			// the one record that is not the begin, whichever reached the server last.
+			lock (Server.Store) Assert.Equal((int)result, Server.Store.ArenaBattles.Single(b => b.Uid == me.Uid && b.Kind != (int)BattleResultKind.Begin).Kind);
 			if (dealt != null)
 			{
 				Assert.Equal(dealt, ((UILabel)Get(battle, "playerTotalDamage")).text);
