@@ -345,31 +345,11 @@ namespace Game.Tests
 				Prefab<UISprite>("Prefab/Arena/SpKillEffect/" + effect, c => { c.gameObject.AddComponent<TweenScale>(); c.gameObject.AddComponent<ArenaBattle.SpKillEffect>(); }, false);
 		}
 
-		/// The team editor (Prefab/Manage/Manage) with its five slots and four tabs, its status
-		/// bar, and the shop (Prefab/Shop/Shop) with its six tabs that the bar opens.
+		/// The team editor (Prefab/Manage/Manage) as the town's tests build it, and the shop
+		/// (Prefab/Shop/Shop) with its six tabs that its status bar opens.
 		static void TeamEditorAndShopPrefabs()
 		{
-			Prefab<Manage>("Prefab/Manage/Manage", manage =>
-			{
-				manage.gameObject.AddComponent<UIRoot>();
-				var gui = Node<ManageGUI>(manage.gameObject, "ManageGUI");
-				Node(gui.gameObject, "StatusBg");
-				gui.SummaryGUI = Node<ManageSummary>(gui.gameObject, "SummaryGUI").gameObject;
-				gui.SummaryGUI.SetActive(false);
-				gui.teamCharaUnit = Enumerable.Range(0, 5).Select(i =>
-				{
-					var slot = Node<TeamCharaUnit>(gui.gameObject, "chara" + i);
-					Node(slot.gameObject, "StatusInfo/StatusBg");
-					Wire(slot).chara.AddComponent<SsSprite>();
-					return slot;
-				}).ToArray();
-				gui._sortLabel = Node<UILabel>(gui.gameObject, "sortBg/_sortLabel");
-				gui._sortLabel.transform.parent.gameObject.AddComponent<UISprite>();
-				gui.tab = Wire(Node<ManageCategoryTab>(gui.gameObject, "tab"));
-				gui.tab.tabToggle = Enumerable.Range(0, 4).Select(i => Node<UIToggle>(gui.tab.gameObject, "tab" + i)).ToArray();
-				Wire(gui);
-			});
-			Prefab<StatusPanel>("Prefab/Common/StatusPanel");
+			TownTests.ManagePrefab();
 			Prefab<ShopGUI>("Prefab/Shop/Shop", shop =>
 			{
 				shop.gameObject.AddComponent<UIRoot>();

@@ -149,7 +149,7 @@ namespace Game.Tests
 
 		/// The team page (Prefab/Manage/Manage): its five slots, its four tabs, the list of the
 		/// dinosaurs (hidden until a slot is tapped) and the thumbnails it shows.
-		static void ManagePrefab()
+		internal static void ManagePrefab()
 		{
 			var manage = Prefab<Manage>("Prefab/Manage/Manage");
 			manage.gameObject.AddComponent<UIRoot>();
