@@ -213,12 +213,8 @@ namespace Game.Tests
 		{
 			BasePrefab<CDecoration>("Prefab/Decoration/DecorationBase", "decoration");
 			BasePrefab<CPath>("Prefab/Decoration/PathBase", "path");
-			BasePrefab<EvolutionTemple>("Prefab/Factory/EvolutionTempleBase", "evolutionTemple", t =>
-			{
-				t.goProgressBar = new GameObject("bar");
-				t.goProgressBar.transform.parent = t.transform;
-				Wire(t.goProgressBar.AddComponent<Unity2DProgressBar>());
-			});
+			// The temple's and the lab's collider covers their square, which their Init leaves as is.
+			BasePrefab<EvolutionTemple>("Prefab/Factory/EvolutionTempleBase", "evolutionTemple", t => { t.goProgressBar = Bar<Unity2DProgressBar>(t); t.transform.localScale = new Vector3(3, 0.1f, 3); });
 			BasePrefab<MapPortal>("Prefab/Map/MapPortal", "MapPortal");
 			BasePrefab<MapGuild>("Prefab/Map/MapGuild", "MapClan");
 			Selection<NoneSelection>("selectNon");
@@ -251,6 +247,20 @@ namespace Game.Tests
 			stage.StartCoroutine(stage.Init());
 			Assert.True(EngineLoop.RunUntil(() => StageDirectorWithServer.makeMapObjectLoadEnd, 300), Errors());
 			return stage;
+		}
+
+		/// The progress bar a building's prefab holds.
+		static GameObject Bar<T>(Component building) where T : Component { return Wire(Node<T>(building.gameObject, "bar")).gameObject; }
+
+		/// The bases of the buildings of a new player's first map.
+		static void BuildingPrefabs()
+		{
+			BasePrefab<Habitat>("Prefab/Habitat/HabitatBase", "habitat", h => h.goBarObject = Bar<Unity2DProgressBar>(h));
+			BasePrefab<Nest>("Prefab/Factory/NestBase", "nest");
+			BasePrefab<Lab>("Prefab/Factory/LabBase", "lab", l => { l.goProgressBar = Bar<Unity2DProgressBar>(l); l.transform.localScale = new Vector3(3, 0.1f, 3); });
+			BasePrefab<FoodHouse>("Prefab/Factory/FoodHouseBase", "foodHouse", f => f.goProgressBar = Bar<Unity2DProgressBar>(f));
+			BasePrefab<Storage>("Prefab/Factory/StorageBase", "storage", s => s.cProgressBar = Bar<DinosaurProgressBar>(s).GetComponent<DinosaurProgressBar>());
+			BasePrefab<Obstacle>("Prefab/Obstacle/ObstacleBase", "obstacle", o => o.goProgressBar = Bar<Unity2DProgressBar>(o));
 		}
 
 		static CDecoration Decoration(int masterId) { return Objects<CDecoration>().First(d => d.cData.masterId == masterId); }
@@ -315,24 +325,42 @@ namespace Game.Tests
 		[Fact]
 		public void TownMapHasOneObjectPerEntryAtItsPosition()
 		{
+			// A new player as the first start (TipsGUI) makes one: the seed's masters, the fresh
+			// save of DinoDataInit and the first map; then the town over them.
 			NewPlayer();
-			AddTree();
-			DApiReceiverData.decorationDataLists.Add(new DecorationData { no = 2, masterId = PATH, posX = -3, posZ = -50, expandVer = 7, status = 1 });
+			var tips = new GameObject("Tips").AddComponent<DApiAccess>();
+			foreach (System.Collections.IEnumerator step in new[] { tips.GetAllMasterData(), tips.gameObject.AddComponent<DinoDataInit>().PlayerDataInit(1, "Rex", 0), tips.InitMapInfoData() })
+			{
+				bool done = false;
+				System.Collections.IEnumerator Run() { yield return tips.StartCoroutine(step); done = true; }
+				tips.StartCoroutine(Run());
+				Assert.True(EngineLoop.RunUntil(() => done, 3000), Errors());
+			}
+			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
+			BuildingPrefabs();
 			Town();
 
-			Assert.Equal(2, GameObjectList.decoration.Count);
-			var tree = Decoration(DECORATION);
-			Assert.Equal(new Vector3(-6, 0, -54), tree.transform.parent.localPosition);
-			Assert.Equal("Tree", tree.transform.parent.name);
-			var road = Objects<CPath>().Single();
-			Assert.Equal(new Vector3(-3, 0, -50), road.transform.parent.localPosition);
 			// The default temple is made and stored when the player has none.
 			Assert.Single(DApiReceiverData.evolutionTempleDataLists);
-			Assert.NotNull(GameObjectList.evolutionTemple);
-			// The grid marks the tree's two-by-two footprint.
-			var cell = ObjectCollider.Calc2DPos(tree.transform.parent);
-			Assert.Equal(MapData.ObjectType.DECORATION, StageDirectorWithServer.mapData[(int)cell.z, (int)cell.x]);
-			Assert.Equal(MapData.ObjectType.DECORATION, StageDirectorWithServer.mapData[(int)cell.z + 1, (int)cell.x + 1]);
+			var town = new (IEnumerable<MapObjectData> entries, IEnumerable<GameObject> built, MapData.ObjectType kind)[] {
+				(DApiReceiverData.habitatDataLists, GameObjectList.habitats, MapData.ObjectType.HABITAT),
+				(DApiReceiverData.nestDataLists, new[] { GameObjectList.nest }, MapData.ObjectType.NEST),
+				(DApiReceiverData.labDataLists, new[] { GameObjectList.lab }, MapData.ObjectType.LAB),
+				(DApiReceiverData.foodHouseDataLists, GameObjectList.foodhouse, MapData.ObjectType.FOOD_HOUSE),
+				(DApiReceiverData.obstacleDataLists, GameObjectList.obstacle, MapData.ObjectType.OBSTACLE),
+				(DApiReceiverData.storageDataLists, GameObjectList.storage, MapData.ObjectType.STORAGE),
+				(DApiReceiverData.evolutionTempleDataLists, new[] { GameObjectList.evolutionTemple }, MapData.ObjectType.EVOLUTION_TEMPLE) };
+			foreach (var (entries, built, kind) in town)
+				Assert.Equal(entries.Select(e => new Vector3((float)e.posX, 0, (float)e.posZ)), built.Select(o => o.transform.localPosition));
+			// The grid under each object's whole footprint holds its kind (or the kind of another
+			// standing on the same cell: the seed's habitat and nest share one).
+			var under = town.SelectMany(t => t.built.SelectMany(o =>
+			{
+				int size = (int)o.GetComponentInChildren<ObjectCollider>().transform.localScale.x;
+				Vector3 corner = ObjectCollider.Calc2DPos(o.transform);
+				return Enumerable.Range(0, size * size).Select(i => ((int)corner.z + i / size, (int)corner.x + i % size));
+			}).Select(cell => (cell, t.kind))).ToLookup(c => c.cell, c => c.kind);
+			foreach (var cell in under) Assert.Contains(StageDirectorWithServer.mapData[cell.Key.Item1, cell.Key.Item2], cell);
 		}
 
 		[Fact]
@@ -526,12 +554,7 @@ namespace Game.Tests
 			second.exp = 30;
 			// The second expansion bought and its time run out.
 			DApiReceiverData.playerData.expansionInfo = new ExpansionInfo { no = second.no, status = 1 };
-			BasePrefab<Obstacle>("Prefab/Obstacle/ObstacleBase", "obstacle", o =>
-			{
-				o.goProgressBar = new GameObject("bar");
-				o.goProgressBar.transform.parent = o.transform;
-				Wire(o.goProgressBar.AddComponent<Unity2DProgressBar>());
-			});
+			BuildingPrefabs();
 			Wire(UiPrefab<ExpansionFinishDialog>(ExpansionFinishDialog.PREFAB_PATH));
 			var stage = Town();
 			int released = StageDirectorWithServer.CalcNumExpansion();
