@@ -176,18 +176,9 @@ namespace Game.Tests
 			DApiReceiverData.masterHabitatLists = new[] {
 				Master(new MasterHabitat { id = 1, name = "Fire", squareSize = 2, buildTime = 60, exp = 10, coinsToBuy = 100, dinosaurCapacity = 2, upgradeId = 2, coinCapacity = 300, allowDinosaurAttributeId = 1, prefabPath = "Fire1" }),
 				Master(new MasterHabitat { id = 2, name = "Fire+", squareSize = 2, buildTime = 120, exp = 20, coinsToBuy = 500, dinosaurCapacity = 3, coinCapacity = 600, allowDinosaurAttributeId = 1, prefabPath = "Fire2" }) };
-			DApiReceiverData.masterCoinPotLists = new[] {
-				Master(new MasterCoinPot { id = 1, name = "Pot", squareSize = 2, buildTime = 60, exp = 10, coinsToBuy = 200, upgradeId = 2, coinCapacity = 600, rate = 120, prefabPath = "Pot1" }),
-				Master(new MasterCoinPot { id = 2, name = "Pot+", squareSize = 2, buildTime = 30, exp = 30, coinsToBuy = 700, coinCapacity = 1200, rate = 240, prefabPath = "Pot2" }) };
 			DApiReceiverData.masterStorages = new[] { Master(new MasterStorage { id = 1, name = "Storage", squareSize = 2, maxUpgrade = 3, prefabPath = "Prefab/Storage/Storage", masterStorageStatus = new[] {
 				new MasterStorageStatus { buildingTime = 0, cost = 0 }, new MasterStorageStatus { buildingTime = 30, cost = 250 }, new MasterStorageStatus { buildingTime = 60, cost = 500 } } }) };
 			DApiReceiverData.masterJewelMineLists = new[] { Master(new MasterJewelMine { id = 1, name = "Mine", squareSize = 2, jewelsToBuy = 50, jewelCapacity = 5, rate = 120, prefabPath = "Mine" }) };
-			DApiReceiverData.masterFoodHouseLists = new[] { Master(new MasterFoodHouse { id = 1, name = "Farm", squareSize = 3, buildTime = 30, exp = 5, coinsToBuy = 100, prefabPath = "Farm", attributeFood = 1 }) };
-			DApiReceiverData.masterFoods = new[] {
-				new MasterFood { id = 1, name = "Berries", foodQuantity = 50, coinsToBuy = 10, buildTime = 30, exp = 1, unlockCost = 0 },
-				new MasterFood { id = 2, name = "Melons", foodQuantity = 200, coinsToBuy = 40, buildTime = 300, exp = 3, unlockCost = 100 } };
-			DApiReceiverData.masterAttributeFoods = new[] { new MasterAttributeFood { kind = 1, items = new[] {
-				new MasterAttributeFoodDetail { id = 1, name = "Fire food", attribute = 1, foodQuantity = 10, agingFoodQuantity = 30, nesSeedMakingQuantity = 100, seedMakingTime = 20, foodMakingTime = 20, agingFoodMakingTime = 20, exp = 4, enable = 1 } } } };
 			DApiReceiverData.masterObstacleLists = new[] { Master(new MasterObstacle { id = 1, name = "Rock", level = 1, squareSize = 2, coinsToBuy = 50, buildTime = 10, exp = 2, prefabPath = "Rock" }) };
 			DApiReceiverData.UpdateMapVariousDataSeineGeneratingData(null);
 			DApiReceiverData.masterLabLists = new[] { Master(new MasterBreedingCave { id = 1, name = "Cave", squareSize = 3, prefabPath = "Cave" }) };
@@ -330,6 +321,22 @@ namespace Game.Tests
 			return list.Select(g => g.GetComponentInChildren<T>()).Single();
 		}
 
+		/// The seed's farm that takes seeds and grows attribute food.
+		static int SeedFarm() { return DApiReceiverData.masterFoodHouseLists.First(f => f.attributeFood == 1).id; }
+
+		/// The habitat's dinosaur button: the details of one of its dinosaurs (the habitat stands
+		/// where the camera starts, so selecting it needs no camera glide).
+		static CharaDetailDialog Details(Habitat home, Dinosaur dinosaur)
+		{
+			home.MSleepObject();
+			Tap(home);
+			var button = Inspector(new GameObject("dinoDetail").AddComponent<DinosaurButton>());
+			button._dinosaur = dinosaur;
+			MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SetDragonDetailDaialog(button, home.transform.parent.gameObject));
+			EngineLoop.RunFrames(2);
+			return UnityEngine.Object.FindObjectOfType<CharaDetailDialog>();
+		}
+
 		/// What the input does when the player lets go of the object.
 		static void Tap(Component building) { building.SendMessage("NyOnMouseUp"); EngineLoop.RunFrames(2); }
 
@@ -357,6 +364,7 @@ namespace Game.Tests
 			Storage storage = Built<Storage>(GameObjectList.storage);
 			MagicTemple temple = Built<MagicTemple>(GameObjectList.magicTemples);
 			MasterMagicTemple greater = DApiReceiverData.masterMagicTemples[temple.cMaster.upgrade - 1];
+			MasterCoinPot bigger = DApiReceiverData.masterCoinPotLists[pot.cMaster.upgradeId - 1];
 
 			// The habitat is done after its build time: its exp balloon shows, and a tap on it
 			// ends the build.
@@ -377,19 +385,19 @@ namespace Game.Tests
 			Assert.Equal(3, pot.cData.status);
 			Assert.Equal(3, temple.cData.status);
 			Assert.Equal(3, storage.cData.status);
-			Assert.Equal(10000 - 700 - greater.coinsToBuy, player.statusInfo.coins);
+			Assert.Equal(10000 - bigger.coinsToBuy - greater.coinsToBuy, player.statusInfo.coins);
 			Assert.Equal(1000 - 250, player.statusInfo.foods);
 
-			EngineLoop.RunSeconds(Math.Max(30, greater.buildTime) + 1);
+			EngineLoop.RunSeconds(new[] { 30, bigger.buildTime, greater.buildTime }.Max() + 1);
 			// The player leaves the placed building (a tap on the map) and taps each balloon.
 			foreach (ObjectCollider building in new ObjectCollider[] { pot, temple, storage }) { building.MSleepObject(); Tap(building); }
 			Assert.Equal(2, pot.cData.status);
-			Assert.Equal(2, pot.cData.masterId);
+			Assert.Equal(bigger.id, pot.cData.masterId);
 			Assert.Equal(2, temple.cData.status);
 			Assert.Equal(greater.id, temple.cData.masterId);
 			Assert.Equal(2, storage.cData.status);
 			Assert.Equal(2, storage.cData.upgradeLevel);
-			Assert.Equal(10 + 30 + greater.exp + 250, player.totalExp);
+			Assert.Equal(10 + bigger.exp + greater.exp + 250, player.totalExp);
 		}
 
 		[Fact]
@@ -406,11 +414,11 @@ namespace Game.Tests
 			CoinPot pot = Built<CoinPot>(GameObjectList.coinPot);
 			JewelMine mine = Built<JewelMine>(GameObjectList.jewelMine);
 
-			// 60 coins a minute in the habitat (its dinosaur's rate at level 1), 120 in the pot;
-			// the mine fills its 5 jewels in an hour.
+			// 60 coins a minute in the habitat (its dinosaur's rate at level 1), the pot's rate in
+			// the pot; the mine fills its 5 jewels in an hour.
 			EngineLoop.RunSeconds(60);
 			Assert.InRange(habitat.cData.savingCoin, 58, 60);
-			Assert.InRange(pot.cData.savingCoin, 118, 120);
+			Assert.InRange(pot.cData.savingCoin, pot.cMaster.rate - 2, pot.cMaster.rate);
 			Assert.True(mine.goMoneyBalloon.activeSelf);
 
 			int habitatCoins = habitat.cData.savingCoin;
@@ -430,32 +438,34 @@ namespace Game.Tests
 		{
 			PlayerData player = NewPlayer();
 			player.attributeFoods = new int[17];
+			MasterFood first = DApiReceiverData.masterFoods[0], next = DApiReceiverData.masterFoods[1];
+			MasterAttributeFoodDetail fruit = DApiReceiverData.masterAttributeFoods[0].items[0];
 			DApiReceiverData.foodHouseDataLists.Add(new FoodHouseData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, making = 1, research = 1 });
-			DApiReceiverData.foodHouseDataLists.Add(new FoodHouseData { no = 2, masterId = 1, posX = 0, posZ = -20, expandVer = 7, status = 2, making = 4, foodType = 1, foodMasId = 1 });
+			DApiReceiverData.foodHouseDataLists.Add(new FoodHouseData { no = 2, masterId = SeedFarm(), posX = 0, posZ = -20, expandVer = 7, status = 2, making = 4, foodType = 1, foodMasId = fruit.id });
 			Town();
 			FoodHouse farm = GameObjectList.foodhouse[0].GetComponentInChildren<FoodHouse>();
 			FoodHouse field = GameObjectList.foodhouse[1].GetComponentInChildren<FoodHouse>();
 
-			// The recipe list's card asks its dialog to make Berries (10 coins, 30 s, 50 food).
+			// The recipe list's card asks its dialog to make the first food, for its coins and time.
 			var make = Inspector(new GameObject("MakeFoodDialog").AddComponent<MakeFoodDialog>());
 			Field(make, "_foodHouse", farm);
-			make.SendMessage("StartMakeFood", 1);
+			make.SendMessage("StartMakeFood", first.id);
 			Assert.Equal(2, farm.cData.making);
-			Assert.Equal(10000 - 10, player.statusInfo.coins);
-			EngineLoop.RunSeconds(31);
+			Assert.Equal(10000 - first.coinsToBuy, player.statusInfo.coins);
+			EngineLoop.RunSeconds(first.buildTime + 1);
 			Assert.Equal(3, farm.cData.making);
 			Tap(farm);
 			Assert.Equal(1, farm.cData.making);
-			Assert.Equal(1000 + 50, player.statusInfo.foods);
-			Assert.Equal(1, player.totalExp);
+			Assert.Equal(1000 + first.foodQuantity, player.statusInfo.foods);
+			Assert.Equal(first.exp, player.totalExp);
 
-			// Unlocking the next recipe of the selected farm (research 1 is Melons, 100 coins).
+			// Unlocking the next recipe of the selected farm (research 1 is the second food).
 			Tap(farm);
 			var unlock = Inspector(new GameObject("FoodUnlockDialog").AddComponent<FoodUnlockDialog>());
 			Field(unlock, "_foodhouse", farm);
 			Press(unlock, "OKButton");
 			Assert.Equal(2, farm.cData.research);
-			Assert.Equal(10000 - 10 - 100, player.statusInfo.coins);
+			Assert.Equal(10000 - first.coinsToBuy - next.unlockCost, player.statusInfo.coins);
 
 			// The grown attribute food: a tap asks whether to age it, "AgingBtn" ages it, and
 			// once aged a tap brings in the aged quantity of its attribute.
@@ -463,12 +473,12 @@ namespace Game.Tests
 			var aging = UnityEngine.Object.FindObjectOfType<AttributeFoodAgingDialog>();
 			Press(aging, "AgingBtn");
 			Assert.Equal(5, field.cData.making);
-			EngineLoop.RunSeconds(21);
+			EngineLoop.RunSeconds(fruit.agingFoodMakingTime + 1);
 			Assert.Equal(3, field.cData.making);
 			Tap(field);
 			EngineLoop.RunSeconds(1);
-			Assert.Equal(30, player.attributeFoods[0]);
-			Assert.Equal(1 + 4, player.totalExp);
+			Assert.Equal(fruit.agingFoodQuantity, player.attributeFoods[fruit.attribute - 1]);
+			Assert.Equal(first.exp + fruit.exp, player.totalExp);
 			Assert.Equal(1, field.cData.making);
 		}
 	
@@ -526,20 +536,8 @@ namespace Game.Tests
 			Town();
 			Habitat home = GameObjectList.habitats[0].GetComponentInChildren<Habitat>(), other = GameObjectList.habitats[1].GetComponentInChildren<Habitat>();
 
-			// The habitat's dinosaur button opens the details of one (the habitat stands where the
-			// camera starts, so selecting it needs no camera glide).
-			CharaDetailDialog Details(Dinosaur dinosaur)
-			{
-				home.MSleepObject();
-				Tap(home);
-				var button = Inspector(new GameObject("dinoDetail").AddComponent<DinosaurButton>());
-				button._dinosaur = dinosaur;
-				MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SetDragonDetailDaialog(button, home.transform.parent.gameObject));
-				EngineLoop.RunFrames(2);
-				return UnityEngine.Object.FindObjectOfType<CharaDetailDialog>();
-			}
 			Dinosaur first = home.cDinosaur[0], second = home.cDinosaur[1];
-			CharaDetailDialog detail = Details(first);
+			CharaDetailDialog detail = Details(home, first);
 
 			// Four feeds of 10 food make level 2, and each stat grows by its level-up gain.
 			for (int i = 0; i < 4; i++) Press(detail, "FoodBtn");
@@ -556,7 +554,7 @@ namespace Game.Tests
 			Press(detail, "Close");
 
 			// The second is sold for half its price.
-			detail = Details(second);
+			detail = Details(home, second);
 			Press(detail, "SellBtn");
 			Press(UnityEngine.Object.FindObjectOfType<SellDialog>(), "OKButton");
 			Assert.Equal(new[] { a }, DApiReceiverData.dinosaurDatas.Select(d => d.no));
@@ -564,7 +562,7 @@ namespace Game.Tests
 			Assert.Equal(10000 + 50, player.statusInfo.coins);
 
 			// "Move", then a tap on the other habitat.
-			detail = Details(first);
+			detail = Details(home, first);
 			Press(detail, "MoveBtn");
 			Assert.True(other.goAllowObject.activeSelf);
 			Tap(other);
@@ -627,23 +625,40 @@ namespace Game.Tests
 		public void TwoDinosaursEvolveInTheTempleAndTheirEggGoesToTheNest()
 		{
 			PlayerData player = NewPlayer();
-			// The seed's evolution, its two parents each at the highest level it can be fed to: its
-			// master's max level, cut to its coin rates and to the shrines' cap, as the dinosaur's
-			// screen counts it.
+			// The seed's evolution, its two parents new, with the food that feeding each to the
+			// highest level it can be fed to costs: its master's max level, cut to its coin rates
+			// and to the shrines' cap, as the dinosaur's screen counts it.
 			EvolutionBreed evolution = Assert.Single(DApiReceiverData.masterEvolutionBreed);
 			EvolutionBreedItem parents = Assert.Single(evolution.evolutionBreedItems);
 			DateTime a = new DateTime(2020, 1, 1), b = new DateTime(2020, 1, 2);
+			var tops = new List<int>();
+			player.statusInfo.foods = 0;
 			foreach ((DateTime no, int id) in new[] { (a, parents.unitDinosaurMasIdA), (b, parents.unitDinosaurMasIdB) })
 			{
 				MasterDinosaur parent = DApiReceiverData.dinosaurMasters[id - 1];
-				int top = Math.Min(Math.Min(parent.maxLevel, parent.rateMinites.Length), Dinosaur.GetCapDragonLv(parent.dinosaurAttributeId));
-				DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = no, dinosaurMasId = id, status = 1, exp = (top - 1) * 4, habitatNo = 1, dinosaurBattleData = new DinosaurBattleData() });
+				tops.Add(Math.Min(Math.Min(parent.maxLevel, parent.rateMinites.Length), Dinosaur.GetCapDragonLv(parent.dinosaurAttributeId)));
+				player.statusInfo.foods += Enumerable.Range(1, tops.Last() - 1).Sum(level => 4 * Dinosaur.NeedFood(parent, level));
+				DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = no, dinosaurMasId = id, status = 1, exp = 0, habitatNo = 1, dinosaurBattleData = new DinosaurBattleData() });
 			}
-			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { a, b } });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -16.06, posZ = -45.7, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { a, b } });
 			DApiReceiverData.nestDataLists.Add(new NestData { no = 2, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
 			DApiReceiverData.evolutionTempleDataLists.Add(new EvolutionTempleData { no = 3, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, evolution = 1 });
 			Town();
 			EvolutionTemple temple = GameObjectList.evolutionTemple.GetComponentInChildren<EvolutionTemple>();
+			Habitat home = Built<Habitat>(GameObjectList.habitats);
+
+			// Each parent is fed on its screen, four feeds a level, up to its top level; the food
+			// lasts exactly.
+			for (int i = 0; i < 2; i++)
+			{
+				Dinosaur parent = home.cDinosaur[i];
+				CharaDetailDialog detail = Details(home, parent);
+				EngineLoop.RunSeconds(1);
+				for (int feed = 0; feed < (tops[i] - 1) * 4; feed++) { detail.SendMessage("ButtonMessageReceiver", "FoodBtn"); EngineLoop.RunFrames(2); }
+				Assert.Equal(tops[i], Dinosaur.CalcDinosaurLv(parent.cData.exp));
+				Press(detail, "Close");
+			}
+			Assert.Equal(0, player.statusInfo.foods);
 
 			// The temple screen draws the result and, once confirmed, starts the evolution.
 			int result = DinosaurCombination.DinosaurEvolution(DApiReceiverData.dinosaurDatas[0], DApiReceiverData.dinosaurDatas[1]).resultDragonId;
@@ -696,20 +711,21 @@ namespace Game.Tests
 		{
 			PlayerData player = NewPlayer();
 			player.attributeFoods = new int[17];
+			MasterAttributeFoodDetail fruit = DApiReceiverData.masterAttributeFoods[0].items[0];
 			DApiReceiverData.UpdateMapVariousDataSeineGeneratingData(new SeineGeneratingData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2 });
-			DApiReceiverData.foodHouseDataLists.Add(new FoodHouseData { no = 2, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, making = 1, research = 1 });
+			DApiReceiverData.foodHouseDataLists.Add(new FoodHouseData { no = 2, masterId = SeedFarm(), posX = 20, posZ = -20, expandVer = 7, status = 2, making = 1, research = 1 });
 			Town();
 			SeineGeneratingFacility generator = GameObjectList.seineGeneration.GetComponentInChildren<SeineGeneratingFacility>();
 			FoodHouse field = Built<FoodHouse>(GameObjectList.foodhouse);
 
-			// The generator screen's seed change: 100 food for a fire seed, grown in 20 s.
+			// The generator screen's seed change: a seed for its food, grown in its time.
 			var screen = Inspector(new GameObject("SeineGeneratingGui").AddComponent<SeineGeneratingGui>());
-			screen.SeedChange(1, DApiReceiverData.masterAttributeFoods[0].items[0]);
+			screen.SeedChange(1, fruit);
 			EngineLoop.RunSeconds(1);
-			Assert.Equal(1000 - 100, player.statusInfo.foods);
+			Assert.Equal(1000 - fruit.nesSeedMakingQuantity, player.statusInfo.foods);
 			SeineItem seed = Assert.Single(DApiReceiverData.GetMapVariousDataSeineGeneratingData().seineDatas);
 			Assert.Equal(1, seed.generating);
-			EngineLoop.RunSeconds(21);
+			EngineLoop.RunSeconds(fruit.seedMakingTime + 1);
 			Assert.Equal(2, seed.generating);
 
 			// Its seed button, then a tap on the food house that shows it can take it.
@@ -722,7 +738,7 @@ namespace Game.Tests
 			Tap(field);
 			Assert.Equal(2, field.cData.making);
 			Assert.Equal(1, field.cData.foodType);
-			Assert.Equal(1, field.cData.foodMasId);
+			Assert.Equal(fruit.id, field.cData.foodMasId);
 			Assert.Empty(DApiReceiverData.GetMapVariousDataSeineGeneratingData().seineDatas);
 		}
 	
@@ -783,9 +799,11 @@ namespace Game.Tests
 			PlayerData player = NewPlayer();
 			player.havingStorageEggs = new List<int> { 1, 1 };
 			player.playerViewManege.eggStorage = new[] { new PlayerViewItem(), new PlayerViewItem() };
-			player.havingStorageTreasures = new List<MapItemData> { new MapItemData { masterId = 1 } };
-			DApiReceiverData.mastermTreasureLists = new[] { new MastermTreasure { id = 1, name = "Chest", ticketIds = new[] { 1 }, ticketRates = new[] { 100 }, ticketMaxCount = 1 } };
-			DApiReceiverData.mastermTicketLists = new[] { new MastermTicket { id = 1, name = "Hatch faster", kind = (int)EnumPickData.Ticket.HATCH_SPEED_UP, aValue = 20 } };
+			// The seed's chest that holds hatch speed-up tickets only.
+			MastermTreasure chest = DApiReceiverData.mastermTreasureLists.First(t => t.ticketIds.All(id =>
+				DApiReceiverData.mastermTicketLists[id - 1].kind == (int)EnumPickData.Ticket.HATCH_SPEED_UP));
+			MastermTicket hatch = DApiReceiverData.mastermTicketLists[chest.ticketIds[0] - 1];
+			player.havingStorageTreasures = new List<MapItemData> { new MapItemData { masterId = chest.id } };
 			DApiReceiverData.nestDataLists.Add(new NestData { no = 1, masterId = 1, posX = 0, posZ = 0, expandVer = 7, status = 2 });
 			UiPrefab<StatusPanel>("Prefab/Common/StatusPanel");
 			UiPrefab<EggStorageItem>("Prefab/EggStorage/EggStorageItem");
@@ -853,22 +871,25 @@ namespace Game.Tests
 			Assert.Equal(1, egg.hatching);
 			Assert.Null(player.havingStorageEggs);
 
-			// The chest gives its one ticket once it is open and clicked.
+			// The chest gives its tickets once it is open and clicked.
 			EggStorage treasures = Page(EggStorageCategoryTab.TAB.TREASURE);
 			treasures.OpenTreasureBtn(treasures.GetComponentInChildren<TreasureStorageItem>());
 			EngineLoop.RunSeconds(2);
 			treasures.treasureOpen.SendMessage("OnClick");
 			EngineLoop.RunFrames(2);
 			Assert.Null(player.havingStorageTreasures);
-			Assert.Equal(1, Assert.Single(player.havingStorageTickets).masterId);
+			Assert.InRange(player.havingStorageTickets.Count, 1, chest.ticketMaxCount);
+			Assert.All(player.havingStorageTickets, t => Assert.Equal(hatch.id, t.masterId));
+			int count = player.havingStorageTickets.Count;
 
-			// A hatch speed-up ticket takes 20 s off its 30.
+			// A hatch speed-up ticket takes its seconds off the egg's time: it hatches that much
+			// sooner.
 			EggStorage tickets = Page(EggStorageCategoryTab.TAB.TICKET);
 			tickets.UseTicketBtn(tickets.GetComponentInChildren<TicketStorageItem>());
 			EngineLoop.RunSeconds(2);
-			Assert.Equal(20, egg.hatchingSpeedUpTime);
-			Assert.Null(player.havingStorageTickets);
-			EngineLoop.RunSeconds(9);
+			Assert.Equal(hatch.aValue, egg.hatchingSpeedUpTime);
+			Assert.Equal(count - 1, player.havingStorageTickets?.Count ?? 0);
+			EngineLoop.RunSeconds(Math.Max(0, DApiReceiverData.dinosaurMasters[egg.dinosaurMasId - 1].hatchingTime - hatch.aValue) + 1);
 			Assert.Equal(2, egg.hatching);
 		}
 	
@@ -915,15 +936,16 @@ namespace Game.Tests
 			CoinPot pot = Built<CoinPot>(GameObjectList.coinPot);
 			Nest nest = GameObjectList.nest.GetComponentInChildren<Nest>();
 
-			// Back after 2 minutes: 120 a minute. After an hour: the 600 it holds.
+			// Back after 2 minutes: twice its rate a minute. After twice the time it takes to fill:
+			// what it holds.
 			player.lastPlayTime = Clock.AddSeconds(-120);
 			pot.SendMessage("OnApplicationPause", false);
 			EngineLoop.RunFrames(1);
-			Assert.InRange(pot.cData.savingCoin, 240, 242);
-			player.lastPlayTime = Clock.AddSeconds(-3600);
+			Assert.InRange(pot.cData.savingCoin, 2 * pot.cMaster.rate, 2 * pot.cMaster.rate + 2);
+			player.lastPlayTime = Clock.AddMinutes(-2.0 * pot.cMaster.coinCapacity / pot.cMaster.rate);
 			pot.SendMessage("OnApplicationPause", false);
 			EngineLoop.RunFrames(1);
-			Assert.Equal(600, pot.cData.savingCoin);
+			Assert.Equal(pot.cMaster.coinCapacity, pot.cData.savingCoin);
 
 			Assert.True(nest.MSetEgg(1, EnumDataStatus.DINOSAUR_NORMAL));
 			Assert.True(nest.MSetEgg(1, EnumDataStatus.DINOSAUR_NORMAL));
