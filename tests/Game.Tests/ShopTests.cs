@@ -358,6 +358,15 @@ namespace Game.Tests
 			MasterLimitedDiscountInfo discount = LimitedTimeManager.GetEnableLimitedDiscountInfo();
 			Assert.Equal(DApiReceiverData.masterLimitedDiscountInfos.Single(d => d.countMin == 0).id, discount.id);
 			Assert.Equal("dd_limited1", LimitedTimeManager.GetLimitedDiscountPriceInfo(discount.masterID).productId);
+
+			// A tap on the card opens the pack's dialog: coin, jewel, food and dragon at the prices
+			// of the products its originalData names, their sum the regular price.
+			DialogPrefab<LimitedPackDialog>("Prefab/Dialog/LimitedPackDialog");
+			shop.grid.GetComponentInChildren<ShopItemStarterPack>().SendMessage("OnClick");
+			LimitedPackDialog dialog = Opened<LimitedPackDialog>(shop.gameObject);
+			float[] prices = starter.originalData.Select(id => DApiReceiverData.masterPurchaseLists.items.Single(i => i.productID == id).price).ToArray();
+			Assert.Equal(prices.Select(BillingManager.GetLocalCurrencyText), new[] { dialog.coinDiscountPrice, dialog.jewelDiscountPrice, dialog.foodDiscountPrice, dialog.dragonDiscountPrice }.Select(l => l.text));
+			Assert.Equal(BillingManager.GetLocalCurrencyText(prices.Sum()), dialog.originalPriceLabel.text);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
