@@ -30,7 +30,7 @@ namespace GameServer
 					.Where(x => mode != LeagueMode || (int)LeagueClass(x.LeaguePoint)["id"] == myClass)
 					.OrderBy(x => Math.Abs(Level(x.TotalExp) - level)).ThenBy(x => random.Next()).FirstOrDefault();
 				JsonNode data = rival != null ? ArenaData(rival)
-					: Copy(Seed["arenaOpponents"].AsArray().OrderBy(n => Math.Abs((int)n["level"] - level)).First());
+					: Copy(SeedNearest("arenaOpponents", level).First());
 				Five(data["dragonInfo"].AsArray());
 				return new JsonObject { ["DinoArenaBattleData"] = data };
 			}));
@@ -125,6 +125,12 @@ namespace GameServer
 		{
 			var ids = members.Split(',').Select(s => { int v; return int.TryParse(s, out v) ? v : 0; }).Where(v => v > 0).ToList();
 			if (ids.Count > 0) p.Team = ids;
+		}
+
+		/// The entries of a list of seed.json (computer opponents, helpers), the nearest in level first.
+		IEnumerable<JsonNode> SeedNearest(string list, int level)
+		{
+			return Seed[list].AsArray().OrderBy(n => Math.Abs((int)n["level"] - level));
 		}
 
 		/// Players who have entered the arena, best first.

@@ -30,17 +30,22 @@ namespace GameServer
 			Route("getPlayerFriendLists", r => Ok(FriendList(r.Int(0))));
 
 			// getPlayerHelperLists/{playerId}/{level} [friendLists]: the other players the server
-			// holds, but the friends sent, each as a player who is not a friend (status 0).
+			// holds who have a party, but the friends sent, each as a player who is not a friend
+			// (status 0); when there is none, the helpers of seed.json, the nearest in level first.
 			Route("getPlayerHelperLists", r =>
 			{
 				int me = r.Int(0);
 				var sent = new HashSet<int>(r.Json("friendLists")?.AsArray().Select(x => (int)x) ?? Enumerable.Empty<int>());
-				return Ok(new JsonArray(Store.Players.Keys.Where(id => id != me && !sent.Contains(id)).Select(id =>
+				JsonNode[] helpers = Store.Players.Values.Where(p => p.Uid != me && !sent.Contains(p.Uid) && Dragons(p, false).Count > 0).Select(p =>
 				{
-					JsonObject helper = FriendData(me, id);
+					JsonObject helper = FriendData(me, p.Uid);
 					helper["status"] = Denied;
 					return (JsonNode)helper;
-				}).ToArray()));
+				}).ToArray();
+				if (helpers.Length == 0)
+					helpers = SeedNearest("helpers", r.Int(1)).Select(h => (JsonNode)FriendData(new Friendship(), (int)h["uid"], (string)h["name"],
+						(int)h["exp"], h["dragonInfo"][0].AsObject(), Now, null)).ToArray();
+				return Ok(new JsonArray(helpers));
 			});
 
 			Route("friendSearchFromUid", r =>
@@ -179,18 +184,21 @@ namespace GameServer
 		JsonObject FriendData(int me, int other)
 		{
 			Player p = Store.Player(other);
-			Friendship link = Link(me, other) ?? new Friendship();
-			JsonObject leader = Leader(p);
-			Guild guild = Store.GuildOf(other);
+			return FriendData(Link(me, other) ?? new Friendship(), other, p.Name, p.TotalExp, Leader(p), p.LastLogin, Store.GuildOf(other));
+		}
+
+		/// PlayerFriendData of a player, by the link to them, their leading dragon (DragonInfo) and guild.
+		JsonObject FriendData(Friendship link, int other, string name, int totalExp, JsonObject leader, DateTime lastLogin, Guild guild)
+		{
 			return new JsonObject
 			{
-				["id"] = link.Id, ["friendId"] = other, ["friendPlayerId"] = other.ToString(), ["friendTotalExp"] = p.TotalExp,
-				["friendName"] = p.Name, ["friendBeginDateTime"] = Date(link.Begin), ["giftLastSendDateTime"] = Date(link.GiftLastSend),
+				["id"] = link.Id, ["friendId"] = other, ["friendPlayerId"] = other.ToString(), ["friendTotalExp"] = totalExp,
+				["friendName"] = name, ["friendBeginDateTime"] = Date(link.Begin), ["giftLastSendDateTime"] = Date(link.GiftLastSend),
 				["status"] = link.Status, ["giftSendKind"] = link.GiftSendKind, ["giftSendMasterId"] = link.GiftSendMasterId,
 				["dragonMasId"] = Copy(leader["dragonMasId"]), ["dragonName"] = Copy(leader["dragonName"]), ["dragonExp"] = Copy(leader["dragonExp"]),
 				["dragonAttack"] = Copy(leader["dragonAttack"]), ["dragonDef"] = Copy(leader["dragonDef"]),
 				["dragonHeal"] = Copy(leader["dragonHeal"]), ["dragonStrength"] = Copy(leader["dragonStrength"]),
-				["friendFavorite"] = link.Favorite, ["friendLastLogin"] = Date(p.LastLogin), ["petitionPlayerDateTime"] = Date(link.Petition),
+				["friendFavorite"] = link.Favorite, ["friendLastLogin"] = Date(lastLogin), ["petitionPlayerDateTime"] = Date(link.Petition),
 				["battleBringDateTime"] = Date(link.BattleBring), ["guildId"] = guild == null ? 0 : guild.Id, ["guildStatus"] = guild == null ? 0 : Member.Joined,
 			};
 		}

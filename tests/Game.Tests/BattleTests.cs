@@ -270,8 +270,9 @@ namespace Game.Tests
 
 		/// The adventure map open on area 2, the leader with a leader skill, two friends (one
 		/// brought an hour ago, one seven hours ago) and a player who is not a friend, all with a
-		/// party on the server stand-in, which gives the helpers.
-		static GameObject AdventureMenu()
+		/// party on the server stand-in, which gives the helpers. Alone, the player is the only
+		/// one the server holds while the map loads, and has no friend.
+		static GameObject AdventureMenu(bool alone = false)
 		{
 			NewPlayer();
 			DApiReceiverData.dinosaurMasters[0].battleLeaderSkill = new BattleLeaderSkill { name = "Fire Lead", info = "fire up" };
@@ -279,17 +280,29 @@ namespace Game.Tests
 			Member(0, 1, 30, 10, 100, true);
 			Member(2, 2, 25, 12, 110);
 			DateTime now = DinoDateTime.GetDinosaurPstTime();
-			GameServer.Player recent = TestServer.Server.CreatePlayer("recent"), rested = TestServer.Server.CreatePlayer("rested"), stranger = TestServer.Server.CreatePlayer("stranger");
-			lock (TestServer.Server.Store) { recent.Team.Add(4); rested.Team.Add(3); stranger.Team.Add(5); }
-			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData>
+			GameServer.Store store = TestServer.Server.Store;
+			// The players the other tests left on the server, put back once the map is loaded.
+			var others = new Dictionary<int, GameServer.Player>();
+			DApiReceiverData.playerFriendDatas = new List<PlayerFriendData>();
+			if (alone)
 			{
-				new PlayerFriendData { friendId = recent.Uid, friendName = "recent", dragonMasId = 4, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-1) },
-				new PlayerFriendData { friendId = rested.Uid, friendName = "rested", dragonMasId = 3, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-7) },
-			};
+				lock (store) { others = new Dictionary<int, GameServer.Player>(store.Players); store.Players.Clear(); }
+				GameServer.Player me = TestServer.Server.CreatePlayer("alone");
+				AccountManager.SetStoragePlayerId(me.Uid);
+				DApiReceiverData.playerData.playerNo = me.Uid;
+			}
+			else
+			{
+				GameServer.Player recent = TestServer.Server.CreatePlayer("recent"), rested = TestServer.Server.CreatePlayer("rested"), stranger = TestServer.Server.CreatePlayer("stranger");
+				lock (store) { recent.Team.Add(4); rested.Team.Add(3); stranger.Team.Add(5); }
+				DApiReceiverData.playerFriendDatas.Add(new PlayerFriendData { friendId = recent.Uid, friendName = "recent", dragonMasId = 4, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-1) });
+				DApiReceiverData.playerFriendDatas.Add(new PlayerFriendData { friendId = rested.Uid, friendName = "rested", dragonMasId = 3, status = PlayerFriendStatus.Friend, battleBringDateTime = now.AddHours(-7) });
+			}
 			FriendUtil.SetEnableGetHelperList(true);
 			GameObject adventure = Place(AdventureScene());
 			adventure.GetComponent<AdventureGUI>().Init(new GameObject("main"));
-			Assert.True(EngineLoop.RunUntil(() => adventure.GetComponent<AdventureGUI>().massLoadFinish, 600));
+			try { Assert.True(EngineLoop.RunUntil(() => adventure.GetComponent<AdventureGUI>().massLoadFinish, 600)); }
+			finally { lock (store) foreach (var other in others) store.Players.Add(other.Key, other.Value); }
 			var area = new BattleAreaInfo { id = 1, battleCount = 2, consumptionEnergy = 3 };
 			var mass = new MassItem { no = 1, masterBattleAreaInfo = area, battleAreaInfoData = DApiReceiverData.playerData.battleAreaInfoDatas[0] };
 			adventure.GetComponentInChildren<StageDirectorAdventure>().OnMassUnit(mass);
@@ -299,23 +312,30 @@ namespace Game.Tests
 			return adventure;
 		}
 
+		/// The cards of the helper list, each with the player it shows.
+		static (Transform Card, PlayerFriendData Shown)[] HelperCards()
+		{
+			Type unit = typeof(Battle.Manager).Assembly.GetType("Battle.HelpFriendUnit");
+			FieldInfo shown = unit.GetField("_playerFriendData", BindingFlags.Instance | BindingFlags.NonPublic);
+			return FriendSelectPage.GetFriendSelectPage().transform.Find("FriendListsScrollView/Grid").Cast<Transform>()
+				.Select(c => (c, (PlayerFriendData)shown.GetValue(c.GetComponent(unit)))).ToArray();
+		}
+
 		[Fact]
 		public void HelperBroughtOncePerSixHoursThenTheTeamLeaderSkillsAndItemsAreSet()
 		{
 			GameObject adventure = AdventureMenu();
 			EngineLoop.RunFrames(1);
-			Transform grid = FriendSelectPage.GetFriendSelectPage().transform.Find("FriendListsScrollView/Grid");
-			Transform[] cards = grid.Cast<Transform>().ToArray();
+			var cards = HelperCards();
 			// The friend rested for six hours first, the other not at all, and then the helpers,
-			// among whom no friend comes again.
-			Type unit = typeof(Battle.Manager).Assembly.GetType("Battle.HelpFriendUnit");
-			FieldInfo shown = unit.GetField("_playerFriendData", BindingFlags.Instance | BindingFlags.NonPublic);
-			int[] ids = cards.Select(c => ((PlayerFriendData)shown.GetValue(c.GetComponent(unit))).friendId).ToArray();
+			// among whom no friend comes again: the players the server holds, so none of its seed.
+			int[] ids = cards.Select(c => c.Shown.friendId).ToArray();
 			int rested = DApiReceiverData.playerFriendDatas[1].friendId;
 			Assert.Equal(new[] { rested }, ids.Where(id => DApiReceiverData.playerFriendDatas.Any(f => f.friendId == id)));
 			Assert.Equal(rested, ids[0]);
 			Assert.True(ids.Length > 1);
-			cards[0].SendMessage("ButtonMessageReceiver", "card1");
+			Assert.DoesNotContain(0, ids);
+			cards[0].Card.SendMessage("ButtonMessageReceiver", "card1");
 			NoErrors();
 			Assert.Equal("rested", FriendSelectPage.GetFriendSelectPage().GetPlayerFriendData().friendName);
 			OrganizeConfirmPage confirm = OrganizeConfirmPage.GetOrganizeConfirmPage();
@@ -466,9 +486,15 @@ namespace Game.Tests
 		[Fact]
 		public void BattleButtonSpendsTheEnergyAndStartsTheStageFromTheServerWithTheTeamAndHelper()
 		{
-			GameObject adventure = AdventureMenu();
+			GameObject adventure = AdventureMenu(true);
 			EngineLoop.RunFrames(1);
-			FriendSelectPage.GetFriendSelectPage().GoToOrganizeConfirm(DApiReceiverData.playerFriendDatas[1]);
+			// Alone on the server, the player is offered the helpers of its seed, none a friend.
+			var cards = HelperCards();
+			var seed = TestServer.Server.Seed["helpers"].AsArray();
+			Assert.Equal(seed.Select(h => (string)h["name"]).OrderBy(n => n), cards.Select(c => c.Shown.friendName).OrderBy(n => n));
+			Assert.All(cards, c => Assert.Equal(PlayerFriendStatus.Denial, c.Shown.status));
+			PlayerFriendData helper = cards[0].Shown;
+			cards[0].Card.SendMessage("ButtonMessageReceiver", "card0");
 			BattleScene(false);
 			AdventerMenuGUI.GetAdventerMenuGUI().ButtonMessageReceiver("BattleBtn");
 			Assert.True(EngineLoop.RunUntil(() => Battle.Manager.instance != null && Battle.Manager.instance.enemies.Count > 0, 600));
@@ -477,11 +503,11 @@ namespace Game.Tests
 			Battle.Manager manager = Battle.Manager.instance;
 			Assert.Equal(10 - 3, DApiReceiverData.playerData.nowEnergy);
 			Assert.False(adventure);
-			Assert.Equal(new[] { 1, 2, 3 }, manager.playeres.Select(p => p.status.charaNo));
+			Assert.Equal(new[] { 1, 2, helper.dragonMasId }, manager.playeres.Select(p => p.status.charaNo));
 			Assert.Equal(new[] { 1, 3, 6 }, manager.playeres.Select(p => p.GetPlaceNo()));
 			Enemy[] stage1 = manager.enemies.Where(e => e.gameObject.activeSelf).ToArray();
 			Assert.Equal(new[] { 50, 55 }, stage1.Select(e => e.status.maxHp));
-			Assert.Equal(DApiReceiverData.playerFriendDatas[1].friendId.ToString(), TestServer.Server.LastReceived("setBattleBringInfo").Args[1]);
+			Assert.Equal(helper.friendId.ToString(), TestServer.Server.LastReceived("setBattleBringInfo").Args[1]);
 		}
 
 		[Fact]
