@@ -352,15 +352,15 @@ namespace Game.Tests
 				(DApiReceiverData.evolutionTempleDataLists, new[] { GameObjectList.evolutionTemple }, MapData.ObjectType.EVOLUTION_TEMPLE) };
 			foreach (var (entries, built, kind) in town)
 				Assert.Equal(entries.Select(e => new Vector3((float)e.posX, 0, (float)e.posZ)), built.Select(o => o.transform.localPosition));
-			// The grid under each object's whole footprint holds its kind (or the kind of another
-			// standing on the same cell: the seed's habitat and nest share one).
-			var under = town.SelectMany(t => t.built.SelectMany(o =>
-			{
-				int size = (int)o.GetComponentInChildren<ObjectCollider>().transform.localScale.x;
-				Vector3 corner = ObjectCollider.Calc2DPos(o.transform);
-				return Enumerable.Range(0, size * size).Select(i => ((int)corner.z + i / size, (int)corner.x + i % size));
-			}).Select(cell => (cell, t.kind))).ToLookup(c => c.cell, c => c.kind);
-			foreach (var cell in under) Assert.Contains(StageDirectorWithServer.mapData[cell.Key.Item1, cell.Key.Item2], cell);
+			// The grid under each object's whole footprint holds its kind.
+			foreach (var (entries, built, kind) in town)
+				foreach (GameObject o in built)
+				{
+					int size = (int)o.GetComponentInChildren<ObjectCollider>().transform.localScale.x;
+					Vector3 corner = ObjectCollider.Calc2DPos(o.transform);
+					for (int i = 0; i < size * size; i++)
+						Assert.Equal(kind, StageDirectorWithServer.mapData[(int)corner.z + i / size, (int)corner.x + i % size]);
+				}
 		}
 
 		[Fact]
