@@ -378,6 +378,7 @@ namespace Game.Tests
 			Child(item, "base", typeof(UISprite));
 			Prefab(RewardItmeIcon.PREFAB_PATH, item);
 			Prefab(RewardStoneIcon.PREFAB_PATH, Make("RewardStoneIcon", typeof(RewardStoneIcon)));
+			Prefab(RewardTreasureIcon.PREFAB_PATH, Make("RewardTreasureIcon", typeof(RewardTreasureIcon)));
 			foreach (string caption in WinCaption.PREFAB_PATHS)
 				Prefab(caption, Make("caption", typeof(UISprite), typeof(TweenScale), typeof(WinCaption))).GetComponent<TweenScale>().delay = 0.2f;
 			GameObject clear = Make("Gameclear", typeof(GameClear));
@@ -559,12 +560,18 @@ namespace Game.Tests
 		{
 			Battle.Manager manager = StartedBattle(attack: 1000);
 			PlayerData p = DApiReceiverData.playerData;
+			DApiReceiverData.mastermTreasureLists = LitJson.JsonMapper.ToObject<MastermTreasure[]>(TestServer.Server.Seed["master"]["masterTreasure"].ToJsonString());
 			long coins = p.statusInfo.coins, foods = p.statusInfo.foods;
 			PlayTurns(manager, Tap, () => GameClear.instance != null && GameClear.instance.gameObject.activeSelf);
 			Assert.Equal(manager.GetBattleInfo().masterBattleAreaInfo.exp, p.totalExp);
 			Assert.Equal(coins + DropItem.coin, p.statusInfo.coins);
 			Assert.Equal(foods + DropItem.food, p.statusInfo.foods);
 			Assert.Equal(DropItem.eggs, p.havingStorageEggs ?? new List<int>());
+			// The seed's area drops one of its chests here: it goes to the storage the egg storage
+			// opens chests from, and shows among the rewards.
+			int chest = Assert.Single(DropItem.treasures);
+			Assert.Equal(new[] { chest }, p.havingStorageTreasures.Select(t => t.masterId));
+			Assert.Equal(DApiReceiverData.mastermTreasureLists[chest - 1].name, GameClear.instance.GetComponentInChildren<RewardTreasureIcon>().name.text);
 			Assert.Equal(1, p.clearAreaId);
 			Assert.Equal(1, p.battleAreaInfoDatas[0].clearCnt);
 			// The first clear of an area shows its boss egg.
