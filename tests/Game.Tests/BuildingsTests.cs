@@ -527,12 +527,18 @@ namespace Game.Tests
 		public void FedDinosaursLevelUpAndAreRenamedMovedAndSold()
 		{
 			PlayerData player = NewPlayer();
-			DateTime a = new DateTime(2020, 1, 1), b = new DateTime(2020, 1, 2);
+			DateTime a = new DateTime(2020, 1, 1), b = new DateTime(2020, 1, 2), c = new DateTime(2020, 1, 3);
 			foreach (DateTime no in new[] { a, b })
 				DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = no, dinosaurMasId = 1, status = 1, exp = 0, habitatNo = 1, dinosaur_name = "Flare",
 					dinosaurBattleData = new DinosaurBattleData { strength = 10, attack = 10, def = 10, heal = 10 } });
+			// The seed's first fire dinosaur that grows past level 10, at level 10 in the other
+			// habitat, and its attribute's shrine, its building just begun.
+			MasterDinosaur blaze = DApiReceiverData.dinosaurMasters.First(m => m.dinosaurAttributeId == 1 && m.maxLevel > 10);
+			MasterMagicTemple shrine = DApiReceiverData.masterMagicTemples.First(t => t.dinosaurAttributeId == blaze.dinosaurAttributeId);
+			DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = c, dinosaurMasId = blaze.id, status = 1, exp = 36, habitatNo = 2, dinosaur_name = blaze.name, dinosaurBattleData = new DinosaurBattleData() });
 			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -16.06, posZ = -45.7, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { a, b } });
-			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 2, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2 });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 2, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { c } });
+			DApiReceiverData.magicTempleDataLists.Add(new MagicTempleData { no = 3, masterId = shrine.id, posX = -20, posZ = 0, expandVer = 7, status = 1, buildBeginDateTime = Clock });
 			Town();
 			Habitat home = GameObjectList.habitats[0].GetComponentInChildren<Habitat>(), other = GameObjectList.habitats[1].GetComponentInChildren<Habitat>();
 
@@ -557,7 +563,7 @@ namespace Game.Tests
 			detail = Details(home, second);
 			Press(detail, "SellBtn");
 			Press(UnityEngine.Object.FindObjectOfType<SellDialog>(), "OKButton");
-			Assert.Equal(new[] { a }, DApiReceiverData.dinosaurDatas.Select(d => d.no));
+			Assert.Equal(new[] { a, c }, DApiReceiverData.dinosaurDatas.Select(d => d.no));
 			Assert.Equal(new List<DateTime> { a }, home.cData.dinosaurNo);
 			Assert.Equal(10000 + 50, player.statusInfo.coins);
 
@@ -567,8 +573,30 @@ namespace Game.Tests
 			Assert.True(other.goAllowObject.activeSelf);
 			Tap(other);
 			Assert.Equal(2, first.cData.habitatNo);
-			Assert.Equal(new List<DateTime> { a }, other.cData.dinosaurNo);
+			Assert.Equal(new List<DateTime> { c, a }, other.cData.dinosaurNo);
 			Assert.Empty(home.cData.dinosaurNo);
+
+			// The fire dinosaur can't be fed past level 10 while the shrine is being built: its
+			// screen offers evolution in place of food.
+			Dinosaur fire = other.cDinosaur.Single(d => d != null && d.cData.no == c);
+			detail = Details(other, fire);
+			Assert.False(((GameObject)Field(detail, "_feedBtn")).activeSelf);
+			Press(detail, "Close");
+
+			// Once the shrine stands (its build time, then a tap on its balloon), four feeds take
+			// it past level 10 and it can still be fed.
+			MagicTemple temple = Built<MagicTemple>(GameObjectList.magicTemples);
+			EngineLoop.RunSeconds(shrine.buildTime);
+			temple.MSleepObject();
+			Tap(temple);
+			Assert.Equal(2, temple.cData.status);
+			detail = Details(other, fire);
+			Assert.True(((GameObject)Field(detail, "_feedBtn")).activeSelf);
+			player.statusInfo.foods = 4 * Dinosaur.NeedFood(blaze, 10);
+			for (int i = 0; i < 4; i++) Press(detail, "FoodBtn");
+			Assert.Equal(11, Dinosaur.CalcDinosaurLv(fire.cData.exp));
+			Assert.Equal(0, player.statusInfo.foods);
+			Assert.True(((GameObject)Field(detail, "_feedBtn")).activeSelf);
 		}
 	
 		[Fact]
