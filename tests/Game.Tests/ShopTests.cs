@@ -336,7 +336,8 @@ namespace Game.Tests
 			// At login TipsGUI asks the store for its prices, which also reads the packs.
 			BillingManager.billingManager.StartCheckInfo();
 			Resources.Register(ShopItemStarterPack.PF, Build<ShopItemStarterPack>("ShopItemStarterPack").gameObject);
-			ShopGUI shop = OpenShop(MainPage());
+			GameObject page = MainPage();
+			ShopGUI shop = OpenShop(page);
 
 			// The values page that Init's toggle builds, then the Expansion tab's and the values
 			// tab's again, as the player taps them.
@@ -367,6 +368,36 @@ namespace Game.Tests
 			float[] prices = starter.originalData.Select(id => DApiReceiverData.masterPurchaseLists.items.Single(i => i.productID == id).price).ToArray();
 			Assert.Equal(prices.Select(BillingManager.GetLocalCurrencyText), new[] { dialog.coinDiscountPrice, dialog.jewelDiscountPrice, dialog.foodDiscountPrice, dialog.dragonDiscountPrice }.Select(l => l.text));
 			Assert.Equal(BillingManager.GetLocalCurrencyText(prices.Sum()), dialog.originalPriceLabel.text);
+
+			// Back in the loaded town, the top-right "SpecialOffer" opens the discount on sale with
+			// its buy button live: the jewel offer for players who never paid, the free-character one
+			// after two purchases, as the server's billing count says at login. The dialogs open
+			// under MainGUI, not run here, so their handlers are called directly.
+			DialogPrefab<LimitedDiscountDialog>(LimitedDiscountDialog.PREFAB_PATH);
+			Resources.Load<GameObject>(LimitedDiscountDialog.PREFAB_PATH).GetComponent<LimitedDiscountDialog>().buyButton.AddComponent<BoxCollider>();
+			DialogPrefab<LimitedDiscountCharaDialog>(LimitedDiscountCharaDialog.PREFAB_PATH);
+			TopRightButtonManager topRight = Build<TopRightButtonManager>("TopRightButton", page.transform);
+			topRight.starterPackButton.AddComponent<UISpriteAnimation>();
+			topRight.specialOfferButton.AddComponent<UISprite>();
+			topRight.gameObject.SetActive(true);
+			shop.SendMessage("ButtonMessageReceiver", "close");
+			Assert.True(EngineLoop.RunUntil(() => page.activeSelf, 300));
+			EngineLoop.RunFrames(1);
+			StageDirectorWithServer.makeMapObjectLoadEnd = true;
+			Assert.True(topRight.specialOfferButton.activeSelf);
+			Assert.NotEqual(Util.StrRemainingTime(0), topRight.specialOfferReaminingTimeLabel.text);
+			topRight.SendMessage("ButtonMessageReceiver", "SpecialOffer");
+			LimitedDiscountDialog jewelOffer = page.GetComponentInChildren<LimitedDiscountDialog>(true);
+			Assert.True(jewelOffer.buyButton.GetComponent<Collider>().enabled);
+			jewelOffer.ButtonMessageReceiver("PurchaseButton");
+			Assert.True(EngineLoop.RunUntil(() => ActionLogs("BuyRequest pro:dd_limited1") == 1, 300));
+			DApiReceiverData.billingCnt = 2;
+			TopRightButtonManager.ResetSetLimitedDiscountInfo();
+			topRight.SendMessage("ButtonMessageReceiver", "SpecialOffer");
+			LimitedDiscountCharaDialog charaOffer = page.GetComponentInChildren<LimitedDiscountCharaDialog>(true);
+			Assert.NotEqual(Util.StrRemainingTime(0), charaOffer.countLabel.text);
+			charaOffer.ButtonMessageReceiver("PurchaseButton");
+			Assert.True(EngineLoop.RunUntil(() => ActionLogs("BuyRequest pro:dd_limited3") == 1, 300));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
