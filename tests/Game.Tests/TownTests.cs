@@ -97,10 +97,12 @@ namespace Game.Tests
 
 		static readonly DateTime Now = new DateTime(2024, 5, 1, 12, 0, 0);
 
-		/// A player with 1000 coins and 50 jewels, the masters the town reads, and the game clock.
+		/// A player with 1000 coins and 50 jewels, the seed's masters with the test's own in place of
+		/// some, and the game clock.
 		static void NewPlayer()
 		{
 			EngineLoop.Reset();
+			Load(api => api.GetAllMasterData());
 			Dialog.SetBusy(false);
 			Dialog.dialogCountReset();
 			ActionManager.Finish();
@@ -119,8 +121,6 @@ namespace Game.Tests
 			p.hatchGoal = new int[0];
 			p.breedingSpeedUpGoal = new int[0];
 			p.expansionSpecialData = new ExpansionSpecialData { items = new ExpansionInfo[0] };
-			DApiReceiverData.masterExpands = new MasterExpand { expandConditions = new[] {
-				new ExpandCondition { no = 1, expansionFlag = 1 }, new ExpandCondition { no = 2, expansionFlag = 1, expandTime = 600 } } };
 			DApiReceiverData.masterExpandSpecials = new MasterExpandSpecial { expandConditions = new ExpandCondition[0] };
 			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
 			DApiReceiverData.masterPurchaseLists = new MasterPurchase { items = new PurchaseItem[0] };
@@ -137,6 +137,29 @@ namespace Game.Tests
 			DApiReceiverData.evolutionTempleDataLists = null;
 			ObjectCollider.goSelectedObject = null;
 			StageDirectorWithServer.eState = StageDirectorWithServer.State.STATE_NORMAL;
+		}
+
+		/// Steps of the first start's loading (TipsGUI's), each run to its end on one loader.
+		static void Load(params Func<DApiAccess, System.Collections.IEnumerator>[] steps)
+		{
+			var tips = new GameObject("Tips").AddComponent<DApiAccess>();
+			foreach (var step in steps)
+			{
+				bool done = false;
+				System.Collections.IEnumerator Run() { yield return tips.StartCoroutine(step(tips)); done = true; }
+				tips.StartCoroutine(Run());
+				Assert.True(EngineLoop.RunUntil(() => done, 3000), Errors());
+			}
+			UnityEngine.Object.Destroy(tips.gameObject);
+		}
+
+		/// A new player as the first start (TipsGUI) makes one: the seed's masters, the fresh save of
+		/// DinoDataInit and the first map.
+		static void SeedPlayer()
+		{
+			NewPlayer();
+			Load(api => api.GetAllMasterData(), api => api.gameObject.AddComponent<DinoDataInit>().PlayerDataInit(1, "Rex", 0), api => api.InitMapInfoData());
+			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
 		}
 
 		/// A list of a page: its grid in its scroll view (a panel of its own), in its frame.
@@ -249,6 +272,24 @@ namespace Game.Tests
 			return stage;
 		}
 
+		/// The shop (Prefab/Shop/Shop) with its six tabs, which the main page opens.
+		static void ShopPrefab()
+		{
+			ShopGUI shop = Prefab<ShopGUI>(ShopGUI.PREFAB_PATH_SHOP);
+			shop.gameObject.AddComponent<UIRoot>();
+			Node(shop.gameObject, "Camera/TopLeftAnchor");
+			// The counts stand in badges, which the shop hides.
+			foreach (string count in new[] { "limitNumber", "_eggValue", "_habitatValue", "_buildingValue", "_expandValue", "_decorValue" })
+				Set(shop, count, Node<UILabel>(shop.gameObject, "Badges/" + count));
+			// A toggle a tab, on the sprite that tab shows.
+			Wire(Wire(shop).tab).tabToggle = CategoryTab.TABName.Select(name => Node<UIToggle>(shop.tab.gameObject, name)).ToArray();
+			string[] widgets = { "eggWidget", "habitatWidget", "buildingWidget", "expandWidget", "decorWidget", "valuesWidget" };
+			for (int i = 0; i < widgets.Length; i++)
+				Set(shop.tab, widgets[i], new UIWidget[] { shop.tab.tabToggle[i].gameObject.AddComponent<UISprite>() });
+			Wire(shop.sort);
+			Wire(UiPrefab<StatusPanel>("Prefab/Common/StatusPanel"));
+		}
+
 		/// The progress bar a building's prefab holds.
 		static GameObject Bar<T>(Component building) where T : Component { return Wire(Node<T>(building.gameObject, "bar")).gameObject; }
 
@@ -325,18 +366,7 @@ namespace Game.Tests
 		[Fact]
 		public void TownMapHasOneObjectPerEntryAtItsPosition()
 		{
-			// A new player as the first start (TipsGUI) makes one: the seed's masters, the fresh
-			// save of DinoDataInit and the first map; then the town over them.
-			NewPlayer();
-			var tips = new GameObject("Tips").AddComponent<DApiAccess>();
-			foreach (System.Collections.IEnumerator step in new[] { tips.GetAllMasterData(), tips.gameObject.AddComponent<DinoDataInit>().PlayerDataInit(1, "Rex", 0), tips.InitMapInfoData() })
-			{
-				bool done = false;
-				System.Collections.IEnumerator Run() { yield return tips.StartCoroutine(step); done = true; }
-				tips.StartCoroutine(Run());
-				Assert.True(EngineLoop.RunUntil(() => done, 3000), Errors());
-			}
-			DApiReceiverData.masterGoals = new MasterGoalJsonFormat[0];
+			SeedPlayer();
 			BuildingPrefabs();
 			Town();
 
@@ -543,43 +573,67 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ExpandingTheLandBuildsTheServersObstaclesAndGivesItsExp()
+		public void ExpansionsBoughtInTheShopOpenInTheirTimeWithTheServersObstacles()
 		{
-			NewPlayer();
+			// A new player of level 4 who has cleared the first area and collected every kind of
+			// the seed: ten, as many as the first expansion asks.
+			SeedPlayer();
 			Resident();
-			DApiReceiverData.masterObstacleLists = new[] {
-				new MasterObstacle { id = 1, name = "Tree", squareSize = 1, prefabPath = "Tree" }, new MasterObstacle { id = 2, name = "Rock", squareSize = 2, prefabPath = "Rock" } };
-			DApiReceiverData.obstacleDataLists = new List<ObstacleData>();
-			ExpandCondition second = DApiReceiverData.masterExpands.expandConditions[1];
-			second.exp = 30;
-			// The second expansion bought and its time run out.
-			DApiReceiverData.playerData.expansionInfo = new ExpansionInfo { no = second.no, status = 1 };
+			PlayerData p = DApiReceiverData.playerData;
+			p.totalExp = DApiReceiverData.masterPlayerLvUpTotalExpeLists.Single(l => l.level == 4).nesExp;
+			p.clearAreaId = 1;
+			p.statusInfo.coins = 10000;
+			p.dinosaurCollections = p.dinosaurCollections.Select(kind => 1).ToArray();
+			Assert.Equal(10, Dinosaur.CountDragonCollection());
 			BuildingPrefabs();
+			ShopPrefab();
 			Wire(UiPrefab<ExpansionFinishDialog>(ExpansionFinishDialog.PREFAB_PATH));
-			var stage = Town();
-			int released = StageDirectorWithServer.CalcNumExpansion();
+			Town();
+			MainGUI main = MainGUI.GetMainGUI();
+			ShopGUI Shop()
+			{
+				main.GoShopPage(CategoryTab.TAB.EXPAND);
+				Assert.True(EngineLoop.RunUntil(() => ShopGUI.GetShopGUI(), 300), Errors());
+				return ShopGUI.GetShopGUI();
+			}
+			double Building() { return (DinoDateTime.GetDinosaurPstTime() - p.expansionInfo.buildBeginDateTime).TotalSeconds; }
+			// What the main page's expansion button shows: building, or done.
+			EnumDataStatus Button() { return (EnumDataStatus)typeof(MainGUI).GetMethod("CheckExpansionStatus", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null); }
 
-			// What the shop does when the expansion is finished: the map maker asks the server for
-			// the new land's obstacles and answers the shop's handler, then the stage takes the land.
-			var shop = new GameObject("Shop");
-			shop.SetActive(false);
-			var shopGUI = shop.AddComponent<ShopGUI>();
-			Set(shopGUI, "_expandConditionItem", second);
-			var answer = (Action<bool>)typeof(ShopGUI).GetMethod("AppendExpandObstableDataServerResult", BindingFlags.Instance | BindingFlags.NonPublic).CreateDelegate(typeof(Action<bool>), shopGUI);
-			var maker = new GameObject("MapMaker").AddComponent<CMapMakerWithServer>();
-			maker.StartCoroutine(maker.AppendExpandObstableDataServer(second.no, answer));
-			Assert.True(EngineLoop.RunUntil(() => DApiReceiverData.playerData.expansionInfo.status == 2, 300), Errors());
-			stage.MSetExpansion(second);
-			EngineLoop.RunSeconds(2);
+			// The first, then the second, each as the shop sells it once the one before is open.
+			foreach (ExpandCondition land in DApiReceiverData.masterExpands.expandConditions)
+			{
+				long coins = p.statusInfo.coins;
+				int exp = p.totalExp, released = StageDirectorWithServer.CalcNumExpansion();
+				var before = DApiReceiverData.obstacleDataLists.ToList();
+				// The info dialog's Buy.
+				Shop().SendMessage("Buy", new ShopItem(land));
+				Assert.True(EngineLoop.RunUntil(() => !ShopGUI.GetShopGUI(), 300), Errors());
+				Assert.Equal(coins - land.cost, p.statusInfo.coins);
+				Assert.Equal((land.no, 1), (p.expansionInfo.no, p.expansionInfo.status));
 
-			// The server's obstacles of that land (the seed's "3": a rock at 4, 30), built on the map.
-			var rock = Assert.Single(DApiReceiverData.obstacleDataLists);
-			Assert.Equal(2, rock.masterId);
-			var built = GameObjectList.obstacle.Single();
-			Assert.Equal(new Vector3((float)rock.posX, 0, (float)rock.posZ), built.transform.localPosition);
-			Assert.Equal(released + 1, StageDirectorWithServer.CalcNumExpansion());
-			Assert.NotNull(MainGUI.GetMainGUI().GetComponentInChildren<ExpansionFinishDialog>());
-			Assert.Equal(30, DApiReceiverData.playerData.totalExp);
+				// It takes its own time, on the main page's button and on the shop's card alike.
+				Pass((float)(land.expandTime - 5 - Building()));
+				Assert.Equal(EnumDataStatus.DINOSAUR_NORMAL, Button());
+				ShopGUI shop = Shop();
+				var card = new ShopItem(land);
+				Assert.True(card.IsExpandProgress());
+				Pass(10);
+				Assert.Equal(EnumDataStatus.DINOSAUR_LAB_BUSY, Button());
+				Assert.True(card.IsExpandFinish());
+
+				// The card's Finish: the server's obstacles of the new land, built on the map.
+				shop.SendMessage("Finish", card);
+				Assert.True(EngineLoop.RunUntil(() => p.expansionInfo.status == 2, 300), Errors());
+				EngineLoop.RunSeconds(2);
+				var served = TestServer.Server.Seed["expandObstacles"][(land.no + 1).ToString()].AsArray();
+				var added = DApiReceiverData.obstacleDataLists.Except(before).ToList();
+				Assert.Equal(served.Select(o => (int)o["masterId"]), added.Select(o => o.masterId));
+				Assert.All(added, o => Assert.Contains(new Vector3((float)o.posX, 0, (float)o.posZ), GameObjectList.obstacle.Select(g => g.transform.localPosition)));
+				Assert.Equal(released + 1, StageDirectorWithServer.CalcNumExpansion());
+				Assert.Equal(exp + land.exp, p.totalExp);
+				Answer<ExpansionFinishDialog>("OKButton");
+			}
 		}
 
 		[Fact]
@@ -759,7 +813,6 @@ namespace Game.Tests
 				for (int z = 0; z < 4; z++) for (int x = 0; x < 4; x++)
 					Assert.Equal(MapData.ObjectType.NONE, StageDirectorWithServer.mapData[(int)corner.z + z, (int)corner.x + x]);
 			}
-			DApiReceiverData.masterExpands = new MasterExpand { expandConditions = new[] { new ExpandCondition { no = 2, expansionFlag = 1 } } };
 			DApiReceiverData.playerData.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
 			int second = Released();
 			Assert.True(first > 0 && second > first);
