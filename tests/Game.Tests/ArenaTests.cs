@@ -452,8 +452,9 @@ namespace Game.Tests
 		public void ABuyInTheTeamEditorsShopClosesTheArenaForTheTown()
 		{
 			Start(0, Dino(1, 1, 300, 40, 10));
-			// The first land bought and built; the save's "seen" mark of each expansion.
-			DApiReceiverData.playerData.expansionInfo = new ExpansionInfo { no = 1, status = 2 };
+			// A new player's land, ten kinds collected; the save's "seen" mark of each expansion.
+			DApiReceiverData.playerData.expansionInfo = new ExpansionInfo { no = 0, status = 2 };
+			DApiReceiverData.playerData.dinosaurCollections = Enumerable.Repeat(1, 10).ToArray();
 			DApiReceiverData.playerData.playerViewManege.expansion = DApiReceiverData.masterExpands.expandConditions.Select(c => new PlayerViewItem { masterId = c.id }).ToArray();
 			TeamEditorAndShopPrefabs();
 			MainGUI town = Town();
@@ -464,12 +465,12 @@ namespace Game.Tests
 			ManageGUI.GetManageGUI().GetComponentInChildren<StatusPanel>().ButtonMessageReceiver("coinBase");
 			Assert.True(EngineLoop.RunUntil(() => ShopGUI.GetShopGUI(), 300), Errors());
 			// The shop's info dialog sends Buy for the next expansion.
-			ExpandCondition next = DApiReceiverData.masterExpands.expandConditions.Single(c => c.no == 2);
+			ExpandCondition next = DApiReceiverData.masterExpands.expandConditions.Single(c => c.no == 1);
 			ShopGUI.GetShopGUI().SendMessage("Buy", new ShopItem(next));
 
 			Assert.True(EngineLoop.RunUntil(() => !ShopGUI.GetShopGUI() && !arena, 300), Errors());
 			Assert.Equal(2000 - next.cost, DApiReceiverData.playerData.statusInfo.coins);
-			Assert.Equal(2, DApiReceiverData.playerData.expansionInfo.no);
+			Assert.Equal(next.no, DApiReceiverData.playerData.expansionInfo.no);
 			Assert.True(town.transform.root.gameObject.activeSelf);
 			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
 		}

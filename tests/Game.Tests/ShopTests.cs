@@ -257,12 +257,12 @@ namespace Game.Tests
 		public void BuyingAnExpansionWithCoinsTakesItsPriceAndStartsIt()
 		{
 			PlayerData player = SeedPlayer();
-			player.expansionInfo.no = 1;
+			player.dinosaurCollections = player.dinosaurCollections.Select(kind => 1).ToArray();
 			player.statusInfo.coins = 1500;
 			GameObject page = MainPage();
 			ShopGUI shop = OpenShop(page);
 			Assert.False(page.activeSelf);
-			ExpandCondition east = DApiReceiverData.masterExpands.expandConditions.Single(c => c.no == 2);
+			ExpandCondition east = DApiReceiverData.masterExpands.expandConditions.Single(c => c.no == 1);
 
 			// The values toggle that Init set builds its page, then the Expansion tab's toggle
 			// builds the page that holds the east field's card.
@@ -278,7 +278,7 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => !shop, 300));
 
 			Assert.Equal(1500 - east.cost, player.statusInfo.coins);
-			Assert.Equal(2, player.expansionInfo.no);
+			Assert.Equal(east.no, player.expansionInfo.no);
 			Assert.Equal(1, player.expansionInfo.status);
 			Assert.Equal(Now.Date, player.expansionInfo.buildBeginDateTime.Date);
 			Assert.True(page.activeSelf);
