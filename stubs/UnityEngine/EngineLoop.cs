@@ -387,7 +387,7 @@ namespace UnityEngine
 			r.EndOfFrame = false; r.WaitCoroutine = null; r.WaitOperation = null; r.WaitUntil = 0f;
 			while (!r.Handle.m_Done)
 			{
-				if (r.Stack.Count == 0) { Finish(r); return; }
+				if (r.Stack.Count == 0) { Finish(r); ResumeWaiting(r.Handle); return; }
 				var top = r.Stack.Peek();
 				bool moved;
 				try { moved = top.MoveNext(); }
@@ -402,6 +402,13 @@ namespace UnityEngine
 				else if (current is AsyncOperation) r.WaitOperation = (AsyncOperation)current;
 				return;
 			}
+		}
+
+		/// A routine that waits on one that has run to its end goes on in the same frame, as the engine's do.
+		static void ResumeWaiting(Coroutine done)
+		{
+			foreach (var r in s_Routines.ToArray())
+				if (r.WaitCoroutine == done && !r.Handle.m_Done && (r.Owner == null || !r.Owner.m_Destroyed)) Advance(r);
 		}
 
 		internal static void AddInvoke(MonoBehaviour target, string method, float time)

@@ -606,6 +606,7 @@ namespace Game.Tests
 				long coins = p.statusInfo.coins;
 				int exp = p.totalExp, released = StageDirectorWithServer.CalcNumExpansion();
 				var before = DApiReceiverData.obstacleDataLists.ToList();
+				var closed = Enumerable.Range(0, 120 * 120).Where(c => StageDirectorWithServer.mapData[c / 120, c % 120] == MapData.ObjectType.NO_PLACEMENT).ToList();
 				// The info dialog's Buy.
 				Shop().SendMessage("Buy", new ShopItem(land));
 				Assert.True(EngineLoop.RunUntil(() => !ShopGUI.GetShopGUI(), 300), Errors());
@@ -631,6 +632,10 @@ namespace Game.Tests
 				Assert.Equal(served.Select(o => (int)o["masterId"]), added.Select(o => o.masterId));
 				Assert.All(added, o => Assert.Contains(new Vector3((float)o.posX, 0, (float)o.posZ), GameObjectList.obstacle.Select(g => g.transform.localPosition)));
 				Assert.Equal(released + 1, StageDirectorWithServer.CalcNumExpansion());
+				// The grid takes the new land at once: some of it is free to build on, and the new obstacles hold their cells.
+				Assert.Contains(closed, c => StageDirectorWithServer.mapData[c / 120, c % 120] == MapData.ObjectType.NONE);
+				Assert.All(GameObjectList.obstacle.Where(g => added.Any(o => g.transform.localPosition == new Vector3((float)o.posX, 0, (float)o.posZ))),
+					g => { Vector3 cell = ObjectCollider.Calc2DPos(g.transform); Assert.Equal(MapData.ObjectType.OBSTACLE, StageDirectorWithServer.mapData[(int)cell.z, (int)cell.x]); });
 				Assert.Equal(exp + land.exp, p.totalExp);
 				Answer<ExpansionFinishDialog>("OKButton");
 			}
