@@ -312,8 +312,8 @@ public class AdventureGUI : MonoBehaviour
 			case "FriendBtn" :
 				if( !TutorialAction(Button_Kind.FriendSelect) )
 					break;
-				// Map input is disabled before the coroutine starts. Every early exit that
-				// re-enables it must do so itself; the stage-2 early exit leaves it disabled.
+				// Map input is disabled before the coroutine starts. Every early exit
+				// re-enables it itself.
 				InputDirectorAdventure.InputAllow = false;
 				StartCoroutine( FriendSelectOpen() );
 				break;
@@ -466,6 +466,7 @@ public class AdventureGUI : MonoBehaviour
 				_noAreaFlag = true;
 				if( Dinosaur.CountDragonCollection() < 5 ) {
 					SetAdventureNesDinalog( _massItem.no, Localization.Get("AdventureNecessityDragonStage2"), Localization.Get( "OK" ), CallBackAdventureNecessity );
+					InputDirectorAdventure.InputAllow = true;
 					yield break;
 				}
 			}
