@@ -62,6 +62,10 @@ public class AnnouncementGuildDialog : Dialog
     private WebViewObject webViewObject;
 
     private bool depthSet = false;
+
+    // スライドイン時の遅延表示コルーチン
+    private Coroutine delayDialogCoroutine;
+    private Coroutine delayBrowserCoroutine;
     void Awake()
     {
         _inner.SetActive(false);
@@ -263,13 +267,11 @@ public class AnnouncementGuildDialog : Dialog
     {
         yield return new WaitForSeconds(waitTime);
         webViewObject.SetVisibility(true);
-        // A click listener is added on page load that calls back 'clicked'. It is injected when
+        // A click listener is added that calls back 'clicked'. It is injected when
         // the browser is shown, 0.5 s after the inner view becomes active.
         webViewObject.EvaluateJS(
-                "window.addEventListener('load', function() {" +
-                "   window.addEventListener('click', function() {" +
-                "       Unity.call('clicked');" +
-                "   }, false);" +
+                "window.addEventListener('click', function() {" +
+                "   Unity.call('clicked');" +
                 "}, false);");
     }
     private IEnumerator DelayDialog(float waitTime)
@@ -299,7 +301,7 @@ public class AnnouncementGuildDialog : Dialog
         // at 1.5 s.
         StartCoroutine(NowLoading.EnableNowLoading());          // ローディングを何らかの形で表示する
         isOpen = true;
-        StartCoroutine(DelayDialog(1.0f));
+        delayDialogCoroutine = StartCoroutine(DelayDialog(1.0f));
 
         // ←スライドブラウザ表示を呼び出す
         MainGUI.SlideInAnnouncementGuildDialog();
@@ -307,7 +309,7 @@ public class AnnouncementGuildDialog : Dialog
         // ロード画面の終了処理
         StartCoroutine(DelayDisableLoading(1.0f));
 
-        StartCoroutine(DelayBrowser(1.5f));
+        delayBrowserCoroutine = StartCoroutine(DelayBrowser(1.5f));
     }
 
     /// <summary>
@@ -315,6 +317,8 @@ public class AnnouncementGuildDialog : Dialog
     /// </summary>
     public void SlideOut()
     {
+        if (delayDialogCoroutine != null) StopCoroutine(delayDialogCoroutine);
+        if (delayBrowserCoroutine != null) StopCoroutine(delayBrowserCoroutine);
         StartCoroutine(NowLoading.EnableNowLoading( false, 0.3f));            // ローディングを何らかの形で表示する
         isOpen = false;
         // ←スライドブラウザ表示を呼び出す
