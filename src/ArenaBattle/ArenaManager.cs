@@ -810,6 +810,10 @@ namespace ArenaBattle
 			}
 			else
 			{
+				myPlayer = new DinoArenaBattleData();
+				myPlayer.name = string.Empty;
+				myPlayer.dragonInfo = new DragonInfo[5];
+				UpdatePlayerData();
 				DebugPlayMode.Log("Cant get player infor from server! Pls check!");
 			}
 
@@ -919,9 +923,19 @@ namespace ArenaBattle
 
 				base.StartCoroutine(this.UIRefreshGetInAct());
 			}
-
-			// This runs on success as well as on failure, because there is no else branch.
-			DebugPlayMode.Log("Cant get rival infor from server! Pls check!");
+			else
+			{
+				// This runs only on failure. The empty rival is not shown, so it cannot be fought.
+				myRival.dragonInfo = new DragonInfo[0];
+				if (instance.GetArenaMode() == Arena_Battle_Kind.League)
+				{
+					_rivalFrame.SetActive(false);
+					_refreshFrame.SetActive(true);
+					_leagueRefreshButton.SetActive(false);
+				}
+				base.StartCoroutine(this.UIRefreshGetInAct());
+				DebugPlayMode.Log("Cant get rival infor from server! Pls check!");
+			}
 		}
 
 		private IEnumerator GetLeagueInfo()
