@@ -169,6 +169,7 @@ namespace ArenaBattle
             {
                 // エラー
                 DebugPlayMode.Log("Cant get ranking info from server! Pls check!");
+                StartCoroutine(DisableNowLoading());
             }
         }
         
