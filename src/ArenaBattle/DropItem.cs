@@ -127,6 +127,8 @@ namespace ArenaBattle
 
 			int bound = 0;		//二度飛ぶようにしている
 			Vector3 beginPos = transform.localPosition;
+			xPos = beginPos.x;
+			yPos = beginPos.y;
 			float t = 0;
 			// Landing height is 35 below the start, so the item looks as if it falls onto the
 			// ground behind.
@@ -162,8 +164,7 @@ namespace ArenaBattle
 
 			if (!flag)
 			{		//飛ばし演出ONの場合のみ
-				// Note this is an all-zero quaternion, not identity.
-				transform.localRotation = new Quaternion(0, 0, 0, 0);
+				transform.localRotation = Quaternion.identity;
 			}
 			if (destroy == true)
 			{
