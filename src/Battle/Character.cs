@@ -351,9 +351,9 @@ namespace Battle
 		protected static float CalCritRate (float baseValue, float magni)
 		{
 			DebugPlayMode.Log ("CalCritRate: " + (baseValue + (magni * baseValue / 100f)));
-			// This adds baseValue twice. Example: base 10, magni 50 gives 10 + (10 + 5) = 25,
-			// while the log prints 15.
-			return baseValue + (baseValue + (magni * baseValue / 100f));
+			// This adds the percentage to baseValue once. Example: base 10, magni 50 gives
+			// 10 + 5 = 15, matching the log.
+			return baseValue + (magni * baseValue / 100f);
 		}
 		#endregion
 		#region 基本回復スキル
