@@ -90,8 +90,7 @@ namespace Battle{
 			if ( prefab == null ) {
 				prefab = Resources.Load<Coin>( PREFAB_PATH );
 			}
-			// Creates dropValue coins and gives each the full dropValue, so the total credited is
-			// dropValue squared, for example 3 coins worth 3 each credit 9.
+			// Creates dropValue coins worth one each, so the total credited is dropValue.
 			for( var i = 0 ; i < dropValue ; i++ )
 			{
 				Coin dropCoin = Instantiate<Coin>( prefab );
@@ -103,7 +102,7 @@ namespace Battle{
 				dropCoin.transform.localScale = Vector3.one;
 
 				dropCoin.StartCoroutine( dropCoin.DropAnimation(false) );
-				dropCoin.value = dropValue;
+				dropCoin.value = 1;
 
 				coinList.Add( dropCoin );
 			}
