@@ -174,6 +174,8 @@ namespace Battle
 			
 			float V0 = InitialVelocity;
 			Vector3 beginPos = transform.localPosition;		
+			xPos = beginPos.x;
+			yPos = beginPos.y;
 			
 			int rang = Random.Range(0,2);
 			float deg;
@@ -219,7 +221,7 @@ namespace Battle
 			// Skipped while frozen so the rotation stays as it was when the freeze started.
 			if(!flag)
 			{
-				transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				transform.localRotation = Quaternion.identity;
 			}
 			if(destroy)
 			{
