@@ -24,6 +24,7 @@ namespace Battle
         public UILabel exp;
         private bool _clearAreaDialogOpen = false;
         private GameObject _eggSpacePath;
+        private Vector3 _eggSpaceBasePos;
 
         const int MAX_ITEM_COUNT = 10;
         private const string GRID_PATH = "center/itemSpace/Grid";
@@ -42,6 +43,7 @@ namespace Battle
         {
             instance = this;
             _eggSpacePath = transform.Find(EGG_SPACE_PATH).gameObject;
+            _eggSpaceBasePos = _eggSpacePath.transform.localPosition;
             _arrow.gameObject.SetActive(false);
             GameObject gridObj = transform.Find(GRID_PATH).gameObject;
             _listGrid = gridObj.GetComponent<UIGrid>();
@@ -192,6 +194,7 @@ namespace Battle
             DApiReceiverData.playerData.battleAreaInfoDatas[battleInfo.battleAreaInfoData.areaId - 1].clearCnt++;
 
             GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.AREA_CLEAR, battleInfo.battleAreaInfoData.areaId);
+            _clearAreaDialogOpen = false;
             // Only a new highest area moves clearAreaId forward. Clearing an earlier area again
             // leaves it unchanged and opens no clear dialog.
             if (DApiReceiverData.playerData.clearAreaId < battleInfo.battleAreaInfoData.areaId)
@@ -306,15 +309,15 @@ namespace Battle
             }
             width += eggSpacing * SPACE;
 
-            Vector3 originalPosition = _eggSpacePath.transform.localPosition;
-            // This shift adds to the current position, so each further call moves the row left
-            // again.
+            Vector3 originalPosition = _eggSpaceBasePos;
+            // This shift starts from the position saved in Awake, so each call centres the row
+            // afresh.
             _eggSpacePath.transform.localPosition = new Vector3(originalPosition.x - (width / 2), originalPosition.y, originalPosition.z);
         }
 
         /// <summary>
-        /// Destroy is deferred until the end of the frame. The children are still counted by
-        /// Reposition when it runs later in the same frame.
+        /// Destroy is deferred until the end of the frame. The children are detached first, so
+        /// Reposition later in the same frame does not count them.
         /// </summary>
         void DelItem()
         {
@@ -323,6 +326,7 @@ namespace Battle
                 GameObject itemObj = _listGrid.transform.GetChild(i).gameObject;
                 Destroy(itemObj);
             }
+            _listGrid.transform.DetachChildren();
         }
 
         void DelEgg()
