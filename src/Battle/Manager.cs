@@ -380,6 +380,10 @@ namespace Battle
             {
                 Destroy(_rootObj.gameObject);
             }
+            if (battleInfo == null)
+            {
+                return;
+            }
             _battleInfo = battleInfo;
             this.StartCoroutine(this.GetStageInfo());
 
