@@ -41,7 +41,7 @@ public class BattleSelectDialog : Dialog
 
 		if (CalcPlayerLv.CalcLv() < BattleSelectDialog.LEAGUE_MIN_LEVEL ){
 			isEntry = false;
-		}else if(DinosaurLib.DApiReceiverData.leagueInfo.infoBase == null){
+		}else if(DinosaurLib.DApiReceiverData.leagueInfo == null || DinosaurLib.DApiReceiverData.leagueInfo.infoBase == null){
 			isEntry = false;
 		}
 
