@@ -225,6 +225,10 @@ public class BreedCard : MonoBehaviour {
 	}
 
 	void InitRareArea(double rare){
+		if(_rareStar != null)
+		{
+			return;
+		}
 		float scale = 0.4f;
 		// One extra slot is made for a possible half star. For example, 2.5 gives 3 slots: two
 		// full stars and one half star.
