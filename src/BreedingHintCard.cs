@@ -233,6 +233,8 @@ public class BreedingHintCard : MonoBehaviour
 		this.ResourceDataActive();
 
 		MasterDinosaur dragonMaster = DApiReceiverData.dinosaurMasters[_hintData.id - 1];
+		this.dragonMasterId = dragonMaster.id;
+		this.evoAllowDragonLv = dragonMaster.evoAllowDragonLv;
 		// Refreshing uses the Sim1St icon style, while Initialize uses Sim2nd.
 		Dinosaur.DinoStatus status = Dinosaur.DinoStatus.Sim1St;
 		_resultIcon.spriteName = Dinosaur.DinosaurIconName (_hintData.id, status);
@@ -254,8 +256,8 @@ public class BreedingHintCard : MonoBehaviour
 		}
 
 		_dragonKind.text = dragonMaster.name;
-		// Checks the level stored by Initialize rather than the new data's master level, so a card
-		// reused for another dragon keeps the old rule.
+		// Checks the level of the new data's master, so a card reused for another dragon follows
+		// that dragon's rule.
 		if (this.evoAllowDragonLv == EVO_PARENTS_MIN_LV_15) {
 			_parentsMinLvLabel.text = dragonMaster.evoAllowDragonLv.ToString();
 			_parentsMinLv.spriteName = Util.SetImageLanguage(SPRITE_NAME_PARENTS_MIN_LV);
