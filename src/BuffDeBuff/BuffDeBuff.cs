@@ -20,7 +20,13 @@ public struct Status
 	public static Status operator+(Status x1, Status x2)
 	{
 		Status st = new Status();
+		st.HP = x1.HP + x2.HP;
 		st.Atk = x1.Atk + x2.Atk;
+		st.Def = x1.Def + x2.Def;
+		st.Rec = x1.Rec + x2.Rec;
+		st.HC = x1.HC + x2.HC;
+		st.BC = x1.BC + x2.BC;
+		st.Coin = x1.Coin + x2.Coin;
 
 		return st;
 	}
@@ -544,7 +550,8 @@ public class DragonsBuffManager
 			if (tbm.kind == buffStatus.kind)
 			{
 				bm = tbm;
-				tbm.dragonEffect.buffStatus = buffStatus;
+				if (tbm.dragonEffect != null)
+					tbm.dragonEffect.buffStatus = buffStatus;
 				tbm.remain = buffStatus.maxRemainCount;
 				break;
 			}
@@ -554,7 +561,7 @@ public class DragonsBuffManager
 		{
 			bm = new BuffManager();
 			// Only BuffUPAttack and BuffUPBcRateUp create an effect here. For any other kind,
-			// dragonEffect stays null and the next line throws.
+			// dragonEffect stays null.
 			switch (buffStatus.kind)
 			{
 				case BuffDeBuffKind.BuffUPAttack:
@@ -564,7 +571,8 @@ public class DragonsBuffManager
 					bm.dragonEffect = new BcUp();
 					break;
 			}
-			bm.dragonEffect.buffStatus = buffStatus;
+			if (bm.dragonEffect != null)
+				bm.dragonEffect.buffStatus = buffStatus;
 			bm.kind = buffStatus.kind;
 			bm.remain = buffStatus.maxRemainCount;
 
@@ -597,7 +605,8 @@ public class DragonsBuffManager
 			if (tbm.kind == buffStatus.kind)
 			{
 				bm = tbm;
-				tbm.dragonEffect.buffStatus = buffStatus;
+				if (tbm.dragonEffect != null)
+					tbm.dragonEffect.buffStatus = buffStatus;
 				tbm.remain = buffStatus.maxRemainCount;
 				break;
 			}
@@ -607,7 +616,7 @@ public class DragonsBuffManager
 		{
 			bm = new BuffManager();
 			// Only DebuffPoison and DebuffCurse create an effect here. For any other kind,
-			// dragonEffect stays null and the next line throws.
+			// dragonEffect stays null.
 			switch (buffStatus.kind)
 			{
 				case BuffDeBuffKind.DebuffPoison:
@@ -617,7 +626,8 @@ public class DragonsBuffManager
 					bm.dragonEffect = new Curse();
 					break;
 			}
-			bm.dragonEffect.buffStatus = buffStatus;
+			if (bm.dragonEffect != null)
+				bm.dragonEffect.buffStatus = buffStatus;
 			bm.kind = buffStatus.kind;
 			bm.remain = buffStatus.maxRemainCount;
 
