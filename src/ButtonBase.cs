@@ -26,6 +26,7 @@ public class ButtonBase : MonoBehaviour
     public static float _buttonBairitsu = 1.5f;
     public bool enableScaleAnimation = false;
     private UIButtonScale uiButtonScale = null;
+    private Dictionary<UISliderColors, Color[]> sliderBaseColors = new Dictionary<UISliderColors, Color[]>();
     public bool enableChangeColorWidget = false;
     public GameObject changeColorWidget;
     protected List<Color> imageColor = new List<Color>();
@@ -221,19 +222,26 @@ public class ButtonBase : MonoBehaviour
             foreach (UISliderColors w in sliderWidget)
             {
                 if (w == null) continue;
-                for (int i = 0; i < w.colors.Length; i++)
+                Color[] baseColors;
+                if (isDown)
                 {
-                    if (isDown)
+                    // Slider colors are stored on the first press and darkened from that stored
+                    // copy, so repeated presses do not build up.
+                    if (!sliderBaseColors.TryGetValue(w, out baseColors) || baseColors.Length != w.colors.Length)
                     {
-                        // Slider colors are multiplied in place with no stored original. Repeated
-                        // presses darken them further, and releasing resets them to white.
-                        w.colors[i] = w.colors[i] * pushColor;
+                        baseColors = (Color[])w.colors.Clone();
+                        sliderBaseColors[w] = baseColors;
                     }
-                    //ボタンを押されてない時の色
-                    else
+                    for (int i = 0; i < w.colors.Length; i++)
                     {
-                        w.colors[i] = normalColor;
+                        w.colors[i] = baseColors[i] * pushColor;
                     }
+                }
+                //ボタンを押されてない時の色
+                else if (sliderBaseColors.TryGetValue(w, out baseColors))
+                {
+                    w.colors = baseColors;
+                    sliderBaseColors.Remove(w);
                 }
             }
         }
