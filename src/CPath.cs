@@ -104,7 +104,8 @@ public class CPath : ObjectCollider  {
 		int[] vx = new int[]{ 1, 0, -1, 0 };
 		int[] vz = new int[]{ 0, 1, 0, -1 };
 
-		// No bounds check: a path on the grid edge indexes outside mapData.
+		// MapData answers NO_PLACEMENT outside the grid, so a path on the grid edge needs no
+		// bounds check.
 		for (uint i = 0; i < 4; i++) {
 			int x = (int)pos.x + vx[i];
 			int z = (int)pos.z + vz[i];
