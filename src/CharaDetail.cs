@@ -318,9 +318,9 @@ public class CharaDetail : MonoBehaviour {
 	/// </summary>
 	void AndroidBackButton()
 	{
-    // The Escape/Backspace checks use GetKey, so holding the key can call Back on several frames.
-    if (Input.GetKey(KeyCode.Escape) && Application.platform == RuntimePlatform.Android
-        || Input.GetKey(KeyCode.Backspace) && Application.platform == RuntimePlatform.WindowsEditor
+    // The Escape/Backspace checks use GetKeyDown, so holding the key calls Back only once per press.
+    if (Input.GetKeyDown(KeyCode.Escape) && Application.platform == RuntimePlatform.Android
+        || Input.GetKeyDown(KeyCode.Backspace) && Application.platform == RuntimePlatform.WindowsEditor
         || (Input.GetKeyDown(KeyCode.Backspace) && Application.platform == RuntimePlatform.OSXEditor)) {
       SoundManager.PlaySE( SoundManager.SE_TYPE.OBJECT_SELECT );
       StartCoroutine(Back());
