@@ -96,10 +96,12 @@ public class CloudAnimation : MonoBehaviour {
 		
 		// The UI becomes clickable again only after every cloud has stopped.
 		instance.uiCollider.enabled						= false;
+		ActionManager.Finish();
 	}
 	
 	public static IEnumerator Close()
 	{
+		ActionManager.Start();
 		instance.uiCollider.enabled						= true;
 
 		// Close starts from the spread-out positions and moves all four clouds to the origin at
@@ -126,7 +128,7 @@ public class CloudAnimation : MonoBehaviour {
 			yield return 0;
 		}
 
-		// Finish matches the ActionManager.Start call made in Open.
+		// Finish matches the ActionManager.Start call made at the start of Close.
 		ActionManager.Finish();
 	}
 
