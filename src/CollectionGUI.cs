@@ -319,9 +319,10 @@ public class CollectionGUI : MonoBehaviour
 
     void SetBudgeNum()
     {
-        // The badge appears only on the collection tab. A number takes priority over "!", and "!"
-        // takes priority over the progress icon.
-        if(CollectionCategoryTab.selectTab == CollectionCategoryTab.TAB.COLLECTION)
+        // The badge appears only on the collection tab, and only when there are rewards: with none
+        // the reward arrays are null. A number takes priority over "!", and "!" takes priority
+        // over the progress icon.
+        if(CollectionCategoryTab.selectTab == CollectionCategoryTab.TAB.COLLECTION && DApiReceiverData.playerData.collectionReward != null)
         {
             if (0 < _rewardNumber)
             {
