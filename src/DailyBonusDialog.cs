@@ -190,7 +190,7 @@ public class DailyBonusDialog : Dialog {
 		}
 		
 		//本日もらえるもの案内
-		if(!_isAllDone || _isTodayDone){
+		if(!_isAllDone){
 			_todayLabel.gameObject.SetActive(true);
 			_todayLabel.text = Localization.Get("DailyBonusDialogTodayLabel");
 			var info = GetTodayBonusInfoDetail();
