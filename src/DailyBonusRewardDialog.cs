@@ -81,6 +81,7 @@ public class DailyBonusRewardDialog : Dialog {
     }
     
     private void Close(){
+        if(_close){ return; }
         // Sets the flag before destroying the effects, so the running EmitParticle coroutine stops
         // at its next check instead of touching destroyed objects.
         _close = true;
