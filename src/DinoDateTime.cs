@@ -213,9 +213,9 @@ public class DinoDateTime : MonoBehaviour
 	
 	void	Update()
 	{
-		// Time.deltaTime follows Time.timeScale, so slowing or pausing game time also slows this
-		// clock.
-		deltaTimeCnt	+= Time.deltaTime * 1.0f;
+		// Time.unscaledDeltaTime ignores Time.timeScale, so slowing or pausing game time does not
+		// slow this clock.
+		deltaTimeCnt	+= Time.unscaledDeltaTime * 1.0f;
 		
 		// Play time waiting to be reported; CheckTimeGoal drains the whole seconds.
 		totalTime	+= Time.deltaTime;
