@@ -174,6 +174,12 @@ namespace DinosaurLib
 							WWW.LoadFromCacheOrDownload(filePath + asset.fileName,asset.version);
 					}
 					yield return assetData;
+					if(!string.IsNullOrEmpty(assetData.error) || assetData.assetBundle == null)
+					{
+						assetData.Dispose();
+						data.isLoading[dinosaurNo] = false;
+						yield break;
+					}
 					//特定の恐竜データ以下はすべての場面で使用するので、初期化で何度も確認しないようにする
 					if(init && !data.allUsed)
 					{
