@@ -71,14 +71,14 @@ namespace DinosaurLib
                         if (apiResult == 1)
                         {
                             // アリーナ実行チェック結果を取得する
-                            dlFlag = true;
                             // This endpoint returns its payload under "data", while the guild
                             // endpoints use "datas".
                             JSONObject dataObj = jsonObj.GetField("data");
                             // If the payload does not match the result type, LitJSON throws and
-                            // the attempt is treated as a parse failure, although dlFlag is
-                            // already true.
+                            // the attempt is treated as a parse failure, since dlFlag is set
+                            // only after the mapping.
                             checkTryArenaLeagueResult = LitJson.JsonMapper.ToObject<CheckTryArenaLeagueResult>(dataObj.ToString());
+                            dlFlag = true;
                         }
                         else
                         {
@@ -310,11 +310,11 @@ namespace DinosaurLib
                 }
 
                 // The error code is set before the success check on every pass, so a failed last
-                // attempt still reports a promotion error code while a success overwrites it with
-                // RECEV_OK.
+                // attempt still reports the promotion or relegation error code while a success
+                // overwrites it with RECEV_OK.
                 if (option == 7)
                     msg.code = DApiAccessResult.EnumResult.URL_GET_GUILD_PROMOTION_ERROR;
-                else if (option == 7)
+                else
                     msg.code = DApiAccessResult.EnumResult.URL_GET_GUILD_RELEGATION_ERROR;
 
                 msg.msg = errorMsg;
