@@ -793,7 +793,7 @@ namespace DinosaurLib
 
             DApiAccessResult msg = new DApiAccessResult();
 
-            // This loop has no Ninja jumps, so every step, including the sleep, runs on whichever
+            // This loop has no Ninja jumps, so every step, including the wait, runs on whichever
             // thread the coroutine was started on.
             for (int i = 0; i < 3; i++)
             {
@@ -905,7 +905,7 @@ namespace DinosaurLib
                     break;
                 }
 
-                System.Threading.Thread.Sleep(5000);//wait 5sec
+                yield return new WaitForSeconds(5f);//wait 5sec
             }
 
             // resultData is set before SendMsg so that receivers can read it during the callback.
