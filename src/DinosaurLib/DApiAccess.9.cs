@@ -66,26 +66,32 @@ namespace DinosaurLib
                     Coroutine coroutine = StartCoroutine(ie);
                     yield return coroutine;
                     // ie.Current holds the last value the download coroutine yielded, and that
-                    // value is taken as the response body. If it is null, the Length call on the
-                    // next line throws.
-                    string webData = (string)ie.Current;
+                    // value is taken as the response body. If it is null, an empty body is used
+                    // instead.
+                    string webData = (string)ie.Current ?? "";
                     DebugPlayMode.Log("indata:" + webData.Length);
                     webData = WWW.UnEscapeURL(webData);
                     // Base64 decoding, GZip expansion and ASCII conversion are CPU work, so they
                     // run back on the background thread.
                     yield return Ninja.JumpBack;
-                    // base64解凍
-                    byte[] compressedBytes = System.Convert.FromBase64String( webData );
-                    // GZip解凍
-                    compressedBytes = Util.UnGZip( compressedBytes );
+                    string unzip = null;
+                    try {
+                        // base64解凍
+                        byte[] compressedBytes = System.Convert.FromBase64String( webData );
+                        // GZip解凍
+                        compressedBytes = Util.UnGZip( compressedBytes );
                     
-                    // データ文字列へ復元を行います
-                    string unzip = System.Text.Encoding.ASCII.GetString( compressedBytes );
+                        // データ文字列へ復元を行います
+                        unzip = System.Text.Encoding.ASCII.GetString( compressedBytes );
+                    } catch (Exception e) {
+                        errorMsg = "invalid data:" + e;
+                        DebugPlayMode.LogError("invalid data:" + e);
+                    }
                     
                     // setDinosaurApiData is called on the main thread, so it may touch Unity
                     // objects.
                     yield return Ninja.JumpToUnity;
-                    string dinosaurApiData = setDinosaurApiData(unzip);
+                    string dinosaurApiData = unzip != null ? setDinosaurApiData(unzip) : null;
                     yield return Ninja.JumpBack;
                     try {
                         // A null result counts as a failed attempt and leaves errorMsg at its
@@ -378,22 +384,26 @@ namespace DinosaurLib
 
                 dinosaurApiData = WWW.UnEscapeURL(dinosaurApiData);
                     
-                // Unlike the other requests, there is no try/catch here. An empty or non-JSON
-                // body, or a missing "code" field, throws and ends the coroutine before SendMsg
-                // runs.
-                JSONObject jsonData = new JSONObject(dinosaurApiData);
-
-                int code = (int)jsonData.GetField("code").n;
-                DebugPlayMode.Log("code:" + code);
+                // An empty or non-JSON body, or a missing "code" field, counts as a failed
+                // attempt.
                 msg.code = DApiAccessResult.EnumResult.ERROR;
+                try {
+                    JSONObject jsonData = new JSONObject(dinosaurApiData);
 
-                if (code == (int)ReceiverCode.RECEIVER_CODE_OK) {
-                    // On success, "datas" is read as a number and passed on as an int in
-                    // apiObjData.
-                    int recevData = (int)jsonData.GetField("datas").n;
-                    msg.apiObjData = recevData;
-                    msg.code = DApiAccessResult.EnumResult.RECEV_OK;
-                    break;
+                    int code = (int)jsonData.GetField("code").n;
+                    DebugPlayMode.Log("code:" + code);
+
+                    if (code == (int)ReceiverCode.RECEIVER_CODE_OK) {
+                        // On success, "datas" is read as a number and passed on as an int in
+                        // apiObjData.
+                        int recevData = (int)jsonData.GetField("datas").n;
+                        msg.apiObjData = recevData;
+                        msg.code = DApiAccessResult.EnumResult.RECEV_OK;
+                        break;
+                    }
+                } catch (Exception e) {
+                    msg.code = DApiAccessResult.EnumResult.ERROR;
+                    DebugPlayMode.Log("not json data:" + e);
                 }
                 yield return new WaitForSeconds(5f);
             }
