@@ -447,9 +447,8 @@ namespace DinosaurLib
         private static void InitStoneData()
         {
             int cnt = 0;
-            // An existing save only has its stone detail lists extended. Kinds are never added or
-            // removed here, so the saved stoneData must already have at least as many entries as
-            // masterStones.
+            // An existing save has kinds missing from it appended in master order, and its stone
+            // detail lists extended. Kinds are never removed here.
             if (DApiReceiverData.playerData.stoneData != null)
             {
                 //阿蘭セットされているデータを　マスターと比較する
@@ -480,13 +479,27 @@ namespace DinosaurLib
         }
 
         /// <summary>
-        /// Grows each kind's detail list up to the master length. A list that is already as long as
-        /// the master, or longer, is left unchanged.
+        /// Appends the kinds missing from the save, then grows each kind's detail list up to the
+        /// master length. A list that is already as long as the master, or longer, is left
+        /// unchanged.
         /// </summary>
         private static void AppndStoneData()
         {
             if (DApiReceiverData.masterStones != null)
             {
+                int savedKinds = DApiReceiverData.playerData.stoneData.Length;
+                if (DApiReceiverData.masterStones.Length > savedKinds)
+                {
+                    StoneData[] kindArray = new StoneData[DApiReceiverData.masterStones.Length];
+                    DApiReceiverData.playerData.stoneData.CopyTo(kindArray, 0);
+                    for (int k = savedKinds; k < kindArray.Length; k++)
+                    {
+                        kindArray[k] = new StoneData();
+                        kindArray[k].kind = DApiReceiverData.masterStones[k].kind;
+                        kindArray[k].stoneDetail = new StoneDetailData[0];
+                    }
+                    DApiReceiverData.playerData.stoneData = kindArray;
+                }
                 for (int i = 0; i < DApiReceiverData.masterStones.Length; i++)
                 {
                     // The save is assumed to be in the same kind order as masterStones, because it
@@ -1046,8 +1059,8 @@ namespace DinosaurLib
             }
 
             #region アイテム追加機能の為宝石情報の初期化
-            // For a loaded save, this call extends each kind's detail list. It only builds from
-            // scratch when no stone data was saved.
+            // For a loaded save, this call appends missing kinds and extends each kind's detail
+            // list. It only builds from scratch when no stone data was saved.
             InitStoneData();
 
             #endregion
