@@ -56,10 +56,9 @@ public class DinoStorageDataAccess
     {
         List<string> tipsInfos = new List<string>();
 
-        // Reads from Application.dataPath rather than through Resources.Load, so the file must
-        // exist on disk at that path.
-        FileInfo objFile = new FileInfo(Application.dataPath + @TIPS_INFO_FILE_PATH);
-        StreamReader writer = new StreamReader(objFile.OpenRead());
+        // Reads through Resources.Load, using the path under Resources without its extension.
+        TextAsset tipsData = Resources.Load(Path.ChangeExtension(TIPS_INFO_FILE_PATH.Substring("/Resources/".Length), null)) as TextAsset;
+        StringReader writer = new StringReader(tipsData.text);
 
         // Peek returning -1 means end of stream; blank lines are added as empty strings.
         while (writer.Peek() != -1)
