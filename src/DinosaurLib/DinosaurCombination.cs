@@ -985,9 +985,10 @@ namespace DinosaurLib {
                                 continue;
                             }
                         }
-                        else if (DApiReceiverData.leagueInfo == null
+                        else if (mDinosaur.allowLeagueClass != 0
+                             && (DApiReceiverData.leagueInfo == null
                              || DApiReceiverData.leagueInfo.infoBase == null
-                             || DApiReceiverData.leagueInfo.infoBase.leagueClassId < mDinosaur.allowLeagueClass)
+                             || DApiReceiverData.leagueInfo.infoBase.leagueClassId < mDinosaur.allowLeagueClass))
                         {
                             // リーグ所属が足りない場合は候補から外す
                             continue;
