@@ -42,6 +42,7 @@ namespace DinosaurLib
 			effectMeasureTickets = new List<EffectMeasureTicket>();
 			effectMeasureDailyBonuses = new List<EffectMeasureDailyBonuse>();
 			effectMeasureJewelAdds = new List<EffectMeasureJewelAdd>();
+			effectMeasureMelranorShops = new List<EffectMeasureMelranorShop>();
 		}
 
 		/// <summary>
