@@ -148,8 +148,17 @@ namespace DinosaurLib
 				
 				string dinosaurApiData = setDinosaurApiData(api.text);
 
-				JSONObject json = new JSONObject(dinosaurApiData);
-				int code = (int)json.GetField("code").n;
+				JSONObject json = null;
+				int code = 0;
+				try
+				{
+					json = new JSONObject(dinosaurApiData);
+					code = (int)json.GetField("code").n;
+				}
+				catch (Exception e)
+				{
+					DebugPlayMode.Log("not json data:" + e);
+				}
 				DebugPlayMode.Log("code:" + code);
 				
 				// This is reset on every try, so msg reports ERROR if all three tries fail.
@@ -522,8 +531,17 @@ namespace DinosaurLib
 				//受け取りを待つ
 				string dinosaurApiData = (string)ie1.Current;
 				dinosaurApiData = WWW.UnEscapeURL(dinosaurApiData);
-				JSONObject json = new JSONObject(dinosaurApiData);
-				int code = (int)json.GetField("code").n;
+				JSONObject json = null;
+				int code = 0;
+				try
+				{
+					json = new JSONObject(dinosaurApiData);
+					code = (int)json.GetField("code").n;
+				}
+				catch (Exception e)
+				{
+					DebugPlayMode.Log("not json data:" + e);
+				}
 				DebugPlayMode.Log("code:" + code);
 
 				msg.code = DApiAccessResult.EnumResult.ERROR;
