@@ -184,9 +184,10 @@ namespace DinosaurLib
 	}
 	
 	/// <summary>
-	/// This type has no [Serializable] attribute. It is used directly from PlayerData, which is
+	/// This type is marked [Serializable]. It is used directly from PlayerData, which is
 	/// serialized by the formatter.
 	/// </summary>
+	[Serializable]
 	public class ExpansionInfo
 	{
 		public ExpansionInfo()
@@ -201,6 +202,7 @@ namespace DinosaurLib
 		public DateTime buildBeginDateTime {get; set;}
 	}
 	
+	[Serializable]
 	public class ExpansionSpecialData
 	{
 		public ExpansionInfo[] items;
@@ -211,6 +213,7 @@ namespace DinosaurLib
 		}
 	}	
 	
+	[Serializable]
 	public class GoalsItem
 	{
 		public GoalsItem()
