@@ -157,7 +157,9 @@ public class EvolutionCard : MonoBehaviour
     	_attribute.gameObject.SetActive(true);
     	_name.gameObject.SetActive(true);
     	_type.gameObject.SetActive(true);
-        InitRareArea(masterDinosaur.rarity);
+        if(_rareStar == null){
+            InitRareArea(masterDinosaur.rarity);
+        }
         SetRare(masterDinosaur.rarity);
     	_line.gameObject.SetActive(true);
     	_level.gameObject.SetActive(true);
