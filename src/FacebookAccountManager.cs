@@ -54,11 +54,12 @@ public class FacebookAccountManager : MonoBehaviour {
 			AccountManager.returnTips += new AccountManager.ReturnTips(ReturnTips);
 			
 			DontDestroyOnLoad(gameObject);
-			StartCoroutine(startLogin());
 			Debug.Log("FacebookAccountManager FB.IsLoggedIn :" + FB.IsLoggedIn);
 			Debug.Log("FacebookAccountManager FB.IsInitialized :" + FB.IsInitialized);
 			Debug.Log("FacebookAccountManager AccessToken.CurrentAccessToken.TokenString :" + AccessToken.CurrentAccessToken);
-			if ( FB.IsLoggedIn == true ) {
+			if ( FB.IsInitialized == false ) {
+				StartCoroutine(startLogin());
+			} else if ( FB.IsLoggedIn == true ) {
 				FacebookAccountManager.firstCheckReceive = FacebookAccountManager.FirstReciveKind.LoginBusy;
 				LoginSuccess();
 			} else {
@@ -81,7 +82,8 @@ public class FacebookAccountManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Same decision as in Start, repeated once FB.IsInitialized turns true, since before init
+	/// Same decision as in Start, run instead of it once FB.IsInitialized turns true when Start found
+	/// the SDK not yet initialized, since before init
 	/// FB.IsLoggedIn can still read false for an existing session.
 	/// </summary>
 	IEnumerator startLogin()
