@@ -401,7 +401,7 @@ public class FinishDialog : AlertBt2Dialog {
 							}
 							break;
 						case 23:
-							if ( TutorialController.tutorialCount == 3 ) {
+							if ( TutorialController.tutorialCount == 2 ) {
 								TutorialController.tutorialCount--;
 							}
 							break;
