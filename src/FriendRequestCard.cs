@@ -109,11 +109,11 @@ public class FriendRequestCard : MonoBehaviour {
         _requestTime.text = string.Format(Localization.Get("SocialListDaysAgo"), time, timeUnit);
         //ステータス情報を設定
         if(_playerFriendData.status == 1) {
-            // Status 1 hides the accept button, leaving only remove; nothing here turns it back
-            // on.
+            // Status 1 hides the accept button, leaving only remove; other statuses show it again.
             _acceptBtn.SetActive(false);
             _statusInfo.text = Localization.Get("SocialFriendRequestStatusWait");
         } else {
+            _acceptBtn.SetActive(true);
             _statusInfo.text = Localization.Get("SocialFriendRequestStatusPending");
             //未読アイコンを表示
             if(_newDataFlg) { 
