@@ -282,7 +282,7 @@ public class FriendSelectPage : MonoBehaviour
 		// Reposition.
 		yield return null;
 		
-		_friendListsScrollView.GetComponent<UIGrid>().Reposition();
+		_friendListsScrollGrid.Reposition();
 		_friendListsScrollView.GetComponent<UIScrollView>().ResetPosition();
 	}
 }
