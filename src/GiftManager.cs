@@ -202,7 +202,7 @@ public class GiftManager : MonoBehaviour
 		// empty, so popped gifts are not pushed again over unread ones.
 		if(!_giftCheckNo)
 		{
-			if(_giftStack.Count == 0)
+			if(_giftStack.Count == 0 && !_CHECKING_GIFT_NOW)
 			{		
 				StartCoroutine(CheckGift());
 			}
