@@ -464,7 +464,7 @@ public static class GoalsDirector
                     continue;
 
                 //iValueの値が一致するか
-                if (iValue == mg.count)
+                if (iValue == mg.count && pginfo.finish == 0)
                 {
                     completeNum += 1;
                     pginfo.finish = 2;
@@ -507,7 +507,7 @@ public static class GoalsDirector
                 //iValueの値が達しているか
                 if (iValue >= mg.count)
                 {
-                    if (pginfo.finish != 1)
+                    if (pginfo.finish == 0)
                     {
                         completeNum += 1;
                         pginfo.finish = 2;
@@ -547,7 +547,7 @@ public static class GoalsDirector
                     continue;
 
                 //以下かチェック
-                if (iValue <= mg.count)
+                if (iValue <= mg.count && pginfo.finish == 0)
                 {
                     completeNum += 1;
                     pginfo.finish = 2;
@@ -592,7 +592,7 @@ public static class GoalsDirector
                     pginfo.count += 1;
 
                     //回数条件チェック
-                    if (pginfo.count >= mg.count)
+                    if (pginfo.count >= mg.count && pginfo.finish == 0)
                     {
                         completeNum += 1;
                         pginfo.finish = 2;
@@ -1216,6 +1216,9 @@ public static class GoalsDirector
                             continue;
 
                         var pginfo = GetPlayerGoalInfoFromMasterGoal(masterGoal);
+
+                        if (pginfo == null)
+                            continue;
 
                         if (!CheckMaxLevelGoal(masterGoal, pginfo, playerLv))
                             continue;
