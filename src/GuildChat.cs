@@ -778,9 +778,8 @@ public class GuildChat : MonoBehaviour
                                                     _treasureState,
                                                     null,
                                                     null);
-
-            NowLoading.SetLoadingDragon(false, true);
         }
+        NowLoading.SetLoadingDragon(false, true);
     }
 
     /// <summary>
