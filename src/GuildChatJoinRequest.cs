@@ -39,6 +39,7 @@ public class GuildChatJoinRequest : MonoBehaviour
         _rootObj = rootObj;
         _guildId = guildId;
         _requestUid = requestUid;
+        _message.text = message;
 
         requestUserData = new GuildJoinUserData.SearchUserData();
         requestUserData.searchedPlayerName = requestUserName;
