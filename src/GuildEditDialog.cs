@@ -180,7 +180,7 @@ public class GuildEditDialog : Dialog
 		guildEdit.type = (int)selectedJoinType;
 		guildEdit.necTrophy     = int.Parse(_nectrophyValueLabel.text.Trim().ToString());
 		guildEdit.localCountryCode = GuildManager.GetCountryCodeByName(_locationValueLabel.text.Trim().ToString());
-		guildEdit.Introduction = DinosaurLib.Util.UserInputDeleteNewLine(_descriptionValueLabel.text);
+		guildEdit.Introduction = DinosaurLib.Util.UserInputDeleteNewLine(_descriptionInputForMobile.value);
 				
 		return guildEdit;
 	}
