@@ -838,9 +838,12 @@ public class GuildInfoDialogChest : MonoBehaviour
 		}
 		else
 		{
-            // When nothing can be opened, the reward is still marked as received and the view is
-            // refreshed, so the button does not stay offered.
-            GuildManager.SetRecieveTreasureId();
+            // When the fetch succeeded but nothing can be opened, the reward is still marked as
+            // received. The view is refreshed in either case.
+            if (p.code == 0 && p.apiObjData != null)
+            {
+                GuildManager.SetRecieveTreasureId();
+            }
             FinishTreasureOpen();
         }
 
