@@ -53,7 +53,7 @@ public class GuildLeaguePrizeDialog : Dialog
 	{
 		GiftReceiveData m = _prizeData;
 		// One frame per stone; more stones than frames would index past the array.
-		int rewardBoxNum = m.acqStones.GetLength(0);
+		int rewardBoxNum = m.acqStones != null ? m.acqStones.GetLength(0) : 0;
 		Debug.Log (rewardBoxNum);
 		foreach(GameObject po in _rewardFrames)
 		{
