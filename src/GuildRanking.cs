@@ -398,14 +398,22 @@ public class GuildRanking : MonoBehaviour
     {
         string str = string.Format("GetGuildInfoForIdReceiver code:{0} p:{1}", p.code, p.msg);
         DebugPlayMode.Log(str);
-        // The loading indicator is cleared only when guild info arrives. If the data is null, it
-        // stays on.
+        // The loading indicator is cleared when the reply arrives, whether or not guild info came
+        // back. A failed request starts the guild dialog's DBError.
         GuildBaseInfo guildBaseInfo = (GuildBaseInfo)p.apiObjData;
 
         if (guildBaseInfo != null)
         {
 			GuildRoom.GetGUI().SetGuildInfoDialog(GuildDialog.GetGuildDialog().gameObject, GuildInfoDialog.Parent_Kind.GUILD_RANKING, GuildManager.isJoinGuild, guildBaseInfo, _treasureState);
             NowLoading.SetLoadingDragon(false);
+        }
+        else
+        {
+            NowLoading.SetLoadingDragon(false);
+            if ((int)p.code != 0)
+            {
+                GuildDialog.GetGuildDialog().StartCoroutine(GuildDialog.GetGuildDialog().DBError());
+            }
         }
     }
 
