@@ -13,7 +13,7 @@ public class GuildRankingCard : MonoBehaviour
     /// <summary>
     /// Text shown for a guild newly ranked this period, in place of a number.
     /// </summary>
-    private const string RANK_IN = "1";
+    private const string RANK_IN = "NEW";
 
     public	enum	Rank{
 		None = 0,
