@@ -264,16 +264,20 @@ public class GuildSearch : MonoBehaviour
 		// 上限設定ボタンの状態
 		_memberMinValue.text = MEMBER_MIN_NUM.ToString();
 		// At the defaults the member minimum's left arrow and the member maximum's right arrow are
-		// disabled, as is the contribution left arrow. The opposite arrows are left as they are.
+		// disabled, as is the contribution left arrow. The opposite arrows are enabled.
 		SetArrowBtn( _memberMinLeftBtn , true, false );
+		SetArrowBtn( _memberMinRightBtn, false, true );
 		_memberMaxValue.text = MEMBER_MAX_NUM.ToString();
+		SetArrowBtn( _memberMaxLeftBtn, true, true );
 		SetArrowBtn( _memberMaxRightBtn, false, false );
 		
 		// 最低貢献度ボタンの状態
 		_minPointValue.text = MIN_POINT_MIN_NUM.ToString();
 		SetArrowBtn( _minPointLeftBtn, true, false );
+		SetArrowBtn( _minPointRightBtn, false, true );
 		
 		// 参加可能かチェックの状態
+		_selectCanJoin = DEFAULT_SELECT_CAN_JOIN;
 		_canJoinValue.text = CAN_JOIN_VALUE_OFF;	// 参加申請のみのギルドのみ表示しない
 	}
 	
@@ -664,15 +668,13 @@ public class GuildSearch : MonoBehaviour
 		string str = string.Format("GetGuildInfoForIdReceiver code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log(str);
         DinosaurLib.GuildBaseInfo guildInfo =(DinosaurLib.GuildBaseInfo)p.apiObjData;
-		// The loading indicator is turned off only when guild info arrives. On a null reply it
-		// stays on.
+		// The loading indicator is turned off for every reply, with or without guild info.
 		if( guildInfo != null )
 		{
 			// ギルド情報を取得したので表示ができる
 			GuildRoom.GetGUI().SetGuildInfoDialog( GuildDialog.GetGuildDialog().gameObject, GuildInfoDialog.Parent_Kind.GUILD_SEARCH, GuildManager.isJoinGuild, guildInfo, _treasureState, null, null);
-
-			NowLoading.SetLoadingDragon(false, true);
 		}
+		NowLoading.SetLoadingDragon(false, true);
 	}
 	
 	// 検索入力フィールドの変更時
