@@ -668,9 +668,9 @@ public class GuildTreasureChest : MonoBehaviour
         {
             int treasurePoint = GuildManager.GetTotalTreasurePoint();
             GuildTreasureResultData data = GuildManager.GetGuildTreasureResultData(treasurePoint);
-            // The result view is only started when the clan finished below max level; all other
-            // cases with points and no reward claimed leave the display as it is.
-            if (data.currentLevel < data.maxLevel)
+            // The result view is only started when the clan reached at least level 1; a level of 0
+            // with points and no reward claimed leaves the display as it is.
+            if (0 < data.currentLevel)
             {
                 this.StartCoroutine(this.UpdateChestDispForAfterEvent(true, data, SetTreasureOpenViewForAfterEvent));
             }
@@ -1079,7 +1079,11 @@ public class GuildTreasureChest : MonoBehaviour
         {
             GuildRoom.GetGUI().SetOKDialog(Dialog.ICON_TYPE.ClanTreasureOpenNon, Localization.Get("ClanTreasureOpenNonTitle"), Localization.Get("ClanTreasureOpenNonInfo"));
             // このタイミングではまだバルーンだけ残ってる。
-            GuildManager.SetRecieveTreasureId();
+            // Only a fetch that succeeded marks the reward as received.
+            if (p.code == 0 && p.apiObjData != null)
+            {
+                GuildManager.SetRecieveTreasureId();
+            }
             FinishTreasureOpen();
         }
 
