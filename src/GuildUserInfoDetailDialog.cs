@@ -468,7 +468,7 @@ public class GuildUserInfoDetailDialog : Dialog
 		// Team slots are filled in order, skipping entries whose dragonMasId is not positive, so
 		// empty entries leave no gaps. There are five slots in the UI, so more than five valid
 		// entries would run past the arrays.
-		for (int i = 0; i < guildUserInforDetail.battleMemberData.Length; i++) {
+		for (int i = 0; guildUserInforDetail.battleMemberData != null && i < guildUserInforDetail.battleMemberData.Length; i++) {
 			UserDragonInfo ud = guildUserInforDetail.battleMemberData[i]; // ユーザーのドラゴンデータ
 			if(0 < ud.dragonMasId)
 			{
