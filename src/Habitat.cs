@@ -202,6 +202,7 @@ public  class Habitat : ObjectCollider
 			iNumDragon = 0;
 			foreach(DateTime noLocal in cData.dinosaurNo)
 			{
+				if( noLocal.ToBinary() == 0 )continue;
 				DinosaurData dino = DApiReceiverData.dinosaurDatas.Find((datd) => datd.no == noLocal );
 				// The count rises for every entry, resting ones included. A resting dinosaur
 				// therefore leaves its slot null, and later dinosaurs keep their list position.
@@ -1726,8 +1727,9 @@ public  class Habitat : ObjectCollider
 		bool 	boBuildDone = false;
 		float	fHaveTime	= (float)(DinoDateTime.GetDinosaurPstTime(false) - cData.buildBeginDateTime).TotalSeconds + cData.buildSpeedUpTime;
 		
-		// This compares against the upgrade target's buildTime, whatever the status.
-		if( fHaveTime >= DApiReceiverData.masterHabitatLists[ cMaster.upgradeId - 1 ].buildTime )
+		// This compares against the upgrade target's buildTime while upgrading, and the own buildTime otherwise.
+		int		buildTime	= cData.status == 3? DApiReceiverData.masterHabitatLists[ cMaster.upgradeId - 1 ].buildTime : cMaster.buildTime;
+		if( fHaveTime >= buildTime )
 		{
 			// 建設が終わっていた
 			boBuildDone = true;
