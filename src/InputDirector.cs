@@ -264,7 +264,8 @@ public class InputDirector : MonoBehaviour {
 	// チュートリアル時の特別処理
 	bool	ObjectTutorialCheck(TouchPhase tp, GameObject accept)
 	{
-		// goTouchedObject can be null here, and then the parent lookup throws.
+		// goTouchedObject is null when the touch began off any object; such a touch is refused.
+		if (goTouchedObject == null) return false;
 		if (ObjectCollider.goSelectedObject)						// 選択中なら
 		{
 			if (goTouchedObject.transform.parent.gameObject == accept || 
