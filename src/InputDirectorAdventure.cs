@@ -98,7 +98,7 @@ public class InputDirectorAdventure : MonoBehaviour {
 			// if its phase is not Began.
 			boTwoTouch = true;		
 		}
-		else
+		else if( touches.Length != 1 )
 		{
 			boIsInput = false;
 		}
