@@ -179,6 +179,11 @@ public class IssueDeviceChangeCodeDialog : MonoBehaviour {
         string log = String.Format( "IssueDeviceChangeCodeReceiver code:{0} p:{1}", p.code, p.msg );
         DebugPlayMode.Log( log ) ;
 
+        if( !( p.apiObjData is DeviceChangeCodeData ) ) {
+            inputWindow.SetActive( true );
+            return ;
+        }
+
         DeviceChangeCodeData    deviceChangeCodeData = (DeviceChangeCodeData) p.apiObjData ;
 
         ChangeResult( deviceChangeCodeData ) ;
