@@ -27,6 +27,9 @@ public class ItemButton : ButtonBase
 		public GameObject _battleItemArrow;
 
 		private ItemButtonInfo itemButtonInfo;
+		private Color itemImageColor;	// itemImage color before dimming.
+		private Color baseImageColor;	// baseImage color before dimming.
+		private bool colorsSaved;
 
 		void Awake()
 		{
@@ -122,14 +125,26 @@ public class ItemButton : ButtonBase
 
 		public void SetPush(bool push, bool isNormalColor)
 		{
-			// push=true changes nothing, so a reused button keeps any earlier disabled collider or
-			// dimmed colors.
+			// push=true enables the collider again and restores colors saved before dimming.
 			if (!push) {
 				if (GetComponent<Collider>()) {
 					GetComponent<Collider>().enabled = false;
 				}
 				if (!isNormalColor) {
+					if (!colorsSaved) {
+						itemImageColor = itemImage.color;
+						baseImageColor = baseImage.color;
+						colorsSaved = true;
+					}
 					itemImage.color = baseImage.color = pushColor;
+				}
+			} else {
+				if (GetComponent<Collider>()) {
+					GetComponent<Collider>().enabled = true;
+				}
+				if (colorsSaved) {
+					itemImage.color = itemImageColor;
+					baseImage.color = baseImageColor;
 				}
 			}
 		}
