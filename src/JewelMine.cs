@@ -217,9 +217,8 @@ public class JewelMine : ObjectCollider
         this.cData.posX = base.transform.parent.localPosition.x;
         this.cData.posZ = base.transform.parent.localPosition.z;
         base.DestroyPath();
-        // The footprint is registered as COIN_POT here, while placement after buying uses
-        // JEWEL_MINE.
-        base.MappingObject(base.transform, MapData.ObjectType.COIN_POT);
+        // The footprint is registered as JEWEL_MINE, as in placement after buying.
+        base.MappingObject(base.transform, MapData.ObjectType.JEWEL_MINE);
         SoundManager.PlaySE(SoundManager.SE_TYPE.OBJECT_PLACE, false, 1f, false);
     }
 
