@@ -96,7 +96,7 @@ public class KeyBoardController : MonoBehaviour {
 		// double tap.
 		_doubleClick = 0;
 		
-		if (word != null || word.Length == 0)
+		if (!string.IsNullOrEmpty(word))
 		{
 			_shift = Shift.OFF;
 			_shiftImage.spriteName = SHIFT_NAME[(int)_shift];
