@@ -72,9 +72,9 @@ public class LabSelection : MainSelection
 			gameObject2.name = "finish";
 			SetButtonName(gameObject2, Localization.Get("MainPageFinishButton"));
 			SetButtonPostion(gameObject2, _buttonNo);
-			// Build countdown here reads the breeding begin and speed-up fields, while the finish
-			// click uses buildBeginDateTime with zero speed-up.
-			SetUpFinishButton(gameObject2, _lab.cMaster.buildTime, _lab.cData.breedingBeginDateTime, _lab.cData.breedingSpeedUpTime);
+			// Build countdown here uses buildBeginDateTime with zero speed-up, matching the finish
+			// click.
+			SetUpFinishButton(gameObject2, _lab.cMaster.buildTime, _lab.cData.buildBeginDateTime, 0);
 		}
 	}
 
