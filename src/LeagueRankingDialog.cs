@@ -246,7 +246,7 @@ public class LeagueRankingDialog : MonoBehaviour
         seasonOff.SetActive(true);
 
         ArenaBattle.LeagueInfo leag = DinosaurLib.DApiReceiverData.leagueInfo;
-        MasterLeagueClassInfo minfo = ArenaManager.GetLeagueInfo(leag.infoBase.leagueClassId);
+        MasterLeagueClassInfo minfo = (leag != null && leag.infoBase != null) ? ArenaManager.GetLeagueInfo(leag.infoBase.leagueClassId) : null;
         if (leag != null && leag.infoBase != null)
         {
             _belongLeague.spriteName = String.Format(BELONG_LEAGUE_SPRITE_NAME, leag.infoBase.leagueClassId);
@@ -486,7 +486,7 @@ public class LeagueRankingDialog : MonoBehaviour
     private void SetTopPlayersInfo()
     {
         ArenaBattle.LeagueInfo leag = DinosaurLib.DApiReceiverData.leagueInfo;
-        MasterLeagueClassInfo leagueinfo = ArenaManager.GetLeagueInfo(leag.infoBase.leagueClassId);
+        MasterLeagueClassInfo leagueinfo = (leag != null && leag.infoBase != null) ? ArenaManager.GetLeagueInfo(leag.infoBase.leagueClassId) : null;
         if (leag != null && leag.infoBase != null)
         {
             if (ArenaManager.IsArenaSeason())
@@ -517,12 +517,15 @@ public class LeagueRankingDialog : MonoBehaviour
         DinosaurLib.LeagueRanking preTopPlayerRanking = DinosaurLib.DApiReceiverData.leagueData.preTopPlayerRanking;
         DinosaurLib.LeagueRanking comTopPlayerRanking = DinosaurLib.DApiReceiverData.leagueData.comTopPlayerRanking;
 
-        MasterLeagueClassInfo leagueinfo = ArenaManager.GetLeagueInfo(leagueInfo.infoBase.leagueClassId);
+        MasterLeagueClassInfo leagueinfo = (leagueInfo != null && leagueInfo.infoBase != null) ? ArenaManager.GetLeagueInfo(leagueInfo.infoBase.leagueClassId) : null;
 
         // この処理に単一実行が重要で、UnityではuGUIなど処理によって不具合の原因となるので１フレーム分のリードタイムを作る
         yield return null;
 
-        leagueInfo.topPlayerRankings = leagueInfo.topPlayerRankings;
+        if (leagueInfo != null)
+        {
+            leagueInfo.topPlayerRankings = leagueInfo.topPlayerRankings;
+        }
 
         //イニシャライザでRepositionを書いて呼びこんでいる場合は、実行前かつDestroy前にUIGrid名を取得しておく
         Vector3 localpos = _topRankingGrid.transform.localPosition;
