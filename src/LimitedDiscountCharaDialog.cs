@@ -233,6 +233,10 @@ public class LimitedDiscountCharaDialog : Dialog
 	}
 	private void CallbackLimitedPackEggDialog()
 	{
+		if (this._callback != null)
+		{
+			this._callback(true);
+		}
 		base.CloseDialog(true, true);
 	}
 }
