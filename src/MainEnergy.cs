@@ -81,6 +81,7 @@ public class MainEnergy : MonoBehaviour {
 		// プレイヤーレベルが上がったらリセット
 		if(_playerLv < CalcPlayerLv.CalcLv()) {
 			_playerLv = CalcPlayerLv.CalcLv();
+			SetMaxEnergy(DinosaurLib.DApiReceiverData.masterPlayerLevelLimitLists[_playerLv-1].energyLimit);
 			// 時間を記録
 			DinosaurLib.DApiReceiverData.playerData.energyUpdateTime = DinoDateTime.GetDinosaurPstTime(false);
 			
