@@ -411,8 +411,8 @@ public partial class MainGUI : MonoBehaviour {
 	
 	public void SetLeagueStartUpLogDialog()
 	{
-		// This reads leagueInfo before the null check below, so a null leagueInfo throws here.
-		DinoArenaBattleLeagueLogBase[] defenseLogs = DApiReceiverData.leagueInfo.defenseLogs;
+		// A null leagueInfo gives null defense logs, so the method returns below.
+		DinoArenaBattleLeagueLogBase[] defenseLogs = DApiReceiverData.leagueInfo != null ? DApiReceiverData.leagueInfo.defenseLogs : null;
 		
 		LeagueInfo leagueInfo = DApiReceiverData.leagueInfo;
 		if (leagueInfo != null && leagueInfo.infoBase != null)
