@@ -337,10 +337,10 @@ public partial class MainGUI : MonoBehaviour
 	/// </summary>
 	private IEnumerator GotoDragonDialogFromMainGui(DinosaurLib.DinosaurData dinosaurData)
 	{
-		// Find returns null when no habitat matches habitatNo, so GetComponentInChildren runs on
-		// null before the null check below; that check only covers a match whose children lack a
-		// Habitat.
-		Habitat habitat = GameObjectList.habitats.Find((GameObject obj)=>{return obj.GetComponentInChildren<Habitat>().cData.no == dinosaurData.habitatNo;}).GetComponentInChildren<Habitat>();
+		// Find returns null when no habitat matches habitatNo; the null check below covers that
+		// and a match whose children lack a Habitat.
+		GameObject habitatObj = GameObjectList.habitats.Find((GameObject obj)=>{return obj.GetComponentInChildren<Habitat>().cData.no == dinosaurData.habitatNo;});
+		Habitat habitat = habitatObj != null ? habitatObj.GetComponentInChildren<Habitat>() : null;
 		
 		if (habitat == null) {
 			yield break;
