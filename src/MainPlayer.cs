@@ -234,7 +234,12 @@ public class MainPlayer : MonoBehaviour
 
 		int previousLv = CalcPlayerLv.CalcNowExp( _friendPlayerLv, CurrentPlayer.playerData.totalExp );
 
-		// Unlike CalcExp, this has no check for a zero or -1 _friendNextExp before dividing.
+		// 次の必要経験値がない時は表示をリセット
+		if ( _friendNextExp <= 0 )
+		{
+			_progressBar.SetProgress( 0 );
+			return;
+		}
 		float per = (float)previousLv / (float)_friendNextExp;
 		_progressBar.SetProgress( per );
 
