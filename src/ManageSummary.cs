@@ -117,20 +117,21 @@ public class ManageSummary : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Thumbnails are made once, one per creature owned at that time; later calls reuse them, so
-	/// the pool never grows if the creature count rises.
+	/// Thumbnails are made one per creature owned; later calls reuse them and add only the
+	/// entries needed when the creature count rises.
 	/// </summary>
 	void MakeCharaTeamEditThumbnail()
 	{
-		if( _charaTeamEditThumbnail != null )
+		if( _charaTeamEditThumbnail != null && _charaTeamEditThumbnail.Length >= DApiReceiverData.dinosaurDatas.Count )
 		{
 			return;
 		}
+		int madeCount = ( _charaTeamEditThumbnail != null ) ? _charaTeamEditThumbnail.Length : 0;
 
 		// The pool is sized from dinosaurDatas.Count; SetSummaryChara indexes it by the count of
 		// shown creatures, which must not exceed this length.
-		_charaTeamEditThumbnail = new CharaTeamEditThumbnail[ DApiReceiverData.dinosaurDatas.Count ];
-		for( int index = 0; index < DApiReceiverData.dinosaurDatas.Count; index++ )
+		System.Array.Resize( ref _charaTeamEditThumbnail, DApiReceiverData.dinosaurDatas.Count );
+		for( int index = madeCount; index < DApiReceiverData.dinosaurDatas.Count; index++ )
 		{
 			DinosaurData data = DApiReceiverData.dinosaurDatas[index];
 			GameObject obj = Instantiate(Resources.Load("Prefab/Icon/CharaTeamEditThumbnail")) as GameObject;
