@@ -124,7 +124,7 @@ public class ManageSummaryController
 		}
 		case SortCategory.Rarity:
 		{
-			// Rarity and creature number are unpadded strings, so they order as text, for example
+			// Rarity is an unpadded string, so it orders as text, for example
 			// "9" above "10".
 			var query = sortWorkDataList.OrderByDescending (p => p.battleMember.ToString()).ThenByDescending (p => p.rarity.ToString ());
 			foreach (SortWork person in query) {
@@ -134,7 +134,7 @@ public class ManageSummaryController
 		}
 		case SortCategory.GetOrder:
 		{
-			var query = sortWorkDataList.OrderByDescending (p => p.battleMember.ToString()).ThenByDescending (p => p.dinodata.no.ToString ());
+			var query = sortWorkDataList.OrderByDescending (p => p.battleMember.ToString()).ThenByDescending (p => p.dinodata.no);
 			foreach (SortWork person in query) {
 				_dinoList.Add( person.dinodata );
 			}
