@@ -313,7 +313,7 @@ public class MassUnit : MonoBehaviour
 	private void TutorialAction()
 	{
 		// Tapping during the tutorial removes the arrow before the tap is passed on.
-		if(TutorialController.InTutorialNow())
+		if(TutorialController.InTutorialNow() && _arrow != null)
 		{
 			// チュートリアル実行時のみ矢印を消す
 			Destroy(_arrow.gameObject);
