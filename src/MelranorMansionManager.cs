@@ -187,8 +187,8 @@ public class MelranorMansionManager : SingletonMonoBehaviour<MelranorMansionMana
     }
 
     /// <summary>
-    /// Builds one card per master trade item, three to a row. The status panel is added only on the
-    /// first call, but the cards are added on every call.
+    /// Builds one card per master trade item, three to a row. The status panel and the cards are
+    /// added only on the first call; later calls redraw the stone counts on the existing cards.
     /// </summary>
     public void ChangeItemStart()
     {
@@ -199,6 +199,12 @@ public class MelranorMansionManager : SingletonMonoBehaviour<MelranorMansionMana
         {
             AddStatusPanel();
             isDeployChangeItem = true;
+        }
+        else
+        {
+            FetchStoneCount();
+            NesStoneColorChange();
+            return;
         }
 
 		foreach (DinosaurLib.MasterMelranorMansionItem info in DinosaurLib.DApiReceiverData.masterMelranorMansionItems)
