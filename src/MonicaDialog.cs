@@ -73,7 +73,7 @@ public class MonicaDialog : Dialog {
 		}
 
 		//スプライトのセット
-		if(type!=Type.goal)_dialogIcon.spriteName = ICON_NAME[(int)type];
+		_dialogIcon.spriteName = ICON_NAME[(int)type];
 
 		//画像のリサイズ
 		_monica.MakePixelPerfect ();
