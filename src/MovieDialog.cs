@@ -100,7 +100,7 @@ public class MovieDialog : Dialog
 	}
 
 	/// <summary>
-	/// The busy flag blocks duplicate end events until SpendCurrency clears it.
+	/// The busy flag blocks duplicate end events until SpendCurrency or a failed end clears it.
 	/// </summary>
 	private void MovieEndEvent(bool yes)
 	{
@@ -131,6 +131,7 @@ public class MovieDialog : Dialog
 		else
 		{
 			DebugPlayMode.LogError("MovieEndEvent error");
+			movieEndEventBusy = false;
 		}
 	}
 
