@@ -70,12 +70,12 @@ public class NowLoading : MonoBehaviour {
 
 		Color col = new Color (1,1,1,FEADA_ALPHA);
 		float pi = 0;
-		// Alpha jumps to sin of the first small step and then rises toward 1, even though the
-		// colour starts at the cap.
+		// Alpha follows cos scaled by the cap, falling from the cap toward 0 as the phase
+		// goes on to PI/2.
 		while (pi < Mathf.PI/2) {
 			pi+=Mathf.PI/nowLoading.feedSpeed * Time.deltaTime;
 			float sin = Mathf.Sin (pi);
-			col.a = sin;
+			col.a = FEADA_ALPHA * Mathf.Cos (pi);
 			nowLoading.bg.color = col;
 			yield return pi >= Mathf.PI/2;
 		}
