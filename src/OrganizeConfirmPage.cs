@@ -183,6 +183,7 @@ public class OrganizeConfirmPage : MonoBehaviour {
         // because the helper does not exist in the player's own dinosaur list.
         if( FriendSelectPage.GetFriendSelectPage() == null ) return;
         PlayerFriendData friendData = FriendSelectPage.GetFriendSelectPage().GetPlayerFriendData();
+        if( friendData == null ) return;
         DinosaurData friendDino = new DinosaurData();
         friendDino.dinosaurMasId = friendData.dragonMasId;
         friendDino.exp = friendData.dragonExp;
