@@ -23,6 +23,7 @@ public class ParticleEffectScale : MonoBehaviour {
 		ParticleSystem[] psChilds = this.gameObject.GetComponentsInChildren<ParticleSystem>();
 		if( psChilds != null ){
 			for( int i = 0; i < psChilds.Length; ++i ){
+				if( psChilds[i] == ps ) continue;
 				psChilds[i].startSize = psChilds[i].startSize * scale;
 			}
 		}
