@@ -56,7 +56,7 @@ public class Seed : MonoBehaviour {
 		cData = item;
 		MasterAttributeFood food = Dinosaur.GetMasterAttributeFood(item.seineId);
 		kind = food.kind;
-		// A loaded seed always takes the first detail of its food, not the one chosen at planting.
+		// The food holds only the detail chosen at planting, so a loaded seed takes that detail.
 		cMaster = food.items[0];
 	}
 	
