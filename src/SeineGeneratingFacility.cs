@@ -95,9 +95,9 @@ public class SeineGeneratingFacility : ObjectCollider {
         cStand.SetSeeds(cSeine.index, cSeeds[cSeine.index].kind, cSeeds[cSeine.index].cMaster.attribute);
         Unity2dSpriteConverter.ConverterSpriteRenderer(cStand.seeds[cSeine.index].gameObject);
         if(cSeine.generating == 1){
-          // A begin time that is now or in the future moves the seed to state 2. Any other value
-          // at state 1 stays as it is.
-          if((DinoDateTime.GetDinosaurPstTime()-cSeine.generatingBeginDateTime).TotalSeconds <= 0){
+          // A seed whose full making time has passed moves to state 2. Any other seed at state 1
+          // stays as it is.
+          if((DinoDateTime.GetDinosaurPstTime()-cSeine.generatingBeginDateTime).TotalSeconds >= cSeeds[cSeine.index].cMaster.seedMakingTime){
             cSeine.generating = 2;
           }
           else
