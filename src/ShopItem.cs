@@ -1684,7 +1684,7 @@ public class ShopItem
 		"Card_BldFoodFarm{0}",
 		"Card_BldBreedingCave",
 		"Card_IconElement{0}",
-		"card_icon_",
+		"card_icon_{0}",
 		string.Empty,
 		"Card_BldEvolutionTemple",
 		"Card_BldSrine{0}_{1}",
