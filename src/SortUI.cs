@@ -262,6 +262,7 @@ public class SortUI : MonoBehaviour
 
 		//Toggleの値がボタンを押した時に書き換わるので、次のフレームを使用
 		yield return 0;
+		CheckForSorting();
 
 		// If no toggle is on, index is -1. For creatures that becomes NO (0), and for values it
 		// becomes NO (8).
