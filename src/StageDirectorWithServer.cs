@@ -895,9 +895,9 @@ public class StageDirectorWithServer : MonoBehaviour {
 	/// </summary>
 	public static void MCancelObject()
 	{
-		// Returns early when nothing has been selected since start-up. cObjCol is not cleared
-		// here.
-		if(cObjCol == null){
+		// Returns early when nothing has been selected since start-up, unless a path edit is
+		// active. cObjCol is not cleared here.
+		if(cObjCol == null && eState != State.STATE_PATH_EDIT){
 			return ;
 		}
 		
