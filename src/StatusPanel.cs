@@ -15,8 +15,8 @@ public class StatusPanel : MonoBehaviour
     public Animator energyAnim;
 
     /// <summary>
-    /// Must run before any button tap, because ButtonMessageReceiver calls the action without a
-    /// null check.
+    /// Must run before any button tap so that ButtonMessageReceiver can forward taps to the
+    /// action.
     /// </summary>
     public void Initalize(GameObject root, System.Action<SortUI.VALUE_ATTRIBUTE> action = null)
     {
@@ -56,7 +56,8 @@ public class StatusPanel : MonoBehaviour
                 DebugPlayMode.LogError("ERROR: StatusPanel.cs ButtonMessageReceiver() 登録されていないボタンからのメッセージング");
                 return;
         }
-        _action(value);
+        if (_action != null)
+            _action(value);
     }
 
     // エナジー + 1のアニメーション
