@@ -170,6 +170,9 @@ public class Storage : ObjectCollider
 			{
 				// 他者の開始されてるアップグレード状態は即終了する
 				++cData.upgradeLevel;
+				this.cStorageStatus = cMaster.masterStorageStatus[cData.upgradeLevel - 1];
+				storageLeveles[cMaster.id - 1] = cData.upgradeLevel;
+				cData.status = STATUS_FINISHED;
 				SetStorageImage();
 			}
 			else
