@@ -400,8 +400,14 @@ public class TapjoyPlacementManager : MonoBehaviour
 				}
 				i++;
 			}
+			if ( i >= _placementManager.shows.Length ) {
+				return;
+			}
 			if ( _placementManager.shows[i] == true ) {
 				placement.ShowContent();
+			}
+			if ( _placementManager._callbackRequestContent != null ) {
+				_placementManager._callbackRequestContent( (PlacementTag)i );
 			}
 		}
 		else
