@@ -436,6 +436,12 @@ public class TipsGUI : MonoBehaviour
 				fPercent = TipsGUI.PROGRESS_PERCENT [2];
 				StartCoroutine (InitData ());
 			}
+			else
+			{
+				DebugPlayMode.LogError (apiResult.code);
+				PlatformManager.DBErrorAlert (base.gameObject.name, "DBConnectionReceiver");
+				TipsGUI.dbError = true;
+			}
 		}
 	}
 
@@ -943,6 +949,10 @@ public class TipsGUI : MonoBehaviour
 				TipsGUI.dbError = true;
 				return;
 			}
+		} else {
+			DebugPlayMode.LogError ("Player Init Register Error");
+			PlatformManager.DBErrorAlert (base.gameObject.name, "DBConnectionReceiver");
+			TipsGUI.dbError = true;
 		}
 	}
 
@@ -1088,6 +1098,10 @@ public class TipsGUI : MonoBehaviour
 			DebugPlayMode.Log("CallbackRegistContract OK");
 			doragon.gameObject.SetActive (true);
 			NormalLoginTransferData (_uid);
+		} else {
+			DebugPlayMode.LogError (p.code);
+			PlatformManager.DBErrorAlert (base.gameObject.name, "DBConnectionReceiver");
+			TipsGUI.dbError = true;
 		}
 	}
 
