@@ -257,6 +257,10 @@ public class LimitedPackDialog : Dialog
 
 	private void CallbackLimitedPackEggDialog()
 	{
+		if (_callback != null)
+		{
+			_callback(true);
+		}
 		CloseDialog(true);
 	}
 }
