@@ -207,6 +207,10 @@ public class LimitedPack2ndDialog : Dialog
 	}
 	private void CallbackLimitedPackEggDialog()
 	{
+		if (this._callback != null)
+		{
+			this._callback(true);
+		}
 		base.CloseDialog(true, true);
 	}
 }
