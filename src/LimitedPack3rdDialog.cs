@@ -176,6 +176,10 @@ public class LimitedPack3rdDialog : Dialog
 	}
 	private void CallbackLimitedPackEggDialog()
 	{
+		if (this._callback != null)
+		{
+			this._callback(true);
+		}
 		base.CloseDialog(true, true);
 	}
 }
