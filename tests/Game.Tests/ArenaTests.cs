@@ -422,6 +422,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheLobbyOpensAndRefreshesWhenTheServerKnowsNeitherThePlayerNorARival()
+		{
+			Rival("Found Rival", 0, 1, 2, 3, 4, 5);
+			Start(0, Dino(1, 1, 300, 40, 10));
+			// The arena record is asked under an id the server does not know: an empty record.
+			PlayerPrefs.SetInt("SAVE_PLAYER_ID", -1);
+			ArenaManager arena = OpenLobby(Town());
+			Assert.Equal("W: 0   L: 0", Label(arena, "PlayerFrame/VictoryOrDefeat").text);
+			Assert.Equal(1, arena.myPlayer.dragonInfo[0].dragonMasId);
+
+			// A rival is found, then a refresh fails: the lobby comes back with no rival to fight.
+			PlayerPrefs.SetInt("SAVE_PLAYER_ID", me.Uid);
+			Press(arena, "LeagueRefreshButton");
+			Loaded(arena);
+			PlayerPrefs.SetInt("SAVE_PLAYER_ID", -1);
+			Press(arena, "LeagueRefreshButton");
+			Loaded(arena);
+			Assert.False(((GameObject)Get(arena, "_rivalFrame")).activeSelf);
+			Press(arena, "BattleButton");
+			Assert.NotNull(Opened<AlertBt1Dialog>());
+			Assert.Equal(ArenaManager.ARENA_ORB_MAX, DApiReceiverData.playerData.nowArenaOrb);
+		}
+
+		[Fact]
 		public void AMatchIsFoughtToItsEndAndTheResultAndPointsGoToTheServer()
 		{
 			GameServer.Player rival = Rival("Weak Rival", 50, 1, 2, 3, 4, 5);
@@ -515,6 +539,29 @@ namespace Game.Tests
 			Assert.Equal("150", Text(smallRow, "_point"));
 			Assert.True(int.Parse(Text(strongRow, "_rank")) < int.Parse(Text(smallRow, "_rank")));
 			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
+		}
+
+		[Fact]
+		public void TheTownsLeagueRankingsOpenAsSeasonOffWhileNoLeagueIsLoaded()
+		{
+			Start(150, Dino(1, 1, 300, 40, 10));
+			// The league did not load with the town.
+			DApiReceiverData.leagueInfo = null;
+			RankingPrefabs();
+			MainGUI town = Town();
+
+			// As the town's "leagueRanking" button opens it (MainGUI.SetLeagueRankingDialog).
+			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/Dialog/LeagueClanRankingDialog"));
+			Dialog.SetDialogPostion(go, town.transform.parent);
+			LeagueClanRankingDialog rankings = go.GetComponent<LeagueClanRankingDialog>();
+			rankings.Initalize();
+			rankings.tab.ChangeTab();
+			EngineLoop.RunFrames(3);
+
+			Assert.True(EngineLoop.Exceptions.Count == 0, Errors());
+			LeagueRankingDialog league = go.GetComponentInChildren<LeagueRankingDialog>();
+			Assert.Equal("LeagueRankingDialogInfoSeasonOff", Text(league, "_seasonOffInfo"));
+			Assert.Empty(((GameObject)Get(league, "_topRankingGridParent")).GetComponentsInChildren<LeagueRankingCard>());
 		}
 
 		[Fact]

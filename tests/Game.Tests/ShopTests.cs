@@ -454,6 +454,29 @@ namespace Game.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		[Fact]
+		public void AVideoWatchedToItsEndAfterAFailedOneStillCounts()
+		{
+			PlayerData player = NewPlayer();
+			GameObject page = MainPage();
+			MovieDialog dialog = MainDialog<MovieDialog>(page);
+			dialog.Initalize(yes => { });
+			Opened<MovieDialog>(page);
+			TapjoyPlacementManager ads = UnityEngine.Object.FindObjectOfType<TapjoyPlacementManager>();
+
+			// The ads report a first video failed, then a second one watched to its end.
+			ads.HandleVideoError("failed");
+			EngineLoop.RunFrames(2);
+			Assert.True(MovieDialog.StChackMovie());
+			ads.HandleVideoComplete();
+			EngineLoop.RunFrames(2);
+
+			// Today's video is used, and the reward is asked of the ads (whose balance is zero).
+			Assert.False(MovieDialog.StChackMovie());
+			Assert.Equal(Now, player.movieEndTime);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		// ---- the rules they rest on ----
 
 		[Fact]
