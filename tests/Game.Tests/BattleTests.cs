@@ -353,6 +353,18 @@ namespace Game.Tests
 			Assert.Equal(new[] { 3, 2 }, new[] { DApiReceiverData.playerData.itemData.setting[0].value, DApiReceiverData.playerData.itemData.having[0].value });
 		}
 
+		[Fact]
+		public void HelperCardsAreLaidOutByTheGridThatHoldsThemWhenTheScrollViewHasNoGrid()
+		{
+			AdventureMenu();
+			UnityEngine.Object.DestroyImmediate(FriendSelectPage.GetFriendSelectPage().transform.Find("FriendListsScrollView").GetComponent<UIGrid>());
+			EngineLoop.RunFrames(1);
+			NoErrors();
+			var cards = HelperCards();
+			Assert.True(cards.Length > 1);
+			Assert.Equal(cards.Length, cards.Select(c => c.Card.localPosition).Distinct().Count());
+		}
+
 		// ---- the battle scene (Prefab/Battle/Battle) ----
 
 		static Battle.Manager BattleScene(bool place = true)
