@@ -729,5 +729,25 @@ namespace Game.Tests
 			area.coinDropRate = 0;
 			Assert.Equal(0, Coin.GetCoinDecide(0));
 		}
+
+		[Fact]
+		public void BattleSelectBeforeAnyLeagueDataLocksTheLeagueButton()
+		{
+			NewPlayer();
+			DApiReceiverData.masterPlayerLvUpTotalExpeLists = new[] { new MasterPlayerLvUpTotalExp { level = 1, nesExp = 0 }, new MasterPlayerLvUpTotalExp { level = 8, nesExp = 100 } };
+			DApiReceiverData.playerData.totalExp = 100;
+			DApiReceiverData.leagueInfo = null;
+			GameObject camera = new GameObject("MainGUICamera");
+			camera.AddComponent<Camera>();
+			GameObject dialog = Make("BattleSelectDialog", typeof(BattleSelectDialog));
+			dialog.transform.SetParent(camera.transform, false);
+			GameObject league = dialog.transform.Find("_leagueBtn").gameObject;
+			league.AddComponent<BoxCollider>();
+			league.AddComponent<ButtonBase>();
+			Place(dialog).GetComponent<BattleSelectDialog>().Initalize();
+			EngineLoop.RunFrames(2);
+			NoErrors();
+			Assert.False(league.GetComponent<Collider>().enabled);
+		}
 	}
 }
