@@ -709,6 +709,24 @@ namespace Game.Tests
 		}
 	
 		[Fact]
+		public void HabitatsLoadPastAnEmptyDinosaurEntryAndEndTheirFirstBuildOnTheirOwnTime()
+		{
+			NewPlayer();
+			DateTime dino = new DateTime(2020, 1, 1);
+			DApiReceiverData.dinosaurDatas.Add(new DinosaurData { no = dino, dinosaurMasId = 1, status = 1, exp = 0, habitatNo = 1, dinosaurBattleData = new DinosaurBattleData() });
+			// A saved list with an empty entry before its dinosaur, and a first build 90 s old: past
+			// its own 60 s, short of its upgrade's 120 s.
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 1, masterId = 1, posX = -20, posZ = -20, expandVer = 7, status = 2, dinosaurNo = new List<DateTime> { default(DateTime), dino } });
+			DApiReceiverData.habitatDataLists.Add(new HabitatData { no = 2, masterId = 1, posX = 20, posZ = -20, expandVer = 7, status = 1, buildBeginDateTime = Clock.AddSeconds(-90) });
+			Town();
+			Habitat home = GameObjectList.habitats[0].GetComponentInChildren<Habitat>(), building = GameObjectList.habitats[1].GetComponentInChildren<Habitat>();
+
+			Assert.Equal(dino, home.cDinosaur[0].cData.no);
+			// The build tutorial asks it whether the build is done.
+			Assert.True(building.CheckFinishedBuilding());
+		}
+
+		[Fact]
 		public void AnObstacleIsClearedForCoinsAndGoesWithItsExp()
 		{
 			PlayerData player = NewPlayer();
@@ -784,10 +802,21 @@ namespace Game.Tests
 			Town();
 			var mansion = Template("MelranorMansionGui");
 			mansion.transform.parent = MainGUI.GetMainGUI().transform;
-			MelranorMansionManager manager = Inspector(mansion.AddComponent<MelranorMansionManager>());
+			MelranorMansionManager manager = mansion.AddComponent<MelranorMansionManager>();
+			// The trade card prefab, and the status bar that the trade screen puts its panel in.
+			var card = new GameObject("ItemCard");
+			card.AddComponent<MelranorMansionButtonEvent>();
+			foreach (string part in new[] { "Item/ItemIcon", "Label", "NoStoneInfo", "IconStone1", "IconStone2", "IconStone3", "IconStone4", "Label1", "Label2", "Label3", "Label4" })
+				Fixtures.Node<UILabel>(card, part).gameObject.AddComponent<UISprite>();
+			Field(manager, "ItemPrefab", card);
+			Fixtures.Node(new GameObject("StatusBar"), "StatusBg");
+			UiPrefab<StatusPanel>("Prefab/Common/StatusPanel");
+			Inspector(manager);
 			mansion.SetActive(true);
 			Field(typeof(SingletonMonoBehaviour<MelranorMansionManager>), "instance", manager);
 			StoneData red = player.stoneData[0];
+			// The screen opens on its trades.
+			manager.ChangeItemStart();
 
 			// The workshop's level 2 row, selected, and the green button: three level 1 stones
 			// and the level 2 stone's coins make one of level 2.
@@ -808,6 +837,10 @@ namespace Game.Tests
 			Assert.Equal(4, red.stoneDetail[0].count);
 			Assert.Equal(1, red.stoneDetail[1].count);
 			Assert.Equal(10000 - DApiReceiverData.masterStones[0].items[1].necCoinValue, player.statusInfo.coins);
+
+			// Back on the trades: still one card a trade.
+			manager.ChangeItemStart();
+			Assert.Equal(DApiReceiverData.masterMelranorMansionItems.Length, ((GameObject)Field(manager, "ScrollView")).GetComponentsInChildren<MelranorMansionButtonEvent>(true).Length);
 
 			// The seed's trades: a level 2 stone for a potion, four level 1 stones for an egg.
 			manager.FetchStoneCount();
