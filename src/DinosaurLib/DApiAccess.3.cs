@@ -923,11 +923,9 @@ namespace DinosaurLib
                             DebugPlayMode.Log("code:" + code);
                             if (code == 1)
                             {
-                                dlFlag = true;
-
                                 JSONObject datas = dinosaurApiDataOut.GetField("datas");
                                 DApiReceiverData.playerFriendDatas = JsonMapper.ToObject<List<PlayerFriendData>>(datas.ToString());
-
+                                dlFlag = true;
                             }
                             else
                             {
