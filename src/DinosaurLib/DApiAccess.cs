@@ -991,10 +991,6 @@ namespace DinosaurLib
 
                             JSONObject datas = json.GetField("datas");
 
-                            // Success is set before parsing the categories. An exception thrown
-                            // after this point still counts as a successful download.
-                            dlFlag = true;
-
                             // Map lists are reset before filling. Any category whose field is not
                             // an array keeps its reset state rather than the old contents.
                             DApiReceiverData.MapObjectInit();
@@ -1081,6 +1077,7 @@ namespace DinosaurLib
                             // to SetMapVariousDataJsonToOject.
                             doc = datas.GetField("mapVariousData");
                             DApiReceiverData.SetMapVariousDataJsonToOject(doc);
+                            dlFlag = true;
                         }
                         else
                         {
