@@ -152,6 +152,31 @@ namespace Game.Tests
 			DinosaurCombination.ResultBreeding first = DinosaurCombination.DinosaurBreed(Dino(1, 0), Dino(1, 0), 1, true);
 			Assert.Equal(DinosaurCombination.BreedResultKind.FirstBreedingList, first.kind);
 			Assert.Equal(3, first.resultDragonId);
+
+			// A special result (2 from two of id 1) that asks no league class comes to a player
+			// without league data.
+			MasterExBreedSpecial[] specials = DApiReceiverData.masterExBreedSpecials;
+			DApiReceiverData.leagueInfo = null;
+			DApiReceiverData.masterExBreedSpecials = new[] { new MasterExBreedSpecial { resultDinosaurMasId = 2, specialCondition = 1,
+				exBreedSpecialItems = new[] { new ExBreedSpecialItem { creationFlag = 1, unitDinosaurMasIdA = 1, unitDinosaurMasIdB = 1, ratio = 100 } } } };
+			Assert.Equal(2, DinosaurCombination.DinosaurBreed(Dino(1, 0), Dino(1, 0), 1, false).resultDragonId);
+			DApiReceiverData.masterExBreedSpecials = specials;
+		}
+
+		/// A save made before the stone table gained a kind gets that kind, every level at 0, when
+		/// it is loaded; the counts it had stay.
+		[Fact]
+		public void ALoadedSaveGainsTheStoneKindsAddedSince()
+		{
+			NewPlayer("Collector");
+			StoneData red = DApiReceiverData.playerData.stoneData[0];
+			red.stoneDetail[0].count = 7;
+			DApiReceiverData.playerData.stoneData = new[] { red };
+			DinoDataInit.PlayerDataAppendInit();
+			Assert.Equal(DApiReceiverData.masterStones.Length, DApiReceiverData.playerData.stoneData.Length);
+			Assert.Equal(7, StoneUtil.GetStoneData(1).count);
+			Assert.Equal(DApiReceiverData.masterStones[1].items.Select(i => i.id), DApiReceiverData.playerData.stoneData[1].stoneDetail.Select(d => d.mStoneID));
+			Assert.Equal(0, StoneUtil.GetStoneData(5).count);
 		}
 
 		/// A jewel spent is queued with its categories; SendEffectMeasureData uploads the queue with
@@ -229,7 +254,8 @@ namespace Game.Tests
 		}
 
 		/// With no answer at all (an empty body every try) the call ends in its error and leaves the
-		/// tables it would have filled as they were.
+		/// tables it would have filled as they were; a new account, a new password and a demotion
+		/// end in theirs too.
 		[Fact]
 		public void NoAnswerEndsInAnErrorAndKeepsTheData()
 		{
@@ -243,6 +269,10 @@ namespace Game.Tests
 				DApiAccess api = Api<DApiAccess>(out screen);
 				Assert.Equal(DApiAccessResult.EnumResult.DINOSAUR_ALL_MST_INFO_RECEV_ERROR, Run(screen, api.GetAllMasterData()).code);
 				Assert.Same(masters, DApiReceiverData.dinosaurMasters);
+				Assert.Equal(DApiAccessResult.EnumResult.ERROR, Run(screen, api.UpdateContinuePassword(1, "token", "pass")).code);
+				Assert.Equal(DApiAccessResult.EnumResult.URL_GET_GUILD_RELEGATION_ERROR, Run(screen, api.getGuildPromotionRequest(1, 2, 3, 8)).code);
+				GameAuthentication auth = Api<GameAuthentication>(out screen);
+				Assert.Equal(DApiAccessResult.EnumResult.ERROR, Run(screen, auth.CreatePlayer("Nobody")).code);
 			}
 			finally
 			{
