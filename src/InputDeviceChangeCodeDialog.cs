@@ -232,11 +232,11 @@ public class InputDeviceChangeCodeDialog : MonoBehaviour {
         string log = String.Format( "DeviceChangeReceiver code:{0} p:{1}", p.code, p.msg );
         DebugPlayMode.Log( log ) ;
 
-        DeviceChangeData    deviceChangeData = (DeviceChangeData) p.apiObjData ;
+        DeviceChangeData    deviceChangeData = p.apiObjData as DeviceChangeData ;
 
-        // Only status 2 moves on to the confirm window. Any other status goes back to input with
-        // both fields cleared.
-        if( deviceChangeData.status == 2 ) {
+        // Only status 2 moves on to the confirm window. Any other status, or a failed request,
+        // goes back to input with both fields cleared.
+        if( deviceChangeData != null && deviceChangeData.status == 2 ) {
             ChangeConfirm( deviceChangeData ) ;
         }
         else {
