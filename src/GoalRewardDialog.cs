@@ -161,6 +161,10 @@ public class GoalRewardDialog : Dialog
 
     private void ButtonMessageReceiver(string val)
     {
+        if (BusyDialog())
+        {
+            return;
+        }
         switch (val)
         {
             case "OKButton":
