@@ -663,6 +663,56 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACodeTheServerRefusesToIssueLeavesThePasswordInputOpen()
+		{
+			NewDevice();
+			// This device's account is not on the server, which refuses to issue its code.
+			var go = new GameObject("IssueDeviceChangeCodeDialog");
+			go.SetActive(false);
+			go.AddComponent<UIRoot>();
+			var issue = Fill(go.AddComponent<IssueDeviceChangeCodeDialog>());
+			((GameObject)Get(issue, "inputOkButton")).AddComponent<ButtonBase>();
+			issue.Initalize(new GameObject("Announce").AddComponent<UILabel>().gameObject);
+			EngineLoop.RunFrames(2);
+			Press(issue, "InputFrame");
+			Type("pass1234");
+			Press(issue, "InputOkButton");
+
+			var input = (GameObject)Get(issue, "inputWindow");
+			var result = (GameObject)Get(issue, "resultWindow");
+			Assert.True(EngineLoop.RunUntil(() => input.activeSelf || result.activeSelf, 3000));
+			Assert.True(input.activeSelf);
+			Assert.False(result.activeSelf);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void AClearedGoalIsNotCountedAgainAndAChildWithoutRecordIsNotReleased()
+		{
+			NewDevice();
+			LoggedIn("Rex");
+			DApiReceiverData.playerData.totalExp = 100;
+			// Storage level 3, and exactly 50 coins from a coin pot; a child of the first, capped
+			// at level 1, that has no player record yet.
+			const int storage = (int)GoalsDirector.GOAL_TYPE.STORAGE_LEVEL, just = (int)GoalsDirector.GOAL_TYPE.COLLECT_JUST_COIN_FROM_COINPOT;
+			var level = new MasterGoal { id = 1, type = storage, level = 1, expand = -1, count = 3 };
+			var child = new MasterGoal { id = 2, type = storage, level = 1, maxLevel = 1, expand = -1, parentId = new[] { 1 } };
+			var coins = new MasterGoal { id = 3, type = just, level = 1, expand = -1, count = 50 };
+			int types = Math.Max(storage, just) + 1;
+			DApiReceiverData.masterGoals = Enumerable.Range(0, types).Select(t => new MasterGoalJsonFormat { Type = t, items = t == storage ? new[] { level, child } : t == just ? new[] { coins } : null }).ToArray();
+			DApiReceiverData.playerGoals = Enumerable.Range(0, types).Select(t => new PlayerGoalJsonFormat { Type = t, items = new Dictionary<string, PlayerGoalInfo>() }).ToArray();
+			DApiReceiverData.playerGoals[storage].items["1"] = new PlayerGoalInfo { id = 1 };
+			DApiReceiverData.playerGoals[just].items["3"] = new PlayerGoalInfo { id = 3 };
+			GoalsDirector.Init();
+
+			Assert.Equal(1, GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.STORAGE_LEVEL, 0, 3));
+			Assert.Equal(0, GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.STORAGE_LEVEL, 0, 4));
+			Assert.Equal(1, GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.COLLECT_JUST_COIN_FROM_COINPOT, 1, 50));
+			Assert.Equal(0, GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.COLLECT_JUST_COIN_FROM_COINPOT, 1, 50));
+			Assert.Empty(GoalsDirector.GetNewReleaseGoal(1));
+		}
+
+		[Fact]
 		public void TheDailyBonusTakenTodayCannotBeTakenAgain()
 		{
 			NewDevice();

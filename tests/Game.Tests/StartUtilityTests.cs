@@ -22,6 +22,11 @@ namespace Game.Tests
 				Assert.True(DinoDateTime.getFlag);
 				EngineLoop.RunSeconds(90f);
 				Assert.InRange((DinoDateTime.GetDinosaurPstTime() - serverNow).TotalSeconds, 89.9, 90.1);
+				// Game time stopped (as while the Facebook page is up) does not stop the clock.
+				Time.timeScale = 0f;
+				EngineLoop.RunSeconds(30f);
+				Time.timeScale = 1f;
+				Assert.InRange((DinoDateTime.GetDinosaurPstTime() - serverNow).TotalSeconds, 119.9, 120.1);
 
 				EngineLoop.Pause(true);
 				Assert.False(DinoDateTime.getFlag);
