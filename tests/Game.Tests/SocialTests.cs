@@ -605,6 +605,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AGuildGoneBeforeItsSearchCardIsTappedTakesTheLoadingCoverAway()
+		{
+			Start("Seeker");
+			GameServer.Guild gone = OthersGuild("Ptero", GuildSettingParam.GuildType.Anyone);
+			GuildPagePrefabs();
+			GuildDialog dialog = Guild();
+			Tab(dialog.tab, (int)GuildCategoryTab.TAB.SEARCH);
+			GuildSearch search = (GuildSearch)Get(dialog, "_guildSearch");
+			((UIInput)Get(search, "_searchInputForMobile")).value = "Ptero";
+			Press(search, "SearchBtn", () => Last<GuildSearchCard>() != null);
+
+			lock (Server.Store) Server.Store.Guilds.Remove(gone.Id);
+			Last<GuildSearchCard>().SendMessage("ButtonMessageReceiver", "GuildSearchCard");
+			Assert.True(NowLoading.nowLoadingCamera.enabled);
+			Run(() => !NowLoading.nowLoadingCamera.enabled);
+			Assert.Null(GuildInfoTreasureDialog.GetGUI());
+		}
+
+		[Fact]
 		public void TheLeaderTakesOrRefusesRequestsAndPromotesDemotesAndRemovesAMember()
 		{
 			GameServer.Player me = Start("Chief");
@@ -751,8 +770,19 @@ namespace Game.Tests
 			}
 			GuildDialog dialog = Guild();
 			long jewels = DApiReceiverData.playerData.statusInfo.jewels;
+			var chestView = (GuildTreasureChest)Get(dialog, "_guildTreasureChest");
 
-			Press((GuildTreasureChest)Get(dialog, "_guildTreasureChest"), "ChestOpenBtn", () => Server.LastReceived("setTreasureGetItemHistories") != null);
+			// A tap while the server can't be reached says the chest can't be opened, and keeps it
+			// to claim.
+			int received = DApiReceiverData.playerData.guildData.recieveTreasureId;
+			int port = Server.Port;
+			Server.Stop();
+			try { Press(chestView, "ChestOpenBtn", () => Last<AlertBt1Dialog>() != null); }
+			finally { Server.Start(port); }
+			Assert.Equal(received, DApiReceiverData.playerData.guildData.recieveTreasureId);
+			Press(Last<AlertBt1Dialog>(), "OKButton", () => !Dialog.BusyDialog());
+
+			Press(chestView, "ChestOpenBtn", () => Server.LastReceived("setTreasureGetItemHistories") != null);
 			MasterGuildTreasureItem[] items = DApiReceiverData.masterGuildTreasure.masterGuildTreasureInfos[0].masterGuildTreasurePatterns[0].masterGuildTreasureItems;
 			MasterGuildTreasureItem coin = items.Single(i => i.kind == 1), jewel = items.Single(i => i.kind == 2);
 			Assert.InRange(DApiReceiverData.playerData.statusInfo.coins - 100, (int)(coin.value * coin.minValueRate), (int)(coin.value * coin.maxValueRate));
@@ -841,6 +871,21 @@ namespace Game.Tests
 			}
 			SocialFriendList.instance.CheckGiftCount();
 			Assert.False(open(pal.Uid) || open(bea.Uid));
+		}
+
+		[Fact]
+		public void AGiftCheckAskedForAgainWhileOneIsUnderwayStacksEachPrizeOnce()
+		{
+			GameServer.Player me = Start("Winner");
+			lock (Server.Store) Server.Store.Gifts.Add(new GameServer.Gift { Id = 900000 + me.Uid, To = me.Uid, Kind = (int)GiftReceiveData.EnumKind.Kind_Prize, Jewel = 5 });
+			GiftManager gifts = new GameObject("GiftManager").AddComponent<GiftManager>();
+			Run();
+			// A notification arrives while the first check is still waiting for its answer.
+			gifts.CheckGiftNow();
+			gifts.CheckGiftNow();
+			Run(() => !GiftManager.CHECKING_GIFT_NOW);
+			Assert.Equal(5, GiftManager.Pop().acqJewel);
+			Assert.Null(GiftManager.Pop());
 		}
 
 		[Fact]
