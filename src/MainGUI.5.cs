@@ -693,7 +693,8 @@ public partial class MainGUI : MonoBehaviour
 
 		int[] hasRewardFlags = DApiReceiverData.playerData.collectionReward;
 		int collectionRewardNum = 0;
-		for (int i=0; i<hasRewardFlags.Length; ++i) {
+		// With no collection rewards the reward arrays are null, and only new dinosaurs count.
+		for (int i=0; hasRewardFlags != null && i<hasRewardFlags.Length; ++i) {
 			if (hasRewardFlags[i] == 1) {
 				collectionRewardNum++;
 			}
@@ -714,7 +715,7 @@ public partial class MainGUI : MonoBehaviour
 				}
 			}
 			
-			if (!isNew) {
+			if (!isNew && hasRewardFlags != null) {
 				int[] viewManagesList = DinosaurLib.DApiReceiverData.playerData.collectionRewardViewManages;
 				for (int i = 0; i < viewManagesList.Length; i++) {
 					if (viewManagesList[i] == 1) {
@@ -724,7 +725,7 @@ public partial class MainGUI : MonoBehaviour
 				}
 			}
 
-			if (!isNew) {
+			if (!isNew && hasRewardFlags != null) {
 				for (int i = 0; i < DinosaurLib.DApiReceiverData.playerData.collectionRewardViewNeedDragon.Length; ++i) {
 					RewardViewNeedDragon rn = DinosaurLib.DApiReceiverData.playerData.collectionRewardViewNeedDragon[i];
 					for (int x = 0; x < rn.needDragon.Length; ++x) {
@@ -739,7 +740,7 @@ public partial class MainGUI : MonoBehaviour
 				}
 			}
 			
-			if (!isNew) {
+			if (!isNew && hasRewardFlags != null) {
 				MasterCollectionReward[] master = DApiReceiverData.masterCollectionRewards;
 				int[] dc = DApiReceiverData.playerData.dinosaurCollections;
 				int[] crc = DApiReceiverData.playerData.collectionRewardComp;					// レーダーチャートの状態
