@@ -397,7 +397,10 @@ namespace Game.Tests
 		public void LayingAPathTakesItsPriceAndRemovingItRefundsHalf()
 		{
 			NewPlayer();
+			Selection<PathSelection>("selectPath");
 			var stage = Town();
+			// Nothing tapped since the start: the road is bought from the shop at once.
+			Set(typeof(StageDirectorWithServer), "cObjCol", null);
 
 			stage.MSetObject(DApiReceiverData.masterDecorationLists[1]);
 			Assert.Equal(StageDirectorWithServer.State.STATE_PATH_EDIT, StageDirectorWithServer.eState);
@@ -416,6 +419,12 @@ namespace Game.Tests
 			Assert.Empty(DApiReceiverData.decorationDataLists);
 			Assert.Equal(995, DApiReceiverData.playerData.statusInfo.coins);
 			Assert.Equal(MapData.ObjectType.NONE, StageDirectorWithServer.mapData[(int)cell.z, (int)cell.x]);
+
+			// A main page button that leaves the map (goal, expand, ranking) cancels the edit first.
+			StageDirectorWithServer.MCancelObject();
+			EngineLoop.RunSeconds(1.5f);
+			Assert.Equal(StageDirectorWithServer.State.STATE_NORMAL, StageDirectorWithServer.eState);
+			Assert.NotNull(Menu<NoneSelection>());
 		}
 
 		[Fact]
@@ -438,6 +447,10 @@ namespace Game.Tests
 			DApiReceiverData.playerData.energyUpdateTime = DinoDateTime.GetDinosaurPstTime(false).AddSeconds(-3600);
 			EngineLoop.RunFrames(1);
 			Assert.Equal(10, DApiReceiverData.playerData.nowEnergy);
+			// A level gained meanwhile: shown against the new level's limit.
+			DApiReceiverData.playerData.totalExp = 100;
+			EngineLoop.RunFrames(1);
+			Assert.Equal("10/12", energy.GetComponent<MainEnergy>()._Energy.text);
 		}
 
 		[Fact]
@@ -717,6 +730,20 @@ namespace Game.Tests
 			gui.tab.ChangeTab();
 			EngineLoop.RunFrames(3);
 			gui.teamCharaUnit[1].OnClick();
+
+			// Three dinosaurs more hatched meanwhile: the list of all shows them too, and in
+			// acquisition order the newest comes first after the team.
+			DinosaurData[] hatched = new[] { new DateTime(2019, 12, 31), new DateTime(2020, 1, 5, 9, 0, 0), new DateTime(2020, 1, 5, 10, 0, 0) }
+				.Select(no => new DinosaurData { no = no, dinosaurMasId = 1, status = 1, dinosaurBattleData = new DinosaurBattleData() }).ToArray();
+			DApiReceiverData.dinosaurDatas.AddRange(hatched);
+			gui.tab.tabToggle[(int)ManageCategoryTab.TAB.Summary].SendMessage("OnClick");
+			gui.tab.ChangeTab();
+			EngineLoop.RunFrames(3);
+			ManageSummary summary = gui.SummaryGUI.GetComponent<ManageSummary>();
+			while (summary.GetSortName() != "ManageViewGetOrder") summary.ButtonMessageReceiver("ChangeOrder");
+			var shown = (CharaTeamEditThumbnail[])Get(summary, "_charaTeamEditThumbnail");
+			Assert.Equal(new[] { leaf, flare, hatched[2], hatched[1], hatched[0] }, shown.Select(t => t._dinosaurData));
+			Assert.All(shown, t => Assert.True(t.gameObject.activeSelf));
 			gui.ButtonMessageReceiver("close");
 			Assert.True(EngineLoop.RunUntil(() => !ManageGUI.GetManageGUI(), 300), Errors());
 
