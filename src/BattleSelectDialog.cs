@@ -112,7 +112,7 @@ public class BattleSelectDialog : Dialog
 
 	protected override void AndroidBackButton()
 	{
-		if ((Input.GetKeyDown(KeyCode.Escape) && Application.platform == RuntimePlatform.IPhonePlayer) ||
+		if ((Input.GetKeyDown(KeyCode.Escape) && Application.platform == RuntimePlatform.Android) ||
 		    (Input.GetKeyDown(KeyCode.Backspace) && Application.platform == RuntimePlatform.Android) ||
 		    (Input.GetKeyDown(KeyCode.Backspace) && Application.platform == RuntimePlatform.WindowsEditor))
 		{
