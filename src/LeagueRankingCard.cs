@@ -15,7 +15,7 @@ public class LeagueRankingCard : MonoBehaviour {
 
 	public const string PB_PATH = "Prefab/Dialog/LeagueRankingCard";
 	private GameObject _root;
-	private const string RANK_IN = "1";
+	private const string RANK_IN = "NEW";
 	/// <summary>
 	/// Offset in local units that the name shifts right to make room for the title mark.
 	/// </summary>
