@@ -1,5 +1,5 @@
 /// <summary>
-/// 友達招待の立場: the invite reward's side, 1 for the player who sent the invite (MainGUI.7).
+/// 友達招待の立場: the invite reward's side, 1 for the player who sent the invite (MainGUI.PrizesAndPacks).
 /// </summary>
 public enum EnumFriend
 {
