@@ -5,10 +5,10 @@ public class CalcDateTime {
 	/// </summary>
 	public static string IntToString(int time)
 	{
-		string text = string.Format("{0:d2}", time / 3600);
+		string hours = string.Format("{0:d2}", time / 3600);
 		time %= 3600;
-		string text2 = string.Format("{0:d2}", time / 60);
-		string text3 = string.Format("{0:d2}", time % 60);
-		return text + ":" + text2 + ":" + text3;
+		string minutes = string.Format("{0:d2}", time / 60);
+		string seconds = string.Format("{0:d2}", time % 60);
+		return hours + ":" + minutes + ":" + seconds;
 	}
 }
