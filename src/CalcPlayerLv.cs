@@ -11,11 +11,11 @@ public class CalcPlayerLv {
 	/// </summary>
 	public static int CalcLv(int exp)
 	{
-		for (int num = DinosaurLib.DApiReceiverData.masterPlayerLvUpTotalExpeLists.Length - 1; num >= 0; num--)
+		for (int i = DinosaurLib.DApiReceiverData.masterPlayerLvUpTotalExpeLists.Length - 1; i >= 0; i--)
 		{
-			if (exp >= DinosaurLib.DApiReceiverData.masterPlayerLvUpTotalExpeLists[num].nesExp)
+			if (exp >= DinosaurLib.DApiReceiverData.masterPlayerLvUpTotalExpeLists[i].nesExp)
 			{
-				return DinosaurLib.DApiReceiverData.masterPlayerLvUpTotalExpeLists[num].level;
+				return DinosaurLib.DApiReceiverData.masterPlayerLvUpTotalExpeLists[i].level;
 			}
 		}
 		return 1;
