@@ -16,8 +16,8 @@ public class GameStartUp : MonoBehaviour
 		// Waiting one frame lets other startup objects run their Start before the main objects
 		// load.
 		yield return null;
-		var eggObject = (GameObject) (Instantiate(Resources.Load("Prefab/GameStartUp/GameObjects")));
-		eggObject.name = "GameObjects";
+		var gameObjectsObj = (GameObject) (Instantiate(Resources.Load("Prefab/GameStartUp/GameObjects")));
+		gameObjectsObj.name = "GameObjects";
 		
 		flag = 1;
 	}
