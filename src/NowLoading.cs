@@ -74,7 +74,6 @@ public class NowLoading : MonoBehaviour {
 		// goes on to PI/2.
 		while (pi < Mathf.PI/2) {
 			pi+=Mathf.PI/nowLoading.feedSpeed * Time.deltaTime;
-			float sin = Mathf.Sin (pi);
 			col.a = FEADA_ALPHA * Mathf.Cos (pi);
 			nowLoading.bg.color = col;
 			yield return pi >= Mathf.PI/2;
