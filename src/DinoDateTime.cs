@@ -241,8 +241,7 @@ public class DinoDateTime : MonoBehaviour
 			{
 				GoalsDirector.GOAL_TYPE	eType			= GoalsDirector.GOAL_TYPE.NUM_TOTAL_PLAYTIME;
 				long	freeAddVal						= (int)totalTime;
-				long	countTmp						= freeAddVal;
-				GoalsDirector.CheckGoal(eType, 0, countTmp, false, true);
+				GoalsDirector.CheckGoal(eType, 0, freeAddVal, false, true);
 
 				// Only the reported whole seconds are removed and the fraction is kept: 15.7
 				// reports 15 and leaves 0.7.
