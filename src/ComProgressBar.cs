@@ -66,7 +66,7 @@ public class ComProgressBar : MonoBehaviour {
 		if( _foreground.pivot == UIWidget.Pivot.Center )
 		{
 			// center pivot
-			_panel.baseClipRegion = new Vector4( -(float)(width - p_width), 0.0f, width, height );
+			_panel.baseClipRegion = new Vector4( -(width - p_width), 0.0f, width, height );
 		}
 		else
 		{
@@ -76,7 +76,7 @@ public class ComProgressBar : MonoBehaviour {
 			// For non-center pivots the clip is shifted by half the size to move its origin from
 			// the center to the corner. Example: width 200 with progress 0.5 gives x = -100 + 100
 			// = 0.
-			_panel.baseClipRegion = new Vector4( -(float)(width - p_width) + half_width, -half_height, width, height );
+			_panel.baseClipRegion = new Vector4( -(width - p_width) + half_width, -half_height, width, height );
 		}
 	}
 }
