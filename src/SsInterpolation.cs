@@ -89,11 +89,11 @@ public class SsInterpolation
 				div += blend;
 		}
 		
-		float it4 = 1.0f - div;
-		float it5 = it4 * it4;
-		float it6 = it5 * it4;
+		float finalIt = 1.0f - div;
+		float finalIt2 = finalIt * finalIt;
+		float finalIt3 = finalIt2 * finalIt;
 		
-		d = (it6 * fStartV) + (3 * it5 * div * (fSParamV + fStartV)) + (3 * it4 * div * div * (fEParamV + fEndV)) + (div * div * div * fEndV);
+		d = (finalIt3 * fStartV) + (3 * finalIt2 * div * (fSParamV + fStartV)) + (3 * finalIt * div * div * (fEParamV + fEndV)) + (div * div * div * fEndV);
 		return d;
 	}
 
