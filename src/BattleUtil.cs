@@ -110,7 +110,7 @@ public class BattleUtil {
 
 		// フレンドのみチェック
 		if (status.memberKind == BattleSettingParam.MemberKind.Friend
-			&& friendData.status == (int)PlayerFriendStatus.FR_STATUS.ANSWER_WAITING) {
+			&& friendData.status == (int)PlayerFriendStatus.FR_STATUS.FRIEND) {
 			// 4以上でないと発動不可
 			enableLeaderSkill = Dinosaur.leaderSkillAllow (status.charaNo, Dinosaur.CalcDinosaurLv (status.exp));
 

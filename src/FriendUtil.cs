@@ -43,8 +43,8 @@ public class FriendUtil {
 		
 		if (DApiReceiverData.playerFriendDatas != null) {
 		    foreach(var playerFriend in DApiReceiverData.playerFriendDatas) {
-		        // A status of ANSWER_WAITING is what this method counts as an established friend.
-		        if (playerFriend.status == (int)PlayerFriendStatus.FR_STATUS.ANSWER_WAITING) {
+		        // A status of FRIEND is what this method counts as an established friend.
+		        if (playerFriend.status == (int)PlayerFriendStatus.FR_STATUS.FRIEND) {
 					friendCount++;
 		        }
 		    }

@@ -117,7 +117,7 @@ namespace DinosaurLib
 
 		public enum FR_STATUS
 		{
-			ANSWER_WAITING = 2,
+			FRIEND = 2,
 			REQUEST_WAITING = 3
 		}
 	}
