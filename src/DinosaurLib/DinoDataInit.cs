@@ -1136,23 +1136,23 @@ namespace DinosaurLib
 
                     for (int i = 0; i < masterSize; i++)
                     {
-                        int num = -1;
+                        int savedIndex = -1;
 
                         for (int j = 0; j < playerSize; j++)
                         {
                             if (DApiReceiverData.playerGoals[j].Type == DApiReceiverData.masterGoals[i].Type)
                             {
-                                num = j;
+                                savedIndex = j;
                                 break;
                             }
                         }
-                        if (num >= 0)
+                        if (savedIndex >= 0)
                         {
                             array[i] = new PlayerGoalJsonFormat();
-                            array[i].Type = DApiReceiverData.playerGoals[num].Type;
+                            array[i].Type = DApiReceiverData.playerGoals[savedIndex].Type;
                             // The saved dictionary is reused as the same reference, not copied.
                             // The item pass below adds to that same dictionary.
-                            array[i].items = DApiReceiverData.playerGoals[num].items;
+                            array[i].items = DApiReceiverData.playerGoals[savedIndex].items;
                         }
                         else
                         {
@@ -1167,18 +1167,18 @@ namespace DinosaurLib
                 //
                 //  ゴールの項目ごとにマスターデータからたりない情報をリストアップ
                 //
-                int num2 = 0;
-                // num2 must advance in both branches so that it stays equal to the index of
-                // master. The lookups into playerGoals[num2] and masterGoals[num2] depend on that.
+                int goalIndex = 0;
+                // goalIndex must advance in both branches so that it stays equal to the index of
+                // master. The lookups into playerGoals[goalIndex] and masterGoals[goalIndex] depend on that.
                 // This only holds when playerGoals is in master order, which the rebuild above
                 // ensures whenever the master grew.
                 foreach (MasterGoalJsonFormat master in DApiReceiverData.masterGoals)
                 {
-                    int num3 = 0;
+                    int itemIndex = 0;
 
                     if (master.items == null)
                     {
-                        num2++;
+                        goalIndex++;
                     }
                     else
                     {
@@ -1196,7 +1196,7 @@ namespace DinosaurLib
                             if (found_in_userdata == false)
                             {
                                 PlayerGoalInfo pgi = new PlayerGoalInfo();
-                                pgi.id = DApiReceiverData.masterGoals[num2].items[num3].id;
+                                pgi.id = DApiReceiverData.masterGoals[goalIndex].items[itemIndex].id;
                                 // A key that is already in the dictionary, or an id that Parse
                                 // rejects, is logged and skipped. It does not abort the rest of
                                 // the append pass.
@@ -1205,11 +1205,11 @@ namespace DinosaurLib
                                     // A goal group that had no items in the save gets its
                                     // dictionary created lazily here, so the first missing item
                                     // has somewhere to go.
-                                    if (DApiReceiverData.playerGoals[num2].items == null)
+                                    if (DApiReceiverData.playerGoals[goalIndex].items == null)
                                     {
-                                        DApiReceiverData.playerGoals[num2].items = new Dictionary<string, PlayerGoalInfo>();
+                                        DApiReceiverData.playerGoals[goalIndex].items = new Dictionary<string, PlayerGoalInfo>();
                                     }
-                                    DApiReceiverData.playerGoals[num2].items.Add(MasterGoalExtensions.Parse(DApiReceiverData.masterGoals[num2].items[num3].id), pgi);
+                                    DApiReceiverData.playerGoals[goalIndex].items.Add(MasterGoalExtensions.Parse(DApiReceiverData.masterGoals[goalIndex].items[itemIndex].id), pgi);
                                 }
                                 catch (Exception e)
                                 {
@@ -1217,9 +1217,9 @@ namespace DinosaurLib
                                 }
                             }
                             
-                            num3++;
+                            itemIndex++;
                         }
-                        num2++;
+                        goalIndex++;
                     }
                 }
 
