@@ -551,7 +551,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.dinosaurCollections.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < lengthMaster; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.dinosaurCollections = array;
@@ -570,7 +570,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.hintPurchase.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < lengthMaster; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.hintPurchase = array;
@@ -652,7 +652,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.breedHintPurchase.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < lengthMaster; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.breedHintPurchase = array;
@@ -685,7 +685,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.collectionReward.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < lengthMaster; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.collectionReward = array;
@@ -718,7 +718,7 @@ namespace DinosaurLib
                     {
                         // Collection rewards added to an existing save start with the view flag at
                         // 1. A new player's array is filled with zeros instead.
-                        array[i] = (int)1;
+                        array[i] = 1;
                     }
 
                     DApiReceiverData.playerData.collectionRewardViewManages = array;
@@ -813,7 +813,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.collectionRewardComp.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < lengthMaster; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.collectionRewardComp = array;
@@ -843,7 +843,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.seeAnnounces.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < lengthMaster; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.seeAnnounces = array;
@@ -866,7 +866,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.dinosaurCollectionViewManages.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < lengthMaster; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.dinosaurCollectionViewManages = array;
@@ -931,7 +931,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.hatchGoal.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < lengthMaster; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.hatchGoal = array;
@@ -952,7 +952,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.breedingSpeedUpGoal.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < lengthMaster; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.breedingSpeedUpGoal = array;
@@ -1082,7 +1082,7 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.attributeFoods.CopyTo(array, 0);
                     for (int i = lengthPlayer; i < masterCount; i++)
                     {
-                        array[i] = (int)0;
+                        array[i] = 0;
                     }
 
                     DApiReceiverData.playerData.attributeFoods = array;
