@@ -194,7 +194,7 @@ public class BattleUtil {
 			// ダメージを算出
 
 			float activeLeaderSKillCValue = (leaderSkillCValue + frLeaderSkillCValue);
-			damage -= ((float)(damage * activeLeaderSKillCValue) / (float)100);
+			damage -= ((damage * activeLeaderSKillCValue) / (float)100);
 		}
 
 		// The cast truncates toward zero, so 99.9 becomes 99.

@@ -96,7 +96,7 @@ namespace DinosaurLib
                 if (dlFlag == true)
                 {
                     msg.code = DApiAccessResult.EnumResult.RECEV_OK;
-                    msg.apiObjData = (object)checkTryArenaLeagueResult;
+                    msg.apiObjData = checkTryArenaLeagueResult;
                     break;
                 }
                 yield return new WaitForSeconds(5);
@@ -561,7 +561,7 @@ namespace DinosaurLib
                 if (dlFlag)
                 {
                     msg.code = DApiAccessResult.EnumResult.RECEV_OK;
-                    msg.apiObjData = (object)guildJoinApproval;
+                    msg.apiObjData = guildJoinApproval;
                     break;
                 }
 
@@ -1031,7 +1031,7 @@ namespace DinosaurLib
                 if (dlFlag)
                 {
                     msg.code = DApiAccessResult.EnumResult.RECEV_OK;
-                    msg.apiObjData = (object)guildBaseInfoObj;
+                    msg.apiObjData = guildBaseInfoObj;
                     break;
                 }
 

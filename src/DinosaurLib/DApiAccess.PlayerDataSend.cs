@@ -307,7 +307,7 @@ namespace DinosaurLib
 										result.code = DApiAccessResult.EnumResult.RECEV_OK; //成功
 										// On success, the numeric datas value is passed to the
 										// receiver as apiObjData.
-										result.apiObjData = (object)data;
+										result.apiObjData = data;
 										break;
 								}
 								yield return new WaitForSeconds (5.0f);
@@ -599,7 +599,7 @@ namespace DinosaurLib
 						string setplayerdataform = string.Empty;
 						foreach (KeyValuePair<string, string> data in playerData) {
 								form.AddField (data.Key, data.Value);
-								sum += ((string)data.Value).ToString ().Length;
+								sum += data.Value.Length;
 								setplayerdataform += (data.Key + "=" + data.Value + "&");
 						}
 						DebugPlayMode.Log ("setPlayerMapInfo sum:" + sum + " form:" + setplayerdataform);
@@ -617,7 +617,7 @@ namespace DinosaurLib
 						string setplayerdataform = string.Empty;
 						foreach (KeyValuePair<string, string> data in playerData) {
 								form.AddField (data.Key, data.Value);
-								sum += ((string)data.Value).ToString ().Length;
+								sum += data.Value.Length;
 								setplayerdataform += (data.Key + "=" + data.Value + "&");
 						}
 						DebugPlayMode.Log ("setPlayerData sum:" + sum + " form:" + setplayerdataform);
