@@ -49,7 +49,7 @@ namespace DinosaurLib
             DApiReceiverData.playerData.expansionInfo = new ExpansionInfo();
             // The first settlement starts as number 0 with status 2.
             DApiReceiverData.playerData.expansionInfo.no = 0;   //最初の開拓地
-            DApiReceiverData.playerData.expansionInfo.status = 2; //最初の開拓地
+            DApiReceiverData.playerData.expansionInfo.status = (int)ExpansionState.End; //最初の開拓地
             DApiReceiverData.playerData.expansionSpecialData = new ExpansionSpecialData();
             // There is one entry per special expansion in the master, carrying only its number.
             // Its other state keeps the ExpansionInfo defaults.
