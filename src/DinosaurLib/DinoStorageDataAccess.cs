@@ -58,16 +58,16 @@ public class DinoStorageDataAccess
 
         // Reads through Resources.Load, using the path under Resources without its extension.
         TextAsset tipsData = Resources.Load(Path.ChangeExtension(TIPS_INFO_FILE_PATH.Substring("/Resources/".Length), null)) as TextAsset;
-        StringReader writer = new StringReader(tipsData.text);
+        StringReader reader = new StringReader(tipsData.text);
 
         // Peek returning -1 means end of stream; blank lines are added as empty strings.
-        while (writer.Peek() != -1)
+        while (reader.Peek() != -1)
         {
-            string line = writer.ReadLine();
+            string line = reader.ReadLine();
             tipsInfos.Add(line);
             DebugPlayMode.Log("TipsInfo:" + line);
         }
-        writer.Close();
+        reader.Close();
 
         return tipsInfos;
 
