@@ -1506,8 +1506,8 @@ namespace DinosaurLib {
             List<int> idCandidancyList = null;
             idCandidancyList = selectCandidacyDinosaur(mDinosaurAttributeId, mDinosaurRareLv, playerLv);
             if (idCandidancyList.Count > 0) {
-                int aa = cRandom.Next(idCandidancyList.Count);
-                resultDinoMasId = idCandidancyList[aa];
+                int candidateIndex = cRandom.Next(idCandidancyList.Count);
+                resultDinoMasId = idCandidancyList[candidateIndex];
             } else {
                 str = string.Format("nodata retry resultDinoMasId   mDinosaurAttributeId:{0} mDinosaurRareLv{1} playerLv{2}"
                     , mDinosaurAttributeId, mDinosaurRareLv, playerLv);
@@ -1516,8 +1516,8 @@ namespace DinosaurLib {
                 // result stays 1.
                 idCandidancyList = selectCandidacyDinosaur(1, mDinosaurRareLv - 1, playerLv);
                 if (idCandidancyList.Count > 0) {
-                    int aa = cRandom.Next(idCandidancyList.Count);
-                    resultDinoMasId = idCandidancyList[aa];
+                    int candidateIndex = cRandom.Next(idCandidancyList.Count);
+                    resultDinoMasId = idCandidancyList[candidateIndex];
                 }
             }
             str = string.Format("last result resultDinoMasId   id:{0}"
