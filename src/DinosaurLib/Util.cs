@@ -262,10 +262,10 @@ namespace DinosaurLib
             //渡されたリストのがgenericかどうか
             if (typeof(List<>).IsAssignableFrom(source.GetType().GetGenericTypeDefinition()))
             {
-                List<T> aaa = (List<T>)source;
+                List<T> list = (List<T>)source;
 
                 // An empty list returns string.Empty instead of "[]".
-                if (aaa.Count > 0)
+                if (list.Count > 0)
                 {
                     json = JsonMapper.ToJson(source);
                 }
