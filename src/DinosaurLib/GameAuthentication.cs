@@ -301,7 +301,7 @@ namespace DinosaurLib
 		{
 			bool boolValue = false;
 			string errorMsg = "DinosaurAPI down";
-			AuthenticationResult result2 = null;
+			AuthenticationResult authResult = null;
 			string dinosaurApiData = setDinosaurApiData(www);
 			DinosaurApiAuthenticationResult resultApi = new DinosaurApiAuthenticationResult();
 			try
@@ -315,7 +315,7 @@ namespace DinosaurLib
 					if (code == 1)
 					{
 						JSONObject jsonDatas = json.GetField("datas");
-						result2 = JsonMapper.ToObject<AuthenticationResult>(jsonDatas.ToString());
+						authResult = JsonMapper.ToObject<AuthenticationResult>(jsonDatas.ToString());
 						boolValue = true;
 					}
 					else
@@ -338,14 +338,14 @@ namespace DinosaurLib
 				msg.code = DApiAccessResult.EnumResult.RECEV_OK;
 			}
 			resultApi.msg = msg;
-			if (result2 != null)
+			if (authResult != null)
 			{
-				resultApi.dinosaurApiId = result2.uid;
-				resultApi.nickName = result2.nickName;
-				resultApi.status = result2.status;
+				resultApi.dinosaurApiId = authResult.uid;
+				resultApi.nickName = authResult.nickName;
+				resultApi.status = authResult.status;
 				//取り回しが難しいので保存しておく
-				DApiReceiverData.nickName = result2.nickName;
-				DApiReceiverData.announceInfos = result2.announceInfos;
+				DApiReceiverData.nickName = authResult.nickName;
+				DApiReceiverData.announceInfos = authResult.announceInfos;
 			}
 			return resultApi;
 		}
@@ -358,7 +358,7 @@ namespace DinosaurLib
 		{
 			bool boolValue = false;
 			string errorMsg = "DinosaurAPI down";
-			AuthenticationResult result2 = null;
+			AuthenticationResult authResult = null;
 			string dinosaurApiData = setDinosaurApiData(www);
 			DinosaurApiAuthenticationResult resultApi = new DinosaurApiAuthenticationResult();
 			try
@@ -371,7 +371,7 @@ namespace DinosaurLib
 					if (code == 1)
 					{
 						JSONObject jsonDatas = json.GetField("datas");
-						result2 = JsonMapper.ToObject<AuthenticationResult>(jsonDatas.ToString());
+						authResult = JsonMapper.ToObject<AuthenticationResult>(jsonDatas.ToString());
 						boolValue = true;
 					}
 					else
@@ -393,14 +393,14 @@ namespace DinosaurLib
 				msg.code = DApiAccessResult.EnumResult.RECEV_OK;
 			}
 			resultApi.msg = msg;
-			if (result2 != null)
+			if (authResult != null)
 			{
-				resultApi.dinosaurApiId = result2.uid;
-				resultApi.nickName = result2.nickName;
-				resultApi.status = result2.status;
+				resultApi.dinosaurApiId = authResult.uid;
+				resultApi.nickName = authResult.nickName;
+				resultApi.status = authResult.status;
 				//取り回しが難しいので保存しておく
-				DApiReceiverData.nickName = result2.nickName;
-				DApiReceiverData.announceInfos = result2.announceInfos;
+				DApiReceiverData.nickName = authResult.nickName;
+				DApiReceiverData.announceInfos = authResult.announceInfos;
 			}
 			return resultApi;
 		}
