@@ -103,8 +103,7 @@ namespace DinosaurLib
 
 		public string GetUIID()
 		{			
-			string data = PlatformManager.GetUIID();
-			return data;
+			return PlatformManager.GetUIID();
 		}
 
 		public string GetImei()
@@ -119,8 +118,7 @@ namespace DinosaurLib
 		/// </summary>
 		public static bool CheckFirstLogin()
 		{
-			int num = PlayerPrefs.GetInt(GameAuthentication.KEY_LOGIN_STAMP);
-			return num != GameAuthentication.LOGIN_OK;
+			return PlayerPrefs.GetInt(GameAuthentication.KEY_LOGIN_STAMP) != GameAuthentication.LOGIN_OK;
 		}
 
 		public static void SetLoginOk()
