@@ -108,16 +108,16 @@ public class MainValue : MonoBehaviour {
       // animation frame.
       if (_coinsValue != CurrentPlayer.playerData.statusInfo.coins) {
           // Narrowed to int; a change outside the int range would wrap.
-          int num = (int)(CurrentPlayer.playerData.statusInfo.coins - _coinsValue);
+          int change = (int)(CurrentPlayer.playerData.statusInfo.coins - _coinsValue);
           GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_STOCK,1, (int)CurrentPlayer.playerData.statusInfo.coins, false);
-          if (0 < num) {
-              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_COLLECT, 1, num, false);
+          if (0 < change) {
+              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_COLLECT, 1, change, false);
           } else {
               GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.LESS_THAN_OR_EQUAL, 1, (int)CurrentPlayer.playerData.statusInfo.coins, false);
-              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_USE_VALUE, 1, -(num), false);
+              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_USE_VALUE, 1, -(change), false);
           }
-          if (0 < num) {
-              EffectMeasureManager.AddTotalValueData(DinosaurLib.EnumMasterDataParam.SELL_FLAG_ON, num, 1);
+          if (0 < change) {
+              EffectMeasureManager.AddTotalValueData(DinosaurLib.EnumMasterDataParam.SELL_FLAG_ON, change, 1);
           }
           // Measured from the value on screen, so a change that arrives during an animation
           // continues from where the counter is.
@@ -129,24 +129,24 @@ public class MainValue : MonoBehaviour {
               _coinsSpeed = _speed3;
           }
       }
-      float num2;
+      float step;
       // Frame time is capped at 0.1 s, so a long hitch cannot skip most of the animation in one
       // step.
       if (Time.deltaTime < 0.1f) {
-          num2 = _fixedDiffCoins * Time.deltaTime;
+          step = _fixedDiffCoins * Time.deltaTime;
       } else {
-          num2 = _fixedDiffCoins * 0.1f;
+          step = _fixedDiffCoins * 0.1f;
       }
 
       // Example: a gap of 1000 at 0.02 s per frame gives 1000*0.02/2 = 10 per frame, about 2 s in
       // total.
-      num2 /= _coinsSpeed;
+      step /= _coinsSpeed;
       // Steps under 1 would truncate to 0 and stall, so the counter moves at least 1 per frame.
-      if (1 < Mathf.Abs(num2)) {
-          _animationValue[0] += (long)num2;
-      } else if (num2 < 0) {
+      if (1 < Mathf.Abs(step)) {
+          _animationValue[0] += (long)step;
+      } else if (step < 0) {
           _animationValue[0]--;
-      } else if (0 < num2) {
+      } else if (0 < step) {
           _animationValue[0]++;
       }
       // Clamps overshoot in the direction of travel, so the counter always lands exactly on the
@@ -171,16 +171,16 @@ public class MainValue : MonoBehaviour {
       }
 
       if (_jewelsValue != CurrentPlayer.playerData.statusInfo.jewels) {
-          int num = (int)(CurrentPlayer.playerData.statusInfo.jewels - _jewelsValue);
+          int change = (int)(CurrentPlayer.playerData.statusInfo.jewels - _jewelsValue);
           GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_STOCK, 2, (int)CurrentPlayer.playerData.statusInfo.jewels, false);
-          if (0 < num) {
-              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_COLLECT, 2, num, false);
+          if (0 < change) {
+              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_COLLECT, 2, change, false);
           } else {
               GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.LESS_THAN_OR_EQUAL, 2, (int)CurrentPlayer.playerData.statusInfo.jewels, false);
-              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_USE_VALUE, 2, -(num), false);
+              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_USE_VALUE, 2, -(change), false);
           }
-          if (0 < num) {
-              EffectMeasureManager.AddTotalValueData(DinosaurLib.EnumMasterDataParam.DINO_KIND_MEAT, num, 1);
+          if (0 < change) {
+              EffectMeasureManager.AddTotalValueData(DinosaurLib.EnumMasterDataParam.DINO_KIND_MEAT, change, 1);
           }
           _fixedDiffJewels = CurrentPlayer.playerData.statusInfo.jewels - _animationValue[1];
           _jewelsValue = CurrentPlayer.playerData.statusInfo.jewels;
@@ -190,19 +190,19 @@ public class MainValue : MonoBehaviour {
               _jewelsSpeed = _speed3;
           }
       }
-      float num2;
+      float step;
       if (Time.deltaTime < 0.1f) {
-          num2 = _fixedDiffJewels * Time.deltaTime;
+          step = _fixedDiffJewels * Time.deltaTime;
       } else {
-          num2 = _fixedDiffJewels * 0.1f;
+          step = _fixedDiffJewels * 0.1f;
       }
 
-      num2 /= _jewelsSpeed;
-      if (1 < Mathf.Abs(num2)) {
-          _animationValue[1] += (long)num2;
-      } else if (num2 < 0) {
+      step /= _jewelsSpeed;
+      if (1 < Mathf.Abs(step)) {
+          _animationValue[1] += (long)step;
+      } else if (step < 0) {
           _animationValue[1]--;
-      } else if (0 < num2) {
+      } else if (0 < step) {
           _animationValue[1]++;
       }
       if (_fixedDiffJewels < 0 && _animationValue[1] < CurrentPlayer.playerData.statusInfo.jewels) {
@@ -226,16 +226,16 @@ public class MainValue : MonoBehaviour {
       }
 
       if (_foodsValue != CurrentPlayer.playerData.statusInfo.foods) {
-          int num = (int)(CurrentPlayer.playerData.statusInfo.foods - _foodsValue);
+          int change = (int)(CurrentPlayer.playerData.statusInfo.foods - _foodsValue);
           GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_STOCK, 3, (int)CurrentPlayer.playerData.statusInfo.foods, false);
-          if (0 < num) {
-              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_COLLECT, 3, num, false);
+          if (0 < change) {
+              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_COLLECT, 3, change, false);
           } else {
               GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.LESS_THAN_OR_EQUAL, 3, (int)CurrentPlayer.playerData.statusInfo.foods, false);
-              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_USE_VALUE, 3, -(num), false);
+              GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_USE_VALUE, 3, -(change), false);
           }
-          if (0 < num) {
-              EffectMeasureManager.AddTotalValueData(DinosaurLib.EnumMasterDataParam.DINO_KIND_HERBIVOROUS, num, 1);
+          if (0 < change) {
+              EffectMeasureManager.AddTotalValueData(DinosaurLib.EnumMasterDataParam.DINO_KIND_HERBIVOROUS, change, 1);
           }
           _fixedDiffFoods = CurrentPlayer.playerData.statusInfo.foods - _animationValue[2];
           _foodsValue = CurrentPlayer.playerData.statusInfo.foods;
@@ -245,19 +245,19 @@ public class MainValue : MonoBehaviour {
               _foodsSpeed = _speed3;
           }
       }
-      float num2;
+      float step;
       if (Time.deltaTime < 0.1f) {
-          num2 = _fixedDiffFoods * Time.deltaTime;
+          step = _fixedDiffFoods * Time.deltaTime;
       } else {
-          num2 = _fixedDiffFoods * 0.1f;
+          step = _fixedDiffFoods * 0.1f;
       }
 
-      num2 /= _foodsSpeed;
-      if (1 < Mathf.Abs(num2)) {
-          _animationValue[2] += (long)num2;
-      } else if (num2 < 0) {
+      step /= _foodsSpeed;
+      if (1 < Mathf.Abs(step)) {
+          _animationValue[2] += (long)step;
+      } else if (step < 0) {
           _animationValue[2]--;
-      } else if (0 < num2) {
+      } else if (0 < step) {
           _animationValue[2]++;
       }
       if (_fixedDiffFoods < 0 && _animationValue[2] < CurrentPlayer.playerData.statusInfo.foods) {
