@@ -322,10 +322,10 @@ public class TopRightButtonManager : MonoBehaviour
 	{
 		// Seconds since the Unix epoch on the game's clock, the same scale as the discount start
 		// and end times.
-		long num = (long)(DinoDateTime.GetDinosaurPstTime(false) - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds;
+		long now = (long)(DinoDateTime.GetDinosaurPstTime(false) - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds;
 		// Both bounds are exclusive. With no discount both are 0, so no time passes and the button
 		// stays hidden.
-		if (num > specialOfferStartTime && num < specialOfferEndTime && !TutorialController.InTutorialNow() && CurrentPlayer.IsPlayer())
+		if (now > specialOfferStartTime && now < specialOfferEndTime && !TutorialController.InTutorialNow() && CurrentPlayer.IsPlayer())
 		{
 			specialOfferButton.SetActive(true);
 			switch (specialOfferUiKind)
@@ -337,8 +337,8 @@ public class TopRightButtonManager : MonoBehaviour
 				SetSpecialOfferCharaSprite();
 				break;
 			}
-			long num2 = specialOfferEndTime - num;
-			specialOfferReaminingTimeLabel.text = Util.StrRemainingTime((int)num2);
+			long remaining = specialOfferEndTime - now;
+			specialOfferReaminingTimeLabel.text = Util.StrRemainingTime((int)remaining);
 		}
 		else
 		{
@@ -348,16 +348,16 @@ public class TopRightButtonManager : MonoBehaviour
 
 	private void SetSpecialOfferCharaSprite()
 	{
-		UIAtlas uIAtlas = Resources.Load<UIAtlas>("Atlas/Icon/SpecialOfferDragonIconAtlas");
+		UIAtlas atlas = Resources.Load<UIAtlas>("Atlas/Icon/SpecialOfferDragonIconAtlas");
 		// Egg number padded to three digits, e.g. egg 7 gives "Btn_Sim_Main_LimitedDiscount007".
-		string text = $"Btn_Sim_Main_LimitedDiscount{specialOfferAvailableEgg:000}";
+		string spriteName = $"Btn_Sim_Main_LimitedDiscount{specialOfferAvailableEgg:000}";
 		// Egg 0, or a name missing from the atlas, falls back to the generic sprite.
-		if (specialOfferAvailableEgg == 0 || uIAtlas.GetSprite(text) == null)
+		if (specialOfferAvailableEgg == 0 || atlas.GetSprite(spriteName) == null)
 		{
-			text = "Btn_Sim_Main_LimitedDiscount2";
+			spriteName = "Btn_Sim_Main_LimitedDiscount2";
 		}
-		specialOfferSprite.atlas = uIAtlas;
-		specialOfferSprite.spriteName = text;
+		specialOfferSprite.atlas = atlas;
+		specialOfferSprite.spriteName = spriteName;
 	}
 
 	private void CheckDailyBonusButton()
@@ -365,40 +365,40 @@ public class TopRightButtonManager : MonoBehaviour
 		if (IsEnableDailyBonus() && !TutorialController.InTutorialNow() && CurrentPlayer.IsPlayer())
 		{
 			dailyBonusButton.SetActive(true);
-			string empty = string.Empty;
+			string remainingText = string.Empty;
 			DailyBonusInfo masterDailyBonusInfo = DApiReceiverData.masterDailyBonusInfo;
 			// Negative once the bonus period has ended; that case shows 00:00:00 below.
-			int num = (int)(masterDailyBonusInfo.endDatetime - DinoDateTime.GetDinosaurPstTime(false)).TotalSeconds;
-			if (num > 0)
+			int remainingSec = (int)(masterDailyBonusInfo.endDatetime - DinoDateTime.GetDinosaurPstTime(false)).TotalSeconds;
+			if (remainingSec > 0)
 			{
-				int num2 = num / DinoDateTime.OneDaySec;
-				if (0 < num2)
+				int days = remainingSec / DinoDateTime.OneDaySec;
+				if (0 < days)
 				{
 					// Hours left after the whole days are taken off.
-					int num3 = (num - num2 * DinoDateTime.OneDaySec) / 3600;
-					if (num3 < 0)
+					int hours = (remainingSec - days * DinoDateTime.OneDaySec) / 3600;
+					if (hours < 0)
 					{
-						num3 = 0;
+						hours = 0;
 					}
-					empty = string.Format(Localization.Get("ArenaBattleSeasonInfoDay"), num2, num3);
+					remainingText = string.Format(Localization.Get("ArenaBattleSeasonInfoDay"), days, hours);
 				}
 				else
 				{
 					// Under a day the label shows hh:mm:ss, e.g. 3725 seconds gives 01:02:05.
-					int num4 = num / 3600;
-					int num5 = (num - 3600 * num4) / 60;
-					int num6 = num - 3600 * num4 - num5 * 60;
-					empty = string.Format(Localization.Get("ArenaBattleSeasonInfoHour"), num4.ToString("D2"), num5.ToString("D2"), num6.ToString("D2"));
+					int hours = remainingSec / 3600;
+					int minutes = (remainingSec - 3600 * hours) / 60;
+					int seconds = remainingSec - 3600 * hours - minutes * 60;
+					remainingText = string.Format(Localization.Get("ArenaBattleSeasonInfoHour"), hours.ToString("D2"), minutes.ToString("D2"), seconds.ToString("D2"));
 				}
 			}
 			else
 			{
-				empty = string.Format(Localization.Get("ArenaBattleSeasonInfoHour"), "00", "00", "00");
+				remainingText = string.Format(Localization.Get("ArenaBattleSeasonInfoHour"), "00", "00", "00");
 			}
 			// Assigned only on change so the label is not rewritten every frame.
-			if (dailyBonusReaminingTimeLabel.text != empty)
+			if (dailyBonusReaminingTimeLabel.text != remainingText)
 			{
-				dailyBonusReaminingTimeLabel.text = empty;
+				dailyBonusReaminingTimeLabel.text = remainingText;
 			}
 		}
 		else
