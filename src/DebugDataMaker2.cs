@@ -183,18 +183,18 @@ public class DebugDataMaker2 : MonoBehaviour {
 		if (GUI.Button(new Rect(0f, 20f, 150f, 20f), "Calc3DPosition"))
 		{
 			// Input grid coordinates are 1-based; the position maker takes 0-based, hence the - 1.
-			Vector3 vector = ObjectPositionMaker.Calc3DPos((int)vecObjPosition.x - 1, (int)vecObjPosition.z - 1, (int)fObjScale, vecStageSize);
-			print("x: " + vector.x + "    z: " + vector.z);
+			Vector3 position = ObjectPositionMaker.Calc3DPos((int)vecObjPosition.x - 1, (int)vecObjPosition.z - 1, (int)fObjScale, vecStageSize);
+			print("x: " + position.x + "    z: " + position.z);
 		}
 	}
 
 	private float[] GeneratePosition(float posx, float posz, int size)
 	{
-		Vector3 vector = ObjectPositionMaker.Calc3DPos((int)posx - 1, (int)posz - 1, size, vecStageSize);
+		Vector3 position = ObjectPositionMaker.Calc3DPos((int)posx - 1, (int)posz - 1, size, vecStageSize);
 		return new float[2]
 		{
-			vector.x,
-			vector.z
+			position.x,
+			position.z
 		};
 	}
 
@@ -204,24 +204,24 @@ public class DebugDataMaker2 : MonoBehaviour {
 	/// </summary>
 	private void GenerateJson(string filePath)
 	{
-		List<string> list = new List<string>();
-		string[] array = File.ReadAllLines(filePath);
-		for (int i = 0; i < array.Length; i++)
+		List<string> jsonObjects = new List<string>();
+		string[] lines = File.ReadAllLines(filePath);
+		for (int i = 0; i < lines.Length; i++)
 		{
 			// Empty fields are dropped, so a blank line gives all zeros, and id 0 then fails the
-			// size lookup. More than three fields overflow array3. A non-integer field makes
+			// size lookup. More than three fields overflow values. A non-integer field makes
 			// int.Parse throw.
-			string[] array2 = array[i].Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-			float[] array3 = new float[3];
-			for (int j = 0; j < array2.Length; j++)
+			string[] fields = lines[i].Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+			float[] values = new float[3];
+			for (int j = 0; j < fields.Length; j++)
 			{
-				array3[j] = int.Parse(array2[j]);
+				values[j] = int.Parse(fields[j]);
 			}
-			float[] array4 = GeneratePosition(array3[0], array3[1], SizeIDDictionary[(int)array3[2]]);
+			float[] position = GeneratePosition(values[0], values[1], SizeIDDictionary[(int)values[2]]);
 			// Numbers start at 1 and follow line order.
-			list.Add(GenerateJsonString(i + 1, (int)array3[2], array4[0], array4[1]));
+			jsonObjects.Add(GenerateJsonString(i + 1, (int)values[2], position[0], position[1]));
 		}
-		string contents = string.Join("," + Environment.NewLine, list.ToArray());
+		string contents = string.Join("," + Environment.NewLine, jsonObjects.ToArray());
 		File.WriteAllText(filePath + "_result.txt", contents);
 	}
 
