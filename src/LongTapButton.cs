@@ -43,23 +43,23 @@ public class LongTapButton : ButtonBase
 		ChangeColor(isDown);
 		if (isDown)
 		{
-			BoxCollider component = GetComponent<BoxCollider>();
-			if (component != null)
+			BoxCollider boxCollider = GetComponent<BoxCollider>();
+			if (boxCollider != null)
 			{
 				// While pressed the collider grows by the shared factor so a finger drifting
 				// slightly keeps the hold; it is reset on release.
-				component.size = _buttonSize * ButtonBase._buttonBairitsu;
+				boxCollider.size = _buttonSize * ButtonBase._buttonBairitsu;
 			}
-			_collider = component;
+			_collider = boxCollider;
 		}
 		else
 		{
-			BoxCollider component2 = GetComponent<BoxCollider>();
-			if (component2 != null)
+			BoxCollider boxCollider = GetComponent<BoxCollider>();
+			if (boxCollider != null)
 			{
-				component2.size = _buttonSize;
+				boxCollider.size = _buttonSize;
 			}
-			_collider = component2;
+			_collider = boxCollider;
 		}
 		if (isDown)
 		{
