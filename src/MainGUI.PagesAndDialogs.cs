@@ -777,14 +777,14 @@ public partial class MainGUI : MonoBehaviour
 
 	public void SetEggStorageNumber()
 	{
-		int num = 0;
+		int unseenCount = 0;
 		// 未見卵
 		if (DinosaurLib.DApiReceiverData.playerData.havingStorageEggs != null) {
 			// Duplicate eggs of one master id are counted once. The view-manage index is masterId
 			// - 1.
 			foreach (int masterId in DinosaurLib.DApiReceiverData.playerData.havingStorageEggs.Distinct()) {
 				if (DinosaurLib.DApiReceiverData.playerData.playerViewManege.eggStorage[masterId - 1].referCount == 0) {
-					num++;
+					unseenCount++;
 				}
 			}
 		}
@@ -792,7 +792,7 @@ public partial class MainGUI : MonoBehaviour
     	if (DinosaurLib.DApiReceiverData.playerData.havingStorageTreasures != null) {
     		for (int i = 0; i < DinosaurLib.DApiReceiverData.playerData.havingStorageTreasures.Count; ++i) {
     			if (DinosaurLib.DApiReceiverData.playerData.havingStorageTreasures[i].viewCnt == 0) {
-    				num++;
+    				unseenCount++;
                 }
             }
         }
@@ -800,15 +800,15 @@ public partial class MainGUI : MonoBehaviour
         if (DinosaurLib.DApiReceiverData.playerData.havingStorageTickets != null) {
             for (int i = 0; i < DinosaurLib.DApiReceiverData.playerData.havingStorageTickets.Count; ++i) {
                 if (DinosaurLib.DApiReceiverData.playerData.havingStorageTickets[i].viewCnt == 0) {
-                    num++;
+                    unseenCount++;
                 }
             }
         }
     	// The badge total is unseen egg kinds plus unseen treasures plus unseen tickets. The badge
     	// is hidden at zero.
-    	if (0 < num) {
+    	if (0 < unseenCount) {
 			this.eggStorageNumber.transform.parent.parent.gameObject.SetActive(true);
-			this.eggStorageNumber.text = num.ToString();
+			this.eggStorageNumber.text = unseenCount.ToString();
 		}
 		else {
 			this.eggStorageNumber.transform.parent.parent.gameObject.SetActive(false);
