@@ -332,9 +332,9 @@ public class FinishDialog : AlertBt2Dialog {
 				EffectMeasureManager.AddUsedValueData(EnumEffectMeasureCategory1.HATCH, EnumEffectMeasureCategory2.SPEEDUP, EnumMasterDataParam.DINO_KIND_MEAT, egg.cMaster.id, _needJewel, 0);
 				break;
 			case ObjectType.Eliminate:
-				var obj = _selectObject.GetComponent<Obstacle>();
-				obj.MFinishEliminate();
-				EffectMeasureManager.AddUsedValueData(EnumEffectMeasureCategory1.OBSTACLE, EnumEffectMeasureCategory2.SPEEDUP, EnumMasterDataParam.DINO_KIND_MEAT, obj.cMaster.id, _needJewel, 0);
+				var obstacle = _selectObject.GetComponent<Obstacle>();
+				obstacle.MFinishEliminate();
+				EffectMeasureManager.AddUsedValueData(EnumEffectMeasureCategory1.OBSTACLE, EnumEffectMeasureCategory2.SPEEDUP, EnumMasterDataParam.DINO_KIND_MEAT, obstacle.cMaster.id, _needJewel, 0);
 				break;
             case ObjectType.Goal:
                 EffectMeasureManager.AddUsedValueData(EnumEffectMeasureCategory1.GOAL, EnumEffectMeasureCategory2.SPEEDUP, EnumMasterDataParam.DINO_KIND_MEAT, 0, _needJewel, 0);
