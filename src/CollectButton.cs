@@ -48,7 +48,6 @@ public class CollectButton : MainChoiseButton
 
     private bool CheckTutorial()
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 }
