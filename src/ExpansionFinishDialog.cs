@@ -43,32 +43,32 @@ public class ExpansionFinishDialog : Dialog
 	private void ShowReward(DinosaurLib.ExpandCondition ec)
 	{
 		this._subject.text = Localization.Get("ExpansionFinishDialogTitle");
-		string text = string.Empty;
+		string ordinal = string.Empty;
 		switch (ec.id)
 		{
 		case 1:
-			text = Localization.Get("1st");
+			ordinal = Localization.Get("1st");
 			break;
 		case 2:
-			text = Localization.Get("2nd");
+			ordinal = Localization.Get("2nd");
 			break;
 		case 3:
-			text = Localization.Get("3rd");
+			ordinal = Localization.Get("3rd");
 			break;
 		case 4:
-			text = Localization.Get("4th");
+			ordinal = Localization.Get("4th");
 			break;
 		case 5:
-			text = Localization.Get("5th");
+			ordinal = Localization.Get("5th");
 			break;
 		case 6:
-			text = Localization.Get("6th");
+			ordinal = Localization.Get("6th");
 			break;
 		default:
-			text = Localization.Get("7th");
+			ordinal = Localization.Get("7th");
 			break;
 		}
-		this._info.text = string.Format(Localization.Get("ExpansionFinishDialogInfo"), text);
+		this._info.text = string.Format(Localization.Get("ExpansionFinishDialogInfo"), ordinal);
 		this._reward.text = string.Empty;
 	}
 
@@ -142,11 +142,10 @@ public class ExpansionFinishDialog : Dialog
 			{
 				break;
 			}
-			ParticleEmitter[] componentsInChildren = obj.GetComponentsInChildren<ParticleEmitter>();
-			ParticleEmitter[] array = componentsInChildren;
-			for (int j = 0; j < array.Length; j++)
+			ParticleEmitter[] emitters = obj.GetComponentsInChildren<ParticleEmitter>();
+			for (int j = 0; j < emitters.Length; j++)
 			{
-				ParticleEmitter particleEmitter = array[j];
+				ParticleEmitter particleEmitter = emitters[j];
 				particleEmitter.Emit();
 			}
 			if (this._close)
