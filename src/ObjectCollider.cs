@@ -139,7 +139,7 @@ public abstract class ObjectCollider : MonoBehaviour
             // together along a straight line. MoveTowards never overshoots, but an offset too small
             // to normalize gives a zero direction and no step, so the loop ends there.
             if (vecVelocity == Vector3.zero) break;
-            goMapCamera.transform.localPosition	= (Vector3)new Vector3(Mathf.MoveTowards(goMapCamera.transform.localPosition.x, vecStartPosition.x, Mathf.Abs(fSpeed * vecVelocity.x * Time.deltaTime)),
+            goMapCamera.transform.localPosition	= new Vector3(Mathf.MoveTowards(goMapCamera.transform.localPosition.x, vecStartPosition.x, Mathf.Abs(fSpeed * vecVelocity.x * Time.deltaTime)),
                                                                             goMapCamera.transform.localPosition.y,
                                                                             Mathf.MoveTowards(goMapCamera.transform.localPosition.z, vecStartPosition.z, Mathf.Abs(fSpeed * vecVelocity.z * Time.deltaTime)));
 
@@ -615,24 +615,24 @@ public abstract class ObjectCollider : MonoBehaviour
         int count = GameObjectList.foodhouse.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.foodhouse[i]).GetComponentInChildren<ObjectCollider>().MSetImageCollider();
+            GameObjectList.foodhouse[i].GetComponentInChildren<ObjectCollider>().MSetImageCollider();
         }
         count = GameObjectList.obstacle.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.obstacle[i]).GetComponentInChildren<ObjectCollider>().MSetImageCollider();
+            GameObjectList.obstacle[i].GetComponentInChildren<ObjectCollider>().MSetImageCollider();
         }
 
         count = GameObjectList.habitats.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.habitats[i]).GetComponentInChildren<ObjectCollider>().MSetImageCollider();
+            GameObjectList.habitats[i].GetComponentInChildren<ObjectCollider>().MSetImageCollider();
         }
 
         count = GameObjectList.decoration.Count;
         for (int i = 0; i < count; i++)
         {
-            CDecoration cDeco = ((GameObject)GameObjectList.decoration[i]).GetComponentInChildren<CDecoration>();
+            CDecoration cDeco = GameObjectList.decoration[i].GetComponentInChildren<CDecoration>();
             if(cDeco == null) { continue; }
             cDeco.MSetImageCollider();
         }
@@ -640,7 +640,7 @@ public abstract class ObjectCollider : MonoBehaviour
         count = GameObjectList.coinPot.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.coinPot[i]).GetComponentInChildren<ObjectCollider>().MSetImageCollider();
+            GameObjectList.coinPot[i].GetComponentInChildren<ObjectCollider>().MSetImageCollider();
         }
 
         if (GameObjectList.nest != null)
@@ -670,7 +670,7 @@ public abstract class ObjectCollider : MonoBehaviour
         count = GameObjectList.magicTemples.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.magicTemples[i]).GetComponentInChildren<ObjectCollider>().MSetImageCollider();
+            GameObjectList.magicTemples[i].GetComponentInChildren<ObjectCollider>().MSetImageCollider();
         }
 
         if (GameObjectList.melranorMansion != null)
@@ -688,27 +688,27 @@ public abstract class ObjectCollider : MonoBehaviour
         int count = GameObjectList.foodhouse.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.foodhouse[i]).GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
+            GameObjectList.foodhouse[i].GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
         }
         count = GameObjectList.obstacle.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.obstacle[i]).GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
+            GameObjectList.obstacle[i].GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
         }
         count = GameObjectList.habitats.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.habitats[i]).GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
+            GameObjectList.habitats[i].GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
         }
         count = GameObjectList.coinPot.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.coinPot[i]).GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
+            GameObjectList.coinPot[i].GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
         }
         count = GameObjectList.decoration.Count;
         for (int i = 0; i < count; i++)
         {
-            CDecoration cDeco = ((GameObject)GameObjectList.decoration[i]).GetComponentInChildren<CDecoration>();
+            CDecoration cDeco = GameObjectList.decoration[i].GetComponentInChildren<CDecoration>();
             if (cDeco == null) { continue; }
             cDeco.MUnSetImageCollider();
         }
@@ -742,7 +742,7 @@ public abstract class ObjectCollider : MonoBehaviour
         count = GameObjectList.magicTemples.Count;
         for (int i = 0; i < count; i++)
         {
-            ((GameObject)GameObjectList.magicTemples[i]).GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
+            GameObjectList.magicTemples[i].GetComponentInChildren<ObjectCollider>().MUnSetImageCollider();
         }
 
         if (GameObjectList.melranorMansion != null)
