@@ -98,7 +98,7 @@ public class ExpansionFinishDialog : Dialog
 
 	private IEnumerator EmitParticle()
 	{
-		yield return new WaitForSeconds(0.7f);
+		yield return new WaitForSeconds(FireworksDelay);
 		this.effectList = new List<GameObject>();
 		GameObject effect = null;
 		// The _close checks let a quick close stop the sequence between steps. Objects created
