@@ -509,12 +509,12 @@ public partial class MainGUI : MonoBehaviour
 		// the dialog status is cleared and the main screen is rechecked.
 		_anchorDepth++;
 		
-		if ( (_anchorDepth) == 2 ) {
+		if ( (_anchorDepth) == ANCHOR_DEPTH ) {
 			SetDialogStatus(false);
 			MainGUI.GetMainGUI().CheckStatus();
-		}else if ( (_anchorDepth)  > 2 ) {
+		}else if ( (_anchorDepth)  > ANCHOR_DEPTH ) {
 			SetDialogStatus(false);
-			_anchorDepth = 2;
+			_anchorDepth = ANCHOR_DEPTH;
 			MainGUI.GetMainGUI().CheckStatus();
 			
 			DebugPlayMode.LogError("DialogPositionError!");

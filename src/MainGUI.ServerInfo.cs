@@ -779,7 +779,7 @@ public partial class MainGUI : MonoBehaviour
             TutorialFinish finish = endTutorial.GetComponent<TutorialFinish>();
             finish.FadeOut();
             // The device-change alert is pushed back by half a second after the finish fade.
-            alertDeviceChangeShowDelay = 0.5f;
+            alertDeviceChangeShowDelay = ALERT_DEVICE_CHANGE_SHOW_DELAY;
             
             SdkEvent.TutorialProgress(7);
 

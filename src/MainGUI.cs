@@ -111,7 +111,7 @@ public partial class MainGUI : MonoBehaviour
 	private const float				AMBIENT_START_TIME				= 0.0f;
 	
 	private static MainGUI			_mainGUI					= null;
-	private static int				_anchorDepth						= 2;
+	private static int				_anchorDepth						= ANCHOR_DEPTH;
 	private Vector2					_screenSize						= Vector2.zero;
 
 	public const string             KEY_ALERT_DEVICECHANGE_SHOW     = "KEY_ALERT_DEVICECHANGE_SHOW";
@@ -887,7 +887,7 @@ public partial class MainGUI : MonoBehaviour
 		
 		// The 2 second wait lets the jackpot motion play before the dialog covers it. OpenDialog
 		// is already set, so status checks stop during the wait.
-		yield return new WaitForSeconds(2.0f);
+		yield return new WaitForSeconds(JACKPOT_MOTION_TIME);
 		
 		GameObject box = Instantiate(Resources.Load("Prefab/Dialog/JackpotDialog")) as GameObject;
 		SetDialogPostion(box);
