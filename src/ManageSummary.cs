@@ -263,10 +263,10 @@ public class ManageSummary : MonoBehaviour
 	{
 		for( int i = 0; i < _listGrid.transform.childCount; i++ )
 		{
-			GameObject gameObject = _listGrid.transform.GetChild(i).gameObject;
-			if (gameObject.name.Contains("chara"))
+			GameObject child = _listGrid.transform.GetChild(i).gameObject;
+			if (child.name.Contains("chara"))
 			{
-				Destroy(gameObject);
+				Destroy(child);
 			}
 		}
 	}
