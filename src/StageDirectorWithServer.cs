@@ -1065,7 +1065,6 @@ public class StageDirectorWithServer : MonoBehaviour {
 		{
 			return ;
 		}
-		//#920
 		DinosaurLib.ExpansionSpecialData expansionSpecialData =	CurrentPlayer.playerData.expansionSpecialData;
         for(uint i = 0; i < expansionSpecialData.items.Length; i ++)
 		{
@@ -1221,7 +1220,6 @@ public class StageDirectorWithServer : MonoBehaviour {
 			// seconds.
 			float maxZoomIn			=	(camSize - 7) / 3;
 			
-			//#948
 			Vector3 target          = ec.expansionFlag == 3 ? EXPANSION_SPECIAL_FINISH_FOCUS[0][targetNum] : vecAnimationFocusTarget[0, targetNum];
 			
 			// Speed is set once from the starting distance, so the pan and the zoom finish at
@@ -1274,7 +1272,7 @@ public class StageDirectorWithServer : MonoBehaviour {
 		expansionAnimation = false;
 		
 		MainGUI.GetMainGUI().SetExpansionFinishDialog(ec);
-		MainGUI.GetMainGUI().CheckStatus(); // #941
+		MainGUI.GetMainGUI().CheckStatus();
 		
 		
 		Destroy(planeCollider);
