@@ -232,7 +232,7 @@ public class MainPlayer : MonoBehaviour
 		_friendNextExp = CalcPlayerLv.CalcNextExp(_friendPlayerLv);
 		_friendNowExp = -1;
 
-		int previousLv = CalcPlayerLv.CalcNowExp( _friendPlayerLv, CurrentPlayer.playerData.totalExp );
+		int nowExp = CalcPlayerLv.CalcNowExp( _friendPlayerLv, CurrentPlayer.playerData.totalExp );
 
 		// 次の必要経験値がない時は表示をリセット
 		if ( _friendNextExp <= 0 )
@@ -240,7 +240,7 @@ public class MainPlayer : MonoBehaviour
 			_progressBar.SetProgress( 0 );
 			return;
 		}
-		float per = (float)previousLv / (float)_friendNextExp;
+		float per = (float)nowExp / (float)_friendNextExp;
 		_progressBar.SetProgress( per );
 
 		int per2 = (int)(per * 100f);
