@@ -145,8 +145,7 @@ public class ExpansionFinishDialog : Dialog
 			ParticleEmitter[] emitters = obj.GetComponentsInChildren<ParticleEmitter>();
 			for (int j = 0; j < emitters.Length; j++)
 			{
-				ParticleEmitter particleEmitter = emitters[j];
-				particleEmitter.Emit();
+				emitters[j].Emit();
 			}
 			if (this._close)
 			{
