@@ -97,29 +97,29 @@ public class DragonRareDialog : Dialog
 			this.StarReposition(rarity);
 		}
 		SoundManager.PlaySE(SoundManager.SE_TYPE.WARP1, false, 1f, false);
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/MainPage/Effect/CFXM4 Magical Ring")) as GameObject;
-		if (gameObject != null)
+		GameObject effect = UnityEngine.Object.Instantiate(Resources.Load("Prefab/MainPage/Effect/CFXM4 Magical Ring")) as GameObject;
+		if (effect != null)
 		{
-			this.effectList.Add(gameObject);
-			gameObject.transform.parent = this.effectRoot.transform;
+			this.effectList.Add(effect);
+			effect.transform.parent = this.effectRoot.transform;
 			if (this.particleCamera != null)
 			{
-				gameObject.transform.parent = this.particleCamera.transform;
+				effect.transform.parent = this.particleCamera.transform;
 			}
-			gameObject.transform.localPosition = new Vector3(0f, -18f, 0f);
-			gameObject.transform.localScale = Vector3.one;
+			effect.transform.localPosition = new Vector3(0f, -18f, 0f);
+			effect.transform.localScale = Vector3.one;
 		}
-		gameObject = (UnityEngine.Object.Instantiate(Resources.Load("Prefab/MainPage/Effect/CFXM2_PowerAura")) as GameObject);
-		if (gameObject != null)
+		effect = (UnityEngine.Object.Instantiate(Resources.Load("Prefab/MainPage/Effect/CFXM2_PowerAura")) as GameObject);
+		if (effect != null)
 		{
-			this.effectList.Add(gameObject);
-			gameObject.transform.parent = this.effectRoot.transform;
+			this.effectList.Add(effect);
+			effect.transform.parent = this.effectRoot.transform;
 			if (this.particleCamera != null)
 			{
-				gameObject.transform.parent = this.particleCamera.transform;
+				effect.transform.parent = this.particleCamera.transform;
 			}
-			gameObject.transform.localPosition = new Vector3(0f, -18f, 0f);
-			gameObject.transform.localScale = Vector3.one;
+			effect.transform.localPosition = new Vector3(0f, -18f, 0f);
+			effect.transform.localScale = Vector3.one;
 		}
 		this.egg.spriteName = string.Format("Egg{0:d3}", this.masterDragon.id);
 		this.charaLabel.text = this.masterDragon.name;
@@ -130,25 +130,25 @@ public class DragonRareDialog : Dialog
 	{
 		// Centres the row on x = 0. For example, with 5 stars of size 40: half is 2.5, so the
 		// first star is at -(100 + 8) = -108, and each next star is 44 further right.
-		float num = (float)rarity / 2f;
-		GameObject gameObject = null;
+		float half = (float)rarity / 2f;
+		GameObject previousStar = null;
 		for (int i = 0; i < rarity; i++)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.starPrefab);
-			gameObject2.transform.SetParent(this.bg.transform, false);
+			GameObject star = UnityEngine.Object.Instantiate<GameObject>(this.starPrefab);
+			star.transform.SetParent(this.bg.transform, false);
 			if (i == 0)
 			{
-				gameObject2.transform.localPosition = new Vector3(-((float)this.starSize * num + 4f * (num - 0.5f)), this.starPrefab.transform.localPosition.y, this.starPrefab.transform.localPosition.z);
+				star.transform.localPosition = new Vector3(-((float)this.starSize * half + 4f * (half - 0.5f)), this.starPrefab.transform.localPosition.y, this.starPrefab.transform.localPosition.z);
 			}
 			else
 			{
-				Vector3 localPosition = gameObject.transform.localPosition;
+				Vector3 localPosition = previousStar.transform.localPosition;
 				localPosition.x += (float)this.starSize + 4f;
-				gameObject2.transform.localPosition = localPosition;
+				star.transform.localPosition = localPosition;
 			}
-			gameObject = gameObject2;
+			previousStar = star;
 			// Stars fade in one after another, 0.07 s apart, starting at 0.63 s.
-			gameObject2.GetComponent<TweenAlpha>().delay = 0.63f + 0.07f * (float)i;
+			star.GetComponent<TweenAlpha>().delay = 0.63f + 0.07f * (float)i;
 		}
 	}
 
@@ -158,19 +158,19 @@ public class DragonRareDialog : Dialog
 		// closing allowed at 7.3 s.
 		yield return new WaitForSeconds(0.16f);
 		yield return new WaitForSeconds(3.14f);
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/MainPage/Effect/CFXM4 Shiny")) as GameObject;
-		if (gameObject != null)
+		GameObject effect = UnityEngine.Object.Instantiate(Resources.Load("Prefab/MainPage/Effect/CFXM4 Shiny")) as GameObject;
+		if (effect != null)
 		{
-			this.effectList.Add(gameObject);
-			gameObject.transform.parent = this.effectRoot.transform;
+			this.effectList.Add(effect);
+			effect.transform.parent = this.effectRoot.transform;
 			if (this.particleCamera != null)
 			{
-				gameObject.transform.parent = this.particleCamera.transform;
+				effect.transform.parent = this.particleCamera.transform;
 			}
 			// Queue 4000 draws this effect above the dialog bands that start at 3500.
-			ChangeRenderQueue.GameObjectChangeQueue(gameObject, 4000);
-			gameObject.transform.localPosition = new Vector3(0f, -150f, 0f);
-			gameObject.transform.localScale = Vector3.one;
+			ChangeRenderQueue.GameObjectChangeQueue(effect, 4000);
+			effect.transform.localPosition = new Vector3(0f, -150f, 0f);
+			effect.transform.localScale = Vector3.one;
 		}
 		yield return new WaitForSeconds(0.7f);
 		this.egg.enabled = false;
@@ -178,17 +178,17 @@ public class DragonRareDialog : Dialog
 		this.SetMotionData(DinosaurLib.EnumMotionDinosaur.SimDiaWait);
 		yield return new WaitForSeconds(1.2f);
 		this.megarea.SetActive(true);
-		gameObject = (UnityEngine.Object.Instantiate(Resources.Load("Prefab/MainPage/Effect/CFXM2_ShinyItem")) as GameObject);
-		if (gameObject != null)
+		effect = (UnityEngine.Object.Instantiate(Resources.Load("Prefab/MainPage/Effect/CFXM2_ShinyItem")) as GameObject);
+		if (effect != null)
 		{
-			this.effectList.Add(gameObject);
-			gameObject.transform.parent = this.effectRoot.transform;
+			this.effectList.Add(effect);
+			effect.transform.parent = this.effectRoot.transform;
 			if (this.particleCamera != null)
 			{
-				gameObject.transform.parent = this.particleCamera.transform;
+				effect.transform.parent = this.particleCamera.transform;
 			}
-			gameObject.transform.localPosition = new Vector3(0f, 50f, 0f);
-			gameObject.transform.localScale = Vector3.one;
+			effect.transform.localPosition = new Vector3(0f, 50f, 0f);
+			effect.transform.localScale = Vector3.one;
 		}
 		this.SetMotionData(DinosaurLib.EnumMotionDinosaur.SimDiaChara);
 		yield return new WaitForSeconds(2.1f);
