@@ -17,27 +17,27 @@ public class JewelMineSelection : MainSelection
 
 	private void MakeButton()
 	{
-		GameObject gameObject = Resources.Load(buttonPrefabPath) as GameObject;
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject) as GameObject;
-		SetButtonImage(gameObject2, _prefab, "icon_main_move");
-		gameObject2.name = "move";
-		SetButtonName(gameObject2, Localization.Get("MainPageMoveButton"));
-		SetButtonPostion(gameObject2, _buttonNo);
-		gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-		SetButtonImage(gameObject2, _prefab, "icon_main_sell");
-		gameObject2.name = "sell";
-		SetButtonName(gameObject2, Localization.Get("MainPageSellButton"));
-		SetButtonPostion(gameObject2, _buttonNo);
-		gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-		SetButtonImage(gameObject2, _prefab, "icon_main_info");
-		gameObject2.name = "info";
-		SetButtonName(gameObject2, Localization.Get("MainPageInfoButton"));
-		SetButtonPostion(gameObject2, _buttonNo);
-		gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-		SetButtonImage(gameObject2, _prefab, "icon_main_check");
-		gameObject2.name = "check";
-		SetButtonName(gameObject2, Localization.Get("MainPageCheckButton"));
-		SetButtonPostion(gameObject2, _buttonNo);
+		GameObject prefab = Resources.Load(buttonPrefabPath) as GameObject;
+		GameObject button = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		SetButtonImage(button, _prefab, "icon_main_move");
+		button.name = "move";
+		SetButtonName(button, Localization.Get("MainPageMoveButton"));
+		SetButtonPostion(button, _buttonNo);
+		button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+		SetButtonImage(button, _prefab, "icon_main_sell");
+		button.name = "sell";
+		SetButtonName(button, Localization.Get("MainPageSellButton"));
+		SetButtonPostion(button, _buttonNo);
+		button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+		SetButtonImage(button, _prefab, "icon_main_info");
+		button.name = "info";
+		SetButtonName(button, Localization.Get("MainPageInfoButton"));
+		SetButtonPostion(button, _buttonNo);
+		button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+		SetButtonImage(button, _prefab, "icon_main_check");
+		button.name = "check";
+		SetButtonName(button, Localization.Get("MainPageCheckButton"));
+		SetButtonPostion(button, _buttonNo);
 	}
 
 	private void ButtonMessageReceiver(string buttonName)
