@@ -36,27 +36,27 @@ public class HabitatSelection : MainSelection
 	{
 		// One prefab is loaded once and cloned for every button; each clone's GameObject name
 		// doubles as the command string ButtonMessageReceiver matches on.
-		GameObject gameObject = Resources.Load(buttonPrefabPath) as GameObject;
-		bool flag = false;
-		GameObject gameObject2;
+		GameObject prefab = Resources.Load(buttonPrefabPath) as GameObject;
+		bool hasUpperRowButton = false;
+		GameObject button;
 		// While dinosaurs are being moved the menu holds only a cancel button; every other button
 		// belongs to the normal state.
 		if (_habitat.eState != ObjectCollider.State.STATE_MOVE_DINOSAUR)
 		{
-			gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-			SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectMove");
-			gameObject2.name = "move";
-			SetButtonName(gameObject2, Localization.Get("MainPageMoveButton"));
-			SetButtonPostion(gameObject2, _buttonNo);
+			button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+			SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectMove");
+			button.name = "move";
+			SetButtonName(button, Localization.Get("MainPageMoveButton"));
+			SetButtonPostion(button, _buttonNo);
 			// Status 1 gets only a finish button (else branch); FinishAction pairs status 1 with
 			// the base build time and status 3 with the upgrade target's build time.
 			if (_habitat.cData.status != 1)
 			{
-				gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-				SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectSell");
-				gameObject2.name = "sell";
-				SetButtonName(gameObject2, Localization.Get("MainPageSellButton"));
-				SetButtonPostion(gameObject2, _buttonNo);
+				button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+				SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectSell");
+				button.name = "sell";
+				SetButtonName(button, Localization.Get("MainPageSellButton"));
+				SetButtonPostion(button, _buttonNo);
 				if ((bool)_habitat)
 				{
 					// Each non-null dinosaur gets its own icon button in the upper row; the icon
@@ -65,7 +65,7 @@ public class HabitatSelection : MainSelection
 					{
 						if (!(item == null))
 						{
-							gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
+							button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
 							Dinosaur.DinoStatus status = Dinosaur.DinoStatus.Sim1St;
 							Dinosaur.Generation generation = Dinosaur.CalcGenerationFromExp(item.cData.exp);
 							if (generation != Dinosaur.Generation.GENERATION_1ST)
@@ -73,16 +73,16 @@ public class HabitatSelection : MainSelection
 								status = Dinosaur.DinoStatus.Sim2nd;
 							}
 							string imgName = Dinosaur.DinosaurIconName(item.cMaster.id, status);
-							SetButtonImage(gameObject2, charaIconAtlas, imgName);
-							gameObject2.name = "dinoDetail";
-							DinosaurButton dinosaurButton = gameObject2.AddComponent<DinosaurButton>();
+							SetButtonImage(button, charaIconAtlas, imgName);
+							button.name = "dinoDetail";
+							DinosaurButton dinosaurButton = button.AddComponent<DinosaurButton>();
 							// The MainSelectButton is handed to DinosaurButton before being
 							// destroyed, so clicks on this button go through DinosaurButton
 							// instead of the name-based receiver.
-							dinosaurButton.Init(item, gameObject2.GetComponent<MainSelectButton>());
-							SetUpButtonPostion(gameObject2, _upButtonNo);
-							flag = true;
-							UnityEngine.Object.Destroy(gameObject2.GetComponent<MainSelectButton>());
+							dinosaurButton.Init(item, button.GetComponent<MainSelectButton>());
+							SetUpButtonPostion(button, _upButtonNo);
+							hasUpperRowButton = true;
+							UnityEngine.Object.Destroy(button.GetComponent<MainSelectButton>());
 						}
 					}
 				}
@@ -91,53 +91,53 @@ public class HabitatSelection : MainSelection
 				// upgrade's requirements.
 				if (_habitat.cData.status == 2 && _habitat.cMaster.upgradeId != 0 && CalcPlayerLv.CalcLv() >= DApiReceiverData.masterHabitatLists[_habitat.cMaster.upgradeId - 1].level && DApiReceiverData.playerData.clearAreaId >= DApiReceiverData.masterHabitatLists[_habitat.cMaster.upgradeId - 1].releaseArea)
 				{
-					gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-					SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectUpgrade");
-					gameObject2.name = "upgrade";
-					SetButtonName(gameObject2, Localization.Get("MainPageUpgradeButton"));
-					SetButtonPostion(gameObject2, _buttonNo);
+					button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+					SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectUpgrade");
+					button.name = "upgrade";
+					SetButtonName(button, Localization.Get("MainPageUpgradeButton"));
+					SetButtonPostion(button, _buttonNo);
 				}
 				if (_habitat.cData.status == 3)
 				{
-					gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-					SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectSpeedUP");
-					gameObject2.name = "finish";
-					SetButtonName(gameObject2, Localization.Get("MainPageFinishButton"));
-					SetButtonPostion(gameObject2, _buttonNo);
+					button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+					SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectSpeedUP");
+					button.name = "finish";
+					SetButtonName(button, Localization.Get("MainPageFinishButton"));
+					SetButtonPostion(button, _buttonNo);
 					// While upgrading, the countdown uses the upgrade target's build time, not
 					// this habitat's own.
-					SetUpFinishButton(gameObject2, DApiReceiverData.masterHabitatLists[_habitat.cMaster.upgradeId - 1].buildTime, _habitat.cData.buildBeginDateTime, _habitat.cData.buildSpeedUpTime);
+					SetUpFinishButton(button, DApiReceiverData.masterHabitatLists[_habitat.cMaster.upgradeId - 1].buildTime, _habitat.cData.buildBeginDateTime, _habitat.cData.buildSpeedUpTime);
 				}
-				gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-				SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectInfo");
-				gameObject2.name = "info";
-				SetButtonName(gameObject2, Localization.Get("MainPageInfoButton"));
-				SetButtonPostion(gameObject2, _buttonNo);
-				gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-				SetButtonImage(gameObject2, _prefab, "ICon_Sim_Main_ObjectCollect");
-				gameObject2.name = "collect";
-				SetButtonName(gameObject2, Localization.Get("MainPageCollectButton"));
-				SetButtonPostion(gameObject2, _buttonNo);
+				button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+				SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectInfo");
+				button.name = "info";
+				SetButtonName(button, Localization.Get("MainPageInfoButton"));
+				SetButtonPostion(button, _buttonNo);
+				button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+				SetButtonImage(button, _prefab, "ICon_Sim_Main_ObjectCollect");
+				button.name = "collect";
+				SetButtonName(button, Localization.Get("MainPageCollectButton"));
+				SetButtonPostion(button, _buttonNo);
 				// The collect button's upper label is switched on for the coin count that Update
 				// keeps current.
-				MainSelectButton component = gameObject2.GetComponent<MainSelectButton>();
-				component._upLabel.enabled = true;
-				collectButton = gameObject2.AddComponent<CollectButton>();
-				collectButton.Initalize(base.gameObject, component._upLabel);
+				MainSelectButton selectButton = button.GetComponent<MainSelectButton>();
+				selectButton._upLabel.enabled = true;
+				collectButton = button.AddComponent<CollectButton>();
+				collectButton.Initalize(base.gameObject, selectButton._upLabel);
 				// Buy-egg appears only while capacity exceeds the dinosaurs held; with 3 capacity
 				// and 3 dinosaurs it is left out.
 				if (_habitat.cMaster.dinosaurCapacity - _habitat.iNumDragon > 0)
 				{
-					gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-					SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectBuyEgg");
-					gameObject2.name = "buy_egg";
-					SetButtonName(gameObject2, Localization.Get("MainPageBuyEggButton"));
-					SetUpButtonPostion(gameObject2, _upButtonNo);
-					flag = true;
+					button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+					SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectBuyEgg");
+					button.name = "buy_egg";
+					SetButtonName(button, Localization.Get("MainPageBuyEggButton"));
+					SetUpButtonPostion(button, _upButtonNo);
+					hasUpperRowButton = true;
 				}
 				// Any upper-row button (dinosaur or egg) moves the title higher so it clears that
 				// row.
-				if (!flag)
+				if (!hasUpperRowButton)
 				{
 					SetTitle(_habitat.cMaster.name);
 				}
@@ -149,22 +149,22 @@ public class HabitatSelection : MainSelection
 			else
 			{
 				SetTitle(_habitat.cMaster.name);
-				gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-				SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectSpeedUP");
-				gameObject2.name = "finish";
-				SetButtonName(gameObject2, Localization.Get("MainPageFinishButton"));
-				SetButtonPostion(gameObject2, _buttonNo);
-				SetUpFinishButton(gameObject2, _habitat.cMaster.buildTime, _habitat.cData.buildBeginDateTime, _habitat.cData.buildSpeedUpTime);
+				button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+				SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectSpeedUP");
+				button.name = "finish";
+				SetButtonName(button, Localization.Get("MainPageFinishButton"));
+				SetButtonPostion(button, _buttonNo);
+				SetUpFinishButton(button, _habitat.cMaster.buildTime, _habitat.cData.buildBeginDateTime, _habitat.cData.buildSpeedUpTime);
 			}
 		}
 		else
 		{
 			SetTitle(Localization.Get("DinosaurMoveTitle"));
-			gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-			SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectCancel");
-			gameObject2.name = "cancel";
-			SetButtonName(gameObject2, Localization.Get("MainPageCancelButton"));
-			SetButtonPostion(gameObject2, _buttonNo);
+			button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+			SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectCancel");
+			button.name = "cancel";
+			SetButtonName(button, Localization.Get("MainPageCancelButton"));
+			SetButtonPostion(button, _buttonNo);
 		}
 	}
 
@@ -175,15 +175,14 @@ public class HabitatSelection : MainSelection
 		{
 			return;
 		}
-		string text = buttonName;
-		if (text != null)
+		if (buttonName != null)
 		{
-			if (text == "collect")
+			if (buttonName == "collect")
 			{
 				_habitat.MCollect();
 				return;
 			}
-			if (text == "move")
+			if (buttonName == "move")
 			{
 				if (!CheckTutorial(Button_Kind.MOVE))
 				{
@@ -193,7 +192,7 @@ public class HabitatSelection : MainSelection
 				MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SelectHabitatObject(_habitat));
 				return;
 			}
-			if (text == "sell")
+			if (buttonName == "sell")
 			{
 				if (!CheckTutorial(Button_Kind.SELL))
 				{
@@ -211,7 +210,7 @@ public class HabitatSelection : MainSelection
 				}
 				return;
 			}
-			if (text == "info")
+			if (buttonName == "info")
 			{
 				if (!CheckTutorial(Button_Kind.INFO))
 				{
@@ -220,7 +219,7 @@ public class HabitatSelection : MainSelection
 				MainGUI.GetMainGUI().SetInfoDialog(_habitat.cMaster);
 				return;
 			}
-			if (text == "upgrade")
+			if (buttonName == "upgrade")
 			{
 				if (!CheckTutorial(Button_Kind.UPGRADE))
 				{
@@ -231,14 +230,14 @@ public class HabitatSelection : MainSelection
 				MasterHabitat masterHabitat = DApiReceiverData.masterHabitatLists[_habitat.cMaster.upgradeId - 1];
 				if (masterHabitat.jewelsToBuy == 0)
 				{
-					int coinsToBuy2 = masterHabitat.coinsToBuy;
-					if (DApiReceiverData.playerData.statusInfo.coins >= coinsToBuy2)
+					int coinsToBuy = masterHabitat.coinsToBuy;
+					if (DApiReceiverData.playerData.statusInfo.coins >= coinsToBuy)
 					{
-						MainGUI.GetMainGUI().SetUpgradeDialog(UpgradeDialog.ValueType.Coin, coinsToBuy2, _habitat.gameObject, UpgradeDialog.UpgradeType.Normal);
+						MainGUI.GetMainGUI().SetUpgradeDialog(UpgradeDialog.ValueType.Coin, coinsToBuy, _habitat.gameObject, UpgradeDialog.UpgradeType.Normal);
 					}
 					else
 					{
-						MainGUI.GetMainGUI().SetShortageDialog(ShortageDialog.Value.coin, coinsToBuy2, null);
+						MainGUI.GetMainGUI().SetShortageDialog(ShortageDialog.Value.coin, coinsToBuy, null);
 					}
 				}
 				else
@@ -255,7 +254,7 @@ public class HabitatSelection : MainSelection
 				}
 				return;
 			}
-			if (text == "buy_egg")
+			if (buttonName == "buy_egg")
 			{
 				if (!CheckTutorial(Button_Kind.BUY_EGG))
 				{
@@ -264,7 +263,7 @@ public class HabitatSelection : MainSelection
 				MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().MakeShopPage(CategoryTab.TAB.EGG, (SortUI.DINOSAUR_ATTRIBUTE)_habitat.cMaster.allowDinosaurAttributeId));
 				return;
 			}
-			if (text == "finish")
+			if (buttonName == "finish")
 			{
 				if (!CheckTutorial(Button_Kind.FINISH))
 				{
@@ -273,7 +272,7 @@ public class HabitatSelection : MainSelection
 				FinishAction();
 				return;
 			}
-			if (text == "cancel")
+			if (buttonName == "cancel")
 			{
 				if (CheckTutorial(Button_Kind.CANCEL))
 				{
