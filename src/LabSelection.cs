@@ -27,54 +27,54 @@ public class LabSelection : MainSelection
 
 	private void MakeButton()
 	{
-		GameObject gameObject = Resources.Load(buttonPrefabPath) as GameObject;
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject) as GameObject;
-		SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectMove");
-		gameObject2.name = "move";
-		SetButtonName(gameObject2, Localization.Get("MainPageMoveButton"));
-		SetButtonPostion(gameObject2, _buttonNo);
+		GameObject prefab = Resources.Load(buttonPrefabPath) as GameObject;
+		GameObject button = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectMove");
+		button.name = "move";
+		SetButtonName(button, Localization.Get("MainPageMoveButton"));
+		SetButtonPostion(button, _buttonNo);
 		if (_lab.cData.status == 2)
 		{
-			gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-			SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectInfo");
-			gameObject2.name = "info";
-			SetButtonName(gameObject2, Localization.Get("MainPageInfoButton"));
-			SetButtonPostion(gameObject2, _buttonNo);
-			gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-			SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectBreedingHint");
-			gameObject2.name = "breedHint";
-			SetButtonName(gameObject2, Localization.Get("MainBreedingHint"));
-			SetButtonPostion(gameObject2, _buttonNo);
+			button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+			SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectInfo");
+			button.name = "info";
+			SetButtonName(button, Localization.Get("MainPageInfoButton"));
+			SetButtonPostion(button, _buttonNo);
+			button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+			SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectBreedingHint");
+			button.name = "breedHint";
+			SetButtonName(button, Localization.Get("MainBreedingHint"));
+			SetButtonPostion(button, _buttonNo);
 			if (_lab.cData.breeding == 1)
 			{
-				gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-				SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectBreed");
-				gameObject2.name = "breed";
-				SetButtonName(gameObject2, Localization.Get("MainPageBreedButton"));
-				SetButtonPostion(gameObject2, _buttonNo);
+				button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+				SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectBreed");
+				button.name = "breed";
+				SetButtonName(button, Localization.Get("MainPageBreedButton"));
+				SetButtonPostion(button, _buttonNo);
 			}
 			else
 			{
-				gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-				SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectSpeedUP");
-				gameObject2.name = "finish";
-				SetButtonName(gameObject2, Localization.Get("MainPageFinishButton"));
-				SetButtonPostion(gameObject2, _buttonNo);
+				button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+				SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectSpeedUP");
+				button.name = "finish";
+				SetButtonName(button, Localization.Get("MainPageFinishButton"));
+				SetButtonPostion(button, _buttonNo);
 				// resultDinosaurMasId is a 1-based id into dinosaurMasters; it is read only when
 				// breeding is not 1.
-				SetUpFinishButton(gameObject2, DApiReceiverData.dinosaurMasters[_lab.cData.resultDinosaurMasId - 1].breedingTime, _lab.cData.breedingBeginDateTime, _lab.cData.breedingSpeedUpTime);
+				SetUpFinishButton(button, DApiReceiverData.dinosaurMasters[_lab.cData.resultDinosaurMasId - 1].breedingTime, _lab.cData.breedingBeginDateTime, _lab.cData.breedingSpeedUpTime);
 			}
 		}
 		else
 		{
-			gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-			SetButtonImage(gameObject2, _prefab, "Icon_Sim_Main_ObjectSpeedUP");
-			gameObject2.name = "finish";
-			SetButtonName(gameObject2, Localization.Get("MainPageFinishButton"));
-			SetButtonPostion(gameObject2, _buttonNo);
+			button = (UnityEngine.Object.Instantiate(prefab) as GameObject);
+			SetButtonImage(button, _prefab, "Icon_Sim_Main_ObjectSpeedUP");
+			button.name = "finish";
+			SetButtonName(button, Localization.Get("MainPageFinishButton"));
+			SetButtonPostion(button, _buttonNo);
 			// Build countdown here uses buildBeginDateTime with zero speed-up, matching the finish
 			// click.
-			SetUpFinishButton(gameObject2, _lab.cMaster.buildTime, _lab.cData.buildBeginDateTime, 0);
+			SetUpFinishButton(button, _lab.cMaster.buildTime, _lab.cData.buildBeginDateTime, 0);
 		}
 	}
 
@@ -84,10 +84,9 @@ public class LabSelection : MainSelection
 		{
 			return;
 		}
-		string text = buttonName;
-		if (text != null)
+		if (buttonName != null)
 		{
-			if (text == "move")
+			if (buttonName == "move")
 			{
 				if (!TutorialAction(Button_Kind.Other))
 				{
@@ -97,7 +96,7 @@ public class LabSelection : MainSelection
 				MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SelectLabObject(_lab));
 				return;
 			}
-			if (text == "info")
+			if (buttonName == "info")
 			{
 				if (!TutorialAction(Button_Kind.Other))
 				{
@@ -106,7 +105,7 @@ public class LabSelection : MainSelection
 				MainGUI.GetMainGUI().SetInfoDialog(_lab.cMaster);
 				return;
 			}
-			if (text == "breedHint")
+			if (buttonName == "breedHint")
 			{
 				if (!TutorialAction(Button_Kind.Other))
 				{
@@ -116,7 +115,7 @@ public class LabSelection : MainSelection
 				MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SetBreedingBoostHintDialog(SortUI.DINOSAUR_ATTRIBUTE.FIRE));
 				return;
 			}
-			if (text == "breed")
+			if (buttonName == "breed")
 			{
 				if (!TutorialAction(Button_Kind.Breed))
 				{
@@ -125,7 +124,7 @@ public class LabSelection : MainSelection
 				MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SetBreedingCavePage(_lab, BreedingCave.OpenMode.Normal, SortUI.DINOSAUR_ATTRIBUTE.FIRE, 0));
 				return;
 			}
-			if (text == "finish")
+			if (buttonName == "finish")
 			{
 				if (!TutorialAction(Button_Kind.Finish))
 				{
