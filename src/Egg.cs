@@ -84,12 +84,12 @@ public class Egg : MonoBehaviour
 		if(this.cData.hatching == 1)
 		{
 			NotificationSetting.CancelLocalNotification(this.cData.hatchingBeginDateTime);
-			float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.hatchingBeginDateTime).TotalSeconds + (float)this.cData.hatchingSpeedUpTime;
-			int num2 = this.cMaster.hatchingTime - (int)num;
-			if(num2 > 0)
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.hatchingBeginDateTime).TotalSeconds + (float)this.cData.hatchingSpeedUpTime;
+			int remainingSeconds = this.cMaster.hatchingTime - (int)elapsedSeconds;
+			if(remainingSeconds > 0)
 			{
-				DebugPlayMode.Log(string.Format("[LocalNotification]Egg ResetLocalNotification hatchingBeginDateTime:{0} remain:{1}", this.cData.hatchingBeginDateTime, num2));
-				NotificationSetting.SetLocalNotification(NotificationSetting.NOTIFICATION_TYPE.EGG, num2, this.cData.hatchingBeginDateTime, 0, 0);
+				DebugPlayMode.Log(string.Format("[LocalNotification]Egg ResetLocalNotification hatchingBeginDateTime:{0} remain:{1}", this.cData.hatchingBeginDateTime, remainingSeconds));
+				NotificationSetting.SetLocalNotification(NotificationSetting.NOTIFICATION_TYPE.EGG, remainingSeconds, this.cData.hatchingBeginDateTime, 0, 0);
 			}
 		}
 	}
