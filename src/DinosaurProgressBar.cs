@@ -98,16 +98,16 @@ public class DinosaurProgressBar : MonoBehaviour
 		{
 			setValue = 0f;
 		}
-		float num = _fullSize.x / 2f - _fullSize.x * (1f - setValue);
+		float clipCenterX = _fullSize.x / 2f - _fullSize.x * (1f - setValue);
 		if (progressBarType == PROGRESSBAR_COLOR.TIPS_GREEN)
 		{
 			// The tips style moves the clip left 20 and down 15 in addition; the other styles move
 			// only 4 horizontally.
-			_panel.clipRange = new Vector4(num + 20f, _fullSize.y / -2f - 15f, _fullSize.x, _fullSize.y);
+			_panel.clipRange = new Vector4(clipCenterX + 20f, _fullSize.y / -2f - 15f, _fullSize.x, _fullSize.y);
 		}
 		else
 		{
-			_panel.clipRange = new Vector4(num + 4f, _fullSize.y / -2f, _fullSize.x, _fullSize.y);
+			_panel.clipRange = new Vector4(clipCenterX + 4f, _fullSize.y / -2f, _fullSize.x, _fullSize.y);
 		}
 		_panelValue = setValue;
 	}
