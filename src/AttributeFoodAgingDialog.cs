@@ -194,10 +194,10 @@ public class AttributeFoodAgingDialog : Dialog
 
 		int nextJewelIconPosX = (widgetWidth - needWidthAtJewel) / 2;
 
-		Vector3 vector3 = _jewelIcon.gameObject.transform.localPosition;
+		Vector3 jewelIconPosition = _jewelIcon.gameObject.transform.localPosition;
 
-		if (vector3.x != nextJewelIconPosX) {
-			_jewelIcon.gameObject.transform.localPosition = new Vector3 (nextJewelIconPosX, vector3.y, vector3.z);
+		if (jewelIconPosition.x != nextJewelIconPosX) {
+			_jewelIcon.gameObject.transform.localPosition = new Vector3 (nextJewelIconPosX, jewelIconPosition.y, jewelIconPosition.z);
 		}
 	}
 
