@@ -36,7 +36,7 @@ public class JewelMine : ObjectCollider
         this.cMaster = DApiReceiverData.masterJewelMineLists[this.cData.masterId - 1];
         // Seconds to fill at rate per day; e.g. capacity 10, rate 5 gives 10*86400/5 = 172800 (two
         // days). Integer division truncates, and a rate of zero throws.
-        this.capacityTime = this.cMaster.jewelCapacity * 86400 / this.cMaster.rate;
+        this.capacityTime = this.cMaster.jewelCapacity * ONE_DAY_TOTAL_SECOND / this.cMaster.rate;
         GameObjectList.jewelMine.Add(base.transform.parent.gameObject);
         if (CurrentPlayer.IsPlayer())
         {
@@ -77,10 +77,10 @@ public class JewelMine : ObjectCollider
             if (!this.goMoneyBalloon.active)
             {
                 // Elapsed seconds since the last collection, in the game's PST clock.
-                float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.collectTime).TotalSeconds;
+                float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.collectTime).TotalSeconds;
                 // Once full, the balloon replaces the bar, and this block stops running until the
                 // balloon is hidden again.
-                if (num >= (float)this.capacityTime)
+                if (elapsedSeconds >= (float)this.capacityTime)
                 {
                     this.goMoneyBalloon.active = true;
                     this.goProgressBar.SetActive(false);
@@ -93,8 +93,7 @@ public class JewelMine : ObjectCollider
                     }
 
                     // Fraction filled, from 0 up to just under 1.
-                    float value = num / (float)this.capacityTime;
-                    this.cProgressBar._finishProgress = value;
+                    this.cProgressBar._finishProgress = elapsedSeconds / (float)this.capacityTime;
                 }
             }
         }
@@ -173,10 +172,10 @@ public class JewelMine : ObjectCollider
             {
                 if (ObjectCollider.goSelectedObject != null)
                 {
-                    ObjectCollider component = ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>();
+                    ObjectCollider selectedCollider = ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>();
                     // When another object is selected, the tap is ignored while that object is
                     // mid-move, mid-purchase, moving a dinosaur or planting.
-                    if (component.eState != ObjectCollider.State.STATE_MOVE && component.eState != ObjectCollider.State.STATE_SHOP && component.eState != ObjectCollider.State.STATE_MOVE_DINOSAUR && component.eState != ObjectCollider.State.STATE_PLANT_SEED && StageDirectorWithServer.eState != StageDirectorWithServer.State.STATE_PATH_EDIT)
+                    if (selectedCollider.eState != ObjectCollider.State.STATE_MOVE && selectedCollider.eState != ObjectCollider.State.STATE_SHOP && selectedCollider.eState != ObjectCollider.State.STATE_MOVE_DINOSAUR && selectedCollider.eState != ObjectCollider.State.STATE_PLANT_SEED && StageDirectorWithServer.eState != StageDirectorWithServer.State.STATE_PATH_EDIT)
                     {
                         this.MSetStatus(ObjectCollider.State.STATE_SELECTED);
                     }
@@ -249,7 +248,7 @@ public class JewelMine : ObjectCollider
         PlayerData cDataReceiver = DApiReceiverData.playerData;
         cDataReceiver.statusInfo.jewels = cDataReceiver.statusInfo.jewels - this.cMaster.jewelsToBuy;
         // Recomputed here because Init does not set it for a mine created from the shop.
-        this.capacityTime = this.cMaster.jewelCapacity * 86400 / this.cMaster.rate;
+        this.capacityTime = this.cMaster.jewelCapacity * ONE_DAY_TOTAL_SECOND / this.cMaster.rate;
         GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_BUY_JEWEL_MINE, 0, 1L, false, true);
         EffectMeasureManager.AddUsedValueData(EnumEffectMeasureCategory1.JEWELMINE_BUILD, EnumEffectMeasureCategory2.BUY, EnumMasterDataParam.DINO_KIND_MEAT, this.cMaster.id, this.cMaster.jewelsToBuy, 0);
         base.DestroyPath();
@@ -259,9 +258,9 @@ public class JewelMine : ObjectCollider
 
     public int GetFinishTime()
     {
-        int num = (int)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.collectTime).TotalSeconds;
+        int elapsedSeconds = (int)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.collectTime).TotalSeconds;
         // Seconds left until full; goes negative once the mine is past capacity and not yet
         // collected.
-        return this.capacityTime - num;
+        return this.capacityTime - elapsedSeconds;
     }
 }
