@@ -79,11 +79,11 @@ public class Lab : ObjectCollider
 		if (this.cData.baseADinosaurId.ToBinary() != 0)
 		{
 			this.iNumDragon = 2;
-			DinosaurData dinosaurData = DApiReceiverData.dinosaurDatas.Find((DinosaurData dino) => dino.no == this.cData.baseADinosaurId);
-			DinosaurData dinosaurData2 = DApiReceiverData.dinosaurDatas.Find((DinosaurData dino) => dino.no == this.cData.baseBDinosaurId);
+			DinosaurData baseAData = DApiReceiverData.dinosaurDatas.Find((DinosaurData dino) => dino.no == this.cData.baseADinosaurId);
+			DinosaurData baseBData = DApiReceiverData.dinosaurDatas.Find((DinosaurData dino) => dino.no == this.cData.baseBDinosaurId);
 			// If either parent is absent from the player's dinosaur list, the saved breeding state
 			// is discarded, so the lab comes back empty instead of half filled.
-			if (dinosaurData == null || dinosaurData2 == null)
+			if (baseAData == null || baseBData == null)
 			{
 				this.ResetBreedParam();
 				Debug.LogError(string.Concat(new object[]
@@ -97,23 +97,23 @@ public class Lab : ObjectCollider
 				// enables the object.
 				return;
 			}
-			this.cDinosaur[0] = Dinosaur.MakeDinosaur(dinosaurData);
-			this.cDinosaur[1] = Dinosaur.MakeDinosaur(dinosaurData2);
-			Transform transform = this.cDinosaur[0].gameObject.transform;
-			Transform transform2 = this.traGraphicsRoot;
-			this.cDinosaur[1].gameObject.transform.parent = transform2;
-			transform.parent = transform2;
+			this.cDinosaur[0] = Dinosaur.MakeDinosaur(baseAData);
+			this.cDinosaur[1] = Dinosaur.MakeDinosaur(baseBData);
+			Transform transformA = this.cDinosaur[0].gameObject.transform;
+			Transform graphicsRoot = this.traGraphicsRoot;
+			this.cDinosaur[1].gameObject.transform.parent = graphicsRoot;
+			transformA.parent = graphicsRoot;
 			this.cDinosaur[0].gameObject.transform.localScale = Dinosaur.CheckGenerationSize(this.cDinosaur[0].cData);
 			this.cDinosaur[0].gameObject.transform.localRotation = Quaternion.Euler(30f, 0f, 0f);
 			this.cDinosaur[1].gameObject.transform.localScale = Dinosaur.CheckGenerationSize(this.cDinosaur[1].cData);
 			this.cDinosaur[1].gameObject.transform.localRotation = Quaternion.Euler(30f, 0f, 0f);
 			GameObjectList.dinosaur.Add(this.cDinosaur[0].gameObject);
 			GameObjectList.dinosaur.Add(this.cDinosaur[1].gameObject);
-			MoveLineRoot componentInChildren = this.traGraphicsRoot.GetComponentInChildren<MoveLineRoot>();
+			MoveLineRoot moveLineRoot = this.traGraphicsRoot.GetComponentInChildren<MoveLineRoot>();
 			this.cDinosaur[0].gameObject.AddComponent<DinosaurLineMove>();
 			this.cDinosaur[1].gameObject.AddComponent<DinosaurLineMove>();
-			componentInChildren.SetLine(ref this.cDinosaur[0]);
-			componentInChildren.SetLine(ref this.cDinosaur[1]);
+			moveLineRoot.SetLine(ref this.cDinosaur[0]);
+			moveLineRoot.SetLine(ref this.cDinosaur[1]);
 			base.StartCoroutine(this.GetHabitatData());
 		}
 		if (CurrentPlayer.IsPlayer())
@@ -248,8 +248,8 @@ public class Lab : ObjectCollider
 		}
 		else if (this.cData.status == 1)
 		{
-			float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds;
-			if (num >= (float)this.cMaster.buildTime)
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds;
+			if (elapsedSeconds >= (float)this.cMaster.buildTime)
 			{
 				this.goExpAlert.SetActive(true);
 				this.goProgressBar.SetActive(false);
@@ -285,8 +285,8 @@ public class Lab : ObjectCollider
 			}
 			else if (this.cData.status == 1)
 			{
-				float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds;
-				if (num >= (float)this.cMaster.buildTime)
+				float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds;
+				if (elapsedSeconds >= (float)this.cMaster.buildTime)
 				{
 					this.FinishBuilding();
 				}
@@ -314,21 +314,20 @@ public class Lab : ObjectCollider
 				// Elapsed breeding seconds count both wall time and bought speed-up. For example,
 				// 200 s elapsed plus 100 s speed-up against a breedingTime of 600 gives a bar
 				// value of 0.5 and 300 s remaining.
-				float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.breedingBeginDateTime).TotalSeconds + (float)this.cData.breedingSpeedUpTime;
+				float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.breedingBeginDateTime).TotalSeconds + (float)this.cData.breedingSpeedUpTime;
 				// The resultDinosaurMasId is one-based in dinosaurMasters. A value of 0, which
 				// ResetBreedParam sets, would index out of range, so this runs only while breeding
 				// is 2.
-				this.RemainTime(this.timerLabel, this.cBarScript.foregroundWidget, DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime - (int)num);
+				this.RemainTime(this.timerLabel, this.cBarScript.foregroundWidget, DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime - (int)elapsedSeconds);
 				// FixedUpdate runs this every physics step, so FinishBreeding flips breeding to 3
 				// at once; after that, this branch no longer runs.
-				if (num >= (float)DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime)
+				if (elapsedSeconds >= (float)DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime)
 				{
 					this.FinishBreeding();
 				}
 				else
 				{
-					float value = num / (float)DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime;
-					this.cBarScript.value = value;
+					this.cBarScript.value = elapsedSeconds / (float)DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime;
 				}
 				// The speed-up goal manager is updated every step while breeding runs, including
 				// the step that finishes it.
@@ -337,8 +336,8 @@ public class Lab : ObjectCollider
 		}
 		else if (this.cData.status == 1)
 		{
-			float num2 = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds;
-			if (num2 >= (float)this.cMaster.buildTime)
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds;
+			if (elapsedSeconds >= (float)this.cMaster.buildTime)
 			{
 				if (!this.goExpAlert.activeInHierarchy)
 				{
@@ -352,18 +351,17 @@ public class Lab : ObjectCollider
 			}
 			else
 			{
-				float value2 = num2 / (float)this.cMaster.buildTime;
-				this.cBarScript.value = value2;
+				this.cBarScript.value = elapsedSeconds / (float)this.cMaster.buildTime;
 			}
 		}
 	}
 
 	public void MSetDragon(DateTime iDragonA, DateTime iDragonB)
 	{
-		GameObject gameObject = GameObjectList.dinosaur.Find((GameObject dino) => dino.GetComponent<Dinosaur>().cData.no == iDragonA);
-		GameObject gameObject2 = GameObjectList.dinosaur.Find((GameObject dino) => dino.GetComponent<Dinosaur>().cData.no == iDragonB);
-		this.cDinosaur[0] = gameObject.GetComponent<Dinosaur>();
-		this.cDinosaur[1] = gameObject2.GetComponent<Dinosaur>();
+		GameObject dinoA = GameObjectList.dinosaur.Find((GameObject dino) => dino.GetComponent<Dinosaur>().cData.no == iDragonA);
+		GameObject dinoB = GameObjectList.dinosaur.Find((GameObject dino) => dino.GetComponent<Dinosaur>().cData.no == iDragonB);
+		this.cDinosaur[0] = dinoA.GetComponent<Dinosaur>();
+		this.cDinosaur[1] = dinoB.GetComponent<Dinosaur>();
 		// Status 2 marks both creatures as being in the lab. MReturnDragon sets them back to 1,
 		// and ResetDragonStatus clears any stale 2 values on load.
 		this.cDinosaur[0].cData.status = (this.cDinosaur[1].cData.status = 2);
@@ -393,10 +391,10 @@ public class Lab : ObjectCollider
 			}
 			DApiReceiverData.playerData.firstBreedListHistories.Add(resultbreeding.resultDragonId);
 		}
-		Transform transform = this.cDinosaur[0].transform;
-		Transform transform2 = this.traGraphicsRoot;
-		this.cDinosaur[1].transform.parent = transform2;
-		transform.parent = transform2;
+		Transform transformA = this.cDinosaur[0].transform;
+		Transform graphicsRoot = this.traGraphicsRoot;
+		this.cDinosaur[1].transform.parent = graphicsRoot;
+		transformA.parent = graphicsRoot;
 		this.goProgressBar.SetActive(true);
 		this.timerLabel.text = string.Empty;
 		this.cBarScript.value = 0f;
@@ -418,28 +416,28 @@ public class Lab : ObjectCollider
 		// The two habitats recalculate coin production only after the parents have moved under
 		// this lab's graphics root.
 		this.iNumDragon = 2;
-		Habitat componentInChildren = GameObjectList.habitats.Find((GameObject habitat) => habitat.GetComponentInChildren<Habitat>().cData.no == this.cDinosaur[0].cData.habitatNo).GetComponentInChildren<Habitat>();
-		Habitat componentInChildren2 = GameObjectList.habitats.Find((GameObject habitat) => habitat.GetComponentInChildren<Habitat>().cData.no == this.cDinosaur[1].cData.habitatNo).GetComponentInChildren<Habitat>();
-		componentInChildren.MCalcCoinProduction();
-		componentInChildren2.MCalcCoinProduction();
-		MoveLineRoot componentInChildren3 = this.traGraphicsRoot.GetComponentInChildren<MoveLineRoot>();
-		componentInChildren3.SetLine(ref this.cDinosaur[0]);
-		componentInChildren3.SetLine(ref this.cDinosaur[1]);
+		Habitat habitatA = GameObjectList.habitats.Find((GameObject habitat) => habitat.GetComponentInChildren<Habitat>().cData.no == this.cDinosaur[0].cData.habitatNo).GetComponentInChildren<Habitat>();
+		Habitat habitatB = GameObjectList.habitats.Find((GameObject habitat) => habitat.GetComponentInChildren<Habitat>().cData.no == this.cDinosaur[1].cData.habitatNo).GetComponentInChildren<Habitat>();
+		habitatA.MCalcCoinProduction();
+		habitatB.MCalcCoinProduction();
+		MoveLineRoot moveLineRoot = this.traGraphicsRoot.GetComponentInChildren<MoveLineRoot>();
+		moveLineRoot.SetLine(ref this.cDinosaur[0]);
+		moveLineRoot.SetLine(ref this.cDinosaur[1]);
 	}
 
 	public void MReturnDragon()
 	{
 		this.cDinosaur[0].cData.status = (this.cDinosaur[1].cData.status = 1);
-		GameObject gameObject = GameObjectList.habitats.Find((GameObject habitat) => habitat.GetComponentInChildren<Habitat>().cData.no == this.cDinosaur[0].cData.habitatNo);
-		GameObject gameObject2 = GameObjectList.habitats.Find((GameObject habitat) => habitat.GetComponentInChildren<Habitat>().cData.no == this.cDinosaur[1].cData.habitatNo);
-		this.cDinosaur[0].gameObject.transform.parent = gameObject.transform;
-		this.cDinosaur[1].gameObject.transform.parent = gameObject2.transform;
-		MoveLineRoot componentInChildren = gameObject.GetComponentInChildren<Habitat>().traGraphicsRoot.GetComponentInChildren<MoveLineRoot>();
-		componentInChildren.SetLine(ref this.cDinosaur[0]);
-		componentInChildren = gameObject2.GetComponentInChildren<Habitat>().traGraphicsRoot.GetComponentInChildren<MoveLineRoot>();
-		componentInChildren.SetLine(ref this.cDinosaur[1]);
-		gameObject.GetComponentInChildren<Habitat>().MCalcCoinProduction();
-		gameObject2.GetComponentInChildren<Habitat>().MCalcCoinProduction();
+		GameObject habitatObjectA = GameObjectList.habitats.Find((GameObject habitat) => habitat.GetComponentInChildren<Habitat>().cData.no == this.cDinosaur[0].cData.habitatNo);
+		GameObject habitatObjectB = GameObjectList.habitats.Find((GameObject habitat) => habitat.GetComponentInChildren<Habitat>().cData.no == this.cDinosaur[1].cData.habitatNo);
+		this.cDinosaur[0].gameObject.transform.parent = habitatObjectA.transform;
+		this.cDinosaur[1].gameObject.transform.parent = habitatObjectB.transform;
+		MoveLineRoot moveLineRoot = habitatObjectA.GetComponentInChildren<Habitat>().traGraphicsRoot.GetComponentInChildren<MoveLineRoot>();
+		moveLineRoot.SetLine(ref this.cDinosaur[0]);
+		moveLineRoot = habitatObjectB.GetComponentInChildren<Habitat>().traGraphicsRoot.GetComponentInChildren<MoveLineRoot>();
+		moveLineRoot.SetLine(ref this.cDinosaur[1]);
+		habitatObjectA.GetComponentInChildren<Habitat>().MCalcCoinProduction();
+		habitatObjectB.GetComponentInChildren<Habitat>().MCalcCoinProduction();
 		// The slots are cleared only after the parents have been re-parented and each habitat has
 		// recounted its coins, because those steps still read cDinosaur.
 		this.cDinosaur[0] = (this.cDinosaur[1] = null);
@@ -521,11 +519,10 @@ public class Lab : ObjectCollider
 		// active.
 		if (ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>().eState != ObjectCollider.State.STATE_MOVE && ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>().eState != ObjectCollider.State.STATE_SHOP && ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>().eState != ObjectCollider.State.STATE_MOVE_DINOSAUR && ObjectCollider.goSelectedObject.GetComponent<ObjectCollider>().eState != ObjectCollider.State.STATE_PLANT_SEED && StageDirectorWithServer.eState != StageDirectorWithServer.State.STATE_PATH_EDIT)
 		{
-			Nest component = GameObjectList.nest.transform.Find("Collider").GetComponent<Nest>();
+			Nest nest = GameObjectList.nest.transform.Find("Collider").GetComponent<Nest>();
 			// MSetEgg fails when the nest is full. In that case, breeding stays at 3 and the
 			// finish alert stays up, so the player can try again.
-			bool flag = component.MSetEgg((uint)this.cData.resultDinosaurMasId, EnumDataStatus.DINOSAUR_LAB_BUSY, true);
-			if (flag)
+			if (nest.MSetEgg((uint)this.cData.resultDinosaurMasId, EnumDataStatus.DINOSAUR_LAB_BUSY, true))
 			{
 				this.goFinishAlert.SetActive(false);
 
@@ -547,7 +544,7 @@ public class Lab : ObjectCollider
 				{
 					// When the nest is at its last master level, no upgrade is possible, so a
 					// "full" message is shown instead of an upgrade offer.
-					if (component.cData.masterId == (long)DApiReceiverData.masterNestLists.Length)
+					if (nest.cData.masterId == (long)DApiReceiverData.masterNestLists.Length)
 					{
 						MainGUI.GetMainGUI().SetOKDinalog(Dialog.ICON_TYPE.Cancel, Localization.Get("Sorry"), Localization.Get("OKDialogFullNestText"), false, null);
 					}
@@ -566,8 +563,8 @@ public class Lab : ObjectCollider
 	/// </summary>
 	public void NestUpgrade()
 	{
-		Nest component = GameObjectList.nest.transform.Find("Collider").GetComponent<Nest>();
-		component.Upgrade();
+		Nest nest = GameObjectList.nest.transform.Find("Collider").GetComponent<Nest>();
+		nest.Upgrade();
 		this.MBreeding();
 	}
 
@@ -575,11 +572,11 @@ public class Lab : ObjectCollider
 	{
 		this.cData.status = 2;
 		UnityEngine.Object.Destroy(this.traGraphicsRoot.Find("graphics").gameObject);
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(this.cMaster.prefabPath));
-		gameObject.name = "graphics";
-		gameObject.transform.parent = this.traGraphicsRoot;
-		gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+		GameObject graphics = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(this.cMaster.prefabPath));
+		graphics.name = "graphics";
+		graphics.transform.parent = this.traGraphicsRoot;
+		graphics.transform.localPosition = new Vector3(0f, 0f, 0f);
+		graphics.transform.localScale = new Vector3(1f, 1f, 1f);
 		this.goExpAlert.SetActive(false);
 		this.goProgressBar.SetActive(false);
 		MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SelectLabObject(this));
@@ -629,9 +626,9 @@ public class Lab : ObjectCollider
 	public bool CheckFinishedBreeding()
 	{
 		bool result = false;
-		float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.breedingBeginDateTime).TotalSeconds + (float)this.cData.breedingSpeedUpTime;
+		float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.breedingBeginDateTime).TotalSeconds + (float)this.cData.breedingSpeedUpTime;
 		// A lab counts as finished either by time or by the stored breeding state of 3.
-		if (num >= (float)DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime)
+		if (elapsedSeconds >= (float)DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime)
 		{
 			result = true;
 		}
@@ -683,13 +680,13 @@ public class Lab : ObjectCollider
 		{
 			//育成時間のローカルプッシュをキャンセル
 			NotificationSetting.CancelLocalNotification(this.cData.buildBeginDateTime);
-			float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.breedingBeginDateTime).TotalSeconds + (float)this.cData.breedingSpeedUpTime;
-			int num2 = DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime - (int)num;
-			if (num2 > 0)
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.breedingBeginDateTime).TotalSeconds + (float)this.cData.breedingSpeedUpTime;
+			int remainingSeconds = DApiReceiverData.dinosaurMasters[this.cData.resultDinosaurMasId - 1].breedingTime - (int)elapsedSeconds;
+			if (remainingSeconds > 0)
 			{
 				//新しくローカルプッシュを設定
-				DebugPlayMode.Log(string.Format("[LocalNotification]Lab ResetLocalNotification buildBeginDateTime:{0} remain:{1}", this.cData.buildBeginDateTime, num2));
-				NotificationSetting.SetLocalNotification(NotificationSetting.NOTIFICATION_TYPE.BREED, num2, this.cData.buildBeginDateTime, 0, 0);
+				DebugPlayMode.Log(string.Format("[LocalNotification]Lab ResetLocalNotification buildBeginDateTime:{0} remain:{1}", this.cData.buildBeginDateTime, remainingSeconds));
+				NotificationSetting.SetLocalNotification(NotificationSetting.NOTIFICATION_TYPE.BREED, remainingSeconds, this.cData.buildBeginDateTime, 0, 0);
 			}
 		}
 	}
