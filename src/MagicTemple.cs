@@ -51,23 +51,23 @@ public class MagicTemple : ObjectCollider
 		GameObjectList.magicTemples.Add(base.transform.parent.gameObject);
 		base.transform.parent.name = this.cMaster.name;
 		Unity2dSpriteConverter.ConverterSpriteRenderer(this.traGraphicsRoot.Find("graphics").gameObject);
-		bool flag = false;
+		bool isBuilt = false;
 		if(this.cData.status == 1)
 		{
 			// Elapsed build seconds are wall time since buildBeginDateTime plus speed-up seconds
 			// already bought, e.g. 100 s elapsed plus 50 s speed-up against buildTime 600 gives
 			// 150, so 450 s remain.
-			float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
 			if(CurrentPlayer.IsPlayer())
 			{
-				this.RemainTime(this.timerLabel, this.cProgressBar.foregroundWidget, this.cMaster.buildTime - (int)num);
+				this.RemainTime(this.timerLabel, this.cProgressBar.foregroundWidget, this.cMaster.buildTime - (int)elapsedSeconds);
 			}
 			// buildTime of zero is not guarded here; such a temple is never put in status 1 by
 			// MDoneShopping, so this division relies on that.
-			float num2 = num / (float)this.cMaster.buildTime;
+			float buildProgress = elapsedSeconds / (float)this.cMaster.buildTime;
 			// The first half of the build shows the first construction stage, the second half the
 			// later one.
-			if((double)num2 < 0.5)
+			if((double)buildProgress < 0.5)
 			{
 				this.eBuildingStage = ObjectCollider.BuildingStage.STATE_1ST;
 			}
@@ -92,32 +92,32 @@ public class MagicTemple : ObjectCollider
 			base.transform.localScale = new Vector3((float)squareSize, 0.1f, (float)squareSize);
 			if(CurrentPlayer.IsPlayer())
 			{
-				float num3 = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
+				float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
 				// The remaining time uses the current master's buildTime while FixedUpdate and
 				// SetIcons use the upgrade target's buildTime, so the label can differ for one
 				// frame until FixedUpdate runs.
-				this.RemainTime(this.timerLabel, this.cProgressBar.foregroundWidget, this.cMaster.buildTime - (int)num3);
+				this.RemainTime(this.timerLabel, this.cProgressBar.foregroundWidget, this.cMaster.buildTime - (int)elapsedSeconds);
 				this.SetProgressBarSize(squareSize);
 				this.goBarObject.SetActive(true);
 				this.MUpdateProgressbar();
 			}
 			// Graphics stay the old model but are scaled to fill the larger footprint, e.g. 3 to 4
 			// squares scales by about 1.33.
-			float num4 = (float)squareSize / (float)this.cMaster.squareSize;
-			this.traGraphicsRoot.Find("graphics").localScale = Vector3.one * num4;
-			flag = true;
+			float graphicsScale = (float)squareSize / (float)this.cMaster.squareSize;
+			this.traGraphicsRoot.Find("graphics").localScale = Vector3.one * graphicsScale;
+			isBuilt = true;
 		}
 		else
 		{
 			base.transform.localScale = new Vector3((float)this.cMaster.squareSize, 0.1f, (float)this.cMaster.squareSize);
 			if(this.cData.status == 2)
 			{
-				flag = true;
+				isBuilt = true;
 			}
 		}
 		// Goal progress for an already finished or upgrading temple is counted only for the local
 		// player, not when visiting another map.
-		if(CurrentPlayer.IsPlayer() && flag)
+		if(CurrentPlayer.IsPlayer() && isBuilt)
 		{
 			GoalsDirector.CheckGoal(GoalsDirector.GOAL_TYPE.NUM_SHRINE_INDIVIDUAL, this.cMaster.id, 1L, true, true);
 			DebugPlayMode.Log("[CheckGoal]神殿CheckGoal実行:ID=" + this.cMaster.id);
@@ -144,8 +144,8 @@ public class MagicTemple : ObjectCollider
 		this.goExpObject.active = false;
 		if(this.cData.status == 1)
 		{
-			float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
-			if(num >= (float)this.cMaster.buildTime)
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
+			if(elapsedSeconds >= (float)this.cMaster.buildTime)
 			{
 				this.goExpObject.active = true;
 				this.goBarObject.SetActive(false);
@@ -159,8 +159,8 @@ public class MagicTemple : ObjectCollider
 		}
 		else if(this.cData.status == 3)
 		{
-			float num2 = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
-			if(num2 >= (float)DApiReceiverData.masterMagicTemples[this.cMaster.upgrade - 1].buildTime)
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
+			if(elapsedSeconds >= (float)DApiReceiverData.masterMagicTemples[this.cMaster.upgrade - 1].buildTime)
 			{
 				this.goExpObject.active = true;
 				this.goBarObject.SetActive(false);
@@ -198,8 +198,8 @@ public class MagicTemple : ObjectCollider
 		Vector2 x_pos = new Vector2(StageDirectorWithServer.OutGetMinZoomSize(), initSc.x * StageDirectorWithServer.OutGetMinZoomSize() / StageDirectorWithServer.OutGetMaxZoomSize());
 		Vector2 current_pos = new Vector2(StageDirectorWithServer.OutGetMaxZoomSize(), initSc.x);
 		ObjectCollider.LinearFunctionReslut linearFunctionReslut = ObjectCollider.CalLinearfunction(x_pos, current_pos);
-		float num = linearFunctionReslut.slope * scale.x + linearFunctionReslut.intercept;
-		goSc.transform.localScale = new Vector3(num, num, num);
+		float iconScale = linearFunctionReslut.slope * scale.x + linearFunctionReslut.intercept;
+		goSc.transform.localScale = new Vector3(iconScale, iconScale, iconScale);
 	}
 
 	public override void MSelectObject(bool sound = true)
@@ -231,10 +231,10 @@ public class MagicTemple : ObjectCollider
 		}
 		if(this.cData.status == 1)
 		{
-			float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
 			// Selecting a temple whose build time has passed collects it instead of just selecting
 			// it.
-			if(num >= (float)this.cMaster.buildTime)
+			if(elapsedSeconds >= (float)this.cMaster.buildTime)
 			{
 				this.FinishBuilding();
 			}
@@ -245,8 +245,8 @@ public class MagicTemple : ObjectCollider
 		}
 		else if(this.cData.status == 3)
 		{
-			float num2 = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
-			if(num2 >= (float)DApiReceiverData.masterMagicTemples[this.cMaster.upgrade - 1].buildTime)
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
+			if(elapsedSeconds >= (float)DApiReceiverData.masterMagicTemples[this.cMaster.upgrade - 1].buildTime)
 			{
 				this.FinishBuilding();
 			}
@@ -273,12 +273,11 @@ public class MagicTemple : ObjectCollider
 		{
 			this.progressBarFrontDisplayed = true;
 			this.progressBarPositionStore = this.goBarObject.transform.localPosition;
-			Vector3 position = this.goBarObject.transform.position;
-			Vector3 vector = Camera.main.WorldToScreenPoint(position);
+			Vector3 screenPoint = Camera.main.WorldToScreenPoint(this.goBarObject.transform.position);
 			// Screen depth -1 places the bar in front of the scene along the view ray, keeping it
 			// on screen in the same spot.
-			Vector3 position2 = Camera.main.ScreenToWorldPoint(new Vector3(vector.x, vector.y, -1f));
-			this.goBarObject.transform.position = position2;
+			Vector3 frontPosition = Camera.main.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, -1f));
+			this.goBarObject.transform.position = frontPosition;
 		}
 		if(this.eState == ObjectCollider.State.STATE_SLEEP && this.progressBarFrontDisplayed)
 		{
@@ -291,8 +290,8 @@ public class MagicTemple : ObjectCollider
 	{
 		if(this.cData.status == 1)
 		{
-			float num = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
-			if(num >= (float)this.cMaster.buildTime)
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
+			if(elapsedSeconds >= (float)this.cMaster.buildTime)
 			{
 				if(!this.goExpObject.active)
 				{
@@ -310,17 +309,16 @@ public class MagicTemple : ObjectCollider
 			}
 			else
 			{
-				float num2 = num / (float)this.cMaster.buildTime;
-				this.cProgressBar.value = num2;
-				this.RemainTime(this.timerLabel, this.cProgressBar.foregroundWidget, this.cMaster.buildTime - (int)num);
+				this.cProgressBar.value = elapsedSeconds / (float)this.cMaster.buildTime;
+				this.RemainTime(this.timerLabel, this.cProgressBar.foregroundWidget, this.cMaster.buildTime - (int)elapsedSeconds);
 			}
 		}
 		else if(this.cData.status == 3)
 		{
-			float num3 = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
+			float elapsedSeconds = (float)(DinoDateTime.GetDinosaurPstTime(false) - this.cData.buildBeginDateTime).TotalSeconds + this.cData.buildSpeedUpTime;
 			MasterMagicTemple masterMagicTemple = DApiReceiverData.masterMagicTemples[this.cMaster.upgrade - 1];
-			this.RemainTime(this.timerLabel, this.cProgressBar.foregroundWidget, masterMagicTemple.buildTime - (int)num3);
-			if(num3 >= (float)DApiReceiverData.masterMagicTemples[this.cMaster.upgrade - 1].buildTime)
+			this.RemainTime(this.timerLabel, this.cProgressBar.foregroundWidget, masterMagicTemple.buildTime - (int)elapsedSeconds);
+			if(elapsedSeconds >= (float)DApiReceiverData.masterMagicTemples[this.cMaster.upgrade - 1].buildTime)
 			{
 				if(!this.goExpObject.active)
 				{
@@ -336,8 +334,7 @@ public class MagicTemple : ObjectCollider
 			}
 			else
 			{
-				float value = num3 / (float)DApiReceiverData.masterMagicTemples[this.cMaster.upgrade - 1].buildTime;
-				this.cProgressBar.value = value;
+				this.cProgressBar.value = elapsedSeconds / (float)DApiReceiverData.masterMagicTemples[this.cMaster.upgrade - 1].buildTime;
 			}
 		}
 	}
@@ -454,8 +451,8 @@ public class MagicTemple : ObjectCollider
 		int squareSize = masterMagicTemple.squareSize;
 		this.MMoveObject(false);
 		base.transform.localScale = new Vector3((float)squareSize, 0.1f, (float)squareSize);
-		float num = (float)squareSize / (float)this.cMaster.squareSize;
-		this.traGraphicsRoot.Find("graphics").localScale = new Vector3(num, num, num);
+		float graphicsScale = (float)squareSize / (float)this.cMaster.squareSize;
+		this.traGraphicsRoot.Find("graphics").localScale = new Vector3(graphicsScale, graphicsScale, graphicsScale);
 		this.boNoTouchOther = base.PositionCanPlace();
 		base.MakeMovePlane();
 		this.bUpgradeMove = true;
@@ -549,12 +546,12 @@ public class MagicTemple : ObjectCollider
 		// Replaces the construction graphics with the finished model from the master's prefab
 		// path, keeping the name "graphics" so later lookups still find it.
 		UnityEngine.Object.Destroy(this.traGraphicsRoot.Find("graphics").gameObject);
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load(this.cMaster.prefabPath)) as GameObject;
-		gameObject.name = "graphics";
-		gameObject.transform.parent = this.traGraphicsRoot;
-		gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-		Unity2dSpriteConverter.ConverterSpriteRenderer(gameObject);
+		GameObject graphics = UnityEngine.Object.Instantiate(Resources.Load(this.cMaster.prefabPath)) as GameObject;
+		graphics.name = "graphics";
+		graphics.transform.parent = this.traGraphicsRoot;
+		graphics.transform.localPosition = new Vector3(0f, 0f, 0f);
+		graphics.transform.localScale = new Vector3(1f, 1f, 1f);
+		Unity2dSpriteConverter.ConverterSpriteRenderer(graphics);
 		this.goExpObject.active = false;
 		this.goBarObject.SetActive(false);
 		this.StopBuildingSound();
