@@ -45,7 +45,7 @@ public class BreedingSpeedUpGoalManager {
 	/// </summary>
 	public static List<DinosaurLib.MasterGoal> GetBreedGoalList()
 	{
-		List<DinosaurLib.MasterGoal> list = new List<DinosaurLib.MasterGoal>();
+		List<DinosaurLib.MasterGoal> masterGoalList = new List<DinosaurLib.MasterGoal>();
 		if (DinosaurLib.DApiReceiverData.labDataLists != null)
 		{
 			for (int i = 0; i < DinosaurLib.DApiReceiverData.labDataLists.Count; i++)
@@ -58,47 +58,46 @@ public class BreedingSpeedUpGoalManager {
 				DinosaurLib.MasterGoal masterGoal = MakeMasterGoal(labData);
 				if (masterGoal != null)
 				{
-					bool flag = false;
-					foreach (DinosaurLib.MasterGoal item in list)
+					bool itemFound = false;
+					foreach (DinosaurLib.MasterGoal masterGoalItem in masterGoalList)
 					{
 						// Two labs breeding the same species share one goal; the entry keeps the
 						// smaller remaining time, so the soonest deadline is shown.
-						if (item.attribute == masterGoal.attribute)
+						if (masterGoalItem.attribute == masterGoal.attribute)
 						{
-							flag = true;
-							if (item.limitGoalTime > masterGoal.limitGoalTime)
+							itemFound = true;
+							if (masterGoalItem.limitGoalTime > masterGoal.limitGoalTime)
 							{
-								item.limitGoalTime = masterGoal.limitGoalTime;
+								masterGoalItem.limitGoalTime = masterGoal.limitGoalTime;
 							}
 						}
 					}
-					if (!flag)
+					if (!itemFound)
 					{
-						list.Add(masterGoal);
+						masterGoalList.Add(masterGoal);
 					}
 				}
 			}
 		}
 		// Completed goals (status 3) are only appended when no in-progress entry for that species
 		// exists; an in-progress entry is kept instead.
-		List<DinosaurLib.MasterGoal> list2 = MakeFinishGoal();
-		foreach (DinosaurLib.MasterGoal item2 in list2)
+		foreach (DinosaurLib.MasterGoal finishGoal in MakeFinishGoal())
 		{
-			bool flag2 = false;
-			foreach (DinosaurLib.MasterGoal item3 in list)
+			bool itemFound = false;
+			foreach (DinosaurLib.MasterGoal masterGoalItem in masterGoalList)
 			{
-				if (item2.attribute == item3.attribute)
+				if (finishGoal.attribute == masterGoalItem.attribute)
 				{
-					flag2 = true;
+					itemFound = true;
 					break;
 				}
 			}
-			if (!flag2)
+			if (!itemFound)
 			{
-				list.Add(item2);
+				masterGoalList.Add(finishGoal);
 			}
 		}
-		return list;
+		return masterGoalList;
 	}
 
 	private static DinosaurLib.MasterGoal MakeMasterGoal(DinosaurLib.LabData labData)
@@ -153,7 +152,7 @@ public class BreedingSpeedUpGoalManager {
 	/// </summary>
 	private static List<DinosaurLib.MasterGoal> MakeFinishGoal()
 	{
-		List<DinosaurLib.MasterGoal> list = new List<DinosaurLib.MasterGoal>();
+		List<DinosaurLib.MasterGoal> masterGoalList = new List<DinosaurLib.MasterGoal>();
 		for (int i = 0; i < DinosaurLib.DApiReceiverData.playerData.breedingSpeedUpGoal.Length; i++)
 		{
 			if (DinosaurLib.DApiReceiverData.playerData.breedingSpeedUpGoal[i] != 3)
@@ -184,9 +183,9 @@ public class BreedingSpeedUpGoalManager {
 			masterGoal.rewardGoalBeginTime = GetRewardGoalBeginTime(masterDinosaur.id);
 			masterGoal.subject = string.Format(Localization.Get("GoalBreedingSpeedUpSubject"), masterDinosaur.name);
 			masterGoal.title = Localization.Get("GoalBreedingSpeedUpTitle");
-			list.Add(masterGoal);
+			masterGoalList.Add(masterGoal);
 		}
-		return list;
+		return masterGoalList;
 	}
 
 	/// <summary>
@@ -284,12 +283,12 @@ public class BreedingSpeedUpGoalManager {
 	/// </summary>
 	public static int ObtainedRewardNumber()
 	{
-		int num = 0;
+		int number = 0;
 		for (int i = 0; i < DinosaurLib.DApiReceiverData.playerData.breedingSpeedUpGoal.Length; i++)
 		{
-			num += ((DinosaurLib.DApiReceiverData.playerData.breedingSpeedUpGoal[i] == 3) ? 1 : 0);
+			number += ((DinosaurLib.DApiReceiverData.playerData.breedingSpeedUpGoal[i] == 3) ? 1 : 0);
 		}
-		return num;
+		return number;
 	}
 
 	public static bool CheckNewGoal()
