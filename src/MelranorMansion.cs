@@ -61,7 +61,7 @@ public class MelranorMansion : ObjectCollider {
 		Unity2dSpriteConverter.ConverterSpriteRenderer(traGraphicsRoot.Find("graphics").gameObject);
 		
 		//Init判定
-		if (cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS) {
+		if (cData.status == MapObjectStatus.BUILD_IN_PROGRESS) {
 			// Elapsed seconds since placement; with buildTime 3600 and 900 seconds passed, the
 			// remaining time is 2700 and the progress is 0.25.
 			float nDiffTime = 
@@ -120,7 +120,7 @@ public class MelranorMansion : ObjectCollider {
 
 		goExpObject.active = false;
 		
-		if (cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS) {
+		if (cData.status == MapObjectStatus.BUILD_IN_PROGRESS) {
 			float nDiffTime = 
 				(float)(DinoDateTime.GetDinosaurPstTime() - cData.buildBeginDateTime).TotalSeconds;
 			if (nDiffTime >= cMaster.buildTime) {
@@ -173,7 +173,7 @@ public class MelranorMansion : ObjectCollider {
 	public override void MSelectObject(bool sound = true) {
 
 		// The building sound plays only during construction; MSleepObject stops it.
-		if(sound && cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS)
+		if(sound && cData.status == MapObjectStatus.BUILD_IN_PROGRESS)
 		PlayBuildingSound ();
 
 		base.MSelectObject(sound);
@@ -191,7 +191,7 @@ public class MelranorMansion : ObjectCollider {
 
 		}
 		else {
-			if (cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS) {
+			if (cData.status == MapObjectStatus.BUILD_IN_PROGRESS) {
 				float nDiffTime = (float)(DinoDateTime.GetDinosaurPstTime() - cData.buildBeginDateTime).TotalSeconds;
 
 				// Selecting after the timer expires completes the building instead of just
@@ -241,7 +241,7 @@ public class MelranorMansion : ObjectCollider {
 
 		// Polled each physics step against the server-based clock, so completion is detected even
 		// without input and after the app resumes.
-		if (cData.status == (int)MapObjectStatus.BUILD_IN_PROGRESS) 
+		if (cData.status == MapObjectStatus.BUILD_IN_PROGRESS) 
 		{
 			float nDiffTime = (float)(DinoDateTime.GetDinosaurPstTime() - cData.buildBeginDateTime).TotalSeconds;
 			
@@ -295,7 +295,7 @@ public class MelranorMansion : ObjectCollider {
 		// A buildTime of 0 completes instantly: the exp is granted here and FinishBuildingMain
 		// skips it, so exp is never granted twice.
 		if(cMaster.buildTime != 0){
-			cData.status = 1;
+			cData.status = MapObjectStatus.BUILD_IN_PROGRESS;
 			SetProgressBarSize(cMaster.squareSize);
 			goBarObject.SetActive(true);
 			MUpdateProgressbar();
@@ -393,7 +393,7 @@ public class MelranorMansion : ObjectCollider {
 		
 		// Status 2 leaves construction, so FixedUpdate, SetIcons and MSetStatus stop treating the
 		// building as under construction.
-		cData.status = 2;			
+		cData.status = MapObjectStatus.BUILD_ENDED;			
 		
 		// The construction graphics are replaced by the finished prefab; it keeps the name
 		// "graphics" because the sprite conversion and SetMaterial find the child by that name.
@@ -427,7 +427,7 @@ public class MelranorMansion : ObjectCollider {
 
 		// The press tint is applied only to finished buildings on the player's own map, and only
 		// when a press could actually select it.
-		if(CurrentPlayer.IsPlayer() && cData.status == (int)MapObjectStatus.BUILD_ENDED){
+		if(CurrentPlayer.IsPlayer() && cData.status == MapObjectStatus.BUILD_ENDED){
 			bool displayFlag = true;
 
 			if(StageDirectorWithServer.eState == StageDirectorWithServer.State.STATE_PATH_EDIT)
@@ -453,7 +453,7 @@ public class MelranorMansion : ObjectCollider {
 	}
 	
 	protected override void ForcingOnMouseUp() {
-		if (cData.status == (int)MapObjectStatus.BUILD_ENDED) {
+		if (cData.status == MapObjectStatus.BUILD_ENDED) {
 			var renderer = gameObject.transform.parent.
 				transform.gameObject.GetComponentInChildren<SpriteRenderer>();
 			
