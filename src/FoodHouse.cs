@@ -745,7 +745,7 @@ public class FoodHouse : ObjectCollider {
 			FoodHouse cFoodHouse = go.GetComponentInChildren<FoodHouse>();
 
 			//該当のフードハウスが稼動中かを判断して属性フードが作れる場所かを判断する。
-			if ( cFoodHouse.cData.status != (int)MapObjectStatus.BUILD_IN_PROGRESS && cFoodHouse.cMaster.attributeFood == 1 ) 
+			if ( cFoodHouse.cData.status != MapObjectStatus.BUILD_IN_PROGRESS && cFoodHouse.cMaster.attributeFood == 1 ) 
             {
                 if (ObjectCollider.goSelectedObject == cFoodHouse.gameObject)
                 {	// 自分自身の食料生産機は除く
