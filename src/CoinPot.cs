@@ -269,7 +269,7 @@ public class CoinPot : ObjectCollider
             cProgressBar._finishProgress = (fRequiredTime - leftTime) / fRequiredTime;
 
             // 2段階目のモデルに切り替える
-            if (cData.status == MapObjectStatus.BUILD_IN_PROGRESS && cProgressBar._finishProgress > (double)0.5 && eBuildingStage == BuildingStage.STATE_1ST)
+            if (cData.status == MapObjectStatus.BUILD_IN_PROGRESS && cProgressBar._finishProgress > 0.5 && eBuildingStage == BuildingStage.STATE_1ST)
             {
                 eBuildingStage = BuildingStage.STATE_2ND;
                 BuildingGraphics(cMaster.squareSize);
