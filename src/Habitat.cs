@@ -1171,7 +1171,7 @@ public  class Habitat : ObjectCollider
 		cData.expandVer										= 7;		// 建築中とアップグレードの処理をexpand更新
 		
 		// 建設進捗のバー画像設定
-		cProgressBar.value 									= (float)0.0f;
+		cProgressBar.value 									= 0.0f;
 		if(DApiReceiverData.habitatDataLists.Count != 0)
 		{
 			foreach(HabitatData habitat in DApiReceiverData.habitatDataLists )
