@@ -141,7 +141,7 @@ public class Lab : ObjectCollider
 
 		// Each parent takes the first empty slot in its home habitat, so the habitat still counts
 		// it while it sits in the lab. If every slot is full, nothing is assigned.
-		for(uint i = 0; (long)((ulong)i) < habiA.cDinosaur.Length; i += 1u)
+		for(uint i = 0; i < habiA.cDinosaur.Length; i += 1u)
 		{
 			if(habiA.cDinosaur[i] == null)
 			{
@@ -149,7 +149,7 @@ public class Lab : ObjectCollider
 				break;
 			}
 		}
-		for(uint i = 0; (long)((ulong)i) < habiB.cDinosaur.Length; i += 1u)
+		for(uint i = 0; i < habiB.cDinosaur.Length; i += 1u)
 		{
 			if(habiB.cDinosaur[i] == null)
 			{
