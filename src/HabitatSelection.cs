@@ -313,8 +313,7 @@ public class HabitatSelection : MainSelection
 	{
 		foreach (GameObject habitat in GameObjectList.habitats)
 		{
-			Habitat componentInChildren = habitat.GetComponentInChildren<Habitat>();
-			componentInChildren.MDisableAllowObject();
+			habitat.GetComponentInChildren<Habitat>().MDisableAllowObject();
 		}
 		_habitat.MSleepObject(true);
 	}
