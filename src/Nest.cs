@@ -385,10 +385,10 @@ public class Nest : ObjectCollider
 	{
 		// Builds a line through (min zoom, initSc.x × min/max) and (max zoom, initSc.x); at max
 		// zoom the effect keeps its prefab size and it shrinks linearly toward min zoom.
-		Vector2 nmList = new Vector2(StageDirectorWithServer.OutGetMinZoomSize(), initSc.x * StageDirectorWithServer.OutGetMinZoomSize() / StageDirectorWithServer.OutGetMaxZoomSize());
-		Vector2 nmList2 = new Vector2(StageDirectorWithServer.OutGetMaxZoomSize(), initSc.x);
+		Vector2 minZoomPoint = new Vector2(StageDirectorWithServer.OutGetMinZoomSize(), initSc.x * StageDirectorWithServer.OutGetMinZoomSize() / StageDirectorWithServer.OutGetMaxZoomSize());
+		Vector2 maxZoomPoint = new Vector2(StageDirectorWithServer.OutGetMaxZoomSize(), initSc.x);
 		
-		LinearFunctionReslut tmpResult = CalLinearfunction(nmList, nmList2);		
+		LinearFunctionReslut tmpResult = CalLinearfunction(minZoomPoint, maxZoomPoint);		
 		float newX = tmpResult.slope * scale.x + tmpResult.intercept;
 		
 		goSc.transform.localScale = new Vector3(newX, newX, newX);
