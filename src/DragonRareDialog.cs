@@ -226,9 +226,9 @@ public class DragonRareDialog : Dialog
 		if (!this.dialogBusy)
 		{
 			this.dialogBusy = true;
-			foreach (GameObject current in this.effectList)
+			foreach (GameObject effect in this.effectList)
 			{
-				UnityEngine.Object.Destroy(current);
+				UnityEngine.Object.Destroy(effect);
 			}
 			// The dragon was moved under the particle camera, so destroying the dialog would not
 			// remove it. It has to be destroyed on its own here.

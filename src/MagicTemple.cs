@@ -357,11 +357,11 @@ public class MagicTemple : ObjectCollider
 		// temples yet.
 		if(DApiReceiverData.magicTempleDataLists.Count != 0)
 		{
-			foreach(MagicTempleData current in DApiReceiverData.magicTempleDataLists)
+			foreach(MagicTempleData temple in DApiReceiverData.magicTempleDataLists)
 			{
-				if(this.cData.no < current.no)
+				if(this.cData.no < temple.no)
 				{
-					this.cData.no = current.no;
+					this.cData.no = temple.no;
 				}
 			}
 			this.cData.no++;
