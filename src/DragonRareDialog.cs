@@ -138,17 +138,17 @@ public class DragonRareDialog : Dialog
 			star.transform.SetParent(this.bg.transform, false);
 			if (i == 0)
 			{
-				star.transform.localPosition = new Vector3(-((float)this.starSize * half + 4f * (half - 0.5f)), this.starPrefab.transform.localPosition.y, this.starPrefab.transform.localPosition.z);
+				star.transform.localPosition = new Vector3(-((float)this.starSize * half + StarMargin * (half - 0.5f)), this.starPrefab.transform.localPosition.y, this.starPrefab.transform.localPosition.z);
 			}
 			else
 			{
 				Vector3 localPosition = previousStar.transform.localPosition;
-				localPosition.x += (float)this.starSize + 4f;
+				localPosition.x += (float)this.starSize + StarMargin;
 				star.transform.localPosition = localPosition;
 			}
 			previousStar = star;
 			// Stars fade in one after another, 0.07 s apart, starting at 0.63 s.
-			star.GetComponent<TweenAlpha>().delay = 0.63f + 0.07f * (float)i;
+			star.GetComponent<TweenAlpha>().delay = 0.63f + StarDelayOffset * (float)i;
 		}
 	}
 
