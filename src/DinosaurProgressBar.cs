@@ -103,11 +103,11 @@ public class DinosaurProgressBar : MonoBehaviour
 		{
 			// The tips style moves the clip left 20 and down 15 in addition; the other styles move
 			// only 4 horizontally.
-			_panel.clipRange = new Vector4(clipCenterX + 20f, _fullSize.y / -2f - 15f, _fullSize.x, _fullSize.y);
+			_panel.clipRange = new Vector4(clipCenterX + TIPS_LEFT_PATTING, _fullSize.y / -2f - TIPS_TOP_PATTING, _fullSize.x, _fullSize.y);
 		}
 		else
 		{
-			_panel.clipRange = new Vector4(clipCenterX + 4f, _fullSize.y / -2f, _fullSize.x, _fullSize.y);
+			_panel.clipRange = new Vector4(clipCenterX + LEFT_PATTING, _fullSize.y / -2f, _fullSize.x, _fullSize.y);
 		}
 		_panelValue = setValue;
 	}
