@@ -216,7 +216,7 @@ public class EvolutionTempleGUI : MonoBehaviour {
 			ec = o.gameObject.GetComponent<EvolutionCard>();
 			evolutionCardListRight.Add( ec);
 			ec.Initalize(this.gameObject, dD, SelectListPosition.RIGHT,_panelRight);
-			if ( readed < 6 ){
+			if ( readed < InitReadingCount ){
 				ec.SetIcon();	//最初の６体を先に読み込み
 			}
 			readed ++;
