@@ -236,8 +236,7 @@ public class UpgradeDialog : AlertBt2Dialog
 
     private bool CheckTutorial(Dialog.Button_Kind kind)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
     private void CloseDialog()
     {
