@@ -54,7 +54,7 @@ public class AdventureKeyRelease : Dialog
 		}
 		int count = 1;
 		foreach(Vector3 dir in PARTICLE_POSITION) {
-			GameObject tmpObj = GameObject.Instantiate(effect) as GameObject;
+			GameObject tmpObj = GameObject.Instantiate(effect);
 			// Parented to the anchor first, then moved under the particle camera when one is set.
 			tmpObj.transform.parent = _anchor.transform;
 			tmpObj.transform.localScale = Vector3.one;

@@ -248,7 +248,7 @@ public class AreaLevelUpDialog : Dialog
                 yield break;
             }
 
-            var tmpObj = Instantiate(effect) as GameObject;
+            var tmpObj = Instantiate(effect);
             tmpObj.transform.parent = fireWorkArea.transform;
             tmpObj.transform.localScale = Vector3.one;
             tmpObj.transform.localPosition = position;

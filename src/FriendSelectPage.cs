@@ -141,7 +141,7 @@ public class FriendSelectPage : MonoBehaviour
 
 				//UI配置
 				var prefab = Resources.Load( "Prefab/Adventure/HelpFriendItem" ) as GameObject;
-				var obj    = Instantiate( prefab ) as GameObject;			
+				var obj    = Instantiate( prefab );			
 				obj.name = "card" + num;
 				
 				// Cards are parented to the current grid, which ClearItemCards has just rebuilt,
@@ -187,7 +187,7 @@ public class FriendSelectPage : MonoBehaviour
 
 				//UI配置
 				var prefab = Resources.Load( "Prefab/Adventure/HelpFriendItem" ) as GameObject;
-				var obj    = Instantiate( prefab ) as GameObject;			
+				var obj    = Instantiate( prefab );			
 				obj.name = "card" + num;
 				
 				obj.transform.parent      = _friendListsScrollGrid.transform;
@@ -225,7 +225,7 @@ public class FriendSelectPage : MonoBehaviour
 
 				//UI配置
 				var prefab = Resources.Load( "Prefab/Adventure/HelpFriendItem" ) as GameObject;
-				var obj    = Instantiate( prefab ) as GameObject;			
+				var obj    = Instantiate( prefab );			
 				obj.name = "card" + num;
 				
 				obj.transform.parent      = _friendListsScrollGrid.transform;

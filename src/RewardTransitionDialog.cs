@@ -79,7 +79,7 @@ public class RewardTransitionDialog : Dialog
 
         foreach (Vector3 v in PARTICLE_POSITION)
         {
-            GameObject tmpObj = GameObject.Instantiate(effect) as GameObject;
+            GameObject tmpObj = GameObject.Instantiate(effect);
             tmpObj.transform.parent = _anchor.transform;
             tmpObj.transform.localScale = Vector3.one;
             tmpObj.transform.localPosition = v;

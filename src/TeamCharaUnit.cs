@@ -205,7 +205,7 @@ public class TeamCharaUnit : MonoBehaviour {
 			{
 				// The drag clone is placed under the slot's parent, so it can move beyond this
 				// slot; it sits 0.1 above the creature.
-				_cloneAnimationFile = Instantiate( _animationFile ) as SsSprite;
+				_cloneAnimationFile = Instantiate( _animationFile );
 				_cloneAnimationFile.gameObject.transform.parent = gameObject.transform.parent.gameObject.transform;
 				Vector3 vec = chara.transform.position;
 				

@@ -33,7 +33,7 @@ public class BattleItem : DropItem
             // The prefab is loaded once and cached across all drops.
             prefab = Resources.Load<BattleItem>(PREFAB_PATH);
         }
-        BattleItem item = Instantiate(prefab) as BattleItem;
+        BattleItem item = Instantiate(prefab);
         item.transform.parent = Manager.instance.GetDropItemArea().transform;
         item.transform.localPosition = new Vector3(chara.transform.localPosition.x + AdventCorrectionItemPos.x, chara.transform.localPosition.y + AdventCorrectionItemPos.y, chara.transform.localPosition.z);
         item.transform.localScale = Vector3.one;

@@ -48,7 +48,7 @@ namespace Battle
             }
 
             ButtleCrystal item;
-            item = (ButtleCrystal)GameObject.Instantiate(prefab);
+            item = GameObject.Instantiate(prefab);
             item.transform.parent = Manager.instance.GetDropItemArea().transform;
 
             // Spawns at the defeated character's local position plus the shared drop offset, with

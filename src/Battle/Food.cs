@@ -53,7 +53,7 @@ namespace Battle
 			}
 
 			//インスタンスを生成する
-			Food item = Instantiate( prefab ) as Food;
+			Food item = Instantiate( prefab );
 
 			//親子関係を設定する
 			item.transform.parent = Manager.instance.GetDropItemArea().transform;
@@ -92,7 +92,7 @@ namespace Battle
 			}
 
 			//インスタンスを生成する
-			Food item = Instantiate( prefab ) as Food;
+			Food item = Instantiate( prefab );
 
 			//親子関係を設定する
 			item.transform.parent = Manager.instance.GetDropItemArea().transform;

@@ -3386,7 +3386,7 @@ namespace Battle
             this.effectList = new List<GameObject>();
             foreach (Vector3 pos in PARTICLE_POSITION)
             {
-                GameObject tmpObj = GameObject.Instantiate(effect) as GameObject;
+                GameObject tmpObj = GameObject.Instantiate(effect);
                 tmpObj.transform.parent = this._dropItemArea.transform;
                 tmpObj.transform.localScale = Vector3.one;
                 tmpObj.transform.localPosition = pos;
