@@ -154,7 +154,7 @@ public class BattleTest : MonoBehaviour
 		
 		// The new style takes its rate and reduction from the inspector fields, not from the area
 		// master.
-		float fDorop = (float)this.newDrop;
+		float fDorop = this.newDrop;
 		float reductionRate = 0f;
 		int crystalCount = 0;
 		for(int cnt = 0; cnt < this.turnCount; cnt++)

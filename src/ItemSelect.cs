@@ -71,17 +71,17 @@ public class ItemSelect : MonoBehaviour {
                 //持って行けないアイテムだったら
                 if (isMatch >= 0)
                 {
-                    ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, (int)item.value, iconName, false, true, false);
+                    ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, item.value, iconName, false, true, false);
                 }
                 //現在設定しているアイテムだったら
                 else if (id == itemId)
                 {
-                    ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, (int)item.value, iconName, false, true, true);
+                    ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, item.value, iconName, false, true, true);
                 }
                 //該当しないアイテムだったら
                 else
                 {
-                    ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, (int)item.value, iconName, false, false, true);
+                    ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, item.value, iconName, false, false, true);
                 }
             }
 
@@ -91,7 +91,7 @@ public class ItemSelect : MonoBehaviour {
                 //持って行けないアイテムだったら
                 if (isMatch >= 0)
                 {
-                    ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, (int)item.value, iconName, false, true, false);
+                    ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, item.value, iconName, false, true, false);
                 }
 
                 //押下を許可するアイテムかどうか判断する
@@ -104,12 +104,12 @@ public class ItemSelect : MonoBehaviour {
                     //現在設定しているアイテムだったら
                     if (id == itemId)
                     {
-                        ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, (int)item.value, iconName, false, true, isSelectable, isSelectable);
+                        ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, item.value, iconName, false, true, isSelectable, isSelectable);
                     }
                     //該当しないアイテムだったら
                     else
                     {
-                        ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, (int)item.value, iconName, false, false, isSelectable, isSelectable);
+                        ItemButtonObj.gameObject.GetComponent<ItemButton>().Initalize(count, gameObject, id, name, item.value, iconName, false, false, isSelectable, isSelectable);
                     }
                 }
             }

@@ -426,7 +426,7 @@ public class StageDirectorAdventure : MonoBehaviour
 			if ((DApiReceiverData.playerFriendDatas != null) &&(0 < DApiReceiverData.playerFriendDatas.Count)) {
 				// Create PlayerID(FriendID) List
 				for (int i = 0; i < DApiReceiverData.playerFriendDatas.Count; i++) {
-					PlayerFriendData playerFriendData = (PlayerFriendData)DApiReceiverData.playerFriendDatas[i];
+					PlayerFriendData playerFriendData = DApiReceiverData.playerFriendDatas[i];
 					// Only friends whose status is not Denial are sent as helper candidates.
 					if(PlayerFriendStatus.Denial != playerFriendData.status){
 						friendLists.Add(playerFriendData.friendId);

@@ -85,7 +85,7 @@ namespace Battle
         {
             BattleInfo battleInfo = Manager.instance.GetBattleInfo();
 
-            instance.stage.text = string.Format(Localization.Get("BattleBossEndStage"), (int)battleInfo.battleAreaInfoData.areaId);
+            instance.stage.text = string.Format(Localization.Get("BattleBossEndStage"), battleInfo.battleAreaInfoData.areaId);
             instance.coin.text = string.Format(VL_FORMAT, Util.ReplaceValueData(DropItem.coin));
             instance.food.text = string.Format(VL_FORMAT, Util.ReplaceValueData(DropItem.food));
             instance.exp.text = string.Format(VL_FORMAT, Util.ReplaceValueData(battleInfo.masterBattleAreaInfo.exp));

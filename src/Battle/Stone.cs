@@ -39,7 +39,7 @@ namespace Battle
             //TECH:名前を再利用
             UISprite sprite = stone.gameObject.GetComponent<UISprite>();
             // Stone ids share the dinosaur numbering used to pick the stone sprite.
-            sprite.spriteName = string.Format(Dinosaur.GetStoneName((int)dinosaurNo));
+            sprite.spriteName = string.Format(Dinosaur.GetStoneName(dinosaurNo));
             sprite.MakePixelPerfect();
             stone.StartCoroutine(stone.DropAnimation(false));
 
