@@ -158,12 +158,11 @@ public class ItemController
 	/// </summary>
 	public void InitValuesList ()
 	{
-		// This is the same list object as _itemList, so the sort also reorders _itemList.
-		var newList_ = _itemList;
-		newList_.Sort(	delegate (ShopItem si1, ShopItem si2) { 
+		// The sort reorders _itemList itself.
+		_itemList.Sort(	delegate (ShopItem si1, ShopItem si2) { 
 			return si1._id - si2._id; 
 		});
-		foreach (ShopItem  si in newList_) {
+		foreach (ShopItem  si in _itemList) {
 			_sortedItemList.Add (si);
 		}
 	}

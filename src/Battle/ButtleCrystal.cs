@@ -53,8 +53,7 @@ namespace Battle
 
             // Spawns at the defeated character's local position plus the shared drop offset, with
             // a fixed Z so the crystal draws in front.
-            Vector3 toPos = item.transform.localPosition = new Vector3(chara.transform.localPosition.x + DropItem.AdventCorrectionItemPos.x, chara.transform.localPosition.y + DropItem.AdventCorrectionItemPos.y, Z_INDEX);
-            item.transform.localPosition = toPos;
+            item.transform.localPosition = new Vector3(chara.transform.localPosition.x + DropItem.AdventCorrectionItemPos.x, chara.transform.localPosition.y + DropItem.AdventCorrectionItemPos.y, Z_INDEX);
             item.transform.localScale = Vector3.one;
             // The drop animation must run on the item itself so it stops when the item is
             // destroyed.
@@ -151,8 +150,7 @@ namespace Battle
             // The rate is passed to Util.JudgmentProbability, so it must be on that helper's
             // scale.
             BattleUtil.LeaderSkillDebugLogKind3(dropRate);
-            bool b = Util.JudgmentProbability(dropRate);
-            return b;
+            return Util.JudgmentProbability(dropRate);
         }
 
         /// <summary>

@@ -3401,8 +3401,7 @@ namespace Battle
                 foreach (GameObject obj in this.effectList)
                 {
                     this.ParticleEmit(obj);
-                    float data = UnityEngine.Random.Range(0.5f, 1.5f);
-                    yield return new WaitForSeconds(data);
+                    yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, 1.5f));
                     cnt++;
                     if (this.effectList.Count == 0)
                     {

@@ -74,8 +74,7 @@ namespace Battle
 			instance.gameObject.SetActive(true);
 			instance.gameOverDialog.SetActive(false);
 			// No action is passed: the menu's bar calls nothing when it finishes filling.
-			System.Action nullAction = null;
-			instance.stageInfoProgress.Initialize(totalStage, areaNo, nullAction);
+			instance.stageInfoProgress.Initialize(totalStage, areaNo, null);
 			instance.stageInfoProgress.SetNowStage(nowStage, false);
 			instance.stageInfoProgress.Show();
 

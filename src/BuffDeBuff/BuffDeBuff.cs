@@ -246,9 +246,7 @@ public class AtkUp : Atk
 
 	public override Status Effect(Status baseSt)
 	{
-		Status addSt = base.Effect(baseSt);
-		
-		return addSt;
+		return base.Effect(baseSt);
 	}
 }
 
@@ -325,9 +323,7 @@ public class DefUp : Def
 			tmpSt.Def = _buffStatus.power;
 		}
 		
-		Status addSt = tmpSt;
-		
-		return addSt;
+		return tmpSt;
 	}
 }
 
