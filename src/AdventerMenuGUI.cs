@@ -434,28 +434,28 @@ public class AdventerMenuGUI : MonoBehaviour {
 			int tutorialEvent = TutorialController.GetCurrentTutorialEvent();
 			switch(kind){
 				case AdventureGUI.Button_Kind.Close:
-					if(tutorialEvent == 15){
+					if(tutorialEvent == (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1){
 						hit = false;
 					}
 					break;
 				case AdventureGUI.Button_Kind.FriendSelect:
-					if(tutorialEvent == 15){
+					if(tutorialEvent == (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1){
 						hit = true;
 					}
 					break;
 				case AdventureGUI.Button_Kind.ManageBtn:
-					if(tutorialEvent == 15){
+					if(tutorialEvent == (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1){
 						hit = false;
 					}
 					break;
 				case AdventureGUI.Button_Kind.BattleBtn:
-					if(tutorialEvent == 15){
+					if(tutorialEvent == (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1){
 						TutorialController.tutorialCount++;
 						hit = true;
 					}
 					break;
 				case AdventureGUI.Button_Kind.OrganizeBtn:
-					if(tutorialEvent == 15){
+					if(tutorialEvent == (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1){
 						hit = false;
 					}
 					break;

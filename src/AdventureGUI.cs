@@ -684,22 +684,22 @@ public class AdventureGUI : MonoBehaviour
 				switch( tutorialEvent ) {
 				// Event 15 forbids closing and, unless mass 1 is selected, friend select; event 16
 				// allows close only.
-				case 15:
+				case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1:
 					actionFlag = false;
 					break;
-				case 16:
+				case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1_FINISH:
 					actionFlag = true;
 					break;
 				}
 				break;
 			case Button_Kind.FriendSelect:
 				switch( tutorialEvent ) {
-				case 15:
+				case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1:
 					if( this._massItem.no != 1 ) {
 						actionFlag = false;
 					}
 					break;
-				case 16:
+				case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1_FINISH:
 					actionFlag = false;
 					break;
 				}
@@ -735,7 +735,7 @@ public class AdventureGUI : MonoBehaviour
 		if( TutorialController.InTutorialNow() ) {
 			OpenTutorial(false);
 			switch( TutorialController.GetCurrentTutorialEvent() ) {
-			case 15:
+			case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1:
 				// The friend arrow appears only on the first pass through event 15.
 				if( TutorialController.tutorialCount == 1 ) {
 					_friendBtnArrow.gameObject.SetActive(true);
@@ -743,7 +743,7 @@ public class AdventureGUI : MonoBehaviour
 				this._tutorial.gameObject.SetActive(true);
 				this._tutorial.SetInfo( Localization.Get("TutorialBattleArea1_ADV_MAP") );
 				break;
-			case 16:
+			case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1_FINISH:
 				_closeBtnArrow.gameObject.SetActive(true);
 				this._tutorial.gameObject.SetActive(true);
 				this._tutorial.SetInfo( Localization.Get("TutorialBattleAreaFinish") );

@@ -280,7 +280,7 @@ public class MassUnit : MonoBehaviour
 			
 			switch(tutorialEvent)
 			{
-				case 15:
+				case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1:
 					// In tutorial event 15 on the first run only area 1 keeps its arrow; on later
 					// runs all five keep theirs.
 					if (TutorialController.tutorialCount == 1)

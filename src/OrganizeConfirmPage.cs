@@ -318,7 +318,7 @@ public class OrganizeConfirmPage : MonoBehaviour {
 
             int tutorialEvent = TutorialController.GetCurrentTutorialEvent();
             switch (tutorialEvent) {
-                case 15:
+                case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1:
                     if( TutorialController.tutorialCount == 1 ) {
                         AdventureGUI.GetAdventureGUI().OpenTutorial( true );
                         AdventureGUI.GetAdventureGUI()._tutorial.SetInfo( Localization.Get( "TutorialBattleArea_GO_Battle" ) );

@@ -688,7 +688,7 @@ namespace Battle
 				int tutorialEvent = TutorialController.GetCurrentTutorialEvent();
 				switch ( tutorialEvent )
 				{
-				case 15: // バトル画面 から スキル 発動まで
+				case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: // バトル画面 から スキル 発動まで
 				{
 				}
 					break;
@@ -711,7 +711,7 @@ namespace Battle
 				case Button_Kind.Normal:
 					switch ( tutorialEvent )
 					{
-					case 15: // バトル画面 から スキル 発動まで
+					case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: // バトル画面 から スキル 発動まで
 					{
 						if ( TutorialController.tutorialCount == 2 )
 						{
@@ -753,7 +753,7 @@ namespace Battle
 				case Button_Kind.Skill:
 					switch ( tutorialEvent )
 					{
-					case 15: // バトル画面 から スキル 発動まで
+					case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: // バトル画面 から スキル 発動まで
 					{
 						// Skills are blocked before step 13; at step 13 the skill is allowed and
 						// the count advances to 14.
@@ -772,7 +772,7 @@ namespace Battle
 				case Button_Kind.Def:
 					switch ( tutorialEvent )
 					{
-					case 15: // バトル画面 から スキル 発動まで
+					case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: // バトル画面 から スキル 発動まで
 					{
 						IsActionOK = false;
 					}
@@ -805,7 +805,7 @@ namespace Battle
 				int tutorialEvent = TutorialController.GetCurrentTutorialEvent();
 				switch ( tutorialEvent )
 				{
-				case 15: // バトル画面 から スキル 発動まで
+				case (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1: // バトル画面 から スキル 発動まで
 				{
 					if( TutorialController.tutorialCount == 13 )
 					{

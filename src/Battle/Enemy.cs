@@ -689,7 +689,7 @@ namespace Battle
 				int tutorialEvent = TutorialController.GetCurrentTutorialEvent();
 
 				// 前・後衛を教えるイベント
-				if( tutorialEvent == 15 )
+				if( tutorialEvent == (int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1 )
 				{
 					act = false;
 					if( TutorialController.tutorialCount == 8 )
