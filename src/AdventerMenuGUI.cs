@@ -378,7 +378,7 @@ public class AdventerMenuGUI : MonoBehaviour {
 				// Takes the first held item as the potion; if the held list is empty this throws.
 				// The 10 is added to the player's local data only.
 				DinosaurLib.HavingItem potionItem = DinosaurLib.DApiReceiverData.playerData.itemData.having[0];
-				potionItem.value += 10;
+				potionItem.value += TutorialController.BATTLE_ITEM_TUTORIAL_ADD_VALUE;
 
 				//お試し回復薬が手元にあるのでユーザーに回復薬を使うよう促す
 				TutorialController.SetTutorialBattleItemSetPhase(TutorialController.TutorialBattleItemSetPhase.PHASE_2_ITEM_PAGE_OPEN);

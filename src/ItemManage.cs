@@ -44,7 +44,7 @@ public class ItemManage : MonoBehaviour
 			// Only that slot stays pressable.
 			var index = 0;
 			for (int j = 0; j < itemes.Length; j++) {
-				if (DApiReceiverData.playerData.itemData.setting [j].id == 1) {
+				if (DApiReceiverData.playerData.itemData.setting [j].id == TutorialController.BATTLE_ITEM_TUTORIAL_ITEM_ID) {
 					index = j;
 					break;
 				}

@@ -99,7 +99,7 @@ public class ItemSelect : MonoBehaviour {
                 {
                     // In the tutorial only item 1 can be pressed; other unblocked items are shown
                     // but passed as not selectable.
-                    bool isSelectable = (id == 1) ? true : false;
+                    bool isSelectable = (id == TutorialController.BATTLE_ITEM_TUTORIAL_ITEM_ID) ? true : false;
 
                     //現在設定しているアイテムだったら
                     if (id == itemId)
