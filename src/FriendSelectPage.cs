@@ -116,7 +116,7 @@ public class FriendSelectPage : MonoBehaviour
 				
 				// First pass takes only favourites with status 2; the second pass takes the same
 				// status with any other favourite value, so no friend appears twice.
-				if ( wk.status == 2 && wk.friendFavorite == 1 ) 
+				if ( wk.status == DinosaurLib.PlayerFriendStatus.Friend && wk.friendFavorite == 1 ) 
 				{					
 					// Seconds since this friend was last brought, measured against the game's PST
 					// clock; a bring time in the future gives a negative value and keeps the
@@ -167,7 +167,7 @@ public class FriendSelectPage : MonoBehaviour
                     continue;
 				}
 				
-				if ( wk.status == 2 && wk.friendFavorite != 1 ) 
+				if ( wk.status == DinosaurLib.PlayerFriendStatus.Friend && wk.friendFavorite != 1 ) 
 				{
 					int pstTotalSeconds = (int)(DinoDateTime.GetDinosaurPstTime() - wk.battleBringDateTime).TotalSeconds;
 					if( BringFriendAllowTime > pstTotalSeconds )

@@ -265,7 +265,7 @@ namespace Battle
 			if( GetNoDamage( target.buffDeBuffStatus ) )
 			{
 				noDamage = true;
-				DebugPlayMode.Log( "[Item6]Attack 味方ドラゴン名=" + target.status.name + ", 敵ドラゴンID=" + status.charaNo + "からのダメージ, 無効化発動 残り" + (target.buffDeBuffStatus[11].remainCount - 1) + "回" );
+				DebugPlayMode.Log( "[Item6]Attack 味方ドラゴン名=" + target.status.name + ", 敵ドラゴンID=" + status.charaNo + "からのダメージ, 無効化発動 残り" + (target.buffDeBuffStatus[(int)BuffController.BuffDeBuffMark.ItemBuffNoDamage].remainCount - 1) + "回" );
 			}
 			else
 			{

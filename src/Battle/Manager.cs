@@ -2597,10 +2597,10 @@ namespace Battle
                         return;
                     }
 
-                    // Slot 10 of buffDeBuffStatus marks that this team-wide item was already used
+                    // The ItemBuffUPBcRateUp slot marks that this team-wide item was already used
                     // this turn. FinishEnemyDecrementBuff clears it through
                     // AllResetAwakeCurrentTurn.
-                    if (player.buffDeBuffStatus[10].awakeCurrentTurn == true)
+                    if (player.buffDeBuffStatus[(int)BuffController.BuffDeBuffMark.ItemBuffUPBcRateUp].awakeCurrentTurn == true)
                     {
                         return;
                     }
@@ -2620,7 +2620,7 @@ namespace Battle
 
                         SoundManager.PlaySE(SoundManager.SE_TYPE.BATTLE_HEAL, false);
                         Item.BcRateUP(activePlayer, BattleItemController.GetInstance()._selectedItem);
-                        activePlayer.buffDeBuffStatus[10].awakeCurrentTurn = true;
+                        activePlayer.buffDeBuffStatus[(int)BuffController.BuffDeBuffMark.ItemBuffUPBcRateUp].awakeCurrentTurn = true;
                         CharacterBoard iconBoard = instance.boardes[instance.playeres.IndexOf(activePlayer)];
                         iconBoard.thumb.SetActive(false);
                         
