@@ -309,7 +309,7 @@ namespace Battle
 				//通常攻撃
 				{
 					Vector3 pos = target.gameObject.transform.localPosition;
-					pos = new Vector3( pos.x, pos.y + 32, pos.z );
+					pos = new Vector3( pos.x, pos.y + NORMAL_ATTACK_Y, pos.z );
 					bool critical = false;
 					float critRate = GetCharaCritRate();		// クリティカル率を計算（最大値に丸め込み）（スキルは未対応）
 					if( JudgmentCritical ( critRate ) )
@@ -332,7 +332,7 @@ namespace Battle
 					}
 					else
 					{
-						damageBase.y += 20;
+						damageBase.y += ATTACK_VALUE_Y_UP;
 						damageBase.x += UnityEngine.Random.Range( -15, 15 );
 						pos = damageBase;
 					}

@@ -985,7 +985,7 @@ namespace Battle
                     playeres[number].SetGuard();
 
                     Vector3 effectPos = this.playeres[number].gameObject.transform.localPosition;
-                    effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+                    effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                     EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.GuardEffect);
                 }
             }
@@ -2478,7 +2478,7 @@ namespace Battle
                     TutorialActionBattleItem(Button_Kind.ItemTarget);
 
                     Vector3 effectPos = player.gameObject.transform.localPosition;
-                    effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+                    effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                     EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.RecoveryEffect);
 
                     SoundManager.PlaySE(SoundManager.SE_TYPE.BATTLE_HEAL, false);
@@ -2508,7 +2508,7 @@ namespace Battle
                     }
 
                     Vector3 effectPos = player.gameObject.transform.localPosition;
-                    effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+                    effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                     EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.AttackUPEffect);
 
                     SoundManager.PlaySE(SoundManager.SE_TYPE.BATTLE_HEAL, false);
@@ -2538,7 +2538,7 @@ namespace Battle
                     }
 
                     Vector3 effectPos = player.gameObject.transform.localPosition;
-					effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+					effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                     EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.DefenseUPEffect);
 
                     SoundManager.PlaySE(SoundManager.SE_TYPE.BATTLE_HEAL, false);
@@ -2568,7 +2568,7 @@ namespace Battle
                     }
 
                     Vector3 effectPos = player.gameObject.transform.localPosition;
-                    effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+                    effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                     EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.BcRateUPEffect);
 
                     SoundManager.PlaySE(SoundManager.SE_TYPE.BATTLE_HEAL, false);
@@ -2615,7 +2615,7 @@ namespace Battle
                         }
 
                         Vector3 effectPos = activePlayer.gameObject.transform.localPosition;
-                        effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+                        effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                         EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.BcRateUPEffect);
 
                         SoundManager.PlaySE(SoundManager.SE_TYPE.BATTLE_HEAL, false);
@@ -2651,7 +2651,7 @@ namespace Battle
                     }
 
                     Vector3 effectPos = player.gameObject.transform.localPosition;
-                    effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+                    effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                     EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.NoDamageEffect);
 
                     SoundManager.PlaySE(SoundManager.SE_TYPE.BATTLE_HEAL, false);
@@ -2692,7 +2692,7 @@ namespace Battle
                     player.status.bbMaxProgress = true;
 
                     Vector3 effectPos = player.gameObject.transform.localPosition;
-                    effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+                    effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                     EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.BBMaxEffect);
 
                     StartCoroutine(Item.BBMax(player));
@@ -2737,7 +2737,7 @@ namespace Battle
                         activePlayer.status.bbMaxProgress = true;
 
                         Vector3 effectPos = activePlayer.gameObject.transform.localPosition;
-                        effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+                        effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                         EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.BBMaxEffect);
 
                         StartCoroutine(Item.BBMax(activePlayer));
@@ -2793,7 +2793,7 @@ namespace Battle
                         }
 
                         Vector3 effectPos = activePlayer.gameObject.transform.localPosition;
-                        effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+                        effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                         EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.AttackUPEffect);
 
                         SoundManager.PlaySE(SoundManager.SE_TYPE.BATTLE_HEAL, false);
@@ -2846,7 +2846,7 @@ namespace Battle
                         }
 
                         Vector3 effectPos = activePlayer.gameObject.transform.localPosition;
-						effectPos = new Vector3(effectPos.x, effectPos.y + 32.0f, effectPos.z);
+						effectPos = new Vector3(effectPos.x, effectPos.y + Character.NORMAL_ATTACK_Y, effectPos.z);
                         EffectObjectManager.PlayEffect(effectPos, EffectObjectManager.EffctKind.DefenseUPEffect);
 
                         SoundManager.PlaySE(SoundManager.SE_TYPE.BATTLE_HEAL, false);

@@ -95,7 +95,7 @@ namespace Battle
 			//ガード中は初回ヒット時にガード演出
 			if (action == ATTACK_STATE.GUARD && count == 1) {
 				Vector3 hitPos = gameObject.transform.localPosition;
-				hitPos = new Vector3(hitPos.x, hitPos.y + 32f, hitPos.z);
+				hitPos = new Vector3(hitPos.x, hitPos.y + NORMAL_ATTACK_Y, hitPos.z);
 				EffectObjectManager.PlayEffect(hitPos, EffectObjectManager.EffctKind.GuardEffect);
 				SpKillEffect.ShowSpEffect(SpKillEffect.TYPE.DEFE, hitPos);
 			}
@@ -305,7 +305,7 @@ namespace Battle
 				// account.
 				int damage = CalFinalDamage(baseDamage, attckCount, ATTACK_STATE.ATTACK, detail, status, target.status, combo, critical, target.buffDeBuffStatus);
 
-				pos = new Vector3(pos.x, pos.y + 32f, pos.z);
+				pos = new Vector3(pos.x, pos.y + NORMAL_ATTACK_Y, pos.z);
 
 				//通常、スキル攻撃するやつで分岐
 				if(attackKind==AttackKind.Normal){
@@ -322,7 +322,7 @@ namespace Battle
 					pos = SetAttackValuePosition(target.gameObject.transform.localPosition, ACT_TYPE.DAMAGE);
 					damageBase = pos;
 				} else {
-					damageBase.y += 20f;
+					damageBase.y += ATTACK_VALUE_Y_UP;
 					// The integer Random.Range excludes its upper bound, so the shift runs from
 					// -15 to 14.
 					damageBase.x += UnityEngine.Random.Range(-15, 15);
@@ -622,7 +622,7 @@ namespace Battle
 
 				if (oldPlayer != player) {
 
-					if (Manager.instance.GetPlayerAttackElapseTime() <= 0.035f) {
+					if (Manager.instance.GetPlayerAttackElapseTime() <= CHAIN_TIME) {
 						isCombo = true;
 					}
 				}
@@ -870,7 +870,7 @@ namespace Battle
 			foreach (Player p in Manager.instance.playeres) {
 				if(!p.dead){
 					Vector3 hitPos = p.transform.localPosition;
-					hitPos = new Vector3(hitPos.x, hitPos.y + 32f, hitPos.z);
+					hitPos = new Vector3(hitPos.x, hitPos.y + NORMAL_ATTACK_Y, hitPos.z);
 					EffectObjectManager.PlayEffect(hitPos, EffectObjectManager.EffctKind.RecoveryEffect);
 					SoundManager.PlaySE (SoundManager.SE_TYPE.BATTLE_HEAL);
 					// Each live player is healed by its own base heal scaled by the skill rate,
@@ -885,7 +885,7 @@ namespace Battle
 			foreach (Player p in Manager.instance.playeres) {
 				if(!p.dead){
 					Vector3 hitPos = p.transform.localPosition;
-					hitPos = new Vector3(hitPos.x, hitPos.y + 32f, hitPos.z);
+					hitPos = new Vector3(hitPos.x, hitPos.y + NORMAL_ATTACK_Y, hitPos.z);
 					EffectObjectManager.PlayEffect(hitPos, EffectObjectManager.EffctKind.AttackUPEffect);
 					SoundManager.PlaySE (SoundManager.SE_TYPE.BATTLE_HEAL);
 					// Each live player receives the attack-up buff from the same skill detail.
@@ -971,7 +971,7 @@ namespace Battle
 			// calls find that status and return false, so Dead runs only once.
 			if (dead && status.abnormalStatus == default(AbnormalStatus)) {
 				Vector3 hitPos = gameObject.transform.localPosition;
-				hitPos = new Vector3(hitPos.x, hitPos.y + 32, hitPos.z);
+				hitPos = new Vector3(hitPos.x, hitPos.y + NORMAL_ATTACK_Y, hitPos.z);
 				EffectObjectManager.PlayEffect(hitPos, EffectObjectManager.EffctKind.DeadEffect);
 				status.abnormalStatus = AbnormalStatus.Deaded;
 				DebugPlayMode.Log("死亡と判定した placeNo:" + placeNo);
