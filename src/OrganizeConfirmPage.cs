@@ -121,8 +121,8 @@ public class OrganizeConfirmPage : MonoBehaviour {
             DebugPlayMode.LogError( "バトルメンバーにリーダー存在しません" );
             return;
         }
-        DinosaurData data2 = Dinosaur.GetDinosaurData( memberData.dragonId );
-        skill = Dinosaur.GetLeaderSkill( data2.dinosaurMasId );
+        DinosaurData leaderDino = Dinosaur.GetDinosaurData( memberData.dragonId );
+        skill = Dinosaur.GetLeaderSkill( leaderDino.dinosaurMasId );
         if( skill != null ) {
             leaderSkillName.text = skill.name;
             leaderSkillInfo.text = skill.info;
@@ -187,13 +187,13 @@ public class OrganizeConfirmPage : MonoBehaviour {
         DinosaurData friendDino = new DinosaurData();
         friendDino.dinosaurMasId = friendData.dragonMasId;
         friendDino.exp = friendData.dragonExp;
-        GameObject obj2 = Instantiate( Resources.Load("Prefab/Icon/CharaIcon") ) as GameObject;
-        obj2.name = cnt.ToString();
-        obj2.transform.parent = _dradonGrid.transform;
-        obj2.transform.localPosition = PlayerCharaPos[5];
-        obj2.transform.localRotation = Quaternion.identity;
-        obj2.transform.localScale = new Vector3( 1f, 1f, 1f );
-        obj2.gameObject.GetComponent<CharaIcon>().Initalize( friendDino, new Vector3( 0.9f, 0.9f, 0.9f ) );
+        GameObject friendIcon = Instantiate( Resources.Load("Prefab/Icon/CharaIcon") ) as GameObject;
+        friendIcon.name = cnt.ToString();
+        friendIcon.transform.parent = _dradonGrid.transform;
+        friendIcon.transform.localPosition = PlayerCharaPos[5];
+        friendIcon.transform.localRotation = Quaternion.identity;
+        friendIcon.transform.localScale = new Vector3( 1f, 1f, 1f );
+        friendIcon.gameObject.GetComponent<CharaIcon>().Initalize( friendDino, new Vector3( 0.9f, 0.9f, 0.9f ) );
         StartCoroutine( scrollReset() );
     }
 
@@ -234,7 +234,7 @@ public class OrganizeConfirmPage : MonoBehaviour {
     private void SetItem() {
         ClearItemCards();
         for( int i=0; i<DApiReceiverData.playerData.itemData.setting.Length; i++ ) {
-            SettingItem master = DApiReceiverData.playerData.itemData.setting[i];
+            SettingItem settingItem = DApiReceiverData.playerData.itemData.setting[i];
             GameObject obj = Instantiate( Resources.Load("Prefab/Item/ItemButton") ) as GameObject;
             obj.transform.parent = _itemGrid.transform;
             obj.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -244,16 +244,16 @@ public class OrganizeConfirmPage : MonoBehaviour {
             col.enabled = false;
             // Id 0 marks an empty item slot. It is drawn with no name or icon and is never looked
             // up in the battle item master.
-            if( master.id == 0 ) {
+            if( settingItem.id == 0 ) {
                 obj.gameObject.GetComponent<ItemButton>().
-                    Initalize( i, this.gameObject, master.id,
-                    string.Empty, master.value, string.Empty,
+                    Initalize( i, this.gameObject, settingItem.id,
+                    string.Empty, settingItem.value, string.Empty,
                     true, false, true, false, false );
             } else {
-                MasterBattleItem use = Battle.Item.GetMasterBattleItem( master.id );
+                MasterBattleItem masterItem = Battle.Item.GetMasterBattleItem( settingItem.id );
                 obj.gameObject.GetComponent<ItemButton>().
-                    Initalize( i, this.gameObject, master.id, use.name, master.value,
-                    "Icon_Battle_Battle_Item" + string.Format("{0:d2}", master.id), //10未満は0で表示
+                    Initalize( i, this.gameObject, settingItem.id, masterItem.name, settingItem.value,
+                    "Icon_Battle_Battle_Item" + string.Format("{0:d2}", settingItem.id), //10未満は0で表示
                     false, false, true, false, false );
             }
         }
