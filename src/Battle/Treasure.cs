@@ -197,11 +197,11 @@ namespace Battle{
 			}
 
 			//敵の判定
-			int program =  EnemyJudgment(chara);
+			int enemyTreasureId =  EnemyJudgment(chara);
 			// A drop decided by the enemy takes priority, and the area roll only runs when the
 			// enemy gives no id.
-			if(program > 0){
-				return program;
+			if(enemyTreasureId > 0){
+				return enemyTreasureId;
 			}
 
 			//エリアの判定
