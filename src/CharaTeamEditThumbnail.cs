@@ -226,13 +226,13 @@ public class CharaTeamEditThumbnail : MonoBehaviour
 		yield return null;
 		_grid.Reposition();
 	}
-	private void ChangeColor(Color isDown)
+	private void ChangeColor(Color color)
 	{
 		// Recolors every widget underneath, including the team marker and the stars.
 		UIWidget[] widgets = GetComponentsInChildren<UIWidget>();
 		foreach (var w in widgets)
 		{
-			w.color = isDown;
+			w.color = color;
 		}
 	}
 	
