@@ -24,10 +24,10 @@ public class ButtleMotionController : MonoBehaviour
     /// </summary>
     /// <param name="motionFile"></param>
     /// <param name="charaMstId"></param>
-    /// <param name="ration"></param>
+    /// <param name="generation"></param>
     /// <param name="command"></param>
     /// <param name="finishAction"></param>
-    public static void SetButtleAnimation(SsSprite motionFile, int charaMstId, Dinosaur.Generation ration, CommandList command, SsSprite.AnimationCallback finishAction = null)
+    public static void SetButtleAnimation(SsSprite motionFile, int charaMstId, Dinosaur.Generation generation, CommandList command, SsSprite.AnimationCallback finishAction = null)
     {
         // Pausing and zeroing the frames before swapping Animation stops the new clip from
         // starting at the old clip's frame range.
@@ -39,7 +39,7 @@ public class ButtleMotionController : MonoBehaviour
         motionFile._endAnimeFrame = 0;
         // Always loads the DragonRGBA animation for this creature and generation. The motion then
         // picks a frame range inside it.
-        motionFile.Animation = Util.MakeCharaSsAnimation(Util.SSFileKind.DragonRGBA, charaMstId, ration);
+        motionFile.Animation = Util.MakeCharaSsAnimation(Util.SSFileKind.DragonRGBA, charaMstId, generation);
         MasterDinosaur masterDino = Dinosaur.GetMasterData(charaMstId);
 
         switch (command)
@@ -82,17 +82,17 @@ public class ButtleMotionController : MonoBehaviour
     /// </summary>
     /// <param name="motionFile"></param>
     /// <param name="charaMstId"></param>
-    /// <param name="ration"></param>
+    /// <param name="generation"></param>
     /// <param name="motion"></param>
     /// <param name="finishAction"></param>
-    public static void SetAnimation(SsSprite motionFile, int charaMstId, Dinosaur.Generation ration, EnumMotionDinosaur motion, SsSprite.AnimationCallback finishAction = null)
+    public static void SetAnimation(SsSprite motionFile, int charaMstId, Dinosaur.Generation generation, EnumMotionDinosaur motion, SsSprite.AnimationCallback finishAction = null)
     {
         motionFile.Pause();
 
         motionFile._animeFrame = 0;
         motionFile._startAnimeFrame = 0;
         motionFile._endAnimeFrame = 0;
-        motionFile.Animation = Util.MakeCharaSsAnimation(Util.SSFileKind.DragonRGBA, charaMstId, ration);
+        motionFile.Animation = Util.MakeCharaSsAnimation(Util.SSFileKind.DragonRGBA, charaMstId, generation);
 
         motionFile._animeFrame = 0;
 
