@@ -95,10 +95,10 @@ public class StageDirectorAdventure : MonoBehaviour
 			bo.transform.localRotation = new Quaternion(0,0,0,0);
 			bo.transform.localPosition = new Vector3((float)bossAreaInfo.bossPosX, (float)bossAreaInfo.bossPosY, 0f);
 			
-			BossMapDisplay bMasup = bo.GetComponent<BossMapDisplay>();
-			bMasup.Initalize(bossAreaInfo.bossDragonId, bossAreaInfo.bossDirection);
+			BossMapDisplay bossDisplay = bo.GetComponent<BossMapDisplay>();
+			bossDisplay.Initalize(bossAreaInfo.bossDragonId, bossAreaInfo.bossDirection);
 
-			bossMapDisplay = bMasup;
+			bossMapDisplay = bossDisplay;
 		}
 	}
 	
@@ -306,8 +306,8 @@ public class StageDirectorAdventure : MonoBehaviour
 			m.battleAreaInfoData = DApiReceiverData.playerData.battleAreaInfoDatas[i];
 			m.localpos = mo.transform.localPosition;
 			
-			MassUnit mMasup = mo.GetComponent<MassUnit>();
-			mMasup.Initalize(m, gameObject);	// シーン遷移で破棄されるのでstaticに設定する必要性はないと思う
+			MassUnit massUnit = mo.GetComponent<MassUnit>();
+			massUnit.Initalize(m, gameObject);	// シーン遷移で破棄されるのでstaticに設定する必要性はないと思う
 
 			// 未開放エリアはタップ不可にする
 			int openArea = DApiReceiverData.playerData.clearAreaId + 1;
