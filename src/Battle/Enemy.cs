@@ -429,8 +429,8 @@ namespace Battle
 		private bool SkillActJudgment()
 		{
 			//魔法使えるかどうかの判定
-			var egg = Dinosaur.GetMasterData( status.charaNo );
-			if( egg.battleSkill == null )
+			var master = Dinosaur.GetMasterData( status.charaNo );
+			if( master.battleSkill == null )
 			{
 				return false;
 			}
@@ -458,9 +458,9 @@ namespace Battle
 			action = ATTACK_STATE.ATTACK;
 			actionCount++;
 
-			var egg = Dinosaur.GetMasterData( status.charaNo );
+			var master = Dinosaur.GetMasterData( status.charaNo );
 			// A normal battle (true), cast by an enemy (false).
-			Skill.SkillDetial detail = Skill.instance.SetDragonSkill( egg.battleSkill, true, false );
+			Skill.SkillDetial detail = Skill.instance.SetDragonSkill( master.battleSkill, true, false );
 			detail.title = this.name;
 			detail.hitInterval = SetSkillDamageFrame();
 			Skill.instance.PlayerSkill( detail );
