@@ -107,7 +107,7 @@ namespace Battle
 
         //デバックラベル
         public UILabel debugLabel;
-        private bool debuglabel = true;
+        private bool showDebugLabel = true;
 
         //オート
         private bool areaIsClear;
@@ -1127,7 +1127,7 @@ namespace Battle
         public static void FinishPlayerActionReceiver()
         {
             // Victory needs every enemy down and no living player still mid-attack. Players who
-            // never acted (NONE) do not block it.
+            // never acted (WAIT) do not block it.
             if (instance.AllEnemyDeadCheck() == true && TernCheck(instance.playeres.ToArray(), true))
             {
 					instance.StartCoroutine(instance.ButtleWin());
@@ -1615,7 +1615,7 @@ namespace Battle
             // because earlier attacks in this loop can change the state.
             foreach (int i in shufflePlayerList(myListNumber))
             {				
-                // TernCheck with wait=true passes only while no living enemy is mid-action (NONE
+                // TernCheck with wait=true passes only while no living enemy is mid-action (WAIT
                 // counts as idle). actionCount <= 0 skips anyone who has already acted or guarded
                 // this turn.
                 if (instance.playeres[i].dead == false && TernCheck(instance.enemies.ToArray(), true) == true && playeres[i].actionCount <= 0 )
@@ -2434,7 +2434,7 @@ namespace Battle
         /// </summary>
         private bool AllEnemyDeadCheck()
         {
-            bool alive = true;
+            bool allDead = true;
             for (int i = 0; i < instance.enemies.Count; i++)
             {
                 if (this.enemies[i].status == null)
@@ -2443,10 +2443,10 @@ namespace Battle
                 }
 				if (this.enemies[i].status.abnormalStatus == Character.AbnormalStatus.Normal)
                 {
-                    alive = false;
+                    allDead = false;
                 }
             }
-            return alive;
+            return allDead;
         }
 
         private void SetItemSetting()
@@ -3598,7 +3598,7 @@ namespace Battle
                 debugPlayerText += string.Format("coinMaxCount:{0} itemMaxCount:{1}  foodMaxCount:{2}\n", this._battleInfo.masterBattleAreaInfo.coinMaxCount, this._battleInfo.masterBattleAreaInfo.itemMaxCount, this._battleInfo.masterBattleAreaInfo.foodMaxCount);
 
                 // Each call switches between showing the text and clearing it.
-                if (this.debuglabel == true)
+                if (this.showDebugLabel == true)
                 {
                     this.debugLabel.text = text + "\n" + debugPlayerText;
 
@@ -3607,7 +3607,7 @@ namespace Battle
                 {
                     this.debugLabel.text = string.Empty;
                 }
-                this.debuglabel = !this.debuglabel;
+                this.showDebugLabel = !this.showDebugLabel;
             }
         }
     }
