@@ -247,9 +247,9 @@ public class AdventureGUI : MonoBehaviour
 		bool retFlag = false;
 		Vector2[] vectorAray = DApiAccess.GetAreaNecessityDragonKind();
 		int relaseNum = PlayerPrefs.GetInt(ReleaseAreaKey,0);
-		foreach( Vector2 vec2 in vectorAray ) {
-			if( DApiReceiverData.playerData.clearAreaId < (int)vec2.x && relaseNum < vec2.x && vec2.y <= Dinosaur.CountDragonCollection() ) {
-				PlayerPrefs.SetInt( ReleaseAreaKey,(int)vec2.x );
+		foreach( Vector2 areaNecessity in vectorAray ) {
+			if( DApiReceiverData.playerData.clearAreaId < (int)areaNecessity.x && relaseNum < areaNecessity.x && areaNecessity.y <= Dinosaur.CountDragonCollection() ) {
+				PlayerPrefs.SetInt( ReleaseAreaKey,(int)areaNecessity.x );
 				retFlag = true;
 			}
 		}
@@ -510,11 +510,11 @@ public class AdventureGUI : MonoBehaviour
 	private bool CheckNecessityDragonKindCount()
 	{
 		bool retFlag = false;
-		int num = 0; // 図鑑数.
-		num = CountDragonCollection();
+		int collectionCount = 0; // 図鑑数.
+		collectionCount = CountDragonCollection();
 		// Unlocked when the collection count reaches the requirement exactly or more; a
 		// requirement of 0 always passes.
-		if( _massItem.masterBattleAreaInfo.necessityDragonKindCount <= num ) {
+		if( _massItem.masterBattleAreaInfo.necessityDragonKindCount <= collectionCount ) {
 			retFlag = true;
 		}
 		return retFlag;
