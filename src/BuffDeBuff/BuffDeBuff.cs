@@ -385,9 +385,9 @@ public class Poison : Damage
 	{
 		// Removes power percent of the current HP, truncated, and clamps the result at 0. For
 		// example, HP 250 with power 10 gives 250 - 25 = 225. A status must be assigned first.
-		float atk = baseSt.HP;
-		atk *= _buffStatus.power / 100f;
-		baseSt.HP -= (int)atk;
+		float damage = baseSt.HP;
+		damage *= _buffStatus.power / 100f;
+		baseSt.HP -= (int)damage;
 		if (baseSt.HP < 0)
 			baseSt.HP = 0;
 		return baseSt;
