@@ -377,23 +377,23 @@ namespace Battle
 
 			//コイン
 			int coinupRate				= combo ? BattleUtil.GetCoinUpRate(Manager.instance.leaderSkillStatus) : 0;
-			int num 					= Coin.GetCoinDecide(coinupRate);
+			int amount 					= Coin.GetCoinDecide(coinupRate);
 
-			// The total is updated even when num is zero. Only the effect depends on a non-zero
+			// The total is updated even when amount is zero. Only the effect depends on a non-zero
 			// amount.
-			Coin.SetNowCoin(Coin.GetNowCoin() + num);
+			Coin.SetNowCoin(Coin.GetNowCoin() + amount);
 
 			//获取到贝币时才添加贝币特效
-			if(num > 0) {
-				Coin.DropCoin(target, num);
+			if(amount > 0) {
+				Coin.DropCoin(target, amount);
 			}
 
 			//food
-			num = Food.GetFoodDecide();
-			Food.SetNowFood(Food.GetNowFood() + num);
+			amount = Food.GetFoodDecide();
+			Food.SetNowFood(Food.GetNowFood() + amount);
 			//获取到食材时才添加食材特效
-			if(num > 0) {
-				Food.DropFood(target, num);
+			if(amount > 0) {
+				Food.DropFood(target, amount);
 			}
 
 			//item
