@@ -45,27 +45,26 @@ public class LeaguePointStartUpCard : MonoBehaviour
 	/// </summary>
 	private string CalcTime(DateTime actionTime)
 	{
-		string text = string.Empty;
+		string result = string.Empty;
 		DateTime dinosaurPstTime = DinoDateTime.GetDinosaurPstTime(false);
 		TimeSpan timeSpan = dinosaurPstTime - actionTime;
-		int num = (int)timeSpan.TotalSeconds;
-		int num2 = num / DinoDateTime.OneDaySec;
-		if (0 < num2)
+		int diffSec = (int)timeSpan.TotalSeconds;
+		int diffDay = diffSec / DinoDateTime.OneDaySec;
+		if (0 < diffDay)
 		{
-			text = string.Format(Localization.Get("BreedBoostDay"), num2);
-			int num3 = (num - num2 * DinoDateTime.OneDaySec) / 3600;
-			if (0 < num3)
+			result = string.Format(Localization.Get("BreedBoostDay"), diffDay);
+			int diffHour = (diffSec - diffDay * DinoDateTime.OneDaySec) / 3600;
+			if (0 < diffHour)
 			{
-				string text2 = text;
-				text = text2 + " " + string.Format(Localization.Get("BreedBoostHour"), num3);
+				result = result + " " + string.Format(Localization.Get("BreedBoostHour"), diffHour);
 			}
 		}
 		else
 		{
-			int num4 = num / 3600;
-			text = string.Format(Localization.Get("BreedBoostHour"), num4);
+			int diffHour = diffSec / 3600;
+			result = string.Format(Localization.Get("BreedBoostHour"), diffHour);
 		}
-		return text;
+		return result;
 	}
 
 	/// <summary>
