@@ -73,11 +73,11 @@ public class LeagueLogDialog : Dialog
 		_denfenseGrid.maxPerLine = maxPerLine;
 		if (leagueInfo != null && leagueInfo.defenseLogs != null)
 		{
-			int num = 0;
+			int index = 0;
 			foreach (DinoArenaBattleLeagueLogBase battleData in leagueInfo.defenseLogs)
 			{
-				LeagueDefenseLogCard card = AddDefenseList(battleData, num);
-				num++;
+				LeagueDefenseLogCard card = AddDefenseList(battleData, index);
+				index++;
 			}
 		}
 		else
@@ -90,18 +90,18 @@ public class LeagueLogDialog : Dialog
 
 	private LeagueDefenseLogCard AddDefenseList(DinoArenaBattleLeagueLogBase battleData, int index)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/Dialog/LeagueDefenseLogCard")) as GameObject;
-		gameObject.transform.parent = _denfenseGrid.gameObject.transform;
+		GameObject cardObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/Dialog/LeagueDefenseLogCard")) as GameObject;
+		cardObject.transform.parent = _denfenseGrid.gameObject.transform;
 		// Three-digit zero-padded names such as List007 keep the grid's name sorting in insertion
 		// order up to 999 entries.
-		gameObject.name = string.Format("List{0:d3}", index);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localRotation = Quaternion.identity;
-		LeagueDefenseLogCard component = gameObject.GetComponent<LeagueDefenseLogCard>();
+		cardObject.name = string.Format("List{0:d3}", index);
+		cardObject.transform.localPosition = Vector3.zero;
+		cardObject.transform.localScale = Vector3.one;
+		cardObject.transform.localRotation = Quaternion.identity;
+		LeagueDefenseLogCard card = cardObject.GetComponent<LeagueDefenseLogCard>();
 		// This dialog is passed as root so the card's revenge press reaches OnRevengeButton here.
-		component.Initalize(battleData, index, base.gameObject);
-		return component;
+		card.Initalize(battleData, index, base.gameObject);
+		return card;
 	}
 
 	private IEnumerator SetAttackListView()
@@ -126,11 +126,11 @@ public class LeagueLogDialog : Dialog
 		if (leagueInfo != null && leagueInfo.attackLogs != null)
 		{
 			Debug.Log("attackLogs: " + leagueInfo.attackLogs.Length);
-			int num = 0;
+			int index = 0;
 			foreach (DinoArenaBattleLeagueLogBase battleData in leagueInfo.attackLogs)
 			{
-				LeagueAttackLogCard card = AddAttackList(battleData, num);
-				num++;
+				LeagueAttackLogCard card = AddAttackList(battleData, index);
+				index++;
 			}
 		}
 		else
@@ -145,15 +145,15 @@ public class LeagueLogDialog : Dialog
 	{
 		// Attack cards use their own prefab but receive the same data type and root as defence
 		// cards.
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/Dialog/LeagueAttackLogCard")) as GameObject;
-		gameObject.transform.parent = _attackGrid.gameObject.transform;
-		gameObject.name = string.Format("List{0:d3}", index);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localRotation = Quaternion.identity;
-		LeagueAttackLogCard component = gameObject.GetComponent<LeagueAttackLogCard>();
-		component.Initalize(battleData, index, base.gameObject);
-		return component;
+		GameObject cardObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/Dialog/LeagueAttackLogCard")) as GameObject;
+		cardObject.transform.parent = _attackGrid.gameObject.transform;
+		cardObject.name = string.Format("List{0:d3}", index);
+		cardObject.transform.localPosition = Vector3.zero;
+		cardObject.transform.localScale = Vector3.one;
+		cardObject.transform.localRotation = Quaternion.identity;
+		LeagueAttackLogCard card = cardObject.GetComponent<LeagueAttackLogCard>();
+		card.Initalize(battleData, index, base.gameObject);
+		return card;
 	}
 
 	private void SetActive()
