@@ -58,14 +58,14 @@ public class LeaguePointStartUpDialog : Dialog
 		_pointGrid.maxPerLine = maxPerLine;
 		if (leagueInfo != null && defenseLogs != null)
 		{
-			int num = 0;
+			int index = 0;
 			foreach (DinoArenaBattleLeagueLogBase battleData in defenseLogs)
 			{
-				LeaguePointStartUpCard card = AddLeaguePointList(battleData, num);
+				LeaguePointStartUpCard card = AddLeaguePointList(battleData, index);
 				// Each log is recorded as seen as soon as its card is built, so it is left out by
 				// filterDefendLog on later starts.
 				saveShowedDefenseLog(battleData.id);
-				num++;
+				index++;
 			}
 			// Total is the plain sum of point changes, so wins and losses cancel; an empty array
 			// shows 0.
@@ -85,12 +85,12 @@ public class LeaguePointStartUpDialog : Dialog
 	/// </summary>
 	public static void InitShowedDefenseLog(int leagueMatchId)
 	{
-		int @int = PlayerPrefs.GetInt("LEAGUE_MATCH_ID", -1);
-		if (@int != -1 && @int != leagueMatchId)
+		int savedMatchId = PlayerPrefs.GetInt("LEAGUE_MATCH_ID", -1);
+		if (savedMatchId != -1 && savedMatchId != leagueMatchId)
 		{
 			PlayerPrefs.DeleteKey("ShowedDefenseLog");
 		}
-		if (@int == -1 || @int != leagueMatchId)
+		if (savedMatchId == -1 || savedMatchId != leagueMatchId)
 		{
 			PlayerPrefs.SetInt("LEAGUE_MATCH_ID", leagueMatchId);
 		}
@@ -101,38 +101,37 @@ public class LeaguePointStartUpDialog : Dialog
 	/// </summary>
 	public static void saveShowedDefenseLog(int id)
 	{
-		bool flag = false;
+		bool alreadySaved = false;
 		int[] arraySavedDefenseDialog = getArraySavedDefenseDialog();
-		List<int> list = new List<int>();
+		List<int> savedIds = new List<int>();
 		for (int i = 0; i < arraySavedDefenseDialog.Length; i++)
 		{
 			if (arraySavedDefenseDialog[i] == id)
 			{
-				flag = true;
+				alreadySaved = true;
 				break;
 			}
-			list.Add(arraySavedDefenseDialog[i]);
+			savedIds.Add(arraySavedDefenseDialog[i]);
 		}
-		if (flag)
+		if (alreadySaved)
 		{
 			return;
 		}
-		list.Add(id);
-		string value = LitJson.JsonMapper.ToJson(list.ToArray());
-		PlayerPrefs.SetString("ShowedDefenseLog", value);
+		savedIds.Add(id);
+		PlayerPrefs.SetString("ShowedDefenseLog", LitJson.JsonMapper.ToJson(savedIds.ToArray()));
 	}
 
 	public static int[] getArraySavedDefenseDialog()
 	{
-		string @string = PlayerPrefs.GetString("ShowedDefenseLog");
+		string json = PlayerPrefs.GetString("ShowedDefenseLog");
 		// Relies on LitJson yielding null for a missing key; the empty array then means nothing
 		// seen yet.
-		int[] array = LitJson.JsonMapper.ToObject<int[]>(@string);
-		if (array == null)
+		int[] savedIds = LitJson.JsonMapper.ToObject<int[]>(json);
+		if (savedIds == null)
 		{
 			return new int[0];
 		}
-		return array;
+		return savedIds;
 	}
 
 	public static bool checkIdDefendLogExist(int id)
@@ -156,41 +155,41 @@ public class LeaguePointStartUpDialog : Dialog
 	/// </summary>
 	public static DinoArenaBattleLeagueLogBase[] filterDefendLog(DinoArenaBattleLeagueLogBase[] defen)
 	{
-		List<DinoArenaBattleLeagueLogBase> list = new List<DinoArenaBattleLeagueLogBase>();
-		List<DinoArenaBattleLeagueLogBase> list2 = new List<DinoArenaBattleLeagueLogBase>(defen);
-		int num = 0;
-		foreach (DinoArenaBattleLeagueLogBase defenseLog in list2)
+		List<DinoArenaBattleLeagueLogBase> unseenLogs = new List<DinoArenaBattleLeagueLogBase>();
+		List<DinoArenaBattleLeagueLogBase> allLogs = new List<DinoArenaBattleLeagueLogBase>(defen);
+		int unseenCount = 0;
+		foreach (DinoArenaBattleLeagueLogBase defenseLog in allLogs)
 		{
 			if (!checkIdDefendLogExist(defenseLog.id))
 			{
-				list.Add(defenseLog);
-				num++;
+				unseenLogs.Add(defenseLog);
+				unseenCount++;
 			}
 		}
-		return list.ToArray();
+		return unseenLogs.ToArray();
 	}
 
 	private int calTotalPoint(DinoArenaBattleLeagueLogBase[] defenseLogs)
 	{
-		int num = 0;
+		int total = 0;
 		foreach (DinoArenaBattleLeagueLogBase dinoArenaBattleLeagueLogBase in defenseLogs)
 		{
-			num += dinoArenaBattleLeagueLogBase.fluctuationPoint;
+			total += dinoArenaBattleLeagueLogBase.fluctuationPoint;
 		}
-		return num;
+		return total;
 	}
 
 	private LeaguePointStartUpCard AddLeaguePointList(DinoArenaBattleLeagueLogBase battleData, int index)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/Dialog/LeaguePointStartUpCard")) as GameObject;
-		gameObject.transform.parent = _pointGrid.gameObject.transform;
-		gameObject.name = string.Format("List{0:d3}", index);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localRotation = Quaternion.identity;
-		LeaguePointStartUpCard component = gameObject.GetComponent<LeaguePointStartUpCard>();
-		component.Initalize(battleData, index, base.gameObject);
-		return component;
+		GameObject cardObject = UnityEngine.Object.Instantiate(Resources.Load("Prefab/Dialog/LeaguePointStartUpCard")) as GameObject;
+		cardObject.transform.parent = _pointGrid.gameObject.transform;
+		cardObject.name = string.Format("List{0:d3}", index);
+		cardObject.transform.localPosition = Vector3.zero;
+		cardObject.transform.localScale = Vector3.one;
+		cardObject.transform.localRotation = Quaternion.identity;
+		LeaguePointStartUpCard card = cardObject.GetComponent<LeaguePointStartUpCard>();
+		card.Initalize(battleData, index, base.gameObject);
+		return card;
 	}
 
 	private IEnumerator Reposition()
