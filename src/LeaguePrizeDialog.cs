@@ -107,7 +107,7 @@ public class LeaguePrizeDialog : Dialog
 		if (_prizeData.kind == 7)
 		{
 			_topPlayerFrame.SetActive(true);
-			_titleMark.spriteName = string.Format("Icon_Sim_Dialog_TitlePlayer{0}", _prizeData.dValue);
+			_titleMark.spriteName = string.Format(TITLE_MARK_NAME, _prizeData.dValue);
 			_rankTopPlayer.text = _rankValue.ToString();
 		}
 		else
@@ -131,11 +131,11 @@ public class LeaguePrizeDialog : Dialog
 		}
 		case 2:
 		{
-			Vector3 localPosition2 = rewardFrame[0].gameObject.transform.localPosition;
+			Vector3 localPosition = rewardFrame[0].gameObject.transform.localPosition;
 			// With two rewards the two frames are set to x 106 and 302, keeping their y and z.
-			rewardFrame[0].gameObject.transform.localPosition = new Vector3(106f, localPosition2.y, localPosition2.z);
-			localPosition2 = rewardFrame[1].gameObject.transform.localPosition;
-			rewardFrame[1].gameObject.transform.localPosition = new Vector3(302f, localPosition2.y, localPosition2.z);
+			rewardFrame[0].gameObject.transform.localPosition = new Vector3(106f, localPosition.y, localPosition.z);
+			localPosition = rewardFrame[1].gameObject.transform.localPosition;
+			rewardFrame[1].gameObject.transform.localPosition = new Vector3(302f, localPosition.y, localPosition.z);
 			break;
 		}
 		}
@@ -160,52 +160,52 @@ public class LeaguePrizeDialog : Dialog
 
 	private void ShowReward()
 	{
-		int num = 0;
-		foreach (RewardManager.Reward current in _reward)
+		int index = 0;
+		foreach (RewardManager.Reward reward in _reward)
 		{
 			// Only three slots exist, so rewards past the third are not shown.
-			if (num >= 3)
+			if (index >= 3)
 			{
 				break;
 			}
-			switch (current.type)
+			switch (reward.type)
 			{
 			case RewardManager.Reward.Type.coin:
-				_rewardIcon[num].gameObject.SetActive(true);
-				_rewardStoneIcon[num].gameObject.SetActive(false);
+				_rewardIcon[index].gameObject.SetActive(true);
+				_rewardStoneIcon[index].gameObject.SetActive(false);
 				// ICON_NAME index is not the type order: coin uses 0, jewel 1, food 2, exp 3.
-				_rewardIcon[num].spriteName = LeaguePrizeDialog.ICON_NAME[0];
+				_rewardIcon[index].spriteName = LeaguePrizeDialog.ICON_NAME[0];
 				break;
 			case RewardManager.Reward.Type.food:
-				_rewardIcon[num].gameObject.SetActive(true);
-				_rewardStoneIcon[num].gameObject.SetActive(false);
-				_rewardIcon[num].spriteName = LeaguePrizeDialog.ICON_NAME[2];
+				_rewardIcon[index].gameObject.SetActive(true);
+				_rewardStoneIcon[index].gameObject.SetActive(false);
+				_rewardIcon[index].spriteName = LeaguePrizeDialog.ICON_NAME[2];
 				break;
 			case RewardManager.Reward.Type.exp:
-				_rewardIcon[num].gameObject.SetActive(true);
-				_rewardStoneIcon[num].gameObject.SetActive(false);
-				_rewardIcon[num].spriteName = LeaguePrizeDialog.ICON_NAME[3];
+				_rewardIcon[index].gameObject.SetActive(true);
+				_rewardStoneIcon[index].gameObject.SetActive(false);
+				_rewardIcon[index].spriteName = LeaguePrizeDialog.ICON_NAME[3];
 				break;
 			case RewardManager.Reward.Type.jewel:
-				_rewardIcon[num].gameObject.SetActive(true);
-				_rewardStoneIcon[num].gameObject.SetActive(false);
-				_rewardIcon[num].spriteName = LeaguePrizeDialog.ICON_NAME[1];
+				_rewardIcon[index].gameObject.SetActive(true);
+				_rewardStoneIcon[index].gameObject.SetActive(false);
+				_rewardIcon[index].spriteName = LeaguePrizeDialog.ICON_NAME[1];
 				break;
 			case RewardManager.Reward.Type.stone:
-				_rewardIcon[num].gameObject.SetActive(false);
-				_rewardStoneIcon[num].gameObject.SetActive(true);
-				_rewardStoneIcon[num].spriteName = string.Format("Icon_Sim_Dialog_IconClanReward{0}", current.aValue);
+				_rewardIcon[index].gameObject.SetActive(false);
+				_rewardStoneIcon[index].gameObject.SetActive(true);
+				_rewardStoneIcon[index].spriteName = string.Format(ICON_NAME_STONE, reward.aValue);
 				break;
 			}
-			Vector3 localScale = _rewardIcon[num].transform.localScale;
+			Vector3 localScale = _rewardIcon[index].transform.localScale;
 			// MakePixelPerfect resizes the sprite to its source size but also resets scale, so the
 			// scale from before is put back.
-			_rewardIcon[num].MakePixelPerfect();
-			_rewardIcon[num].gameObject.transform.localScale = localScale;
+			_rewardIcon[index].MakePixelPerfect();
+			_rewardIcon[index].gameObject.transform.localScale = localScale;
 			// Amounts get thousands separators, for example 12000 shows as 12,000 in an invariant
 			// format.
-			_rewardWord[num].text = string.Empty + string.Format("{0:#,0}", current.value);
-			num++;
+			_rewardWord[index].text = string.Empty + string.Format("{0:#,0}", reward.value);
+			index++;
 		}
 	}
 }
