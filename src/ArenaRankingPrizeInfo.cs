@@ -59,11 +59,11 @@ public class ArenaRankingPrizeInfo : Dialog
 		yield return null;
 		if(_mastermRankingPrizeList != null)
 		{
-			int num = 0;
+			int index = 0;
 			
 			foreach(DinosaurLib.MastermRankingPrize mastermRankingPrize in _mastermRankingPrizeList)
 			{
-				ArenaRankingPrizeInfoCard acard = addPrizeList(mastermRankingPrize, num); num++;
+				ArenaRankingPrizeInfoCard acard = addPrizeList(mastermRankingPrize, index); index++;
 			}
 
 		}
@@ -73,28 +73,28 @@ public class ArenaRankingPrizeInfo : Dialog
 	/// <summary>ランキング報酬情報を追加する</summary>
 	private ArenaRankingPrizeInfoCard addPrizeList(DinosaurLib.MastermRankingPrize mastermRankingPrize, int index)
 	{
-		GameObject gameObject = null;
+		GameObject cardObject = null;
 
 		// The first band goes into the top grid with its own prefab; every later band goes into
 		// the normal grid.
 		if(index == 0)
 		{
-			gameObject = Instantiate(Resources.Load("Prefab/Arena/ArenaRankingPrizeInfoTopCard")) as GameObject;
-			gameObject.transform.parent = _myGridTop.gameObject.transform;
+			cardObject = Instantiate(Resources.Load(ArenaRankingPrizeInfoCard.PREFAB_TOP_PF)) as GameObject;
+			cardObject.transform.parent = _myGridTop.gameObject.transform;
 		}
 		else
 		{
-			gameObject = Instantiate(Resources.Load("Prefab/Arena/ArenaRankingPrizeInfoCard")) as GameObject;
-			gameObject.transform.parent = _myGridNormal.gameObject.transform;
+			cardObject = Instantiate(Resources.Load(ArenaRankingPrizeInfoCard.PREFAB_PF)) as GameObject;
+			cardObject.transform.parent = _myGridNormal.gameObject.transform;
 		}
 		// The three-digit index in the name keeps the cards sorted by name, so List002 comes
 		// before List010.
-		gameObject.name = string.Format("List{0:d3}",index);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localRotation = Quaternion.identity;
+		cardObject.name = string.Format("List{0:d3}",index);
+		cardObject.transform.localPosition = Vector3.zero;
+		cardObject.transform.localScale = Vector3.one;
+		cardObject.transform.localRotation = Quaternion.identity;
 		
-		ArenaRankingPrizeInfoCard itemCard = gameObject.GetComponent<ArenaRankingPrizeInfoCard>();
+		ArenaRankingPrizeInfoCard itemCard = cardObject.GetComponent<ArenaRankingPrizeInfoCard>();
 		itemCard.Initalize(mastermRankingPrize, SetArenaRankingPrizeEggRewardDialog);
 		return itemCard;
 	}
@@ -129,12 +129,12 @@ public class ArenaRankingPrizeInfo : Dialog
 
 	private void SetArenaRankingPrizeEggRewardDialog(int dragonId)
 	{
-		GameObject gameObject = Instantiate(Resources.Load(ArenaRankingPrizeEggRewardDialog.PREFAB_PATH)) as GameObject;
-		gameObject.transform.parent = this.gameObject.transform;
-		gameObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-		gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
-		gameObject.transform.localPosition = new Vector3(0, 0, 0);
-		ArenaRankingPrizeEggRewardDialog ardlg = gameObject.GetComponent<ArenaRankingPrizeEggRewardDialog>();
+		GameObject dialogObject = Instantiate(Resources.Load(ArenaRankingPrizeEggRewardDialog.PREFAB_PATH)) as GameObject;
+		dialogObject.transform.parent = this.gameObject.transform;
+		dialogObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+		dialogObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+		dialogObject.transform.localPosition = new Vector3(0, 0, 0);
+		ArenaRankingPrizeEggRewardDialog ardlg = dialogObject.GetComponent<ArenaRankingPrizeEggRewardDialog>();
 		ardlg.Initialize(dragonId);
 	}
 
