@@ -121,8 +121,7 @@ public class LeagueDefenseLogCard : MonoBehaviour
 		{
 			return;
 		}
-		string text = val;
-		if (text != null && text == "RevengeButton")
+		if (val != null && val == "RevengeButton")
 		{
 			// The dialog passed in as root must have an OnRevengeButton method taking this log.
 			_root.SendMessage("OnRevengeButton", _battleData);

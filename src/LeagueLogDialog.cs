@@ -207,8 +207,7 @@ public class LeagueLogDialog : Dialog
 		{
 			return;
 		}
-		string text = val;
-		if (text != null && text == "Close")
+		if (val != null && val == "Close")
 		{
 			CloseDialog(true, true);
 		}

@@ -72,8 +72,7 @@ public class LeaguePointStartUpCard : MonoBehaviour
 	/// </summary>
 	private void ButtonMessageReceiver(string val)
 	{
-		string text = val;
-		if (text != null && text == "RevengeButton")
+		if (val != null && val == "RevengeButton")
 		{
 		}
 	}

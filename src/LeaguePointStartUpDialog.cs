@@ -207,8 +207,7 @@ public class LeaguePointStartUpDialog : Dialog
 		{
 			return;
 		}
-		string text = val;
-		if (text != null && text == "OKButton")
+		if (val != null && val == "OKButton")
 		{
 			CloseDialog(true, true);
 		}

@@ -86,8 +86,7 @@ public class LeaguePrizeDialog : Dialog
 		{
 			return;
 		}
-		string text = val;
-		if (text != null && text == "OKButton")
+		if (val != null && val == "OKButton")
 		{
 			// Rewards are granted on OK before closing, then the callback runs, so closing another
 			// way gives nothing.
