@@ -177,9 +177,9 @@ namespace ArenaBattle
             {
                 // Only z is taken from the base position at the target's place, so the attacker is
                 // drawn at the correct depth while it moves.
-                Vector3 zz = ArenaBattleMain.instance.GetBaseCharaPos(false, target.GetPlaceNo());
+                Vector3 standPos = ArenaBattleMain.instance.GetBaseCharaPos(false, target.GetPlaceNo());
                 gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x,
-                    gameObject.transform.localPosition.y, zz.z);
+                    gameObject.transform.localPosition.y, standPos.z);
                 Action<Player> callback = OnMeleeAttackMoveEndA;
                 // Melee attackers run to a point 100 units right of the target; FocusOnVector3
                 // then subtracts 200, so they stop 100 units to its left.
@@ -519,9 +519,9 @@ namespace ArenaBattle
         {
             // When the rival returns to waiting, its z is taken from its own base position; this
             // must happen before the turn is handed back.
-            Vector3 zz = ArenaBattleMain.instance.GetBaseCharaPos(true, GetPlaceNo());
+            Vector3 standPos = ArenaBattleMain.instance.GetBaseCharaPos(true, GetPlaceNo());
             gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x,
-                gameObject.transform.localPosition.y, zz.z);
+                gameObject.transform.localPosition.y, standPos.z);
             WaitFromFa(ss, this.gameObject);
             ArenaBattleMain.PlayerDeadCheck(); // 死んだかもしれないのでチェック
 
@@ -626,8 +626,8 @@ namespace ArenaBattle
                 // When no player is alive, the turn ends straight away through Wait.
                 if (target.Length > 0)
                 {
-                    int num = UnityEngine.Random.Range(0, target.Length);
-                    Player targetPlayer = target[num];
+                    int targetIndex = UnityEngine.Random.Range(0, target.Length);
+                    Player targetPlayer = target[targetIndex];
                     NormalAttack(targetPlayer);
                 } else
                 {
