@@ -358,12 +358,12 @@ namespace ArenaBattle
 				_refreshCoin2.text = (CalcPlayerLv.CalcLv() * LEAGUE_REFRESH_COIN_RATE).ToString();
 				Vector3 pos = _refreshCoin2.transform.localPosition;
 				// Right edge of the coin icon in local units.
-				float falot = _coinIcon.width + _coinIcon.transform.localPosition.x;
+				float coinIconRight = _coinIcon.width + _coinIcon.transform.localPosition.x;
 				// Offset that centres the label and the icon together around that edge. For
 				// example, with a label width of 40 and an edge at 30, the label shifts by 30 − 35
 				// = −5, so it moves right by 5.
-				float tenCount = falot - (_refreshCoin2.width + falot) / 2f;
-				_refreshCoin2.transform.localPosition = new Vector3(pos.x - tenCount, pos.y, pos.z);
+				float centreOffset = coinIconRight - (_refreshCoin2.width + coinIconRight) / 2f;
+				_refreshCoin2.transform.localPosition = new Vector3(pos.x - centreOffset, pos.y, pos.z);
 				titleText.text = Localization.Get("LeagueBattle");
 			}
 
