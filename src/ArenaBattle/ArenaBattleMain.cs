@@ -457,9 +457,9 @@ namespace ArenaBattle
 				// NextDouble is below 1, so r stays at most n-1. For example, with i=3 and n=5, r
 				// is 3 or 4.
 				int r = (int)(i + (rnd.NextDouble() * (n - i)));
-				int wk =(int)aList[r];
-				aList[r] =(int)aList[i];
-				aList[i] =(int)wk;
+				int wk =aList[r];
+				aList[r] =aList[i];
+				aList[i] =wk;
 			}
 			return aList;
 			
