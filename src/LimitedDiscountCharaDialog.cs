@@ -78,10 +78,10 @@ public class LimitedDiscountCharaDialog : Dialog
 		// CountDown runs.
 		this.openTime = DinoDateTime.GetDinosaurPstTime(false);
 		this.CountDown();
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
+		float coinPrice = 0f;
+		float jewelPrice = 0f;
+		float foodPrice = 0f;
+		float dragonPrice = 0f;
 		this.coinDiscountPrice.text = string.Empty;
 		this.coinOriginalPrice.text = string.Empty;
 		this.jewelDiscountPrice.text = string.Empty;
@@ -92,20 +92,20 @@ public class LimitedDiscountCharaDialog : Dialog
 		// price stays 0 and the summed price is 0.
 		if (this._itemInfo.originalData != null)
 		{
-			num = LimitedTimeManager.GetProductPrice(this._itemInfo.originalData[0]);
-			this.coinDiscountPrice.text = BillingManager.GetLocalCurrencyText(num);
-			float num5 = LimitedTimeManager.CalOriginalprice(num);
-			this.coinOriginalPrice.text = BillingManager.GetLocalCurrencyText(num5);
-			num2 = LimitedTimeManager.GetProductPrice(this._itemInfo.originalData[1]);
-			this.jewelDiscountPrice.text = BillingManager.GetLocalCurrencyText(num2);
-			float num6 = LimitedTimeManager.CalOriginalprice(num2);
-			this.jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(num6);
-			num3 = LimitedTimeManager.GetProductPrice(this._itemInfo.originalData[2]);
-			this.foodDiscountPrice.text = BillingManager.GetLocalCurrencyText(num3);
-			float num7 = LimitedTimeManager.CalOriginalprice(num3);
-			this.foodOriginalPrice.text = BillingManager.GetLocalCurrencyText(num7);
-			num4 = LimitedTimeManager.GetProductPrice(this._itemInfo.originalData[3]);
-			this.dragonDiscountPrice.text = BillingManager.GetLocalCurrencyText(num4);
+			coinPrice = LimitedTimeManager.GetProductPrice(this._itemInfo.originalData[0]);
+			this.coinDiscountPrice.text = BillingManager.GetLocalCurrencyText(coinPrice);
+			float coinRegularPrice = LimitedTimeManager.CalOriginalprice(coinPrice);
+			this.coinOriginalPrice.text = BillingManager.GetLocalCurrencyText(coinRegularPrice);
+			jewelPrice = LimitedTimeManager.GetProductPrice(this._itemInfo.originalData[1]);
+			this.jewelDiscountPrice.text = BillingManager.GetLocalCurrencyText(jewelPrice);
+			float jewelRegularPrice = LimitedTimeManager.CalOriginalprice(jewelPrice);
+			this.jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(jewelRegularPrice);
+			foodPrice = LimitedTimeManager.GetProductPrice(this._itemInfo.originalData[2]);
+			this.foodDiscountPrice.text = BillingManager.GetLocalCurrencyText(foodPrice);
+			float foodRegularPrice = LimitedTimeManager.CalOriginalprice(foodPrice);
+			this.foodOriginalPrice.text = BillingManager.GetLocalCurrencyText(foodRegularPrice);
+			dragonPrice = LimitedTimeManager.GetProductPrice(this._itemInfo.originalData[3]);
+			this.dragonDiscountPrice.text = BillingManager.GetLocalCurrencyText(dragonPrice);
 			// The egg's regular price comes from the shop product for that egg, not from
 			// CalOriginalprice. It is shown only, and is not added to the summed price.
 			string shopDragonProductId = LimitedTimeManager.GetShopDragonProductId(this._itemInfo.availableEgg);
@@ -114,7 +114,7 @@ public class LimitedDiscountCharaDialog : Dialog
 		}
 		// The regular total is the sum of the per-item sale prices. For example, 0.99 + 1.99 +
 		// 2.99 + 4.99 = 10.96.
-		float num8 = num + num2 + num3 + num4;
+		float itemPriceSum = coinPrice + jewelPrice + foodPrice + dragonPrice;
 		this.coinLabel.text = string.Format("{0:#,0}", this._itemInfo.availableCoin);
 		this.jewelLabel.text = string.Format("{0:#,0}", this._itemInfo.availableJewel);
 		this.foodLabel.text = string.Format("{0:#,0}", this._itemInfo.availableFood);
@@ -122,12 +122,12 @@ public class LimitedDiscountCharaDialog : Dialog
 		this.SetMotionData(this._itemInfo.availableEgg);
 		base.SetAnchorCamera(Dialog.Page_Kind.MAIN, null, false);
 		LimitedTimeManager.MasterLimitedDiscountPriceInfo limitedDiscountPriceInfo = LimitedTimeManager.GetLimitedDiscountPriceInfo(this._itemInfo.masterID);
-		// If num8 is 0 the division gives infinity or NaN, and the percent cast to int is then
+		// If itemPriceSum is 0 the division gives infinity or NaN, and the percent cast to int is then
 		// undefined. For example, 4.99 / 10.96 ≈ 0.455, which gives 54 after truncation.
-		float num9 = limitedDiscountPriceInfo.price / num8;
-		num9 = (1f - num9) * 100f;
-		this.DISCOUNT_PERCENTAGE = (int)num9;
-		this.originalPriceLabel.text = BillingManager.GetLocalCurrencyText(num8);
+		float discountRate = limitedDiscountPriceInfo.price / itemPriceSum;
+		discountRate = (1f - discountRate) * 100f;
+		this.DISCOUNT_PERCENTAGE = (int)discountRate;
+		this.originalPriceLabel.text = BillingManager.GetLocalCurrencyText(itemPriceSum);
 		this.discountPriceLabel.text = BillingManager.GetLocalCurrencyText(limitedDiscountPriceInfo.price);
 		this.discountPercentageLabel.text = string.Empty + this.DISCOUNT_PERCENTAGE.ToString("#,0") + "%";
 		// Clears the billing busy flag, so a purchase can be started from this dialog.
@@ -145,17 +145,17 @@ public class LimitedDiscountCharaDialog : Dialog
 		this.ssDragon._endAnimeFrame = DApiReceiverData.dinosaurMasters[dragonID - 1].motion.endFlame[4];
 		this.ssDragon.ResetAnimationStatus();
 		this.ssDragon.Play();
-		string text = DApiReceiverData.dinosaurMasters[dragonID - 1].name;
+		string shortName = DApiReceiverData.dinosaurMasters[dragonID - 1].name;
 		// Strips the English and Japanese generic suffixes from the display name, leaving only the
 		// specific part.
-		text = text.Replace("Dragon", string.Empty);
-		text = text.Replace("Monster", string.Empty);
-		text = text.Replace("ドラゴン", string.Empty);
-		text = text.Replace("モンスター", string.Empty);
-		text = text.TrimEnd(new char[0]);
-		this.dragonName.text = text;
+		shortName = shortName.Replace("Dragon", string.Empty);
+		shortName = shortName.Replace("Monster", string.Empty);
+		shortName = shortName.Replace("ドラゴン", string.Empty);
+		shortName = shortName.Replace("モンスター", string.Empty);
+		shortName = shortName.TrimEnd(new char[0]);
+		this.dragonName.text = shortName;
 		// dragonID is 1-based, while dinosaurMasters is 0-based.
-		this.rareImage.spriteName = string.Format("Icon_Sim_Lmt_Element{0}Reality{1}", DApiReceiverData.dinosaurMasters[dragonID - 1].dinosaurAttributeId, (int)DApiReceiverData.dinosaurMasters[dragonID - 1].rarity);
+		this.rareImage.spriteName = string.Format(ReraFormat, DApiReceiverData.dinosaurMasters[dragonID - 1].dinosaurAttributeId, (int)DApiReceiverData.dinosaurMasters[dragonID - 1].rarity);
 		this.rareImage.MakePixelPerfect();
 	}
 	public void ButtonMessageReceiver(string val)
