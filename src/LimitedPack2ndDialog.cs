@@ -78,25 +78,25 @@ public class LimitedPack2ndDialog : Dialog
 		this.CountDown();
 		// originalData is indexed COIN, JEWEL, FOOD, DRAGON. Index 2 (food) is skipped because
 		// this pack has no food.
-		float productPrice = LimitedTimeManager.GetProductPrice(limitedTimePackInfo.discountPrice.originalData[0]);
-		this.coinDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice);
-		float num = LimitedTimeManager.CalOriginalprice(productPrice);
-		this.coinOriginalPrice.text = BillingManager.GetLocalCurrencyText(num);
-		float productPrice2 = LimitedTimeManager.GetProductPrice(limitedTimePackInfo.discountPrice.originalData[1]);
-		this.jewelDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice2);
-		float num2 = LimitedTimeManager.CalOriginalprice(productPrice2);
-		this.jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(num2);
-		float productPrice3 = LimitedTimeManager.GetProductPrice(limitedTimePackInfo.discountPrice.originalData[3]);
-		this.dragonDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice3);
-		float num3 = LimitedTimeManager.CalOriginalprice(productPrice3);
-		this.dragonOriginalPrice.text = BillingManager.GetLocalCurrencyText(num3);
+		float coinPrice = LimitedTimeManager.GetProductPrice(limitedTimePackInfo.discountPrice.originalData[0]);
+		this.coinDiscountPrice.text = BillingManager.GetLocalCurrencyText(coinPrice);
+		float coinRegularPrice = LimitedTimeManager.CalOriginalprice(coinPrice);
+		this.coinOriginalPrice.text = BillingManager.GetLocalCurrencyText(coinRegularPrice);
+		float jewelPrice = LimitedTimeManager.GetProductPrice(limitedTimePackInfo.discountPrice.originalData[1]);
+		this.jewelDiscountPrice.text = BillingManager.GetLocalCurrencyText(jewelPrice);
+		float jewelRegularPrice = LimitedTimeManager.CalOriginalprice(jewelPrice);
+		this.jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(jewelRegularPrice);
+		float dragonPrice = LimitedTimeManager.GetProductPrice(limitedTimePackInfo.discountPrice.originalData[3]);
+		this.dragonDiscountPrice.text = BillingManager.GetLocalCurrencyText(dragonPrice);
+		float dragonRegularPrice = LimitedTimeManager.CalOriginalprice(dragonPrice);
+		this.dragonOriginalPrice.text = BillingManager.GetLocalCurrencyText(dragonRegularPrice);
 		// Both egg sprites use the egg id padded to three digits. For example, id 7 gives
 		// "Egg007".
 		this.egg.spriteName = string.Format("Egg{0:d3}", limitedTimePackInfo.AvailbaleEgg);
 		this.egg2.spriteName = string.Format("Egg{0:d3}", limitedTimePackInfo.AvailbaleEgg);
 		// The regular total is the sum of the three item sale prices. The egg's catalogue regular
 		// price is shown but not summed.
-		float num4 = productPrice + productPrice2 + productPrice3;
+		float itemPriceSum = coinPrice + jewelPrice + dragonPrice;
 		this.coinLabel.text = string.Format("{0:#,0}", limitedTimePackInfo.AvailableCoin);
 		this.jewelLabel.text = string.Format("{0:#,0}", limitedTimePackInfo.AvailableJewel);
 		this._availbaleEgg = limitedTimePackInfo.AvailbaleEgg;
@@ -104,16 +104,16 @@ public class LimitedPack2ndDialog : Dialog
 		base.SetAnchorCamera(Dialog.Page_Kind.MAIN, null, false);
 		// The saving percent is truncated toward zero. For example, 2.99 / 6.97 ≈ 0.429, which
 		// gives 57.
-		float num5 = limitedTimePackInfo.discountPrice.price / num4;
-		num5 = (1f - num5) * 100f;
-		this.DISCOUNT_PERCENTAGE = (int)num5;
-		this.originalPriceLabel.text = BillingManager.GetLocalCurrencyText(num4);
+		float discountRate = limitedTimePackInfo.discountPrice.price / itemPriceSum;
+		discountRate = (1f - discountRate) * 100f;
+		this.DISCOUNT_PERCENTAGE = (int)discountRate;
+		this.originalPriceLabel.text = BillingManager.GetLocalCurrencyText(itemPriceSum);
 		this.discountPriceLabel.text = BillingManager.GetLocalCurrencyText(limitedTimePackInfo.discountPrice.price);
 		this.discountPercentageLabel.text = string.Empty + this.DISCOUNT_PERCENTAGE.ToString("#,0") + "%";
 		BillingManager.SetBillingBusy(false);
 		this._callback = callback;
 		// AvailbaleEgg is a 1-based dinosaur id, used here to pick the element and rarity icon.
-		this.rareImage.spriteName = string.Format("Icon_Sim_Lmt_2Element{0}Reality{1}", DApiReceiverData.dinosaurMasters[limitedTimePackInfo.AvailbaleEgg - 1].dinosaurAttributeId, (int)DApiReceiverData.dinosaurMasters[limitedTimePackInfo.AvailbaleEgg - 1].rarity);
+		this.rareImage.spriteName = string.Format(ReraFormat, DApiReceiverData.dinosaurMasters[limitedTimePackInfo.AvailbaleEgg - 1].dinosaurAttributeId, (int)DApiReceiverData.dinosaurMasters[limitedTimePackInfo.AvailbaleEgg - 1].rarity);
 		this.rareImage.MakePixelPerfect();
 	}
 	private void SetMotionData(int dragonID)
@@ -126,13 +126,13 @@ public class LimitedPack2ndDialog : Dialog
 		this.ssDragon._endAnimeFrame = DApiReceiverData.dinosaurMasters[dragonID - 1].motion.endFlame[4];
 		this.ssDragon.ResetAnimationStatus();
 		this.ssDragon.Play();
-		string text = DApiReceiverData.dinosaurMasters[dragonID - 1].name;
-		text = text.Replace("Dragon", string.Empty);
-		text = text.Replace("Monster", string.Empty);
-		text = text.Replace("ドラゴン", string.Empty);
-		text = text.Replace("モンスター", string.Empty);
-		text = text.TrimEnd(new char[0]);
-		this.dragonName.text = text;
+		string shortName = DApiReceiverData.dinosaurMasters[dragonID - 1].name;
+		shortName = shortName.Replace("Dragon", string.Empty);
+		shortName = shortName.Replace("Monster", string.Empty);
+		shortName = shortName.Replace("ドラゴン", string.Empty);
+		shortName = shortName.Replace("モンスター", string.Empty);
+		shortName = shortName.TrimEnd(new char[0]);
+		this.dragonName.text = shortName;
 	}
 	public void ButtonMessageReceiver(string val)
 	{
