@@ -116,24 +116,24 @@ public class LimitedPackDialog : Dialog
 		CountDown();
 		// originalData is read at indices 0 to 3 in the order of ORIGINAL_DATA_KIND_INDEX: coin,
 		// jewel, food, dragon.
-		float productPrice = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[0]);
-		coinDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice);
-		float num = LimitedTimeManager.CalOriginalprice(productPrice);
-		coinOriginalPrice.text = BillingManager.GetLocalCurrencyText(num);
-		float productPrice2 = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[1]);
-		jewelDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice2);
-		float num2 = LimitedTimeManager.CalOriginalprice(productPrice2);
-		jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(num2);
-		float productPrice3 = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[2]);
-		foodDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice3);
-		float num3 = LimitedTimeManager.CalOriginalprice(productPrice3);
-		foodOriginalPrice.text = BillingManager.GetLocalCurrencyText(num3);
-		float productPrice4 = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[3]);
-		dragonDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice4);
-		float num4 = LimitedTimeManager.CalOriginalprice(productPrice4);
-		dragonOriginalPrice.text = BillingManager.GetLocalCurrencyText(num4);
+		float coinPrice = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[0]);
+		coinDiscountPrice.text = BillingManager.GetLocalCurrencyText(coinPrice);
+		float coinRegularPrice = LimitedTimeManager.CalOriginalprice(coinPrice);
+		coinOriginalPrice.text = BillingManager.GetLocalCurrencyText(coinRegularPrice);
+		float jewelPrice = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[1]);
+		jewelDiscountPrice.text = BillingManager.GetLocalCurrencyText(jewelPrice);
+		float jewelRegularPrice = LimitedTimeManager.CalOriginalprice(jewelPrice);
+		jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(jewelRegularPrice);
+		float foodPrice = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[2]);
+		foodDiscountPrice.text = BillingManager.GetLocalCurrencyText(foodPrice);
+		float foodRegularPrice = LimitedTimeManager.CalOriginalprice(foodPrice);
+		foodOriginalPrice.text = BillingManager.GetLocalCurrencyText(foodRegularPrice);
+		float dragonPrice = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[3]);
+		dragonDiscountPrice.text = BillingManager.GetLocalCurrencyText(dragonPrice);
+		float dragonRegularPrice = LimitedTimeManager.CalOriginalprice(dragonPrice);
+		dragonOriginalPrice.text = BillingManager.GetLocalCurrencyText(dragonRegularPrice);
 		// The sum of the four item prices is the "original" pack price shown struck through.
-		float num5 = productPrice + productPrice2 + productPrice3 + productPrice4;
+		float itemPriceSum = coinPrice + jewelPrice + foodPrice + dragonPrice;
 		coinLabel.text = $"{packPriceInfo.AvailableCoin:#,0}";
 		jewelLabel.text = $"{packPriceInfo.AvailableJewel:#,0}";
 		foodLabel.text = $"{packPriceInfo.AvailableFood:#,0}";
@@ -143,10 +143,10 @@ public class LimitedPackDialog : Dialog
 		// Saving percent is (1 - packPrice / itemSum) * 100, truncated. For example, 0.99 against
 		// a sum of 2.50 gives 60.4, shown as 60%. A sum of zero yields infinity or NaN before the
 		// cast.
-		float num6 = packPriceInfo.discountPrice.price / num5;
-		num6 = (1f - num6) * 100f;
-		DISCOUNT_PERCENTAGE = (int)num6;
-		originalPriceLabel.text = BillingManager.GetLocalCurrencyText(num5);
+		float discountRate = packPriceInfo.discountPrice.price / itemPriceSum;
+		discountRate = (1f - discountRate) * 100f;
+		DISCOUNT_PERCENTAGE = (int)discountRate;
+		originalPriceLabel.text = BillingManager.GetLocalCurrencyText(itemPriceSum);
 		discountPriceLabel.text = BillingManager.GetLocalCurrencyText(packPriceInfo.discountPrice.price);
 		discountPercentageLabel.text = string.Empty + DISCOUNT_PERCENTAGE.ToString("#,0") + "%";
 		BillingManager.SetBillingBusy(false);
@@ -166,16 +166,16 @@ public class LimitedPackDialog : Dialog
 		ssDragon._endAnimeFrame = DApiReceiverData.dinosaurMasters[dragonID - 1].motion.endFlame[4];
 		ssDragon.ResetAnimationStatus();
 		ssDragon.Play();
-		string text = DApiReceiverData.dinosaurMasters[dragonID - 1].name;
+		string shortName = DApiReceiverData.dinosaurMasters[dragonID - 1].name;
 		// Species words are removed in English and Japanese so only the distinguishing part of the
 		// name remains; trailing whitespace left behind is trimmed.
-		text = text.Replace("Dragon", string.Empty);
-		text = text.Replace("Monster", string.Empty);
-		text = text.Replace("ドラゴン", string.Empty);
-		text = text.Replace("モンスター", string.Empty);
-		text = text.TrimEnd(null);
-		dragonName.text = text;
-		rareImage.spriteName = string.Format("Icon_Sim_Lmt_Element{0}Reality{1}", DApiReceiverData.dinosaurMasters[dragonID - 1].dinosaurAttributeId, (int)DApiReceiverData.dinosaurMasters[dragonID - 1].rarity);
+		shortName = shortName.Replace("Dragon", string.Empty);
+		shortName = shortName.Replace("Monster", string.Empty);
+		shortName = shortName.Replace("ドラゴン", string.Empty);
+		shortName = shortName.Replace("モンスター", string.Empty);
+		shortName = shortName.TrimEnd(null);
+		dragonName.text = shortName;
+		rareImage.spriteName = string.Format(ReraFormat, DApiReceiverData.dinosaurMasters[dragonID - 1].dinosaurAttributeId, (int)DApiReceiverData.dinosaurMasters[dragonID - 1].rarity);
 		rareImage.MakePixelPerfect();
 	}
 
