@@ -67,25 +67,25 @@ public class LimitedPack3rdDialog : Dialog
 		this.dragonDiscountPrice.text = BillingManager.GetLocalCurrencyText(price);
 		// The saving compares the pack price with its catalogue regular price. For example, 0.99
 		// against 2.99 gives (1 - 0.331) * 100, which truncates to 66.
-		float num = LimitedTimeManager.CalOriginalprice(price);
-		this.dragonOriginalPrice.text = BillingManager.GetLocalCurrencyText(num);
+		float regularPrice = LimitedTimeManager.CalOriginalprice(price);
+		this.dragonOriginalPrice.text = BillingManager.GetLocalCurrencyText(regularPrice);
 		// The element icon name uses the attribute id padded to two digits. For example, attribute
 		// 3 gives the suffix "03".
-		string text = string.Format("{0:00}", DApiReceiverData.dinosaurMasters[limitedTimePackInfo.AvailbaleEgg - 1].dinosaurAttributeId);
-		this.dragonAttributeIcon.spriteName = "Icon_Sim_Lmt_Element" + text;
+		string attributeSuffix = string.Format("{0:00}", DApiReceiverData.dinosaurMasters[limitedTimePackInfo.AvailbaleEgg - 1].dinosaurAttributeId);
+		this.dragonAttributeIcon.spriteName = "Icon_Sim_Lmt_Element" + attributeSuffix;
 		this.egg.spriteName = string.Format("Egg{0:d3}", limitedTimePackInfo.AvailbaleEgg);
 		this._availbaleEgg = limitedTimePackInfo.AvailbaleEgg;
 		this.SetMotionData(limitedTimePackInfo.AvailbaleEgg);
 		base.SetAnchorCamera(Dialog.Page_Kind.MAIN, null, false);
 		// If CalOriginalprice returns 0, the division is not finite and the percent is undefined.
-		float num3 = limitedTimePackInfo.discountPrice.price / num;
-		num3 = (1f - num3) * 100f;
-		this.DISCOUNT_PERCENTAGE = (int)num3;
+		float discountRate = limitedTimePackInfo.discountPrice.price / regularPrice;
+		discountRate = (1f - discountRate) * 100f;
+		this.DISCOUNT_PERCENTAGE = (int)discountRate;
 		this.discountPercentageLabel.text = string.Empty + this.DISCOUNT_PERCENTAGE.ToString("#,0") + "%";
 		BillingManager.SetBillingBusy(false);
 		this._callback = callback;
 		// The rarity icon uses the rarity enum's integer value in the sprite name.
-		this.rareImage.spriteName = string.Format("Icon_Sim_Lmt_Rarity{0}", (int)DApiReceiverData.dinosaurMasters[limitedTimePackInfo.AvailbaleEgg - 1].rarity);
+		this.rareImage.spriteName = string.Format(ReraFormat, (int)DApiReceiverData.dinosaurMasters[limitedTimePackInfo.AvailbaleEgg - 1].rarity);
 		this.rareImage.MakePixelPerfect();
 	}
 	private void SetMotionData(int dragonID)
@@ -98,13 +98,13 @@ public class LimitedPack3rdDialog : Dialog
 		this.ssDragon._endAnimeFrame = DApiReceiverData.dinosaurMasters[dragonID - 1].motion.endFlame[4];
 		this.ssDragon.ResetAnimationStatus();
 		this.ssDragon.Play();
-		string text = DApiReceiverData.dinosaurMasters[dragonID - 1].name;
-		text = text.Replace("Dragon", string.Empty);
-		text = text.Replace("Monster", string.Empty);
-		text = text.Replace("ドラゴン", string.Empty);
-		text = text.Replace("モンスター", string.Empty);
-		text = text.TrimEnd(new char[0]);
-		this.dragonName.text = text;
+		string shortName = DApiReceiverData.dinosaurMasters[dragonID - 1].name;
+		shortName = shortName.Replace("Dragon", string.Empty);
+		shortName = shortName.Replace("Monster", string.Empty);
+		shortName = shortName.Replace("ドラゴン", string.Empty);
+		shortName = shortName.Replace("モンスター", string.Empty);
+		shortName = shortName.TrimEnd(new char[0]);
+		this.dragonName.text = shortName;
 	}
 	public void ButtonMessageReceiver(string val)
 	{
