@@ -50,26 +50,26 @@ public class LimitedDiscountDialog : Dialog
 		this.availableJewel = availableJewel;
 		this.jewelLabel.text = string.Format("{0:#,0}", this.availableJewel);
 		base.SetAnchorCamera(Dialog.Page_Kind.MAIN, null, false);
-		float num = this.DISCOUNT_PRICE;
+		float originalPrice = this.DISCOUNT_PRICE;
 		// Fallback regular price, derived from the default 60 percent. For example, 0.99 / 40 *
 		// 100 = 2.475.
 		if (this.DISCOUNT_PERCENTAGE < 100)
 		{
-			num = this.DISCOUNT_PRICE / (float)(100 - this.DISCOUNT_PERCENTAGE) * 100f;
+			originalPrice = this.DISCOUNT_PRICE / (float)(100 - this.DISCOUNT_PERCENTAGE) * 100f;
 		}
-		float num2 = LimitedTimeManager.CalOriginalprice(this.DISCOUNT_PRICE);
+		float catalogRegularPrice = LimitedTimeManager.CalOriginalprice(this.DISCOUNT_PRICE);
 		// When a catalogue regular price exists, it overrides the fallback. The ratio is rounded
 		// to one decimal first, so the percent is a multiple of 10. For example, 0.99 / 2.99 ≈
 		// 0.33, which rounds to 0.3 and gives 70%.
-		if (num2 > 0f)
+		if (catalogRegularPrice > 0f)
 		{
-			float num3 = this.DISCOUNT_PRICE / num2;
-			num3 = (float)Math.Round((double)num3, 1);
-			num3 = (1f - num3) * 100f;
-			this.DISCOUNT_PERCENTAGE = (int)num3;
-			num = num2;
+			float discountRate = this.DISCOUNT_PRICE / catalogRegularPrice;
+			discountRate = (float)Math.Round((double)discountRate, 1);
+			discountRate = (1f - discountRate) * 100f;
+			this.DISCOUNT_PERCENTAGE = (int)discountRate;
+			originalPrice = catalogRegularPrice;
 		}
-		this.originalPriceLabel.text = BillingManager.GetLocalCurrencyText(num);
+		this.originalPriceLabel.text = BillingManager.GetLocalCurrencyText(originalPrice);
 		this.discountPriceLabel.text = BillingManager.GetLocalCurrencyText(this.DISCOUNT_PRICE);
 		this.discountPercentageLabel.text = string.Empty + this.DISCOUNT_PERCENTAGE.ToString("#,0") + "%";
 		BillingManager.SetBillingBusy(false);
