@@ -82,15 +82,15 @@ public class LimitedPackJewelOnlyDialog : Dialog
 		// price from it.
 		float price = packPriceInfo.discountPrice.price;
 		jewelDiscountPrice.text = BillingManager.GetLocalCurrencyText(price);
-		float num = LimitedTimeManager.CalOriginalprice(price);
-		jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(num);
+		float regularPrice = LimitedTimeManager.CalOriginalprice(price);
+		jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(regularPrice);
 		jewelLabel.text = $"{packPriceInfo.AvailableJewel:#,0}";
 		SetAnchorCamera(Dialog.Page_Kind.MAIN);
 		// Saving percent is (1 - price / original) * 100, truncated to an int, so 59.9 shows as
 		// 59%.
-		float num3 = packPriceInfo.discountPrice.price / num;
-		num3 = (1f - num3) * 100f;
-		DISCOUNT_PERCENTAGE = (int)num3;
+		float discountRate = packPriceInfo.discountPrice.price / regularPrice;
+		discountRate = (1f - discountRate) * 100f;
+		DISCOUNT_PERCENTAGE = (int)discountRate;
 		discountPercentageLabel.text = string.Empty + DISCOUNT_PERCENTAGE.ToString("#,0") + "%";
 		BillingManager.SetBillingBusy(false);
 		_callback = callback;
