@@ -91,30 +91,30 @@ public class LimitedPackTownDialog : Dialog
 		CountDown();
 		// originalData indices 0, 1 and 2 map to coin, jewel and food as in
 		// ORIGINAL_DATA_KIND_INDEX.
-		float productPrice = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[0]);
-		coinDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice);
-		float num = LimitedTimeManager.CalOriginalprice(productPrice);
-		coinOriginalPrice.text = BillingManager.GetLocalCurrencyText(num);
-		float productPrice2 = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[1]);
-		jewelDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice2);
-		float num2 = LimitedTimeManager.CalOriginalprice(productPrice2);
-		jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(num2);
-		float productPrice3 = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[2]);
-		foodDiscountPrice.text = BillingManager.GetLocalCurrencyText(productPrice3);
-		float num3 = LimitedTimeManager.CalOriginalprice(productPrice3);
-		foodOriginalPrice.text = BillingManager.GetLocalCurrencyText(num3);
+		float coinPrice = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[0]);
+		coinDiscountPrice.text = BillingManager.GetLocalCurrencyText(coinPrice);
+		float coinRegularPrice = LimitedTimeManager.CalOriginalprice(coinPrice);
+		coinOriginalPrice.text = BillingManager.GetLocalCurrencyText(coinRegularPrice);
+		float jewelPrice = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[1]);
+		jewelDiscountPrice.text = BillingManager.GetLocalCurrencyText(jewelPrice);
+		float jewelRegularPrice = LimitedTimeManager.CalOriginalprice(jewelPrice);
+		jewelOriginalPrice.text = BillingManager.GetLocalCurrencyText(jewelRegularPrice);
+		float foodPrice = LimitedTimeManager.GetProductPrice(packPriceInfo.discountPrice.originalData[2]);
+		foodDiscountPrice.text = BillingManager.GetLocalCurrencyText(foodPrice);
+		float foodRegularPrice = LimitedTimeManager.CalOriginalprice(foodPrice);
+		foodOriginalPrice.text = BillingManager.GetLocalCurrencyText(foodRegularPrice);
 		// The sum of the three item prices is shown as the pack's original price.
-		float num4 = productPrice + productPrice2 + productPrice3;
+		float itemPriceSum = coinPrice + jewelPrice + foodPrice;
 		coinLabel.text = $"{packPriceInfo.AvailableCoin:#,0}";
 		jewelLabel.text = $"{packPriceInfo.AvailableJewel:#,0}";
 		foodLabel.text = $"{packPriceInfo.AvailableFood:#,0}";
 		SetAnchorCamera(Dialog.Page_Kind.MAIN);
 		// Saving percent is (1 - packPrice / itemSum) * 100, truncated. For example, 0.99 against
 		// 3.00 gives 67. A zero sum divides by zero.
-		float num5 = packPriceInfo.discountPrice.price / num4;
-		num5 = (1f - num5) * 100f;
-		DISCOUNT_PERCENTAGE = (int)num5;
-		originalPriceLabel.text = BillingManager.GetLocalCurrencyText(num4);
+		float discountRate = packPriceInfo.discountPrice.price / itemPriceSum;
+		discountRate = (1f - discountRate) * 100f;
+		DISCOUNT_PERCENTAGE = (int)discountRate;
+		originalPriceLabel.text = BillingManager.GetLocalCurrencyText(itemPriceSum);
 		discountPriceLabel.text = BillingManager.GetLocalCurrencyText(packPriceInfo.discountPrice.price);
 		discountPercentageLabel.text = string.Empty + DISCOUNT_PERCENTAGE.ToString("#,0") + "%";
 		// Billing busy is cleared when the dialog opens so the purchase button can start a
