@@ -28,16 +28,16 @@ public class LimitedPackEggDialog : Dialog
 		_eggId = eggId;
 		_callback = callback;
 		SetAnchorCamera(Dialog.Page_Kind.MAIN);
-		ChangeRenderQueue component = firework.gameObject.GetComponent<ChangeRenderQueue>();
+		ChangeRenderQueue fireworkQueue = firework.gameObject.GetComponent<ChangeRenderQueue>();
 		// The fireworks are drawn 15 render-queue slots above this panel's start so they appear
 		// over the panel's widgets.
-		int num = base.gameObject.GetComponent<UIPanel>().startingRenderQueue;
-		num += 15;
-		component.ChangeQueue(num);
+		int sortOrder = base.gameObject.GetComponent<UIPanel>().startingRenderQueue;
+		sortOrder += 15;
+		fireworkQueue.ChangeQueue(sortOrder);
 		StartCoroutine(StartAnimation());
 		SoundManager.PlaySE(SoundManager.SE_TYPE.GOAL_COMPLETE, false, 1f, false);
-		string name = Dinosaur.GetMasterData(_eggId).name;
-		_info.text = string.Format(Localization.Get("StarterPackEggDialogInfo"), name);
+		string dragonName = Dinosaur.GetMasterData(_eggId).name;
+		_info.text = string.Format(Localization.Get("StarterPackEggDialogInfo"), dragonName);
 		_bonusEgg.spriteName = Dinosaur.GetEggName(_eggId);
 	}
 
