@@ -46,7 +46,7 @@ public class JewelPackButton : ButtonBase
 	public void Initialize(DateTime tutorialEndDate)
 	{
 		startDate = tutorialEndDate;
-		bool flag = false;
+		bool hasDragonEgg = false;
 		// The first pack with a nonzero dragonButton picks the egg sprite; the id is zero-padded
 		// to three digits, so 7 becomes Egg007. With none flagged the egg is hidden.
 		for (int i = 0; i < DApiReceiverData.masterJewelPacks.Length; i++)
@@ -54,11 +54,11 @@ public class JewelPackButton : ButtonBase
 			if (DApiReceiverData.masterJewelPacks[i].dragonButton != 0)
 			{
 				dragonEgg.spriteName = $"Egg{DApiReceiverData.masterJewelPacks[i].dragonId:D3}";
-				flag = true;
+				hasDragonEgg = true;
 				break;
 			}
 		}
-		if (!flag)
+		if (!hasDragonEgg)
 		{
 			dragonEgg.gameObject.SetActive(value: false);
 		}
