@@ -295,7 +295,7 @@ public class ShopItem
 			// buyKind 5 uses the magic stone sprite at index 15. Kinds 1 to 4 map straight onto
 			// indices 0 to 3, so a buyKind outside 1 to 5 falls outside the coin, jewel, food and
 			// energy prefixes.
-			this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[15], rank);
+			this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.VLS_MAGIC_STONE], rank);
 		}
 		else
 		{
@@ -377,14 +377,14 @@ public class ShopItem
 		{
 			this._atlas = ShopGUI.instance.EGG_SITEMATLAS_TEXTURE2;
 		}
-		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[4], this._id);
+		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.EGGS], this._id);
 		int num = (this._jewelsToBuy == 0) ? this._coinsToBuy : this._jewelsToBuy;
 		this._labeltext_price = string.Empty + num;
 		this._attributeId = masterDinosaur.dinosaurAttributeId;
 		this._attributeId2nd = masterDinosaur.dinosaurAttributeId2nd;
 		this.dinosaurType = (SortUI.DINOSAUR_ATTRIBUTE)this._attributeId;
 		this.dinosaurType2nd = (SortUI.DINOSAUR_ATTRIBUTE)this._attributeId2nd;
-		this._spritename_card_icon = string.Format(ShopItem.SPRITE_PREFIX[10], this._attributeId);
+		this._spritename_card_icon = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.CARDICON], this._attributeId);
 		this._labeltext_info = masterDinosaur.info;
 		this._labeltext_rateOrCapacityTitle = Localization.Get("Rate");
 		this._labeltext_habitatOrCashTitle = Localization.Get("Habitat");
@@ -404,7 +404,7 @@ public class ShopItem
 		{
 			this._sellFlag = 1;
 			this._jewelsToBuy = 0;
-			this._coinsToBuy = 200;
+			this._coinsToBuy = ShopItem.FireDragonCoin;
 			this._price = (long)this._coinsToBuy;
 			this._buyKind = 1;
 			this._labeltext_price = string.Empty + this._price;
@@ -431,12 +431,12 @@ public class ShopItem
 		this._clearAreaId = masterHabitat.releaseArea;
 		this._labeltext_level = string.Empty + masterHabitat.level;
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
-		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[5], this._id);
+		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.HABITATS], this._id);
 		this._labeltext_name = masterHabitat.name;
 		this._attributeId = masterHabitat.allowDinosaurAttributeId;
 		this._labeltext_price = this._price.ToString();
 		this.dinosaurType = (SortUI.DINOSAUR_ATTRIBUTE)this._attributeId;
-		this._spritename_card_icon = string.Format(ShopItem.SPRITE_PREFIX[10], this._attributeId);
+		this._spritename_card_icon = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.CARDICON], this._attributeId);
 		this._labeltext_info = masterHabitat.info;
 		this._labeltext_rateOrCapacityTitle = Localization.Get("MaxCapacity");
 		this._labeltext_habitatOrCashTitle = Localization.Get("MaxCoin");
@@ -470,14 +470,14 @@ public class ShopItem
 		this._labeltext_level = string.Empty + masterDecoration.level;
 		this._prefabPath = masterDecoration.prefabPath;
 		this._atlas = ShopGUI.instance.DECORATION_TEXTURE;
-		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[6], masterDecoration.id);
+		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.DECORATIONS], masterDecoration.id);
 		this._labeltext_name = masterDecoration.name;
 		this._labeltext_price = string.Empty + this._coinsToBuy;
 		this._priority = masterDecoration.order;
 		if (masterDecoration.dinosaurAttributeId != 0)
 		{
 			this._attributeId = masterDecoration.dinosaurAttributeId;
-			this._spritename_card_icon = string.Format(ShopItem.SPRITE_PREFIX[10], masterDecoration.dinosaurAttributeId);
+			this._spritename_card_icon = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.CARDICON], masterDecoration.dinosaurAttributeId);
 		}
 		this._labeltext_info = masterDecoration.info;
 		this._sellFlag = masterDecoration.sellFlag;
@@ -495,7 +495,7 @@ public class ShopItem
 		this._clearAreaId = expandCondition.releaseArea;
 		this._labeltext_level = string.Empty + expandCondition.level;
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
-		this._spritename_item = string.Format(ShopItem.SPRITE_NAME[0], expandCondition.id);
+		this._spritename_item = string.Format(ShopItem.SPRITE_NAME[(int)ShopItem.SpriteName.EXPANSION], expandCondition.id);
 		this._labeltext_name = expandCondition.name;
 		this._labeltext_price = string.Empty + this._coinsToBuy;
 		this._labeltext_info = expandCondition.info;
@@ -504,7 +504,7 @@ public class ShopItem
 		this._exp = expandCondition.exp;
 		this._sellFlag = expandCondition.sellFlag;
 		// Expansions use the fixed PRIORITY_EXPAND value instead of a master order.
-		this._priority = 2;
+		this._priority = ShopItem.PRIORITY_EXPAND;
 	}
 
 	private void InitMasterFoodHouse()
@@ -519,7 +519,7 @@ public class ShopItem
 		this._clearAreaId = masterFoodHouse.releaseArea;
 		this._labeltext_level = string.Empty + masterFoodHouse.level;
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
-		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[7], masterFoodHouse.id);
+		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.FOODHOUSE], masterFoodHouse.id);
 		this._labeltext_name = masterFoodHouse.name;
 		this._labeltext_price = string.Empty + this._coinsToBuy;
 		this._labeltext_info = masterFoodHouse.info;
@@ -547,7 +547,7 @@ public class ShopItem
 		this._clearAreaId = masterCoinPot.releaseArea;
 		this._labeltext_level = string.Empty + masterCoinPot.level;
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
-		this._spritename_item = string.Format(ShopItem.SPRITE_NAME[4], this._id);
+		this._spritename_item = string.Format(ShopItem.SPRITE_NAME[(int)ShopItem.SpriteName.COINPOT], this._id);
 		this._labeltext_name = masterCoinPot.name;
 		this._labeltext_price = string.Empty + this._coinsToBuy;
 		this._labeltext_rateOrCapacityTitle = Localization.Get("Rate");
@@ -583,7 +583,7 @@ public class ShopItem
 		this._level = masterJewelMine.level;
 		this._labeltext_level = string.Empty + masterJewelMine.level;
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
-		this._spritename_item = ShopItem.SPRITE_NAME[5];
+		this._spritename_item = ShopItem.SPRITE_NAME[(int)ShopItem.SpriteName.JEWELMINE];
 		this._labeltext_name = masterJewelMine.name;
 		this._labeltext_price = string.Empty + this._jewelsToBuy;
 		this._labeltext_rateOrCapacityTitle = Localization.Get("Rate");
@@ -630,7 +630,7 @@ public class ShopItem
 		this._clearAreaId = masterBreedingCave.releaseArea;
 		this._labeltext_level = string.Empty + masterBreedingCave.level;
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
-		this._spritename_item = ShopItem.SPRITE_PREFIX[8];
+		this._spritename_item = ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.BREEDING_CAVE];
 		this._labeltext_name = masterBreedingCave.name;
 		this._labeltext_price = string.Empty + this._coinsToBuy;
 		this._labeltext_info = masterBreedingCave.info;
@@ -652,7 +652,7 @@ public class ShopItem
 		this._clearAreaId = masterEvolutionTemple.releaseArea;
 		this._labeltext_level = string.Empty + masterEvolutionTemple.level;
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
-		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[12], masterEvolutionTemple.id);
+		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.EVOLUTION_TEMPLE], masterEvolutionTemple.id);
 		this._labeltext_name = masterEvolutionTemple.name;
 		this._labeltext_price = string.Empty + this._coinsToBuy;
 		this._labeltext_info = masterEvolutionTemple.info;
@@ -683,7 +683,7 @@ public class ShopItem
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
 		// The second argument fills the {1} slot of the shrine sprite name, so every shrine shows
 		// its first variant.
-		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[13], masterMagicTemple.dinosaurAttributeId, 1);
+		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.MAGIC_TEMPLE], masterMagicTemple.dinosaurAttributeId, 1);
 		this._labeltext_name = masterMagicTemple.name;
 		this._labeltext_price = this._price.ToString();
 		this._labeltext_info = masterMagicTemple.info;
@@ -722,14 +722,14 @@ public class ShopItem
 		this._clearAreaId = masterMelranorMansion.releaseArea;
 		this._labeltext_level = string.Empty + masterMelranorMansion.level;
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
-		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[14], masterMelranorMansion.id);
+		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.MELRANOR_MANSION], masterMelranorMansion.id);
 		this._labeltext_name = masterMelranorMansion.name;
 		this._labeltext_price = string.Empty + this._coinsToBuy;
 		this._labeltext_info = masterMelranorMansion.info;
 		this._limit_bunshi = DinosaurLib.DApiReceiverData.melranorMansionDataLists.Count;
 		this._limit_bunbo = 1;
 		this._sellFlag = masterMelranorMansion.sellFlag;
-		this._priority = 1;
+		this._priority = ShopItem.PRIORITY_MELRANOR_MANSION;
 	}
 
 	private void InitMasterSeinegeneration()
@@ -744,7 +744,7 @@ public class ShopItem
 		this._clearAreaId = masterSeinegeneration.releaseArea;
 		this._labeltext_level = string.Empty + masterSeinegeneration.level;
 		this._atlas = ShopGUI.instance.OTHER_ITEM_ATLAS_TEXTURE;
-		this._spritename_item = ShopItem.SPRITE_PREFIX[16];
+		this._spritename_item = ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.SEINE_GENERATION];
 		this._labeltext_name = masterSeinegeneration.name;
 		this._labeltext_price = string.Empty + this._coinsToBuy;
 		this._labeltext_info = masterSeinegeneration.info;
@@ -760,7 +760,7 @@ public class ShopItem
 		this._limit_bunshi = limit_bunshi;
 		this._limit_bunbo = 1;
 		this._sellFlag = masterSeinegeneration.sellFlag;
-		this._priority = 3;
+		this._priority = ShopItem.PRIORITY_SEINE_GENERATION;
 	}
 
 	/// <summary>
