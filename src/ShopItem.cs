@@ -269,19 +269,19 @@ public class ShopItem
 	/// </summary>
 	private int CalRankAndValue(int id, int kind)
 	{
-		int num = 1;
-		foreach (DinosaurLib.PurchaseItem current in DinosaurLib.DApiReceiverData.masterPurchaseLists.items)
+		int rank = 1;
+		foreach (DinosaurLib.PurchaseItem purchaseItem in DinosaurLib.DApiReceiverData.masterPurchaseLists.items)
 		{
-			if (id == current.id)
+			if (id == purchaseItem.id)
 			{
 				break;
 			}
-			if (current.buyKind == kind)
+			if (purchaseItem.buyKind == kind)
 			{
-				num++;
+				rank++;
 			}
 		}
-		return num;
+		return rank;
 	}
 
 	private void InitPurchaseItem()
@@ -378,8 +378,8 @@ public class ShopItem
 			this._atlas = ShopGUI.instance.EGG_SITEMATLAS_TEXTURE2;
 		}
 		this._spritename_item = string.Format(ShopItem.SPRITE_PREFIX[(int)ShopItem.SpritePrefix.EGGS], this._id);
-		int num = (this._jewelsToBuy == 0) ? this._coinsToBuy : this._jewelsToBuy;
-		this._labeltext_price = string.Empty + num;
+		int displayPrice = (this._jewelsToBuy == 0) ? this._coinsToBuy : this._jewelsToBuy;
+		this._labeltext_price = string.Empty + displayPrice;
 		this._attributeId = masterDinosaur.dinosaurAttributeId;
 		this._attributeId2nd = masterDinosaur.dinosaurAttributeId2nd;
 		this.dinosaurType = (SortUI.DINOSAUR_ATTRIBUTE)this._attributeId;
@@ -599,9 +599,9 @@ public class ShopItem
 		this._limit_bunshi = 0;
 		// Counts at most one placed mine per master id, so the numerator is only ever 0 or 1
 		// against a cap of 1.
-		foreach (DinosaurLib.JewelMineData current in DinosaurLib.DApiReceiverData.jewelMineDataLists)
+		foreach (DinosaurLib.JewelMineData jewelMineData in DinosaurLib.DApiReceiverData.jewelMineDataLists)
 		{
-			if (this._id == current.masterId)
+			if (this._id == jewelMineData.masterId)
 			{
 				this._limit_bunshi++;
 				break;
@@ -689,7 +689,7 @@ public class ShopItem
 		this._labeltext_info = masterMagicTemple.info;
 		this._shrineAttributeId = masterMagicTemple.dinosaurAttributeId;
 		this._releaseDragonLv = masterMagicTemple.releaseDragonLv;
-		int num = 0;
+		int ownedCount = 0;
 		DinosaurLib.MasterMagicTemple[] masterMagicTemples = DinosaurLib.DApiReceiverData.masterMagicTemples;
 		List<DinosaurLib.MagicTempleData> magicTempleDataLists = DinosaurLib.DApiReceiverData.magicTempleDataLists;
 		if (magicTempleDataLists != null)
@@ -700,12 +700,12 @@ public class ShopItem
 				// this master id. masterId is 1-based.
 				if (masterMagicTemple.dinosaurAttributeId == masterMagicTemples[magicTempleDataLists[i].masterId - 1].dinosaurAttributeId)
 				{
-					num++;
+					ownedCount++;
 					break;
 				}
 			}
 		}
-		this._limit_bunshi = num;
+		this._limit_bunshi = ownedCount;
 		this._limit_bunbo = 1;
 		this._sellFlag = masterMagicTemple.sellFlag;
 	}
@@ -815,22 +815,22 @@ public class ShopItem
 		{
 			// Each food house id maps to its own slot in the factory view counter array.
 			// UpdateViewManage must use the same mapping, or NEW never clears.
-			int num = 0;
+			int factoryIndex = 0;
 			if (this._id == 1)
 			{
-				num = 2;
+				factoryIndex = 2;
 			}
 			else if (this._id == 2)
 			{
-				num = 3;
+				factoryIndex = 3;
 			}
 			else if (this._id == 3)
 			{
-				num = 4;
+				factoryIndex = 4;
 			}
 			else if (this._id == 4)
 			{
-				num = 10;
+				factoryIndex = 10;
 			}
 			else
 			{
@@ -841,9 +841,9 @@ public class ShopItem
 					// throws.
 					break;
 				}
-				num = 13;
+				factoryIndex = 13;
 			}
-			int referCount = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num];
+			int referCount = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex];
 			playerViewItem = new DinosaurLib.PlayerViewItem();
 			playerViewItem.masterId = this._id;
 			playerViewItem.referCount = referCount;
@@ -851,86 +851,82 @@ public class ShopItem
 		}
 		case ShopItem.ClassType.MASTERCOINPOT:
 		{
-			int num2 = 0;
+			int factoryIndex = 0;
 			if (this._id == 1)
 			{
-				num2 = 5;
+				factoryIndex = 5;
 			}
 			else
 			{
 				if (this._id != 2)
 				{
-					string text = string.Format("Unknown CoinPot ID : {0}", this._id);
-					DebugPlayMode.LogError(text);
+					DebugPlayMode.LogError(string.Format("Unknown CoinPot ID : {0}", this._id));
 					break;
 				}
-				num2 = 6;
+				factoryIndex = 6;
 			}
-			int referCount2 = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num2];
+			int referCount = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex];
 			playerViewItem = new DinosaurLib.PlayerViewItem();
 			playerViewItem.masterId = this._id;
-			playerViewItem.referCount = referCount2;
+			playerViewItem.referCount = referCount;
 			break;
 		}
 		case ShopItem.ClassType.MASTERJEWELMINE:
 		{
-			int num3 = 0;
+			int factoryIndex = 0;
 			if (this._id == 1)
 			{
-				num3 = 7;
+				factoryIndex = 7;
 			}
 			else
 			{
 				if (this._id != 2)
 				{
-					string text2 = string.Format("Unknown JewelMIne ID : {0}", this._id);
-					DebugPlayMode.LogError(text2);
+					DebugPlayMode.LogError(string.Format("Unknown JewelMIne ID : {0}", this._id));
 					break;
 				}
-				num3 = 8;
+				factoryIndex = 8;
 			}
-			int referCount3 = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num3];
+			int referCount = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex];
 			playerViewItem = new DinosaurLib.PlayerViewItem();
 			playerViewItem.masterId = this._id;
-			playerViewItem.referCount = referCount3;
+			playerViewItem.referCount = referCount;
 			break;
 		}
 		case ShopItem.ClassType.MASTERBREEDINGCAVE:
 		{
-			int num4 = 0;
+			int factoryIndex = 0;
 			if (this._id == 1)
 			{
-				num4 = 0;
+				factoryIndex = 0;
 			}
 			else
 			{
-				string text3 = string.Format("Unknown BreedingCave ID : {0}", this._id);
-				DebugPlayMode.LogError(text3);
+				DebugPlayMode.LogError(string.Format("Unknown BreedingCave ID : {0}", this._id));
 				break;
 			}
-			int referCount4 = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num4];
+			int referCount = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex];
 			playerViewItem = new DinosaurLib.PlayerViewItem();
 			playerViewItem.masterId = this._id;
-			playerViewItem.referCount = referCount4;
+			playerViewItem.referCount = referCount;
 			break;
 		}
 		case ShopItem.ClassType.MASTEREVOLUTIONTEMPLE:
 		{
-			int num5 = 0;
+			int factoryIndex = 0;
 			if (this._id == 1)
 			{
-				num5 = 9;
+				factoryIndex = 9;
 			}
 			else
 			{
-				string text4 = string.Format("Unknown EvolutionTemple ID : {0}", this._id);
-				DebugPlayMode.LogError(text4);
+				DebugPlayMode.LogError(string.Format("Unknown EvolutionTemple ID : {0}", this._id));
 				break;
 			}
-			int referCount5 = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num5];
+			int referCount = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex];
 			playerViewItem = new DinosaurLib.PlayerViewItem();
 			playerViewItem.masterId = this._id;
-			playerViewItem.referCount = referCount5;
+			playerViewItem.referCount = referCount;
 			break;
 		}
 		case ShopItem.ClassType.MASTERMAGICTEMPLE:
@@ -938,30 +934,29 @@ public class ShopItem
 			break;
 		case ShopItem.ClassType.MASTERALANMANSION:
 		{
-			int num6 = 0;
+			int factoryIndex = 0;
 			if (this._id == 1)
 			{
-				num6 = 11;
+				factoryIndex = 11;
 			}
 			else
 			{
-				string text5 = string.Format("Unknown MelranorMansion ID : {0}", this._id);
-				DebugPlayMode.LogError(text5);
+				DebugPlayMode.LogError(string.Format("Unknown MelranorMansion ID : {0}", this._id));
 				break;
 			}
-			int referCount6 = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num6];
+			int referCount = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex];
 			playerViewItem = new DinosaurLib.PlayerViewItem();
 			playerViewItem.masterId = this._id;
-			playerViewItem.referCount = referCount6;
+			playerViewItem.referCount = referCount;
 			break;
 		}
 		case ShopItem.ClassType.MASTERSEINEGENERATION:
 		{
-			int num7 = 12;
-			int referCount7 = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num7];
+			int factoryIndex = 12;
+			int referCount = DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex];
 			playerViewItem = new DinosaurLib.PlayerViewItem();
 			playerViewItem.masterId = this._id;
-			playerViewItem.referCount = referCount7;
+			playerViewItem.referCount = referCount;
 			break;
 		}
 		default:
@@ -1321,8 +1316,8 @@ public class ShopItem
 					DateTime buildBeginDateTime = DinosaurLib.DApiReceiverData.playerData.expansionInfo.buildBeginDateTime;
 					// Elapsed time is measured in seconds on the game's clock. The build counts as
 					// finished only once it strictly exceeds expandTime.
-					int num = (int)(dinosaurPstTime - buildBeginDateTime).TotalSeconds;
-					if (this._expandTime < num)
+					int elapsedSeconds = (int)(dinosaurPstTime - buildBeginDateTime).TotalSeconds;
+					if (this._expandTime < elapsedSeconds)
 					{
 						return ShopItem.ExpansionState.FINISH;
 					}
@@ -1349,10 +1344,10 @@ public class ShopItem
 			}
 			if (expansionInfo.status == 1)
 			{
-				DateTime dinosaurPstTime2 = DinoDateTime.GetDinosaurPstTime(false);
-				DateTime buildBeginDateTime2 = expansionInfo.buildBeginDateTime;
-				int num2 = (int)(dinosaurPstTime2 - buildBeginDateTime2).TotalSeconds;
-				if (this._expandTime < num2)
+				DateTime dinosaurPstTime = DinoDateTime.GetDinosaurPstTime(false);
+				DateTime buildBeginDateTime = expansionInfo.buildBeginDateTime;
+				int elapsedSeconds = (int)(dinosaurPstTime - buildBeginDateTime).TotalSeconds;
+				if (this._expandTime < elapsedSeconds)
 				{
 					return ShopItem.ExpansionState.FINISH;
 				}
@@ -1434,8 +1429,8 @@ public class ShopItem
 			break;
 		case ShopItem.ClassType.MASTERBREEDINGCAVE:
 		{
-			int num = 0;
-			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num]++;
+			int factoryIndex = 0;
+			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex]++;
 			break;
 		}
 		case ShopItem.ClassType.EXPANDCONDITION:
@@ -1450,22 +1445,22 @@ public class ShopItem
 			break;
 		case ShopItem.ClassType.MASTERFOODHOUSE:
 		{
-			int num2 = 0;
+			int factoryIndex = 0;
 			if (this._id == 1)
 			{
-				num2 = 2;
+				factoryIndex = 2;
 			}
 			else if (this._id == 2)
 			{
-				num2 = 3;
+				factoryIndex = 3;
 			}
 			else if (this._id == 3)
 			{
-				num2 = 4;
+				factoryIndex = 4;
 			}
 			else if (this._id == 4)
 			{
-				num2 = 10;
+				factoryIndex = 10;
 			}
 			else
 			{
@@ -1474,17 +1469,17 @@ public class ShopItem
 					DebugPlayMode.LogError("Error: Unknown Foodhouse id." + this._id);
 					break;
 				}
-				num2 = 13;
+				factoryIndex = 13;
 			}
-			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num2]++;
+			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex]++;
 			break;
 		}
 		case ShopItem.ClassType.MASTERCOINPOT:
 		{
-			int num3 = 0;
+			int factoryIndex = 0;
 			if (this._id == 1)
 			{
-				num3 = 5;
+				factoryIndex = 5;
 			}
 			else
 			{
@@ -1493,17 +1488,17 @@ public class ShopItem
 					DebugPlayMode.LogError("Error: Unknown CoinPot id." + this._id);
 					break;
 				}
-				num3 = 6;
+				factoryIndex = 6;
 			}
-			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num3]++;
+			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex]++;
 			break;
 		}
 		case ShopItem.ClassType.MASTERJEWELMINE:
 		{
-			int num4 = 0;
+			int factoryIndex = 0;
 			if (this._id == 1)
 			{
-				num4 = 7;
+				factoryIndex = 7;
 			}
 			else
 			{
@@ -1512,15 +1507,15 @@ public class ShopItem
 					DebugPlayMode.LogError("Error: Unknown CoinPot id." + this._id);
 					break;
 				}
-				num4 = 8;
+				factoryIndex = 8;
 			}
-			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num4]++;
+			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex]++;
 			break;
 		}
 		case ShopItem.ClassType.MASTEREVOLUTIONTEMPLE:
 		{
-			int num5 = 9;
-			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num5]++;
+			int factoryIndex = 9;
+			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex]++;
 			break;
 		}
 		case ShopItem.ClassType.MASTERMAGICTEMPLE:
@@ -1528,14 +1523,14 @@ public class ShopItem
 			break;
 		case ShopItem.ClassType.MASTERALANMANSION:
 		{
-			int num6 = 11;
-			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num6]++;
+			int factoryIndex = 11;
+			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex]++;
 			break;
 		}
 		case ShopItem.ClassType.MASTERSEINEGENERATION:
 		{
-			int num7 = 12;
-			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[num7]++;
+			int factoryIndex = 12;
+			DinosaurLib.DApiReceiverData.playerData.playerViewManege.factory[factoryIndex]++;
 			break;
 		}
 		default:
@@ -1603,7 +1598,7 @@ public class ShopItem
 	/// </summary>
 	public static long ValueFromPlayerLv(DinosaurLib.PurchaseItem item, int truncation, int playerLv = -1)
 	{
-		double num = (double)item.amount;
+		double value = (double)item.amount;
 		if (playerLv == -1)
 		{
 			playerLv = CalcPlayerLv.CalcLv();
@@ -1614,44 +1609,44 @@ public class ShopItem
 		{
 			for (int i = 1; i < playerLv; i++)
 			{
-				num *= (double)item.valueRate;
+				value *= (double)item.valueRate;
 				// Flooring happens on every step, not once at the end, so each level's value
 				// builds on the already rounded one.
-				num = Math.Floor(num / (double)truncation) * (double)truncation;
+				value = Math.Floor(value / (double)truncation) * (double)truncation;
 			}
 		}
 		else
 		{
-			int num2 = 0;
-			int num3 = 1;
+			int bandEndLv = 0;
+			int lv = 1;
 			for (int j = 0; j < item.valueRateLV.Length; j++)
 			{
-				int num4;
+				int nextBandLv;
 				if (j + 1 < item.valueRateLV.Length)
 				{
-					num4 = item.valueRateLV[j + 1];
+					nextBandLv = item.valueRateLV[j + 1];
 				}
 				else
 				{
 					// The last band has no next boundary, so it runs until the player's level is
 					// reached.
-					num4 = int.MaxValue;
+					nextBandLv = int.MaxValue;
 				}
-				num2 = num4;
-				while (num3 <= playerLv)
+				bandEndLv = nextBandLv;
+				while (lv <= playerLv)
 				{
 					// Level 1 always resets to the base amount, so the first band's multiplier
 					// only takes effect from level 2 onward.
-					if (num3 == 1)
+					if (lv == 1)
 					{
-						num = (double)item.amount;
-						num3++;
+						value = (double)item.amount;
+						lv++;
 					}
-					else if (num3 < num2)
+					else if (lv < bandEndLv)
 					{
-						num *= item.valueRateValue[j];
-						num = Math.Floor(num / (double)truncation) * (double)truncation;
-						num3++;
+						value *= item.valueRateValue[j];
+						value = Math.Floor(value / (double)truncation) * (double)truncation;
+						lv++;
 					}
 					else
 					{
@@ -1659,14 +1654,14 @@ public class ShopItem
 					}
 				}
 				// Stops scanning bands once every level up to playerLv has been applied.
-				if (playerLv < num3)
+				if (playerLv < lv)
 				{
 					break;
 				}
 			}
 		}
 		// The cast truncates toward zero. A result above the long range is not guarded against.
-		return (long)num;
+		return (long)value;
 	}
 
 	/// <summary>
