@@ -77,9 +77,9 @@ public class DragonNestPassDialog : Dialog
 			this.dialogBusy = true;
 			if (this.effectList != null)
 			{
-				foreach (GameObject current in this.effectList)
+				foreach (GameObject effect in this.effectList)
 				{
-					UnityEngine.Object.Destroy(current);
+					UnityEngine.Object.Destroy(effect);
 				}
 			}
 			// The callback runs before the close animation starts.
@@ -90,15 +90,15 @@ public class DragonNestPassDialog : Dialog
 
 	private IEnumerator EmitLevelUpParticle()
 	{
-		yield return new WaitForSeconds(0.7f);
+		yield return new WaitForSeconds(DragonNestPassDialog.FireworksDelay);
 		this.effectList = new List<GameObject>();
 		GameObject effect = null;
 		effect = (Resources.Load("Prefab/Particle/TutorialFinishEffect") as GameObject);
 		int count = 1;
-		Vector3[] array = DragonNestPassDialog.PARTICLE_POSITION;
-		for (int i = 0; i < array.Length; i++)
+		Vector3[] positions = DragonNestPassDialog.PARTICLE_POSITION;
+		for (int i = 0; i < positions.Length; i++)
 		{
-			Vector3 localPosition = array[i];
+			Vector3 localPosition = positions[i];
 			GameObject tmpObj = UnityEngine.Object.Instantiate<GameObject>(effect);
 			tmpObj.transform.localScale = Vector3.one;
 			tmpObj.name = string.Format("LevelUpEffect_{0}", count);
@@ -121,11 +121,10 @@ public class DragonNestPassDialog : Dialog
 				{
 					yield break;
 				}
-				ParticleEmitter[] componentsInChildren = obj.GetComponentsInChildren<ParticleEmitter>();
-				ParticleEmitter[] array2 = componentsInChildren;
-				for (int j = 0; j < array2.Length; j++)
+				ParticleEmitter[] emitters = obj.GetComponentsInChildren<ParticleEmitter>();
+				for (int j = 0; j < emitters.Length; j++)
 				{
-					ParticleEmitter particleEmitter = array2[j];
+					ParticleEmitter particleEmitter = emitters[j];
 					particleEmitter.Emit();
 				}
 				yield return new WaitForSeconds(0.54f);
