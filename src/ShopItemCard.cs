@@ -132,12 +132,11 @@ public class ShopItemCard : MonoBehaviour {
 		// background, e.g. a 200-wide bg puts the label at x = 100.
 		if (shopItemData._classType != ShopItem.ClassType.MASTERHABITAT && shopItemData._classType != ShopItem.ClassType.MASTERDINOSAUR && shopItemData._classType != 0)
 		{
-			Transform transform = itemNameLabel.transform;
+			Transform labelTransform = itemNameLabel.transform;
 			float x = (float)(bg.width / 2);
 			Vector3 localPosition = itemNameLabel.transform.localPosition;
 			float y = localPosition.y;
-			Vector3 localPosition2 = itemNameLabel.transform.localPosition;
-			transform.localPosition = new Vector3(x, y, localPosition2.z);
+			labelTransform.localPosition = new Vector3(x, y, localPosition.z);
 		}
 		if (shopItemData._classType == ShopItem.ClassType.MASTERFOODHOUSE)
 		{
@@ -217,7 +216,7 @@ public class ShopItemCard : MonoBehaviour {
 
 	private void SetAttributeIcon(SortUI.DINOSAUR_ATTRIBUTE type)
 	{
-		attributeIcon.spriteName = string.Format("Card_IconElement{0}", (int)type);
+		attributeIcon.spriteName = string.Format(DINOSAUR_ICON_NAME_FORMAT, (int)type);
 	}
 
 	private void SetAttributeIcon(SortUI.VALUE_ATTRIBUTE type)
@@ -256,7 +255,7 @@ public class ShopItemCard : MonoBehaviour {
 			return;
 		}
 		raritySprite.gameObject.SetActive(true);
-		raritySprite.spriteName = string.Format("Card_Rarity{0}", (int)shopItemData._rarity);
+		raritySprite.spriteName = string.Format(DragonRaritySpriteFormat, (int)shopItemData._rarity);
 	}
 
 	private void FixedUpdate()
@@ -323,20 +322,20 @@ public class ShopItemCard : MonoBehaviour {
 		DateTime dinosaurPstTime = DinoDateTime.GetDinosaurPstTime();
 		DateTime buildBeginDateTime = DApiReceiverData.playerData.expansionInfo.buildBeginDateTime;
 		// Elapsed seconds since the build began; a ratio above 1 leaves the bar at its last value.
-		int num = (int)(dinosaurPstTime - buildBeginDateTime).TotalSeconds;
+		int elapsedSeconds = (int)(dinosaurPstTime - buildBeginDateTime).TotalSeconds;
 		// With _expandTime of 0 this divides by zero; the countdown below guards against that but
 		// the bar does not.
-		float num2 = (float)num / (float)shopItemData._expandTime;
-		if ((double)num2 <= 1.0)
+		float progress = (float)elapsedSeconds / (float)shopItemData._expandTime;
+		if ((double)progress <= 1.0)
 		{
-			progressBar.value = num2;
+			progressBar.value = progress;
 		}
 		int expandTime = shopItemData._expandTime;
 		// Remaining time, e.g. expandTime 600 and 450 elapsed shows 150 seconds; nothing is
 		// written once time has run out.
-		if (expandTime > 0 && num <= expandTime)
+		if (expandTime > 0 && elapsedSeconds <= expandTime)
 		{
-			int time = expandTime - num;
+			int time = expandTime - elapsedSeconds;
 			progressTime.text = CalcDateTime.IntToString(time);
 		}
 	}
@@ -408,23 +407,23 @@ public class ShopItemCard : MonoBehaviour {
 		{
 			if (shopItemData._jewelsToBuy > 0)
 			{
-				transactionIcon.spriteName = string.Format("Icon_Sim_Main_IconStatus{0}", shopItemData._buyKind);
+				transactionIcon.spriteName = string.Format(VALUE_ICON_STATUS_NAME_FORMAT, shopItemData._buyKind);
 				transactionValueLabel.text = $"{shopItemData._price:#,0}";
-				priceIcon.spriteName = string.Format("Icon_Sim_Main_IconStatus{0}", 2);
+				priceIcon.spriteName = string.Format(VALUE_ICON_STATUS_NAME_FORMAT, 2);
 				priceLabel.text = $"{shopItemData._jewelsToBuy:#,0}";
 			}
 			else
 			{
-				transactionIcon.spriteName = string.Format("Icon_Sim_Main_IconStatus{0}", shopItemData._buyKind);
+				transactionIcon.spriteName = string.Format(VALUE_ICON_STATUS_NAME_FORMAT, shopItemData._buyKind);
 				transactionValueLabel.text = $"{shopItemData._amount:#,0}";
 				priceIcon.enabled = false;
 				// Purchase list entries are looked up by id - 1, so ids must start at 1 and match
 				// list order.
 				priceLabel.text = BillingManager.GetLocalCurrencyText(DApiReceiverData.masterPurchaseLists.items[shopItemData._id - 1].price);
 				Vector3 localPosition = priceLabel.gameObject.transform.localPosition;
-				UISprite component = priceLabel.gameObject.transform.parent.gameObject.GetComponent<UISprite>();
+				UISprite priceFrame = priceLabel.gameObject.transform.parent.gameObject.GetComponent<UISprite>();
 				// The real-money price has no icon, so the label is centred on its parent sprite.
-				priceLabel.gameObject.transform.localPosition = new Vector3((float)(component.width / 2), localPosition.y, localPosition.z);
+				priceLabel.gameObject.transform.localPosition = new Vector3((float)(priceFrame.width / 2), localPosition.y, localPosition.z);
 			}
 			// For buy kinds 4 and 5 the amount row is hidden entirely.
 			if (shopItemData._buyKind == 4 || shopItemData._buyKind == 5)
@@ -439,7 +438,7 @@ public class ShopItemCard : MonoBehaviour {
 			SetPrice(shopItemData._price);
 			if (shopItemData._jewelsToBuy > 0)
 			{
-				priceIcon.spriteName = string.Format("Icon_Sim_Main_IconStatus{0}", 2);
+				priceIcon.spriteName = string.Format(VALUE_ICON_STATUS_NAME_FORMAT, 2);
 			}
 			transactionIcon.enabled = false;
 			transactionValueLabel.enabled = false;
@@ -595,8 +594,8 @@ public class ShopItemCard : MonoBehaviour {
 	/// </summary>
 	public int GetExpansionTotalTime()
 	{
-		int num = (int)(DinoDateTime.GetDinosaurPstTime() - DApiReceiverData.playerData.expansionInfo.buildBeginDateTime).TotalSeconds;
-		int result = shopItemData._expandTime - num;
+		int elapsedSeconds = (int)(DinoDateTime.GetDinosaurPstTime() - DApiReceiverData.playerData.expansionInfo.buildBeginDateTime).TotalSeconds;
+		int result = shopItemData._expandTime - elapsedSeconds;
 		return result;
 	}
 
@@ -616,26 +615,25 @@ public class ShopItemCard : MonoBehaviour {
 	{
 		// Shifts the icon left by a quarter of the combined row width, e.g. 40 + 80 + 0 moves it
 		// 30 units.
-		float num = transactionIcon.width + transactionValueLabel.width + transactionValueLabel.gameObject.transform.localPosition.x;
-		num /= 4f;
-		transactionIcon.gameObject.transform.localPosition = new Vector3(transactionIcon.gameObject.transform.localPosition.x - num, transactionIcon.gameObject.transform.localPosition.y, transactionIcon.gameObject.transform.localPosition.z);
+		float shift = transactionIcon.width + transactionValueLabel.width + transactionValueLabel.gameObject.transform.localPosition.x;
+		shift /= 4f;
+		transactionIcon.gameObject.transform.localPosition = new Vector3(transactionIcon.gameObject.transform.localPosition.x - shift, transactionIcon.gameObject.transform.localPosition.y, transactionIcon.gameObject.transform.localPosition.z);
 	}
 
 	private void MakeDarkChange()
 	{
 		// Multiplies every child colour by 0.4, keeping alpha; calling it twice darkens further.
-		Vector4 vector = new Vector4(0.4f, 0.4f, 0.4f, 1f);
-		UIWidget[] componentsInChildren = GetComponentsInChildren<UIWidget>();
-		foreach (UIWidget uIWidget in componentsInChildren)
+		Vector4 dimColor = new Vector4(0.4f, 0.4f, 0.4f, 1f);
+		foreach (UIWidget widget in GetComponentsInChildren<UIWidget>())
 		{
-			uIWidget.color *= vector;
+			widget.color *= dimColor;
 		}
 		// The state icon and unlock texts are reset after dimming so they stay readable.
 		stateIcon.color = Color.white;
-		foreach (Transform item in unlock.transform)
+		foreach (Transform child in unlock.transform)
 		{
-			UIWidget component = item.gameObject.GetComponent<UIWidget>();
-			component.color = Color.black;
+			UIWidget childWidget = child.gameObject.GetComponent<UIWidget>();
+			childWidget.color = Color.black;
 		}
 	}
 
