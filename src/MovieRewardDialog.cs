@@ -52,7 +52,7 @@ public class MovieRewardDialog : Dialog
 		{
 			_rewardInfo.text = string.Format(Localization.Get("MovieRewardDialogStoneInfo"), acqCount, StoneUtil.GetStoneName(masterId));
 			// Only stone rewards change the icon; jewel rewards keep the prefab's icon.
-			_rewardIcon.spriteName = string.Format("Icon_Sim_VdR_ImageStone{0}", masterId);
+			_rewardIcon.spriteName = string.Format(SPRITE_NAME_STONE_ICON, masterId);
 		}
 		StartCoroutine(EmitParticle(kind));
 	}
@@ -110,7 +110,7 @@ public class MovieRewardDialog : Dialog
 		{
 			effect = (Resources.Load("Prefab/Particle/LevelUpEffectAdventure") as GameObject);
 		}
-		yield return new WaitForSeconds(0.7f);
+		yield return new WaitForSeconds(FireworksDelay);
 		// The closed flag is checked after every wait so no effects spawn once the dialog has
 		// closed.
 		if (_close)
@@ -147,8 +147,7 @@ public class MovieRewardDialog : Dialog
 			{
 				break;
 			}
-			ParticleEmitter[] componentsInChildren = obj.GetComponentsInChildren<ParticleEmitter>();
-			foreach (ParticleEmitter em in componentsInChildren)
+			foreach (ParticleEmitter em in obj.GetComponentsInChildren<ParticleEmitter>())
 			{
 				if (_close)
 				{
