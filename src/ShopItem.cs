@@ -1566,7 +1566,7 @@ public class ShopItem
 	public bool CheckTutorialFireDragon()
 	{
 		bool result = false;
-		if (TutorialController.InTutorialNow() && TutorialController.GetCurrentTutorialEvent() == 4)
+		if (TutorialController.InTutorialNow() && TutorialController.GetCurrentTutorialEvent() == (int)TutorialController.TutorialEvent.EVENT_BUY_EGG)
 		{
 			result = true;
 		}
