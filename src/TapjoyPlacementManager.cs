@@ -325,13 +325,13 @@ public class TapjoyPlacementManager : MonoBehaviour
 	/// </summary>
 	public static bool ShowContent( PlacementTag tag )
 	{
-		bool rect = false;
+		bool result = false;
 		TJPlacement tJPlacement = _placementManager.tJPlacements[(int)tag];
 		if ( tJPlacement != null ) {
 			if ( tJPlacement.IsContentAvailable() ) {
 				Debug.Log("TapjoyPlacementManager:ShowContent  Content available for " + tJPlacement.GetName() );
 				tJPlacement.ShowContent();
-				rect = true;
+				result = true;
 			}
 			else {
 				Debug.Log("TapjoyPlacementManager:ShowContent  No content available for " + tJPlacement.GetName() );
@@ -340,7 +340,7 @@ public class TapjoyPlacementManager : MonoBehaviour
 		else {
 			Debug.Log("TapjoyPlacementManager:ShowContent  placement null" );
 		}
-		return rect;
+		return result;
 	}
 	
 	/// <summary>
@@ -348,13 +348,13 @@ public class TapjoyPlacementManager : MonoBehaviour
 	/// </summary>
 	public static bool IsContentAvailable( PlacementTag tag )
 	{
-		bool rect = false;
+		bool result = false;
 		TJPlacement tJPlacement = _placementManager.tJPlacements[(int)tag];
 		if ( tJPlacement != null ) {
 			if ( tJPlacement.IsContentAvailable() )
 			{
 				Debug.Log("TapjoyPlacementManager:IsContentAvailable  Content available for " + tJPlacement.GetName() );
-				rect = true;
+				result = true;
 			}
 			else
 			{
@@ -364,7 +364,7 @@ public class TapjoyPlacementManager : MonoBehaviour
 		else {
 			Debug.Log("TapjoyPlacementManager:IsContentAvailable  placement null" );
 		}
-		return rect;
+		return result;
 	}
 	
 	// Connect eevnt listeners
