@@ -319,7 +319,7 @@ public IEnumerator DBError()
 		string testString = string.Format("CallBackGetLatestGuildInfo code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log( testString );
 
-		if (p.code == 0){
+		if (p.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK){
 			if (p.apiObjData != null){
 				DinosaurLib.GuildBaseInfo guildData = (DinosaurLib.GuildBaseInfo)p.apiObjData;
 				GuildManager.SetGuildBaseInfo(guildData);
@@ -390,7 +390,7 @@ public IEnumerator DBError()
 
 		// The badge is turned off when the request fails or returns no data.
 		bool newFriendMessage = false;
-		if (p.code == 0 && p.apiObjData != null){
+		if (p.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null){
 			List<DinosaurLib.FriendMessageInfo> friendMessageInfo = (List<DinosaurLib.FriendMessageInfo>)p.apiObjData;
 			GuildManager.SetGuildFriendMessageLines(friendMessageInfo);
 			newFriendMessage = GuildManager.CheckNewFriendMessage();

@@ -203,7 +203,7 @@ public class GuildEditDialog : Dialog
 		var result = string.Format("EditGuildReceiver code:{0} p:{1}",p.code,p.msg);
 		// Only code 0 refreshes the parent screen and closes the dialog. Any other code leaves the
 		// dialog open with the edits kept.
-		if(p.code == 0){
+		if(p.code == DinosaurLib.DApiAccessResult.EnumResult.RECEV_OK){
 			
 			_rootDialog.SendMessage("UpdateGuildDispInfo",GuildInfoDialog.GetGuildInfo_Kind.EDIT);
 

@@ -1019,7 +1019,7 @@ public class GuildInfoDialog : MonoBehaviour
 
         // The payload is read only when code is 0; any other code goes straight to the connection
         // error alert.
-        if (p.code == 0)
+        if (p.code == DApiAccessResult.EnumResult.RECEV_OK)
         {
             // 正常終了
             if (joinApprovalData.datas == (int)GuildSettingParam.InviteRequestReturnKind.OK)

@@ -807,7 +807,7 @@ public class GuildInfoDialogChest : MonoBehaviour
 		int currentLevel = 0;
 
 		// HTTPで受信できた場合
-		if (p.code == 0 && p.apiObjData != null)
+		if (p.code == DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null)
 		{
 			GuildBaseInfo guildBaseInfo = (GuildBaseInfo)p.apiObjData;
 			GuildManager.SetGuildBaseInfo(guildBaseInfo);
@@ -840,7 +840,7 @@ public class GuildInfoDialogChest : MonoBehaviour
 		{
             // When the fetch succeeded but nothing can be opened, the reward is still marked as
             // received. The view is refreshed in either case.
-            if (p.code == 0 && p.apiObjData != null)
+            if (p.code == DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null)
             {
                 GuildManager.SetRecieveTreasureId();
             }

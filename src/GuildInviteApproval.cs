@@ -172,7 +172,7 @@ public class GuildInviteApproval : MonoBehaviour
 
         GuildInviteApprovalRequest response = (GuildInviteApprovalRequest)p.apiObjData;
         // レスポンス受信
-        if (0 == (int)p.code)
+        if (p.code == DApiAccessResult.EnumResult.RECEV_OK)
         {
             // A result of 1 means success; other values are matched against the InviteRequestReturnKind codes
             // below.

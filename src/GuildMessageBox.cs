@@ -118,7 +118,7 @@ public class GuildMessageBox : MonoBehaviour
 	{
 		string	str = string.Format("FriendMessageReceiver code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log(str);
-		if((int)p.code == (int)DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null) {
+		if(p.code == DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null) {
 			List<FriendMessageInfo> list = (List<FriendMessageInfo>)p.apiObjData;
 			GuildManager.SetGuildFriendMessageLines(list);
 			StartCoroutine(SetFriendMessageLine(true));

@@ -139,7 +139,7 @@ public class GuildRanking : MonoBehaviour
         DebugPlayMode.Log(str);
         // Only code 0 is treated as success. Any other code starts the guild dialog's DBError,
         // while a success with no data keeps the previous list.
-        if ((int)p.code == 0)
+        if (p.code == DApiAccessResult.EnumResult.RECEV_OK)
         {
             if (p.apiObjData != null)
             {
@@ -410,7 +410,7 @@ public class GuildRanking : MonoBehaviour
         else
         {
             NowLoading.SetLoadingDragon(false);
-            if ((int)p.code != 0)
+            if (p.code != DApiAccessResult.EnumResult.RECEV_OK)
             {
                 GuildDialog.GetGuildDialog().StartCoroutine(GuildDialog.GetGuildDialog().DBError());
             }

@@ -576,7 +576,7 @@ public class GuildSearch : MonoBehaviour
 		string str = string.Format("SetGuildBaseInfoReceiver code:{0} p:{1}", p.code, p.msg);
 		DebugPlayMode.Log(str);
 		// Only code 0 with a non-null payload builds cards. Any other reply leaves the list empty.
-		if(p.code == 0)
+		if(p.code == DApiAccessResult.EnumResult.RECEV_OK)
 		{
         	if(p.apiObjData != null)
 			{

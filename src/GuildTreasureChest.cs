@@ -1045,7 +1045,7 @@ public class GuildTreasureChest : MonoBehaviour
 
         // A failed call or an empty result leaves canOpenTreasure false, so the user sees the
         // "cannot open" dialog.
-        if (p.code == 0 && p.apiObjData != null)
+        if (p.code == DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null)
         {
             var recieveBaseInfo = (GuildBaseInfo)p.apiObjData;
             GuildManager.SetGuildBaseInfo(recieveBaseInfo);
@@ -1080,7 +1080,7 @@ public class GuildTreasureChest : MonoBehaviour
             GuildRoom.GetGUI().SetOKDialog(Dialog.ICON_TYPE.ClanTreasureOpenNon, Localization.Get("ClanTreasureOpenNonTitle"), Localization.Get("ClanTreasureOpenNonInfo"));
             // このタイミングではまだバルーンだけ残ってる。
             // Only a fetch that succeeded marks the reward as received.
-            if (p.code == 0 && p.apiObjData != null)
+            if (p.code == DApiAccessResult.EnumResult.RECEV_OK && p.apiObjData != null)
             {
                 GuildManager.SetRecieveTreasureId();
             }
