@@ -84,7 +84,7 @@ public class GuildInfoCardsCountryDialog : Dialog
 		var contryCodeLists = new List<DinosaurLib.ContryCodeInfos>();
 		contryCodeLists = this.getCodeContry();
 		
-		if(_screenChoosean == 1){
+		if(_screenChoosean == (int)DinosaurLib.GuildSettingParam.ScreenCountryCodeChoosean.Guild_Search_View){
 			var contryAll = new DinosaurLib.ContryCodeInfos();
 			contryAll.Code = "all";
 			contryAll.Name = Localization.Get("GuildAllContryCode");
@@ -120,7 +120,7 @@ public class GuildInfoCardsCountryDialog : Dialog
 		var contryCodeLists = new List<DinosaurLib.ContryCodeInfos>();
 		contryCodeLists = this.getCodeContry();
 		
-		if(_screenChoosean == 1){
+		if(_screenChoosean == (int)DinosaurLib.GuildSettingParam.ScreenCountryCodeChoosean.Guild_Search_View){
 			var contryAll = new DinosaurLib.ContryCodeInfos();
 			contryAll.Code = "all";
 			contryAll.Name = Localization.Get("GuildAllContryCode");
@@ -131,15 +131,15 @@ public class GuildInfoCardsCountryDialog : Dialog
 		{			
 			if(contryCodeLists[i].Code.Equals(codeCountry.ToString().Trim()))
 			{				
-				if(_screenChoosean == 2){
+				if(_screenChoosean == (int)DinosaurLib.GuildSettingParam.ScreenCountryCodeChoosean.Guild_Make_View){
 					var _guildMake = _root.GetComponent<GuildMake>();
 					_guildMake.ChangeLocationLabel(contryCodeLists[i].Name.ToString());
-				}else if(_screenChoosean == 1){
-					var _guildMake = _root.GetComponent<GuildSearch>();
-					_guildMake.ChangeLocationLabel(contryCodeLists[i].Name.ToString());
-				}else if(_screenChoosean == 3){
-					var _guildMake = _root.GetComponent<GuildEditDialog>();
-					_guildMake.ChangeLocationLabel(contryCodeLists[i].Name.ToString());
+				}else if(_screenChoosean == (int)DinosaurLib.GuildSettingParam.ScreenCountryCodeChoosean.Guild_Search_View){
+					var _guildSearch = _root.GetComponent<GuildSearch>();
+					_guildSearch.ChangeLocationLabel(contryCodeLists[i].Name.ToString());
+				}else if(_screenChoosean == (int)DinosaurLib.GuildSettingParam.ScreenCountryCodeChoosean.Guild_Edit_Dialog){
+					var _guildEdit = _root.GetComponent<GuildEditDialog>();
+					_guildEdit.ChangeLocationLabel(contryCodeLists[i].Name.ToString());
 				}
 				
 				CloseDialog(true,true);
