@@ -120,9 +120,9 @@ public class GuildEditDialog : Dialog
 				GuildRoom.GetGUI().SetGuildCoatArmsDialog(gameObject,CallbackMarkSelectView);
 				break;
 			case "LocationEditSelectBtn":
-				// The argument 3 tells the country picker to write the chosen name back through
+				// The edit screen kind tells the country picker to write the chosen name back through
 				// this dialog's ChangeLocationLabel.
-				GuildRoom.GetGUI().SetGuildInfoCardsCountryDialog(gameObject,3);
+				GuildRoom.GetGUI().SetGuildInfoCardsCountryDialog(gameObject,(int)DinosaurLib.GuildSettingParam.ScreenCountryCodeChoosean.Guild_Edit_Dialog);
 				break;	
 		}
 	}
@@ -286,9 +286,9 @@ public class GuildEditDialog : Dialog
 
 		// Code 1 (badge) changes nothing here; the badge is handled through the coat-of-arms
 		// dialog.
-		if(choosean == 1)
+		if(choosean == MARK_ICON_SELECT_BTN)
 		{
-		}else if(choosean == 2)
+		}else if(choosean == TYPE_LEFT_BTN)
 		{
 			
 			// Left cycles AnyOne -> NotParticipation -> ApplicationRequired -> AnyOne.
@@ -307,7 +307,7 @@ public class GuildEditDialog : Dialog
 				selectedJoinType = DinosaurLib.GuildSettingParam.JoinType.GuildNotParticipation;
 				_typeValueLabel.text  = Localization.Get("GuildSelectType_3");
 			}
-		}else if(choosean == 3){
+		}else if(choosean == TYPE_RIGHT_BTN){
 			// Right cycles the other way: AnyOne -> ApplicationRequired -> NotParticipation ->
 			// AnyOne.
 			if(selectedJoinType == DinosaurLib.GuildSettingParam.JoinType.GuildAnyOne)
@@ -326,7 +326,7 @@ public class GuildEditDialog : Dialog
 				_typeValueLabel.text  = Localization.Get("GuildSelectType_1");
 			}
 
-		}else if(choosean == 4){
+		}else if(choosean == NECTROPHY_LEFT_BTN){
 			// Steps of 200 that wrap within 0..4600. Going left from 0 gives 4600, and from 200
 			// gives 0.
 			if(nec <= 0){
@@ -336,7 +336,7 @@ public class GuildEditDialog : Dialog
 			}
 			_nectrophyValueLabel.text  = nec.ToString();
 			
-		}else if(choosean == 5){
+		}else if(choosean == NECTROPHY_RIGHT_BTN){
 			// Going right from 4600 or higher wraps to 0; otherwise it adds 200, so 4400 becomes
 			// 4600.
 			if(4600 <= nec){

@@ -340,7 +340,7 @@ public class GuildMake : MonoBehaviour {
 	
 	//所属国選択パネルの表示
 	public void SetLocationBrowseDialog() {
-		GuildRoom.GetGUI().SetGuildInfoCardsCountryDialog(gameObject, 2);
+		GuildRoom.GetGUI().SetGuildInfoCardsCountryDialog(gameObject, (int)DinosaurLib.GuildSettingParam.ScreenCountryCodeChoosean.Guild_Make_View);
 	}
 
 	//所属国を変更して表示するための文字型変数の受け答え

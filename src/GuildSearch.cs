@@ -537,7 +537,7 @@ public class GuildSearch : MonoBehaviour
 	private void SetLocationDialog()
 	{
 		// The dialog reports the chosen region back through ChangeLocationLabel.
-		GuildRoom.GetGUI().SetGuildInfoCardsCountryDialog( gameObject, 1 );
+		GuildRoom.GetGUI().SetGuildInfoCardsCountryDialog( gameObject, (int)GuildSettingParam.ScreenCountryCodeChoosean.Guild_Search_View );
 	}
 	
 	// 地域表示ラベルを変更する
