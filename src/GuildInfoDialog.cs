@@ -402,9 +402,9 @@ public class GuildInfoDialog : MonoBehaviour
     /// <param name="uid"></param>
     private void OnGuildInfoCard(int uid)
     {
-        // The value 5 and the flag are passed as they are to the user detail dialog; their meaning
+        // The Info view kind and the flag are passed as they are to the user detail dialog; their meaning
         // lies with that dialog.
-        GuildRoom.GetGUI().SetGuildUserInfoDetailDialog(GuildInfoTreasureDialog.GetGUI().gameObject, uid, this._guildID, 5, true);
+        GuildRoom.GetGUI().SetGuildUserInfoDetailDialog(GuildInfoTreasureDialog.GetGUI().gameObject, uid, this._guildID, (int)GuildSettingParam.GuildViewType.Info, true);
     }
 
 

@@ -52,7 +52,7 @@ public class GuildJoinUserData : MonoBehaviour
     private void DisplayPlayerInfo()
     {
 		// The player profile is shown by the guild room dialog, passing this entry as the caller.
-		GuildRoom.GetGUI().SetGuildUserInfoDetailDialog(gameObject, initData.searchedPlayerUid, initData.currentPlayerGuildId, 5, true);
+		GuildRoom.GetGUI().SetGuildUserInfoDetailDialog(gameObject, initData.searchedPlayerUid, initData.currentPlayerGuildId, (int)GuildSettingParam.GuildViewType.Info, true);
     }
 
     #region データ定義部

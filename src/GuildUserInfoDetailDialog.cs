@@ -185,7 +185,7 @@ public class GuildUserInfoDetailDialog : Dialog
 		if (result) {
 			// Type 7 marks a promotion; the reply handler, chat event and role update all branch
 			// on this value.
-			this._promotionType = 7;
+			this._promotionType = (int)GuildSettingParam.PromotionMemberType.GUILD_ROLE_PROMOTION;
 			SendPromotionRequest ();
 		}
 	}
@@ -201,7 +201,7 @@ public class GuildUserInfoDetailDialog : Dialog
 	{
 		if (result) {
 			// Type 8 marks a demotion and is read later by the reply handler and the role update.
-			this._promotionType = 8;
+			this._promotionType = (int)GuildSettingParam.PromotionMemberType.GUILD_ROLE_RELEGATION;
 			SendPromotionRequest ();
 		}
 	}
@@ -221,25 +221,25 @@ public class GuildUserInfoDetailDialog : Dialog
 		DebugPlayMode.Log (log);
 		if (p.code == DApiAccessResult.EnumResult.RECEV_OK) {
 			GuildPromotionRequest data = (GuildPromotionRequest)p.apiObjData;
-			if (data.result == 1 ) {// ギルド結果。1：承認完了
-				if (this._promotionType == 7) {
-					ChatManager.GetChatManager ().SendEventMessage (7, data.targetName, DApiReceiverData.playerData.playerName);
+			if (data.result == (int)GuildSettingParam.PromotionRequestReturnKind.ApprovalOK ) {// ギルド結果。1：承認完了
+				if (this._promotionType == (int)GuildSettingParam.PromotionMemberType.GUILD_ROLE_PROMOTION) {
+					ChatManager.GetChatManager ().SendEventMessage ((int)GuildSettingParam.TimeLineType.PetitionPromotion, data.targetName, DApiReceiverData.playerData.playerName);
 					// When a role-1 viewer promotes a role-2 member, a second chat event 8 is sent
 					// naming the viewer, matching the viewer's own role dropping to 2 in
 					// UpdateGuildPromotionRequest.
-					if (this._playerRole == 1 && this._showUserRole == 2) {
-						ChatManager.GetChatManager ().SendEventMessage (8, DApiReceiverData.playerData.playerName, DApiReceiverData.playerData.playerName);
+					if (this._playerRole == (int)GuildSettingParam.GuildRole.Leader && this._showUserRole == (int)GuildSettingParam.GuildRole.SubLeader) {
+						ChatManager.GetChatManager ().SendEventMessage ((int)GuildSettingParam.TimeLineType.PetitionRelegation, DApiReceiverData.playerData.playerName, DApiReceiverData.playerData.playerName);
 					}
-				} else if (this._promotionType == 8) {
-					ChatManager.GetChatManager ().SendEventMessage (8, data.targetName, DApiReceiverData.playerData.playerName);
+				} else if (this._promotionType == (int)GuildSettingParam.PromotionMemberType.GUILD_ROLE_RELEGATION) {
+					ChatManager.GetChatManager ().SendEventMessage ((int)GuildSettingParam.TimeLineType.PetitionRelegation, data.targetName, DApiReceiverData.playerData.playerName);
 				}
 				UpdateGuildPromotionRequest (_promotionType);
 			}
 
 		} else {
-			if (this._promotionType == 7) {
+			if (this._promotionType == (int)GuildSettingParam.PromotionMemberType.GUILD_ROLE_PROMOTION) {
 				GuildRoom.GetGUI ().SetOKDialog (Dialog.ICON_TYPE.ClanDefault, Localization.Get ("TitleRolePromotionMemberReceive"), Localization.Get ("TitleGuildRolePromotionMemberErrorReceive"));
-			} else if (this._promotionType == 8) {
+			} else if (this._promotionType == (int)GuildSettingParam.PromotionMemberType.GUILD_ROLE_RELEGATION) {
 				GuildRoom.GetGUI ().SetOKDialog (Dialog.ICON_TYPE.ClanDefault, Localization.Get ("TitleRoleRelegationMemberReceive"), Localization.Get ("TitleRoleRelegationMemberErrorReceive"));
 			}
 		}
@@ -272,9 +272,9 @@ public class GuildUserInfoDetailDialog : Dialog
 		DebugPlayMode.Log (log);
 		if (p.code == DApiAccessResult.EnumResult.RECEV_OK) {
 			GuildKickRequest data = (GuildKickRequest)p.apiObjData;
-			if (data.result == 1 ) {//ギルド結果。1：承認完了
+			if (data.result == (int)GuildSettingParam.KickRequestReturnKind.ApprovalOK ) {//ギルド結果。1：承認完了
 				// The expelled member's id goes with the chat event as a string.
-				ChatManager.GetChatManager ().SendEventMessage (3, data.targetName, DApiReceiverData.playerData.playerName, _showUserId.ToString ());
+				ChatManager.GetChatManager ().SendEventMessage ((int)GuildSettingParam.TimeLineType.Kick, data.targetName, DApiReceiverData.playerData.playerName, _showUserId.ToString ());
 				UpdateGuildKickRequest ();
 				// The dialog closes after an expulsion because the member no longer belongs to
 				// this guild.
@@ -323,13 +323,13 @@ public class GuildUserInfoDetailDialog : Dialog
 			GuildInviteRequest data = (GuildInviteRequest)p.apiObjData;
 			// datas 1 means the invite was sent; 2, 3 and 4 each show their own alert text, and
 			// any other value shows nothing.
-			if (data.datas == 1) {
+			if (data.datas == (int)GuildSettingParam.InviteRequestReturnKind.OK) {
 				GuildDialog.GetGuildDialog ().AlertMsgPlay (Localization.Get ("InviteGuildAlertOK"), Localization.Get ("InviteGuildFriendTitle"), ICON_TYPE.ClanDefault);
-			} else if (data.datas == 2) {
+			} else if (data.datas == (int)GuildSettingParam.InviteRequestReturnKind.MaxMember) {
 				GuildDialog.GetGuildDialog ().AlertMsgPlay (Localization.Get ("InviteGuildAlertMaxMember"), Localization.Get ("InviteGuildAlertMaxMemberTitle"), ICON_TYPE.ClanDefault);
-			} else if (data.datas == 3) {
+			} else if (data.datas == (int)GuildSettingParam.InviteRequestReturnKind.Overlap) {
 				GuildDialog.GetGuildDialog ().AlertMsgPlay (Localization.Get ("InviteGuildAlertOverlap"), Localization.Get ("InviteGuildAlertOtherTitle"), ICON_TYPE.ClanDefault);
-			} else if (data.datas == 4) {
+			} else if (data.datas == (int)GuildSettingParam.InviteRequestReturnKind.Other) {
 				GuildDialog.GetGuildDialog ().AlertMsgPlay (Localization.Get ("InviteGuildAlertOther"), Localization.Get ("InviteGuildAlertOtherTitle"), ICON_TYPE.ClanDefault);
 			}
 		}
@@ -606,24 +606,24 @@ public class GuildUserInfoDetailDialog : Dialog
 			// Management buttons appear only when the member belongs to the guild being viewed,
 			// and only from screens 1 and 5.
 			if (_guildId == _showUserGuildId) {
-				if (_screenChoosean == 1 || _screenChoosean == 5) {
+				if (_screenChoosean == (int)GuildSettingParam.GuildViewType.Chat || _screenChoosean == (int)GuildSettingParam.GuildViewType.Info) {
 					// A role-1 viewer can promote a role-2 or role-4 member, demote a role-2
 					// member, and expel only role-4 members other than themselves.
-					if (this._playerRole == 1) {
+					if (this._playerRole == (int)GuildSettingParam.GuildRole.Leader) {
 						//役職名チェック
-						if (_showUserRole == 2) {
+						if (_showUserRole == (int)GuildSettingParam.GuildRole.SubLeader) {
 							_buttonDemote.SetActive (true);
 							_buttonPromote.SetActive (true);
-						} else if (_showUserRole == 4) {
+						} else if (_showUserRole == (int)GuildSettingParam.GuildRole.Members) {
 							_buttonPromote.SetActive (true);
 						}
 
 						//追放を行わせない処理
-						if (_playerId != _showUserId && _showUserRole == 4) {
+						if (_playerId != _showUserId && _showUserRole == (int)GuildSettingParam.GuildRole.Members) {
 							_buttonKick.SetActive (true);
 						}
-					} else if (this._playerRole == 2) {
-						if (_showUserRole == 4) {
+					} else if (this._playerRole == (int)GuildSettingParam.GuildRole.SubLeader) {
+						if (_showUserRole == (int)GuildSettingParam.GuildRole.Members) {
 							_buttonKick.SetActive (true);
 							_buttonPromote.SetActive (true);
 						}
@@ -639,18 +639,18 @@ public class GuildUserInfoDetailDialog : Dialog
 	{
 		// A promotion takes role 4 to 2, or 2 to 1; in the second case a role-1 viewer becomes 2,
 		// so the buttons are worked out again for the new roles.
-		if (option == 7) {
-			if (_showUserRole == 4) {
-				_showUserRole = 2;
-			} else if (_showUserRole == 2) {
-				_showUserRole = 1;
+		if (option == (int)GuildSettingParam.PromotionMemberType.GUILD_ROLE_PROMOTION) {
+			if (_showUserRole == (int)GuildSettingParam.GuildRole.Members) {
+				_showUserRole = (int)GuildSettingParam.GuildRole.SubLeader;
+			} else if (_showUserRole == (int)GuildSettingParam.GuildRole.SubLeader) {
+				_showUserRole = (int)GuildSettingParam.GuildRole.Leader;
 
-				if (this._playerRole == 1) {
-					_playerRole = 2;
+				if (this._playerRole == (int)GuildSettingParam.GuildRole.Leader) {
+					_playerRole = (int)GuildSettingParam.GuildRole.SubLeader;
 				}
 			}
-		} else if (option == 8) {
-			_showUserRole = 4;
+		} else if (option == (int)GuildSettingParam.PromotionMemberType.GUILD_ROLE_RELEGATION) {
+			_showUserRole = (int)GuildSettingParam.GuildRole.Members;
 		}
 		SetRoleInfo (_showUserRole);
 		// All buttons are hidden first because the permission check below only turns buttons on.
@@ -658,7 +658,7 @@ public class GuildUserInfoDetailDialog : Dialog
 		_buttonDemote.SetActive (false);
 		_buttonKick.SetActive (false);
 		CheckActivyForWaitingLoadData (true);
-		if (_screenChoosean == 5) {
+		if (_screenChoosean == (int)GuildSettingParam.GuildViewType.Info) {
 			GuildInfoTreasureDialog dialog = _root.GetComponent<GuildInfoTreasureDialog> ();
 
 			if (dialog != null) {
@@ -671,14 +671,14 @@ public class GuildUserInfoDetailDialog : Dialog
 	{
 		// Refreshes the screen that opened this dialog: 1 for the guild dialog, 5 for the treasure
 		// info dialog.
-		if (_screenChoosean == 1) {
+		if (_screenChoosean == (int)GuildSettingParam.GuildViewType.Chat) {
 			GuildDialog dialog = _root.GetComponent<GuildDialog> ();
 			
 			if (dialog != null) {
 				dialog.GetGuildInfoNoGetTimeLine ();
 			}
 		} 
-		if (_screenChoosean == 5) {
+		if (_screenChoosean == (int)GuildSettingParam.GuildViewType.Info) {
 			GuildInfoTreasureDialog dialog = _root.GetComponent<GuildInfoTreasureDialog> ();
 			
 			if (dialog != null) {
