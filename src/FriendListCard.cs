@@ -64,9 +64,9 @@ public class FriendListCard : MonoBehaviour
 		bool inviteEnabled = false;
 		// Invite needs playerRole 1 and fewer than 10 members. The friend must have no guild (0)
 		// or guildStatus 2, and be at least the master guild minimum level.
-		if (playerRole == 1 && memberCount < 10) {
+		if (playerRole == (int)DinosaurLib.GuildSettingParam.GuildRole.Leader && memberCount < 10) {
 			// 招待する人にギルド未所属か申請中であるならば
-			if(playerFriendData.guildId == 0 || playerFriendData.guildStatus == 2){
+			if(playerFriendData.guildId == 0 || playerFriendData.guildStatus == (int)DinosaurLib.GuildSettingParam.GuildStatus.Petition){
 				if(DApiReceiverData.masterGuildMinLv <= CalcPlayerLv.CalcLv(playerFriendData.friendTotalExp)){
 					this._inviteFriendButtonObj.SetActive (true);
 					this.showInvite = true;
@@ -213,19 +213,19 @@ public class FriendListCard : MonoBehaviour
 			// other value shows nothing.
 			DinosaurLib.GuildInviteRequest getDatas = (DinosaurLib.GuildInviteRequest)p.apiObjData;
 			//0はりクエストは吐かれないはず
-			if (getDatas.datas == 1) {
+			if (getDatas.datas == (int)DinosaurLib.GuildSettingParam.InviteRequestReturnKind.OK) {
 				//成功
 				SocialMainGUI.GetSocialMainGUI ().AlertMsgPlay (Localization.Get ("InviteGuildAlertOK"),
 				                                                Localization.Get ("InviteGuildFriendTitle"), Dialog.ICON_TYPE.ClanDefault);
-			} else if (getDatas.datas == 2) {
+			} else if (getDatas.datas == (int)DinosaurLib.GuildSettingParam.InviteRequestReturnKind.MaxMember) {
 				//人数上限
 				SocialMainGUI.GetSocialMainGUI ().AlertMsgPlay (Localization.Get ("InviteGuildAlertMaxMember"),
 				                                                Localization.Get ("InviteGuildAlertMaxMemberTitle"), Dialog.ICON_TYPE.ClanDefault);
-			} else if (getDatas.datas == 3) {
+			} else if (getDatas.datas == (int)DinosaurLib.GuildSettingParam.InviteRequestReturnKind.Overlap) {
 				//所属申請重複
 				SocialMainGUI.GetSocialMainGUI ().AlertMsgPlay (Localization.Get ("InviteGuildAlertOverlap"),
 				                                                Localization.Get ("InviteGuildAlertOtherTitle"), Dialog.ICON_TYPE.ClanDefault);
-			} else if (getDatas.datas == 4) {
+			} else if (getDatas.datas == (int)DinosaurLib.GuildSettingParam.InviteRequestReturnKind.Other) {
 				//所属ギルドあり
 				SocialMainGUI.GetSocialMainGUI ().AlertMsgPlay (Localization.Get ("InviteGuildAlertOther"),
 				                                                Localization.Get ("InviteGuildAlertOtherTitle"), Dialog.ICON_TYPE.ClanDefault);

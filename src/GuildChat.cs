@@ -480,17 +480,17 @@ public class GuildChat : MonoBehaviour
             {
                 // プレイヤの入室と退室のメッセージは飛ばす
                 // プレイヤがクランから退出のメッセージが来たら、チャットのコネクションを切る
-                if (timeLineData.timeLineType == 1)
+                if (timeLineData.timeLineType == (int)GuildSettingParam.TimeLineType.Join)
                 {
                     continue;
                 }
-                else if (timeLineData.timeLineType == 2)
+                else if (timeLineData.timeLineType == (int)GuildSettingParam.TimeLineType.Withdrawal)
                 {
                     ChatManager.GetChatManager().Disconnect();
                     yield break;
                 }
                 // 参加リクエストは飛ばします
-                else if (timeLineData.timeLineType == 6)
+                else if (timeLineData.timeLineType == (int)GuildSettingParam.TimeLineType.Petition)
                 {
                     continue;
                 }
@@ -502,7 +502,7 @@ public class GuildChat : MonoBehaviour
                 if (GuildManager.isJoinGuild)
                 {
                     // チャットから、プレイヤのキックの通知
-                    if ((timeLineData.timeLineType == 3)
+                    if ((timeLineData.timeLineType == (int)GuildSettingParam.TimeLineType.Kick)
                         && (timeLineData.message == GuildDialog.playerId.ToString()))
                     {
                         GuildManager.SetGuildBaseInfo(null);
@@ -548,7 +548,7 @@ public class GuildChat : MonoBehaviour
             }
         }
 
-        if (timeLineData.timeLineType == 11)
+        if (timeLineData.timeLineType == (int)GuildSettingParam.TimeLineType.ChatLog)
         {
             GameObject tmpObj;
             GuildChatMessage.MessageType type;
@@ -573,7 +573,7 @@ public class GuildChat : MonoBehaviour
             string name = GuildManager.GetRoleName(timeLineData.role);
             chatMessage.Initialize(timeLineData.message, timeLineData.targetName, name, timeLineData.actDateTime, type);
         }
-        else if (timeLineData.timeLineType == 6)
+        else if (timeLineData.timeLineType == (int)GuildSettingParam.TimeLineType.Petition)
         {
             GameObject tmpObj = Instantiate(Resources.Load("Prefab/Guild/GuildChatJoinRequest")) as GameObject;
             tmpObj.transform.parent = _chatTable.gameObject.transform;

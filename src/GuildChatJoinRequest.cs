@@ -48,8 +48,8 @@ public class GuildChatJoinRequest : MonoBehaviour
         requestUserDataMng.Initialize(requestUserData);
 
         // 自分の権限により変える
-        if (GuildManager.GetUserRole(playerId) == 1
-            || GuildManager.GetUserRole(playerId) == 2)
+        if (GuildManager.GetUserRole(playerId) == (int)DinosaurLib.GuildSettingParam.GuildRole.Leader
+            || GuildManager.GetUserRole(playerId) == (int)DinosaurLib.GuildSettingParam.GuildRole.SubLeader)
         {
             SetAcceptBtnActive(true);
             SetRejectBtnActive(true);

@@ -176,7 +176,7 @@ public class GuildInviteApproval : MonoBehaviour
         {
             // A result of 1 means success; other values are matched against the InviteRequestReturnKind codes
             // below.
-            if (response.datas == 1)
+            if (response.datas == (int)GuildSettingParam.InviteRequestReturnKind.OK)
             {
                 if (_paramStatus == (int)GuildSettingParam.InviteStatus.GUILD_INVITE_STATUS_APPROVAL)
                 {

@@ -195,7 +195,7 @@ public class GuildMake : MonoBehaviour {
 			DinosaurLib.GuildCreateRequest info = (DinosaurLib.GuildCreateRequest)p.apiObjData;
 			// A result of 1 means the clan was created. Only then does the second stage fetch the
 			// guild info and record the join event for AppsFlyer, Firebase and Tapjoy.
-			if(info.result == 1) {
+			if(info.result == (int)DinosaurLib.GuildSettingParam.CreateRequestReturnKind.OK) {
 				DinosaurLib.DApiAccess act2 = this.gameObject.AddComponent<DinosaurLib.DApiAccess>();
 				act2.SetSendMsg(this.gameObject, "CreateGuildAfterReceiver");
 				StartCoroutine(act2.GetGuildInfo(AccountManager.GetStoragePlayerId()));
