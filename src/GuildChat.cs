@@ -217,7 +217,7 @@ public class GuildChat : MonoBehaviour
 
         if (currentTimeLineType == GuildSettingParam.TimeLineType.Join)
         {
-            ChatManager.GetChatManager().SendEventMessage(1, DApiReceiverData.playerData.playerName);
+            ChatManager.GetChatManager().SendEventMessage((int)GuildSettingParam.TimeLineType.Join, DApiReceiverData.playerData.playerName);
             currentTimeLineType = GuildSettingParam.TimeLineType.None;
         }
     }
@@ -689,11 +689,11 @@ public class GuildChat : MonoBehaviour
                 // ソケット通信で相手ユーザーに通知
                 if (_guildJoinKind == GuildSettingParam.JoinRequestReturnKind.ApprovalOK)
                 {
-                    ChatManager.GetChatManager().SendEventMessage(4, guildJoinApproval.targetName, DApiReceiverData.playerData.playerName);
+                    ChatManager.GetChatManager().SendEventMessage((int)GuildSettingParam.TimeLineType.Approval, guildJoinApproval.targetName, DApiReceiverData.playerData.playerName);
                 }
                 else if (_guildJoinKind == GuildSettingParam.JoinRequestReturnKind.ApprovalNg)
                 {
-                    ChatManager.GetChatManager().SendEventMessage(5, guildJoinApproval.targetName, DApiReceiverData.playerData.playerName);
+                    ChatManager.GetChatManager().SendEventMessage((int)GuildSettingParam.TimeLineType.Rejection, guildJoinApproval.targetName, DApiReceiverData.playerData.playerName);
                 }
 
                 NowLoading.SetLoadingDragon(false, true);

@@ -41,37 +41,37 @@ public class GuildChatEvent : MonoBehaviour
         StringBuilder builder = new StringBuilder();
         switch (type)
         {
-            case 1:
+            case (int)DinosaurLib.GuildSettingParam.TimeLineType.Join:
                 builder.AppendFormat(Localization.Get("GuildChatJoinedTheClan"), targetName);
                 _rootBg.color = _greenColor;
                 _rootBg.height = MESSAGE_LINE_1;
                 break;
-            case 2:
+            case (int)DinosaurLib.GuildSettingParam.TimeLineType.Withdrawal:
                 builder.AppendFormat(Localization.Get("GuildChatHasLeftTheClan"), targetName);
                 _rootBg.color = _redColor;
                 _rootBg.height = MESSAGE_LINE_1;
                 break;
-            case 3:
+            case (int)DinosaurLib.GuildSettingParam.TimeLineType.Kick:
                 builder.AppendFormat(Localization.Get("GuildChatHasBeenKick"), targetName, optionName);
                 _rootBg.color = _redColor;
                 _rootBg.height = MESSAGE_LINE_1;
                 break;
-            case 4:
+            case (int)DinosaurLib.GuildSettingParam.TimeLineType.Approval:
                 builder.AppendFormat(Localization.Get("GuildChatAccepted2"), targetName, optionName);
                 _rootBg.color = _greenColor;
                 _rootBg.height = MESSAGE_LINE_2;
                 break;
-            case 5:
+            case (int)DinosaurLib.GuildSettingParam.TimeLineType.Rejection:
                 builder.AppendFormat(Localization.Get("GuildChatAccepted"), targetName, optionName);
                 _rootBg.color = _redColor;
                 _rootBg.height = MESSAGE_LINE_2;
                 break;
-            case 7:
+            case (int)DinosaurLib.GuildSettingParam.TimeLineType.PetitionPromotion:
                 builder.AppendFormat(Localization.Get("GuildChatPromoted"), targetName, optionName);
                 _rootBg.color = _greenColor;
                 _rootBg.height = MESSAGE_LINE_1;
                 break;
-            case 8:
+            case (int)DinosaurLib.GuildSettingParam.TimeLineType.PetitionRelegation:
                 builder.AppendFormat(Localization.Get("GuildChatWasDemoted"), targetName, optionName);
                 _rootBg.color = _redColor;
                 _rootBg.height = MESSAGE_LINE_1;
