@@ -105,8 +105,8 @@ public class MapGuild : ObjectCollider
         var x = new Vector2(StageDirectorWithServer.OutGetMinZoomSize(), initCanAlertScale.x * StageDirectorWithServer.OutGetMinZoomSize() / StageDirectorWithServer.OutGetMaxZoomSize());
         var y = new Vector2(StageDirectorWithServer.OutGetMaxZoomSize(), initCanAlertScale.x);
         var reslut = ObjectCollider.CalLinearfunction(x, y);
-        float num = reslut.slope * scale.x + reslut.intercept;
-        goCanAlert.transform.localScale = new Vector3(num, num, num);
+        float zoomScale = reslut.slope * scale.x + reslut.intercept;
+        goCanAlert.transform.localScale = new Vector3(zoomScale, zoomScale, zoomScale);
     }
 
     public enum CanAlertType
@@ -192,14 +192,14 @@ public class MapGuild : ObjectCollider
         if (CurrentPlayer.IsPlayer() && !TutorialController.InTutorialNow())
         {
             //アドリブの為、暫定処理
-            bool flag = true;
+            bool showPressTint = true;
             // No press tint while editing paths, or while another locked object is selected.
             if (StageDirectorWithServer.eState == StageDirectorWithServer.State.STATE_PATH_EDIT)
-            { flag = false; }
+            { showPressTint = false; }
             else if (goSelectedObject != gameObject && goSelectedObject != null && !MObjectUnlockState())
-            { flag = false; }
+            { showPressTint = false; }
 
-            if (flag)
+            if (showPressTint)
             {
                 var sr = gameObject.transform.parent.transform.gameObject.GetComponentInChildren<SpriteRenderer>();
                 sr.color = ButtonBase.pushColor;
@@ -241,8 +241,8 @@ public class MapGuild : ObjectCollider
         var x = new Vector2(StageDirectorWithServer.OutGetMinZoomSize(), initAlertMsgScale.x * StageDirectorWithServer.OutGetMinZoomSize() / StageDirectorWithServer.OutGetMaxZoomSize());
         var y = new Vector2(StageDirectorWithServer.OutGetMaxZoomSize(), initAlertMsgScale.x);
         var reslut = ObjectCollider.CalLinearfunction(x, y);
-        float num = reslut.slope * scale.x + reslut.intercept;
-        _alertMsg.transform.localScale = new Vector3(num, num, num);
+        float zoomScale = reslut.slope * scale.x + reslut.intercept;
+        _alertMsg.transform.localScale = new Vector3(zoomScale, zoomScale, zoomScale);
     }
 
     private void mainCameraPitchOutEvent(Vector3 scale)
