@@ -113,8 +113,8 @@ public class SendGiftPopup : Dialog {
 
     private void Update() {
         //フレンドカードのポジションが変化していれば
-        float num = Math.Abs(_card.transform.position.y - oldPosition);
-        if (num > 0f) {
+        float moveY = Math.Abs(_card.transform.position.y - oldPosition);
+        if (moveY > 0f) {
             UpdatePosition();
         }
         oldPosition = _card.transform.position.y;
