@@ -255,7 +255,7 @@ public class GuildInfoDialog : MonoBehaviour
         NGUITools.DestroyChildren(_memberSearchViewScrollGrid.transform);
 
         // プレイヤーのIDを比較するため インデックスをマイナスに
-        int test = 0;
+        int shownCount = 0;
         // Members whose status is not VALID are skipped, so the numbering on the cards and the
         // donation total only count valid members.
         for (int i = 0; i < guild.members.Length; i++)
@@ -300,7 +300,7 @@ public class GuildInfoDialog : MonoBehaviour
 
                 // The second value is the card's 1-based position among shown members; with
                 // members [VALID, WAITING, VALID] the two cards show "1" and "2".
-                card.setData(title, (string.Empty + (test + 1)), guild.members[i].trophyPoint.ToString(), guild.members[i].name.ToString()
+                card.setData(title, (string.Empty + (shownCount + 1)), guild.members[i].trophyPoint.ToString(), guild.members[i].name.ToString()
                     , guild.members[i].playerLv, guild.members[i].uid, guild.members[i].titleMark, guild.members[i].treasurePoint.ToString());
 
                 card.SetDragonIcon(guild.members[i].dragonMasId, guild.members[i].dragonExp);
@@ -308,7 +308,7 @@ public class GuildInfoDialog : MonoBehaviour
                 // 寄付総数
                 allTreasure = allTreasure + guild.members[i].donation;
 
-                test = test + 1;
+                shownCount = shownCount + 1;
             }
             catch (Exception e)
             {
