@@ -290,7 +290,7 @@ public class GuildInfoDialog : MonoBehaviour
                 }
 
                 // Prefab作成
-                GameObject obj = (GameObject)NGUITools.AddChild(_memberSearchViewScrollGrid.gameObject, Resources.Load("Prefab/Guild/GuildInfoCard") as GameObject);
+                GameObject obj = NGUITools.AddChild(_memberSearchViewScrollGrid.gameObject, Resources.Load("Prefab/Guild/GuildInfoCard") as GameObject);
 
                 GuildInfoCard card = obj.GetComponent<GuildInfoCard>();
                 // The card index is the raw array position i, which can have gaps because skipped
