@@ -20,7 +20,7 @@ public class AlertBt2Dialog : Dialog
 	public void Initalize(ICON_TYPE path, string title, string word, Page_Kind pageType, GameObject root = null, System.Action<bool> callback = null)
 	{
 		SetAnchorCamera(pageType);
-		_icon.spriteName = fmi[(int)path];
+		_icon.spriteName = ALERT_ICON_NAME[(int)path];
 		_title.text = title;
 		_word.text = word;
         _root = root;

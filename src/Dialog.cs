@@ -133,7 +133,7 @@ public class Dialog : MonoBehaviour
 	/// </summary>
 	private static bool dialogBusy = false;
 
-	protected readonly string[] fmi = new string[]
+	protected readonly string[] ALERT_ICON_NAME = new string[]
 	{
 		"Icon_Sim_Dialog_Alert1",
 		"Icon_Sim_Dialog_Alert2",

@@ -14,8 +14,8 @@ public class FoodUnlockDialog : AlertBt2Dialog
 	public void Initalize( ICON_TYPE path, string title, string word,FoodHouse foodhouse, GameObject root )
 	{
 		SetAnchorCamera( Page_Kind.MAIN );
-		// The icon type is used as an index into fmi, so its values must stay within that array.
-		_icon.spriteName = fmi[ (int)path ];
+		// The icon type is used as an index into ALERT_ICON_NAME, so its values must stay within that array.
+		_icon.spriteName = ALERT_ICON_NAME[ (int)path ];
 		_title.text = title;
 		_word.text = word;
 

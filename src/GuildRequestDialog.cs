@@ -15,7 +15,7 @@ public class GuildRequestDialog : AlertBt2Dialog
 	public void Initalize( ICON_TYPE path , string title , string word, Page_Kind kind, Action<bool,string> callback = null )
 	{
 		SetAnchorCamera( kind , null, false );
-		_icon.spriteName = fmi[(int)path] ;
+		_icon.spriteName = ALERT_ICON_NAME[(int)path] ;
 		_title.text = title ;
 		_word.text = word;
 		_callback = callback;

@@ -69,40 +69,40 @@ public class ShortageDialog : AlertBt2Dialog {
 		//タイトル文言
 		switch (id) {
 		case Value.coin:
-			// The fmi indexes pick the resource icon for each kind; the treasure and ticket
+			// The ALERT_ICON_NAME indexes pick the resource icon for each kind; the treasure and ticket
 			// storage kinds share index 5.
-			_icon.spriteName = fmi[2];
+			_icon.spriteName = ALERT_ICON_NAME[2];
 			_title.text = Localization.Get("CoinShortageTitle");
 			_word.text = string.Format(Localization.Get("CoinShortageText"), num);
 			break;
 		case Value.jewel:
-			_icon.spriteName = fmi[3];
+			_icon.spriteName = ALERT_ICON_NAME[3];
 			_title.text = Localization.Get("JewelShortageTitle");
 			_word.text = string.Format(Localization.Get("JewelShortageText"), num);
 			break;
 		case Value.food:
-			_icon.spriteName = fmi[4];
+			_icon.spriteName = ALERT_ICON_NAME[4];
 			_title.text = Localization.Get("FoodShortageTitle");
 			_word.text = string.Format(Localization.Get("FoodShortageText"), num);
 			break;
 		case Value.energy:
-			_icon.spriteName = fmi[11];
+			_icon.spriteName = ALERT_ICON_NAME[11];
 			_title.text = Localization.Get("EnergyShortageTitle");
 			_word.text = string.Format(Localization.Get("EnergyShortageText"), num);
 			break;
 		case Value.eggStorage:
-			_icon.spriteName = fmi[12];
+			_icon.spriteName = ALERT_ICON_NAME[12];
 			_title.text = Localization.Get("EggStorageShortageTitle");
 			// The egg storage text takes no number, so num is ignored for this kind.
 			_word.text = string.Format(Localization.Get("EggStorageShortageText"));
 			break;
 		case Value.treasureStorage:
-			_icon.spriteName = fmi[5];
+			_icon.spriteName = ALERT_ICON_NAME[5];
 			_title.text = Localization.Get("TreasureStorageShortageTitle");
 			_word.text = Localization.Get("TreasureStorageShortageText");
 			break;
 		case Value.ticketStorage:
-			_icon.spriteName = fmi[5];
+			_icon.spriteName = ALERT_ICON_NAME[5];
 			_title.text = Localization.Get("TicketStorageShortageTitle");
 			_word.text = Localization.Get("TicketStorageShortageText");
 			break;

@@ -80,15 +80,15 @@ public class UpgradeDialog : AlertBt2Dialog
             switch (_updateType)
             {
                 case ValueType.Coin:
-                    _icon.spriteName = fmi[0];
+                    _icon.spriteName = ALERT_ICON_NAME[0];
                     _word.text = string.Format(Localization.Get("UpgradeCoinText"), _value);
                     break;
                 case ValueType.Jewel:
-                    _icon.spriteName = fmi[1];
+                    _icon.spriteName = ALERT_ICON_NAME[1];
                     _word.text = string.Format(Localization.Get("UpgradeJewelText"), _value);
                     break;
                 case ValueType.food:
-                    _icon.spriteName = fmi[4];
+                    _icon.spriteName = ALERT_ICON_NAME[4];
                     _word.text = string.Format(Localization.Get("UpgradeFoodText"), _value);
                     break;
                 
@@ -99,7 +99,7 @@ public class UpgradeDialog : AlertBt2Dialog
         if (upgradeType == UpgradeType.FullNest)
         {
             _title.text = Localization.Get("Sorry");
-            _icon.spriteName = fmi[5];
+            _icon.spriteName = ALERT_ICON_NAME[5];
             // This expects the nest object to have a child named "Collider" carrying the Nest
             // component; otherwise it throws.
             Nest nest = GameObjectList.nest.transform.Find("Collider").GetComponent<Nest>();
@@ -112,13 +112,13 @@ public class UpgradeDialog : AlertBt2Dialog
         if (upgradeType == UpgradeType.SeineGenerating)
         {
             _title.text = Localization.Get("SeineGeneratingUpgradeTitle");
-            _icon.spriteName = fmi[9];
+            _icon.spriteName = ALERT_ICON_NAME[9];
             _word.text = string.Format(Localization.Get("SeineGeneratingUpgradeText"), _value);
         }
         else if (upgradeType == UpgradeType.FullSeineGenerating)
         {
             _title.text = Localization.Get("FullSeineGeneratingUpgradeTitle");
-            _icon.spriteName = fmi[9];
+            _icon.spriteName = ALERT_ICON_NAME[9];
             SeineGeneratingFacility facility = GameObjectList.seineGeneration.transform.Find("Collider").GetComponent<SeineGeneratingFacility>();
             // As with FullNest, the jewel price from the master data overrides the value passed
             // in.
