@@ -219,16 +219,15 @@ public class Dialog : MonoBehaviour
 	protected void SetAnchorCamera(Dialog.Page_Kind pagekind = Dialog.Page_Kind.MAIN, Action popUp = null, bool includeInactive = false)
 	{
 		this.endPopUp = popUp;
-		UIPanel[] componentsInChildren = base.gameObject.GetComponentsInChildren<UIPanel>(includeInactive);
-		UIPanel[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		UIPanel[] panels = base.gameObject.GetComponentsInChildren<UIPanel>(includeInactive);
+		for (int i = 0; i < panels.Length; i++)
 		{
-			UIPanel uIPanel = array[i];
-			uIPanel.renderQueue = UIPanel.RenderQueue.StartAt;
+			UIPanel panel = panels[i];
+			panel.renderQueue = UIPanel.RenderQueue.StartAt;
 			// Example: the second dialog (count 1) with a panel at depth 2 starts its queue at
 			// 3500 + 50 + 40 = 3590, and its depth goes from 2 to 7.
-			uIPanel.startingRenderQueue = 3500 + Dialog.dialogCount * 50 + uIPanel.depth * 20;
-			uIPanel.depth += Dialog.dialogCount * 5;
+			panel.startingRenderQueue = BaseRenderQueue + Dialog.dialogCount * AddRenderQueue + panel.depth * 20;
+			panel.depth += Dialog.dialogCount * AddDepth;
 		}
 		// Incremented on every call, even a repeated one, but OnDestroy runs only once. Calling
 		// this twice on one dialog leaves the count one too high.
@@ -289,7 +288,7 @@ public class Dialog : MonoBehaviour
 		// scale is divided by sin so it still covers the screen while the root shrinks it.
 		while (pi < 1.57079637f)
 		{
-			pi += 3.14159274f * dt / 0.5f;
+			pi += Mathf.PI * dt / 0.5f;
 			float sin = Mathf.Sin(pi);
 			if (sin > 0f)
 			{
@@ -359,9 +358,9 @@ public class Dialog : MonoBehaviour
 		Vector3 bgPos = this._bgBlack.transform.position;
 		Color bgColor = this._bgBlack.color;
 		Dialog.dialogBusy = true;
-		while (pi < 3.14159274f)
+		while (pi < Mathf.PI)
 		{
-			pi += 3.14159274f * dt / 0.5f;
+			pi += Mathf.PI * dt / 0.5f;
 			float sin = Mathf.Sin(pi);
 			if (sin > 0f)
 			{
@@ -418,29 +417,29 @@ public class Dialog : MonoBehaviour
 	{
 		for (int i = 0; i < ms.masterStorageStatus.Length; i++)
 		{
-			UISprite uISprite = UnityEngine.Object.Instantiate<UISprite>(star);
-			uISprite.transform.parent = star.transform.parent;
+			UISprite newStar = UnityEngine.Object.Instantiate<UISprite>(star);
+			newStar.transform.parent = star.transform.parent;
 			if (info)
 			{
-				uISprite.transform.localPosition = star.transform.localPosition + new Vector3((float)(i * 30), 0f, 0f);
+				newStar.transform.localPosition = star.transform.localPosition + new Vector3((float)(i * 30), 0f, 0f);
 			}
 			else
 			{
-				uISprite.transform.localPosition = star.transform.localPosition + new Vector3((float)(i * 26), 0f, 0f);
+				newStar.transform.localPosition = star.transform.localPosition + new Vector3((float)(i * 26), 0f, 0f);
 			}
-			uISprite.transform.localRotation = Quaternion.identity;
-			uISprite.spriteName = ((level <= i) ? "icon_dlg_staroff" : "icon_dlg_staron");
-			uISprite.MakePixelPerfect();
+			newStar.transform.localRotation = Quaternion.identity;
+			newStar.spriteName = ((level <= i) ? "icon_dlg_staroff" : "icon_dlg_staron");
+			newStar.MakePixelPerfect();
 		}
 	}
 
 	public int GetRenderQueueSetting()
 	{
 		int result = 0;
-		UIPanel component = base.gameObject.GetComponent<UIPanel>();
-		if (component != null)
+		UIPanel panel = base.gameObject.GetComponent<UIPanel>();
+		if (panel != null)
 		{
-			result = component.startingRenderQueue;
+			result = panel.startingRenderQueue;
 		}
 		return result;
 	}
@@ -448,10 +447,10 @@ public class Dialog : MonoBehaviour
 	public int GetDepthSetting()
 	{
 		int result = 0;
-		UIPanel component = base.gameObject.GetComponent<UIPanel>();
-		if (component != null)
+		UIPanel panel = base.gameObject.GetComponent<UIPanel>();
+		if (panel != null)
 		{
-			result = component.depth;
+			result = panel.depth;
 		}
 		return result;
 	}
