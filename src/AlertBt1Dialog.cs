@@ -28,13 +28,13 @@ public class AlertBt1Dialog : Dialog
 
 
 	/// <summary>
-	/// path indexes ALERT_ICON_NAME to choose the icon sprite; needClose set false leaves the dialog open after
+	/// iconType indexes ALERT_ICON_NAME to choose the icon sprite; needClose set false leaves the dialog open after
 	/// OK.
 	/// </summary>
-	public void Initalize(ICON_TYPE path, string title, string word, Page_Kind pageType, System.Action oKButton = null, bool needClose = true, string okLabel = "OK")
+	public void Initalize(ICON_TYPE iconType, string title, string word, Page_Kind pageType, System.Action oKButton = null, bool needClose = true, string okLabel = "OK")
 	{
 		SetAnchorCamera(pageType);
-		_icon.spriteName = ALERT_ICON_NAME[(int)path];
+		_icon.spriteName = ALERT_ICON_NAME[(int)iconType];
 		_title.text = title;
 		_word.text = word;
 		_okLabel.text = okLabel;

@@ -17,10 +17,10 @@ public class AlertBt2Dialog : Dialog
 	/// root receives CallBackOkButton or CallBackNoButton through SendMessage; callback gets true
 	/// for OK and false for No. Either or both may be null.
 	/// </summary>
-	public void Initalize(ICON_TYPE path, string title, string word, Page_Kind pageType, GameObject root = null, System.Action<bool> callback = null)
+	public void Initalize(ICON_TYPE iconType, string title, string word, Page_Kind pageType, GameObject root = null, System.Action<bool> callback = null)
 	{
 		SetAnchorCamera(pageType);
-		_icon.spriteName = ALERT_ICON_NAME[(int)path];
+		_icon.spriteName = ALERT_ICON_NAME[(int)iconType];
 		_title.text = title;
 		_word.text = word;
         _root = root;

@@ -47,9 +47,9 @@ public class OKDialog : Dialog {
 	/// <summary>
 	/// OKダイアログを初期化します
 	/// </summary>
-	public void Initalize(ICON_TYPE path, string title, string word,Page_Kind pageType, bool fireworks = false) {
+	public void Initalize(ICON_TYPE iconType, string title, string word,Page_Kind pageType, bool fireworks = false) {
 		//フレニーのアイコン
-		_icon.spriteName = ICON_NAME[(int)path];
+		_icon.spriteName = ICON_NAME[(int)iconType];
 
 		//画像のサイズ調整
 		_icon.MakePixelPerfect ();
