@@ -82,7 +82,7 @@ public class TutorialController
 	/// <summary>
 	/// 1 is STATE_COMPLETE, so InTutorialNow reports false until an event is set.
 	/// </summary>
-	private static int _currentTutorialState = 1;
+	private static int _currentTutorialState = (int)TutorialState.STATE_COMPLETE;
 
 	public static int tutorialCount;
 
@@ -115,7 +115,7 @@ public class TutorialController
 	public static bool InTutorialNow()
 	{
 		// Only STATE_PROGRESS (0) lets nowTutorial through.
-		if (_currentTutorialState != 0)
+		if (_currentTutorialState != (int)TutorialState.STATE_PROGRESS)
 		{
 			return false;
 		}
@@ -145,14 +145,14 @@ public class TutorialController
 		tutorialCount = 0;
 		DApiReceiverData.playerData.tutorialClearId = nextEvent;
 		CheckTutorialStatus();
-		// 28 is EVENT_FIRST_TUTORIAL_FINISH. Every other id puts the state back to STATE_PROGRESS.
-		if (DApiReceiverData.playerData.tutorialClearId == 28)
+		// Any other id puts the state back to STATE_PROGRESS.
+		if (DApiReceiverData.playerData.tutorialClearId == (int)TutorialEvent.EVENT_FIRST_TUTORIAL_FINISH)
 		{
-			_currentTutorialState = 1;
+			_currentTutorialState = (int)TutorialState.STATE_COMPLETE;
 		}
 		else
 		{
-			_currentTutorialState = 0;
+			_currentTutorialState = (int)TutorialState.STATE_PROGRESS;
 		}
 	}
 
@@ -164,7 +164,7 @@ public class TutorialController
 
 	public static void SetTutorialArrow(Vector3 pos, Tutorial.ArrowRotation tangle, GameObject tutorialArrow)
 	{
-		int num = (int)tangle;
+		int angle = (int)tangle;
 		tutorialArrow.gameObject.SetActive(value: true);
 		Vector2 gameScreenSize = CameraRevise.GetGameScreenSize();
 		// pos is a fraction of the game screen, e.g. x 0.5 on a 1000-wide screen gives 500. The
@@ -172,25 +172,25 @@ public class TutorialController
 		int x = (int)(pos.x * gameScreenSize.x);
 		int y = (int)(pos.y * gameScreenSize.y);
 		// The ArrowRotation value is used directly as degrees about z.
-		tutorialArrow.transform.localRotation = Quaternion.Euler(0f, 0f, num);
-		CanMoveAlert component = tutorialArrow.GetComponent<CanMoveAlert>();
+		tutorialArrow.transform.localRotation = Quaternion.Euler(0f, 0f, angle);
+		CanMoveAlert arrowAlert = tutorialArrow.GetComponent<CanMoveAlert>();
 		// Only exactly 0 or 180 sets upDown; any other angle clears it.
-		if (num == 0 || num == 180)
+		if (angle == (int)Tutorial.ArrowRotation.Down || angle == (int)Tutorial.ArrowRotation.Up)
 		{
-			component.upDown = true;
+			arrowAlert.upDown = true;
 		}
 		else
 		{
-			component.upDown = false;
+			arrowAlert.upDown = false;
 		}
-		component.UpdateCenterPos(new Vector3(x, y, 0f));
+		arrowAlert.UpdateCenterPos(new Vector3(x, y, 0f));
 	}
 
 	public static bool BattleItemTutorialCheck(int areaId)
 	{
 		bool result = false;
-		// Area 10 is BATTLE_ITEM_TUTORIAL_AREA_ID, and battleItemtutorialEnd must also be 1.
-		if (DApiReceiverData.playerData.battleItemtutorialEnd == 1 && areaId == 10)
+		// battleItemtutorialEnd must also be 1.
+		if (DApiReceiverData.playerData.battleItemtutorialEnd == 1 && areaId == BATTLE_ITEM_TUTORIAL_AREA_ID)
 		{
 			result = true;
 		}
