@@ -29,7 +29,7 @@ public class AlertBtPlace : Dialog
         eggsID = id;
         int eggsDBID = nest.cEggs[id].cData.dinosaurMasId;
         // Dinosaur master ids start at 1, while the master array index starts at 0.
-        _eggs = DApiReceiverData.dinosaurMasters[(int)eggsDBID - 1];
+        _eggs = DApiReceiverData.dinosaurMasters[eggsDBID - 1];
 
         _nest = nest;
 
@@ -155,9 +155,9 @@ public class AlertBtPlace : Dialog
         {
             switch (TutorialController.GetCurrentTutorialEvent())
             {
-                case 5://アドベンチャー2回目
-                case 18://トレーニング
-                case 26:
+                case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG://アドベンチャー2回目
+                case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_2://トレーニング
+                case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_3:
                     if(TutorialController.tutorialCount == 3)
                     {
                         _arrow.SetActive(true);
@@ -195,9 +195,9 @@ public class AlertBtPlace : Dialog
                     //フラグが満たされていたら、ダイアログを閉じる
                     switch (tutoEvent)
                     {
-                        case 5://アドベンチャー2回目
-                        case 18://トレーニング
-                        case 26:
+                        case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG://アドベンチャー2回目
+                        case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_2://トレーニング
+                        case (int)TutorialController.TutorialEvent.EVENT_PLACE_EGG_3:
                             if (TutorialController.tutorialCount == 2)
                             {
                                 //タッチイベントが未設定なら、
