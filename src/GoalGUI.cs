@@ -343,7 +343,7 @@ public class GoalGUI : MonoBehaviour
 		// For type 52 goals, count holds the id of another goal. When that goal's parent has
 		// already been released, this goal is hidden and also marked with finish 1 as a side
 		// effect, so it will not show up again.
-		if (master.type == 52)
+		if (master.type == (int)GoalsDirector.GOAL_TYPE.ANNOUNCE_ONLY)
 		{
 			// A count of 0 means there is no linked goal, and the goal stays visible.
 			if(master.count != 0)
@@ -820,7 +820,7 @@ public class GoalGUI : MonoBehaviour
 				// For type 54, attribute is already an attribute value. For other types a positive
 				// attribute is a dinosaur master id and is mapped to that dinosaur's attribute.
 				// When attribute is 0, FIRE is used.
-				if(mg.type == 54)
+				if(mg.type == (int)GoalsDirector.GOAL_TYPE.NUM_BREED_ATTRIBUTE)
 				{
 					attribute = (SortUI.DINOSAUR_ATTRIBUTE)mg.attribute;
 				}
@@ -835,7 +835,7 @@ public class GoalGUI : MonoBehaviour
                 // For type 16, attribute is the attribute value itself. Otherwise a positive
                 // attribute is a dinosaur id that is passed on as dragonId, and the attribute
                 // comes from its master data.
-                if (mg.type == 16)
+                if (mg.type == (int)GoalsDirector.GOAL_TYPE.NUM_PLACE_DINOSAUR_ATTRIBUTE)
                 {
 					attribute = (SortUI.DINOSAUR_ATTRIBUTE)mg.attribute;
                 }
@@ -872,7 +872,7 @@ public class GoalGUI : MonoBehaviour
                 attribute = SortUI.DINOSAUR_ATTRIBUTE.NO;
 			    // Only type 74 carries an attribute filter for the generator. Other types open it
 			    // with NO.
-			    if(mg.type == 74)
+			    if(mg.type == (int)GoalsDirector.GOAL_TYPE.NUM_ATTRIBUTE_FOOD_PLANT)
 			    {
 				    attribute = (SortUI.DINOSAUR_ATTRIBUTE)mg.attribute;
 			    }
@@ -1093,7 +1093,7 @@ public class GoalGUI : MonoBehaviour
 					}
 					// Types 52 and 53 never feed the progress indicator. Only event goals that are
 					// shown and not yet claimed (finish other than 1) count.
-					if(mg.type != 52 && mg.type != 53 && pg.show != 0 && mg.feature == 0 && pg.finish!=1)
+					if(mg.type != (int)GoalsDirector.GOAL_TYPE.ANNOUNCE_ONLY && mg.type != (int)GoalsDirector.GOAL_TYPE.REWARD_GET && pg.show != 0 && mg.feature == 0 && pg.finish!=1)
 					{
 						++eventAppearNo;
 					}
