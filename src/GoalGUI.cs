@@ -1135,20 +1135,20 @@ public class GoalGUI : MonoBehaviour
 			case (int)TutorialController.TutorialEvent.EVENT_GOALS:
 				if(TutorialController.tutorialCount == 1)
 				{
-					TutorialController.SetNextTutorialEvent(1);
+					TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_BUY_HABITATS);
 				}
 				break;
 			case (int)TutorialController.TutorialEvent.EVENT_FINISH_HABITATS:
 				if(TutorialController.tutorialCount == 1)
 				{
-					TutorialController.SetNextTutorialEvent(4);
+					TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_BUY_EGG);
 				}
 				break;
 			case (int)TutorialController.TutorialEvent.EVENT_FINISH_PLACE_EGG:
-				TutorialController.SetNextTutorialEvent(8);
+				TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_BUY_FOODHOUSE);
 				break;
 			case (int)TutorialController.TutorialEvent.EVENT_FINISH_PLACE_EGG_2:
-				TutorialController.SetNextTutorialEvent(20);
+				TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_2);
 				break;
 
 			case (int)TutorialController.TutorialEvent.EVENT_BUY_FOODHOUSE:
@@ -1158,12 +1158,12 @@ public class GoalGUI : MonoBehaviour
 				}
 				break;
 			case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_FINISH_2:
-				TutorialController.SetNextTutorialEvent(22);
+				TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_BREED);
 				break;
 			case (int)TutorialController.TutorialEvent.EVENT_FEED_DINOSAUR_FINISH:
 				if(TutorialController.tutorialCount == 1)
 				{
-					TutorialController.SetNextTutorialEvent(15);
+					TutorialController.SetNextTutorialEvent((int)TutorialController.TutorialEvent.EVENT_BATTLE_ATTACK_AREA_1);
 					MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().NonSelectObject());
 				}
 				break;
