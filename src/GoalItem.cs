@@ -248,7 +248,7 @@ public class GoalItem : MonoBehaviour
 
 		//Display check according to ★ task
 
-		if(System.Array.IndexOf(TermIcons,(int) mg.icon) < 0)
+		if(System.Array.IndexOf(TermIcons,mg.icon) < 0)
 		{
 			Destroy(termTime.gameObject);
 			termTime = null;

@@ -1563,7 +1563,7 @@ public static class GoalsDirector
         // The remaining time is given in whole seconds, limitGoalTime minus the seconds elapsed
         // since viewTime. It goes negative once the window has passed. For example, with a limit
         // of 3600 and 4000 seconds elapsed, the result is -400.
-        TimeSpan s = new TimeSpan(0, 0, ((int)mg.limitGoalTime - time));
+        TimeSpan s = new TimeSpan(0, 0, (mg.limitGoalTime - time));
 
         return s;
     }
