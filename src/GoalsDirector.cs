@@ -896,13 +896,13 @@ public static class GoalsDirector
         // 期間限定ゴールでゴールの出現時間が経っていない場合に一番近いゴールの出現時間を設定する
         if (CheckLimitedGoal(mg))
         {
-            float dt1 = (float)(mg.termGoalBeginDate - nowTime).TotalSeconds;
+            float secondsToBegin = (float)(mg.termGoalBeginDate - nowTime).TotalSeconds;
             // Only goals that open at least 1 second in the future are considered. Among those,
             // termCheckTime is pulled back to the earliest start time.
-            if (dt1 >= 1)
+            if (secondsToBegin >= 1)
             {
-                float dt2 = (float)(termCheckTime - nowTime).TotalSeconds;
-                if (dt2 > 0 && dt1 < dt2)
+                float secondsToCheck = (float)(termCheckTime - nowTime).TotalSeconds;
+                if (secondsToCheck > 0 && secondsToBegin < secondsToCheck)
                 {
                     termCheckTime = mg.termGoalBeginDate;
                 }
