@@ -651,7 +651,7 @@ public class AccountManager : MonoBehaviour
 
     private void TokenLoginReceiver(DApiAccessResult result)
     {
-        if(result.code == 0)
+        if(result.code == DApiAccessResult.EnumResult.RECEV_OK)
         {
             GameAuthentication.AuthenticationTokenResult data = (GameAuthentication.AuthenticationTokenResult)result.apiObjData;
             already = true;
@@ -675,7 +675,7 @@ public class AccountManager : MonoBehaviour
     private void createPlayerReceiver(DApiAccessResult result)
     {
         DebugPlayMode.Log("CreatePlayerReceiver code:" + result.code);
-        if(result.code == 0)
+        if(result.code == DApiAccessResult.EnumResult.RECEV_OK)
         {
             createPlayerEvent.Invoke(result);
         }
@@ -690,7 +690,7 @@ public class AccountManager : MonoBehaviour
 
     private void LogoutReceiver(DApiAccessResult result)
     {
-        if(result.code == 0)
+        if(result.code == DApiAccessResult.EnumResult.RECEV_OK)
         {
             // Only after a successful logout is the measure data reset and saved to the device.
             EffectMeasureData.dinosaurClear(DApiReceiverData.dinosaurMasters.Length);
@@ -701,7 +701,7 @@ public class AccountManager : MonoBehaviour
 
     private void GetApiVersionReceiver(DApiAccessResult result)
     {
-        if(result.code == 0)
+        if(result.code == DApiAccessResult.EnumResult.RECEV_OK)
         {
             apiVersion = result.apiObjData as DinosaurApiVersion;
         }
@@ -733,7 +733,7 @@ public class AccountManager : MonoBehaviour
 
     private void GetInfoReceiver(DApiAccessResult result)
     {
-        if(result.code == 0)
+        if(result.code == DApiAccessResult.EnumResult.RECEV_OK)
         {
             if( MainGUI.GetMainGUI() )
             {
