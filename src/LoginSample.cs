@@ -51,7 +51,7 @@ public class LoginSample : MonoBehaviour {
 		// so on). This leaves 3 pixels between 17-pixel buttons.
 		int Wspacing = 20;
 		int Hspacing = 50;
-		int buttonH = (int)17;
+		int buttonH = 17;
 		if(GUI.Button( new Rect( 10, Hspacing,  200, buttonH), "AuthenticationUIID")){
 			AuthenticationUIID();				
 		}
@@ -102,7 +102,7 @@ public class LoginSample : MonoBehaviour {
 
 	void AuthenticationUIID(){
 
-		GameAuthentication eee = new GameAuthentication( gameObject, "MReceiver");
+		GameAuthentication auth = new GameAuthentication( gameObject, "MReceiver");
 	}
 
     void AuthenticationUIID_2()
@@ -110,22 +110,22 @@ public class LoginSample : MonoBehaviour {
     }
 
 	void CreatePlayer(){
-		GameAuthentication ddd =gameObject.AddComponent<GameAuthentication>();
+		GameAuthentication auth =gameObject.AddComponent<GameAuthentication>();
 		// The receiver is given by method name as a string, so renaming MReceiver, logoutMsg,
 		// ConfirmReceiver or CallbackRegistContract silently stops the callbacks.
-		ddd.SetSendMsg( gameObject, "MReceiver" );
-		StartCoroutine(ddd.AuthenticationTokenGet(GameAuthentication.ContinueAuthentication.AUTHENTICATION_TOKEN_IMEI_USER_FIND) );
+		auth.SetSendMsg( gameObject, "MReceiver" );
+		StartCoroutine(auth.AuthenticationTokenGet(GameAuthentication.ContinueAuthentication.AUTHENTICATION_TOKEN_IMEI_USER_FIND) );
 	}
 
     void DelDuplePlayerInfo()
     {
-        GameAuthentication eee = new GameAuthentication(gameObject, "MReceiver");
-        StartCoroutine(eee.DelDuplePlayerInfo(gameCenterId, uiid));
+        GameAuthentication auth = new GameAuthentication(gameObject, "MReceiver");
+        StartCoroutine(auth.DelDuplePlayerInfo(gameCenterId, uiid));
     }
 
 	void logout(){
-		GameAuthentication eee =gameObject.AddComponent<GameAuthentication>();
-		eee.SetSendMsg( gameObject, "logoutMsg" );
+		GameAuthentication auth =gameObject.AddComponent<GameAuthentication>();
+		auth.SetSendMsg( gameObject, "logoutMsg" );
 
 
 		// Fills the effect-measure totals and lists with sample values before Logout is started,
@@ -163,26 +163,26 @@ public class LoginSample : MonoBehaviour {
 		}
 
 		for( int i=0; i<5; i++ ){
-			EffectMeasureBilling data2 = new EffectMeasureBilling();
-			data2.itemMstId = 3;
+			EffectMeasureBilling billingData = new EffectMeasureBilling();
+			billingData.itemMstId = 3;
 			// Billing values run 4000 to 4004.
-			data2.values = 4000+i;
-			data2.actDateTime = System.DateTime.Now;
+			billingData.values = 4000+i;
+			billingData.actDateTime = System.DateTime.Now;
 
-			EffectMeasureData.effectMeasureBillings.Add(data2);
+			EffectMeasureData.effectMeasureBillings.Add(billingData);
 		}
 
 		for( int i=0; i<10; i++ ){
 
-			EffectMeasureDinosaurSell data3 = new EffectMeasureDinosaurSell();
-			data3.masterId =5;
-			data3.level = 2;
-			data3.actDateTime = System.DateTime.Now;
+			EffectMeasureDinosaurSell sellData = new EffectMeasureDinosaurSell();
+			sellData.masterId =5;
+			sellData.level = 2;
+			sellData.actDateTime = System.DateTime.Now;
 
-			EffectMeasureData.effectMeasureDinosaurSells.Add(data3);
+			EffectMeasureData.effectMeasureDinosaurSells.Add(sellData);
 		}
 
-		StartCoroutine(eee.Logout(playerId,uiid));
+		StartCoroutine(auth.Logout(playerId,uiid));
 
 		// The lists are cleared right after the logout coroutine is started, not after it
 		// finishes.
@@ -209,10 +209,10 @@ public class LoginSample : MonoBehaviour {
 
 	void GetDeviceChange(){
 
-		DApiAccess eee =gameObject.AddComponent<DApiAccess>();
-		eee.SetSendMsg( gameObject, "ConfirmReceiver" );
+		DApiAccess api =gameObject.AddComponent<DApiAccess>();
+		api.SetSendMsg( gameObject, "ConfirmReceiver" );
 
-		StartCoroutine(eee.GetDeviceChange(1,"YOUR_TRANSFER_CODE","YOUR_TRANSFER_PASSWORD","YOUR_DEVICE_TOKEN"));
+		StartCoroutine(api.GetDeviceChange(1,"YOUR_TRANSFER_CODE","YOUR_TRANSFER_PASSWORD","YOUR_DEVICE_TOKEN"));
 	}
 
 	void ConfirmReceiver(DApiAccessResult p){
@@ -221,15 +221,15 @@ public class LoginSample : MonoBehaviour {
 	}
 
 	void RegistContract(){
-		GameAuthentication eee =gameObject.AddComponent<GameAuthentication>();
-		eee.SetSendMsg( gameObject, "CallbackRegistContract" );
+		GameAuthentication auth =gameObject.AddComponent<GameAuthentication>();
+		auth.SetSendMsg( gameObject, "CallbackRegistContract" );
 
-		StartCoroutine(eee.RegistContract(playerId));
+		StartCoroutine(auth.RegistContract(playerId));
 	}
 
 	void CallbackRegistContract(DApiAccessResult p){
 		// Code 0 is treated as success; any other code is logged as a failure.
-		if(p.code == 0){
+		if(p.code == DApiAccessResult.EnumResult.RECEV_OK){
 			DebugPlayMode.Log("CallbackRegistContract OK");
 		}else{
 			DebugPlayMode.Log("CallbackRegistContract OFF");
