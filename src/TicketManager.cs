@@ -332,8 +332,8 @@ public class TicketManager : MonoBehaviour
 		DebugPlayMode.Log("[Ticket]経過時間による回復後のオーブ数:" + DApiReceiverData.playerData.nowArenaOrb);
 		
 			
-        // Three orbs is treated as full here and in OrbUp, so both must change together.
-        if (3 <= DApiReceiverData.playerData.nowArenaOrb)
+        // Three orbs (ARENA_ORB_MAX) is treated as full here and in OrbUp.
+        if (ArenaManager.ARENA_ORB_MAX <= DApiReceiverData.playerData.nowArenaOrb)
             return false;
 		else
 			return true;
@@ -347,8 +347,8 @@ public class TicketManager : MonoBehaviour
     {
         DApiReceiverData.playerData.nowArenaOrb += master.aValue;
         // Overflow is discarded; for example 2 orbs plus a ticket worth 2 gives 3.
-        if( 3 < DApiReceiverData.playerData.nowArenaOrb )
-            DApiReceiverData.playerData.nowArenaOrb = 3;
+        if( ArenaManager.ARENA_ORB_MAX < DApiReceiverData.playerData.nowArenaOrb )
+            DApiReceiverData.playerData.nowArenaOrb = ArenaManager.ARENA_ORB_MAX;
 		DebugPlayMode.Log("[Ticket]オーブ回復後:" + DApiReceiverData.playerData.nowArenaOrb);
     }
 
