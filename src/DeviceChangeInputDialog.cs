@@ -72,8 +72,8 @@ public class DeviceChangeInputDialog : Dialog {
 	void Update () {
 		// The keyboard text is copied into whichever label was last chosen, and validity is
 		// rechecked on every frame while the keyboard is open.
-		if( (iosKeyBoardController as IosKeyBoardController) && (iosKeyBoardController as IosKeyBoardController).active ) {
-			inputLabel.text = (iosKeyBoardController as IosKeyBoardController).text;
+		if( iosKeyBoardController && iosKeyBoardController.active ) {
+			inputLabel.text = iosKeyBoardController.text;
 			UpdateCodeAndPasswordValid(false);
 			instructLabel.text = string.Empty;
 		}

@@ -42,8 +42,8 @@ public class DeviceChangeIssueDialog : Dialog {
 
 	// Update is called once per frame
 	void Update () {
-		if( (iosKeyBoardController as IosKeyBoardController) && (iosKeyBoardController as IosKeyBoardController).active ) {
-			passwordLabel.text = (iosKeyBoardController as IosKeyBoardController).text;
+		if( iosKeyBoardController && iosKeyBoardController.active ) {
+			passwordLabel.text = iosKeyBoardController.text;
 			UpdatePasswordValid(false);
 			instructLabel.text = string.Empty;
 		}
