@@ -184,7 +184,7 @@ public class NewGameRegist : MonoBehaviour {
 			iosKeyBoardController = null;
 			keyBoardController = null;
 			//不正な名前
-			GameObject g = (GameObject)GameObject.Instantiate (Resources.Load ("Prefab/AlertDialog/AlertBt1Dialog"))as GameObject;
+			GameObject g = (GameObject)GameObject.Instantiate (Resources.Load ("Prefab/AlertDialog/AlertBt1Dialog"));
 			// The alert is placed under the grandparent of this object and starts at zero scale.
 			g.transform.parent=this.gameObject.transform.parent.parent;
 			g.transform.localScale = new Vector3 (0, 0, 0);
@@ -294,7 +294,7 @@ public class NewGameRegist : MonoBehaviour {
 	}
 	void OpneConnectFB(){
 		//データ復活ダイアログ
-		GameObject g = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/Dialog/DataRepairDialog")) as GameObject;
+		GameObject g = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/Dialog/DataRepairDialog"));
 		Dialog.SetDialogPostion(g, this.gameObject.transform.parent.parent);
 		g.GetComponent<DataRepairDialog>().Initalize();
 	}
@@ -304,7 +304,7 @@ public class NewGameRegist : MonoBehaviour {
 		// the root.
 		_root.GetComponent<TipsGUI>().SetActiveNewPlayArea(false);
 		// 引継用レイヤー作成
-		GameObject deviceChangeLayerObj = (GameObject)GameObject.Instantiate (Resources.Load ("Prefab/Setting/DeviceChangeLayer")) as GameObject;
+		GameObject deviceChangeLayerObj = (GameObject)GameObject.Instantiate (Resources.Load ("Prefab/Setting/DeviceChangeLayer"));
 		Dialog.SetDialogPostion (deviceChangeLayerObj, _root.transform);
 		// 引継用コントローラー取得
 		_deviceChangeLayer = deviceChangeLayerObj.GetComponent<DeviceChangeLayer> ();
@@ -313,7 +313,7 @@ public class NewGameRegist : MonoBehaviour {
 		_deviceChangeLayer.Initalize();
 		
 		// 引き継ぎ　ダイアログを開く
-		GameObject dialog = (GameObject)GameObject.Instantiate (Resources.Load ("Prefab/Setting/DeviceChangeInputDialog")) as GameObject;
+		GameObject dialog = (GameObject)GameObject.Instantiate (Resources.Load ("Prefab/Setting/DeviceChangeInputDialog"));
 		Dialog.SetDialogPostion (dialog, _root.transform);
 		dialog.GetComponent<DeviceChangeInputDialog> ().Initalize (_root, _deviceChangeLayer, Dialog.Page_Kind.TIPS);
 	}
