@@ -208,40 +208,40 @@ public class TipsGUI : MonoBehaviour
 
 	private void SettingLoadIng()
 	{
-		UILabel label2,label1;
+		UILabel dotsLabel,textLabel;
 		if (fPercent >= PROGRESS_PERCENT [2]) {
 			loading.gameObject.SetActive (true);
 			connecting.gameObject.SetActive (false);
 			loading.text = Localization.Get ("Loading");
-			label1 = loading;
-			label2 = tenLabelLoad;
+			textLabel = loading;
+			dotsLabel = tenLabelLoad;
 		} else {
 			loading.gameObject.SetActive (false);
 			connecting.gameObject.SetActive (true);
 			connecting.text = Localization.Get ("Connecting");
-			label1 = connecting;
-			label2 = tenLabelConnect;
+			textLabel = connecting;
+			dotsLabel = tenLabelConnect;
 		}
 		// Puts the dots label just after the centred text: half of the text width.
-		float x = label1.width / 2;
-		Vector3 vector = label2.gameObject.transform.localPosition;
-		label2.gameObject.transform.localPosition = new Vector3 (x, vector.y, vector.z);
+		float x = textLabel.width / 2;
+		Vector3 dotsPosition = dotsLabel.gameObject.transform.localPosition;
+		dotsLabel.gameObject.transform.localPosition = new Vector3 (x, dotsPosition.y, dotsPosition.z);
 		waitCount += Time.deltaTime;
 		// Cycles one, two, three dots, changing every third of a second. For example waitCount 0.5
 		// gives (1.5 % 3) = 1, which shows "..".
 		switch ((int)((waitCount * 3) % 3))
 		{
 		case 0:
-			label2.text = ".";
+			dotsLabel.text = ".";
 			break;
 		case 1:
-			label2.text = "..";
+			dotsLabel.text = "..";
 			break;
 		case 2:
-			label2.text = "...";
+			dotsLabel.text = "...";
 			break;
 		default:
-			label2.text = string.Empty;
+			dotsLabel.text = string.Empty;
 			break;
 		}
 	}
@@ -493,7 +493,7 @@ public class TipsGUI : MonoBehaviour
 		yield return new WaitForSeconds (0.1f);
 
 		DebugPlayMode.BehaviorLog ("[Tips]TransferData StartCheckGoal start Bar:" + progressBar.value.ToString ());
-		((GameObject.Find("DinoDateTimeReceiver").GetComponent<DinoDateTime>()) as DinoDateTime).StartCheckGoal();
+		GameObject.Find("DinoDateTimeReceiver").GetComponent<DinoDateTime>().StartCheckGoal();
 		DebugPlayMode.BehaviorLog ("[Tips]TransferData end Bar:" + progressBar.value.ToString ());
 	}
 
@@ -674,12 +674,12 @@ public class TipsGUI : MonoBehaviour
 	public static void SetRenderingRect(Camera cam)
 	{
 		Rect rect = cam.rect;
-		float num = (float)Screen.width / (float)Screen.height;
-		if (num > 1.5f) {
+		float aspect = (float)Screen.width / (float)Screen.height;
+		if (aspect > 1.5f) {
 			return;
 		}
-		if (num < 1.5f) {
-			rect.height = num / 1.5f;
+		if (aspect < 1.5f) {
+			rect.height = aspect / 1.5f;
 			rect.y = (1f - rect.height) / 2f;
 		} else {
 			return;
