@@ -85,12 +85,12 @@ public class BuyBreedingBoostHintDialog : Dialog {
     string FormatBoostRemainTime(int boostRemainTime)
     {
         string text = string.Empty;
-        int boostDay = (int)(boostRemainTime / DinoDateTime.OneDaySec);
+        int boostDay = boostRemainTime / DinoDateTime.OneDaySec;
         if (0 < boostDay)
         {
             text = string.Format(Localization.Get("BreedBoostDay"), boostDay);
 
-            int boostHour = (int)((boostRemainTime - boostDay * DinoDateTime.OneDaySec) / 3600);
+            int boostHour = (boostRemainTime - boostDay * DinoDateTime.OneDaySec) / 3600;
             if (0 < boostHour)
             {
                 text += string.Format(Localization.Get("BreedBoostHour"), boostHour);
@@ -98,7 +98,7 @@ public class BuyBreedingBoostHintDialog : Dialog {
         }
         else
         {
-            int boostHour = (int)(boostRemainTime / 3600);
+            int boostHour = boostRemainTime / 3600;
             text = string.Format(Localization.Get("BreedBoostHour"), boostHour);
         }
         return text;
