@@ -115,7 +115,7 @@ public class DailyBonusRewardDialog : Dialog {
             if(_close){ yield break; }
             var tmpObj = Instantiate(effect) as GameObject;
             tmpObj.transform.parent = transform.gameObject.transform;
-            tmpObj.layer = (int)this.gameObject.layer;
+            tmpObj.layer = this.gameObject.layer;
             tmpObj.transform.localScale = Vector3.one;
             tmpObj.transform.localPosition = v;
             tmpObj.name = string.Format("LevelUpEffect_{0}", count);
