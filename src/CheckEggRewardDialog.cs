@@ -35,9 +35,9 @@ public class CheckEggRewardDialog : Dialog {
         // The sprite is drawn five queue slots above the panel's starting queue so it renders over
         // the dialog's widgets; the GameObject must carry a ChangeRenderQueue.
         ChangeRenderQueue rend = dinosaur.gameObject.GetComponent<ChangeRenderQueue>();
-        int num = this.gameObject.GetComponent<UIPanel>().startingRenderQueue;
-        num += 5;
-        rend.ChangeQueue(num);
+        int renderQueue = this.gameObject.GetComponent<UIPanel>().startingRenderQueue;
+        renderQueue += 5;
+        rend.ChangeQueue(renderQueue);
         // MAIN (daily bonus) starts the animation at once, while other pages wait for
         // ActionManager.action to clear first.
         if( pageKind == Page_Kind.MAIN )
