@@ -157,8 +157,8 @@ public class SimInfoDialog : ShopInfoDialog
 			madeObject.transform.localPosition = new Vector3(0f,0f,0f);
 			// Scaling by 1/squareSize keeps larger buildings inside the preview; for example, a
 			// size of 4 gives 0.25.
-			float point2 = (1f / (float)master.squareSize);
-			madeObject.transform.localScale = new Vector3( point2, point2, point2);
+			float scale = (1f / (float)master.squareSize);
+			madeObject.transform.localScale = new Vector3( scale, scale, scale);
 
 			// Searches from this dialog, not from madeObject, so every Crop under the dialog is
 			// removed from the preview.
@@ -180,8 +180,8 @@ public class SimInfoDialog : ShopInfoDialog
 			madeObject.transform.parent = _spownPoint.transform;
 			madeObject.transform.localRotation = new Quaternion( 0f, 0f, 0f, 0f);
 			madeObject.transform.localPosition = new Vector3(0f,32f,0f);
-			float scale1 = 1f/4f;
-			madeObject.transform.localScale = new Vector3( scale1, scale1, scale1);
+			float scale = 1f/4f;
+			madeObject.transform.localScale = new Vector3( scale, scale, scale);
 			
     //PrefabからだとPrefabまでPathが通っているのでこの表記
 			Destroy( madeObject.gameObject.transform.Find("Panel/stand/map/Panel/water0").gameObject);
@@ -203,8 +203,8 @@ public class SimInfoDialog : ShopInfoDialog
 			madeObject.transform.parent = _spownPoint.transform;
 			madeObject.transform.localRotation = new Quaternion( 0f, 0f, 0f, 0f);
 			madeObject.transform.localPosition = new Vector3(0f,11f,0f);
-			float scale3 = 1f/4f;
-			madeObject.transform.localScale = new Vector3( scale3, scale3, scale3);
+			float scale = 1f/4f;
+			madeObject.transform.localScale = new Vector3( scale, scale, scale);
 			
 		}
 		else if (master.GetType()==typeof(MasterHabitat) ||
@@ -220,8 +220,8 @@ public class SimInfoDialog : ShopInfoDialog
 			{
 				//生成するオブジェクトの配置を決める
 				madeObject.transform.localPosition = new Vector3(0f,0f,0f);
-				float point = (1f/(float)master.squareSize);
-				madeObject.transform.localScale = new Vector3( point, point, point);
+				float scale = (1f/(float)master.squareSize);
+				madeObject.transform.localScale = new Vector3( scale, scale, scale);
 				
 				switch(master.id)
 				{
@@ -323,8 +323,8 @@ public class SimInfoDialog : ShopInfoDialog
 			madeObject.transform.parent = _spownPoint.transform;
 			madeObject.transform.localRotation = new Quaternion( 0f, 0f, 0f, 0f);
 			madeObject.transform.localPosition = new Vector3(0f,12f,0f);
-			float point = (1f/4f);
-			madeObject.transform.localScale = new Vector3( point, point, point);
+			float scale = (1f/4f);
+			madeObject.transform.localScale = new Vector3( scale, scale, scale);
 			
 			Unity2dSpriteConverter converter = madeObject.GetComponentInChildren<Unity2dSpriteConverter>();
 			converter.ChangeUiSpriteFromSpriteRenderer();
@@ -342,8 +342,8 @@ public class SimInfoDialog : ShopInfoDialog
 			madeObject.transform.localPosition = new Vector3(0f,-33f,0f);
 			// With squareSize 4 this is 0.25-0.125=0.125; a squareSize of 8 or more gives zero or
 			// a negative scale.
-			float point = (1f/(float)master.squareSize) - 0.125f;
-			madeObject.transform.localScale = new Vector3( point, point, point);
+			float scale = (1f/(float)master.squareSize) - 0.125f;
+			madeObject.transform.localScale = new Vector3( scale, scale, scale);
 		}
 		else if (master.GetType()== typeof(MasterSeinegeneration))
 		{
