@@ -133,11 +133,11 @@ public class DataSaveReadSample : MonoBehaviour
 			
 			// The source is changed after cloning, so the logged masterId should still read 5 if
 			// the clone is deep.
-			HabitatData[] habitatDataLists2 = DinosaurLib.Util.CloneDeep(habitatDataLists.ToArray());
+			HabitatData[] habitatDataListsClone = DinosaurLib.Util.CloneDeep(habitatDataLists.ToArray());
 			
 			// Changing the original after the clone is what shows whether the copy is independent.
 			habi.masterId = 0;
-			DebugPlayMode.Log("deep copy test habi2.masterid:" + habitatDataLists2[0].masterId);
+			DebugPlayMode.Log("deep copy test habi2.masterid:" + habitatDataListsClone[0].masterId);
 			
 			// 生成
 			List<DinosaurData> dinosaurDatas = new List<DinosaurData>();
