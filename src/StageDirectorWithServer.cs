@@ -69,7 +69,7 @@ public class StageDirectorWithServer : MonoBehaviour {
 	private static readonly Vector3[][] EXPANSION_SPECIAL_FINISH_FOCUS = {
 		new Vector3[] {																															},
 		new Vector3[] {new Vector3(  -11.5f, 0, 2)																								},
-		new Vector3[] {new Vector3(  -18, 0, -15),		new Vector3(  -18, 0,  -7) 															}	//	// #988 - 拡張禁止領域の追加
+		new Vector3[] {new Vector3(  -18, 0, -15),		new Vector3(  -18, 0,  -7) 															}	//	// 拡張禁止領域の追加
 		};
 
 	public Boolean boIsBounds = true;
@@ -300,7 +300,6 @@ public class StageDirectorWithServer : MonoBehaviour {
 		return nSide == 3 || nSide == -3;
 	}
 
-	// #680 ここから
 	private static void MakeMap()
 	{
 		string resourcePath;
@@ -317,7 +316,6 @@ public class StageDirectorWithServer : MonoBehaviour {
 		stageDirectorWithServer.transform.localPosition = new Vector3(MAP_START_POSITION.x, 0, MAP_START_POSITION.z);
 		map.transform.localPosition = new Vector3(DragonPatch.MapIslandPos.x, 0, DragonPatch.MapIslandPos.z);
 	}
-	// #680 ここまで
 
 	// マップ拡張用オブジェクト(港)の作成
 	private static void MakeMapPortal()
@@ -953,7 +951,7 @@ public class StageDirectorWithServer : MonoBehaviour {
 				GameObject path		   =  Instantiate (Resources.Load("Prefab/Decoration/PathBase"), Vector3.zero, Quaternion.identity) as GameObject;
 				
 				GameObjectList.decoration.Add(path);
-				//#680 Unityのプレハブからオブジェクトを作った時に、オブジェクトのポジションを指定せずにペアレントを設定するとlocalPositionで
+				//Unityのプレハブからオブジェクトを作った時に、オブジェクトのポジションを指定せずにペアレントを設定するとlocalPositionで
 				//設定したポジションが、インスタンス化されてペアレントを引き継ぐタイミングで反映される仕組みらしく、遅くなるのでここでペアレントを
 				//設定するように修正
 				path.transform.parent = transform;
