@@ -12,7 +12,7 @@ namespace Battle
             "Icon_Battle_Battle_WordCOMBO",
             "Icon_Battle_Battle_WordLUCKY",
             "Icon_Battle_Battle_WordDEFEND",
-            "Icon_Battle_Battle_WordEggAcquiered{0}_EN",
+            "Icon_Battle_Battle_WordEggAcquiered{0}",
         };
 
         private static readonly string[] PREFAB_PATHS = new string[]
@@ -84,11 +84,11 @@ namespace Battle
 
             //TECH:スプライト名設定
             string spriteName = string.Empty;
-            // Only DEFEND gets a per-language sprite name. ACQU's "{0}" placeholder is assigned
-            // unformatted.
-            if (type == TYPE.DEFE)
+            // DEFEND and ACQU get a per-language sprite name; ACQU shows the plain "acquired"
+            // word, number 1 (as Acquier.Type.ACOQUIRED).
+            if (type == TYPE.DEFE || type == TYPE.ACQU)
             {
-                spriteName = DinosaurLib.Util.SetImageLanguage(TYPE_NAME[(int)type]);
+                spriteName = DinosaurLib.Util.SetImageLanguage(string.Format(TYPE_NAME[(int)type], 1));
             }
             else
             {

@@ -550,6 +550,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EggAcquiredWordIsThePlainAcquiredSpriteOfTheDevicesLanguage()
+		{
+			NewPlayer();
+			Battle.Manager manager = BattleScene();
+			AndroidJavaObject.Answers["GetLocalLanguage"] = "ja";
+			try { SpKillEffect.ShowSpEffect(SpKillEffect.TYPE.ACQU, Vector3.zero); }
+			finally { AndroidJavaObject.Answers.Remove("GetLocalLanguage"); }
+			Transform word = manager._attackEffectArea.transform.GetChild(manager._attackEffectArea.transform.childCount - 1);
+			Assert.Equal("Icon_Battle_Battle_WordEggAcquiered1_JP", word.GetComponent<UISprite>().spriteName);
+		}
+
+		[Fact]
 		public void ItemUseHealsTheTappedPlayerAndSpendsOneFromItsSlot()
 		{
 			NewPlayer();
