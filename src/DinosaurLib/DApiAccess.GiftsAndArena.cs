@@ -1035,28 +1035,30 @@ namespace DinosaurLib
 				
 				string dinosaurApiData = (string)ie1.Current;
 
-				//文字列をサーバデータに変換
-				string tmpStr = setDinosaurApiData(dinosaurApiData);
-
-				// setDinosaurApiData runs on the raw body before Base64 decoding, and again on the
-				// unzipped text. The JSON is only parsed from the second result.
-				byte[] byteArray = System.Convert.FromBase64String(tmpStr);
-
-				//ここでGZipを見る
-				byteArray = Util.UnGZip(byteArray);
-				
-				// The unzipped bytes are read as ASCII, so any byte above 0x7F becomes '?' before
-				// the JSON is parsed.
-				tmpStr = System.Text.Encoding.ASCII.GetString(byteArray);
-				
-				//文字列をサーバデータに変換
-				dinosaurApiData = setDinosaurApiData(tmpStr);
-
 				yield return null;
 
 				//文字構造チェックを行います。
 				try
 				{
+					//文字列をサーバデータに変換
+					string tmpStr = setDinosaurApiData(dinosaurApiData);
+
+					// setDinosaurApiData runs on the raw body before Base64 decoding, and again on
+					// the unzipped text. The JSON is only parsed from the second result. An empty
+					// body, bad Base64 or bad gzip throws into the catch below and counts as a
+					// failed attempt.
+					byte[] byteArray = System.Convert.FromBase64String(tmpStr);
+
+					//ここでGZipを見る
+					byteArray = Util.UnGZip(byteArray);
+					
+					// The unzipped bytes are read as ASCII, so any byte above 0x7F becomes '?'
+					// before the JSON is parsed.
+					tmpStr = System.Text.Encoding.ASCII.GetString(byteArray);
+					
+					//文字列をサーバデータに変換
+					dinosaurApiData = setDinosaurApiData(tmpStr);
+
 					if (dinosaurApiData != null)
 					{
 						JSONObject jdata = new JSONObject(dinosaurApiData);

@@ -255,7 +255,7 @@ namespace Game.Tests
 
 		/// With no answer at all (an empty body every try) the call ends in its error and leaves the
 		/// tables it would have filled as they were; a new account, a new password and a demotion
-		/// end in theirs too.
+		/// end in theirs too, and so does the league info, whose body is Base64 gzip.
 		[Fact]
 		public void NoAnswerEndsInAnErrorAndKeepsTheData()
 		{
@@ -271,6 +271,7 @@ namespace Game.Tests
 				Assert.Same(masters, DApiReceiverData.dinosaurMasters);
 				Assert.Equal(DApiAccessResult.EnumResult.ERROR, Run(screen, api.UpdateContinuePassword(1, "token", "pass")).code);
 				Assert.Equal(DApiAccessResult.EnumResult.URL_GET_GUILD_RELEGATION_ERROR, Run(screen, api.getGuildPromotionRequest(1, 2, 3, 8)).code);
+				Assert.Equal(DApiAccessResult.EnumResult.FRIEND_LISTS_DATA_RECEV_ERROR, Run(screen, api.GetLeagueInfo(1)).code);
 				GameAuthentication auth = Api<GameAuthentication>(out screen);
 				Assert.Equal(DApiAccessResult.EnumResult.ERROR, Run(screen, auth.CreatePlayer("Nobody")).code);
 			}
