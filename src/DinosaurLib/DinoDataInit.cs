@@ -538,7 +538,7 @@ namespace DinosaurLib
         /// </summary>
         public static void PlayerDataAppendInit()
         {
-            // A save without collection data is left null here. The collection view rebuild
+            // A save without collection data gets it here, all 0. The collection view rebuild
             // further down reads this array.
             if (DApiReceiverData.playerData.dinosaurCollections != null)
             {
@@ -557,6 +557,10 @@ namespace DinosaurLib
                     DApiReceiverData.playerData.dinosaurCollections = array;
                 }
                 //追加されているデータがあるかどうか
+            }
+            else
+            {
+                DApiReceiverData.playerData.dinosaurCollections = new int[DApiReceiverData.dinosaurMasters.Length];
             }
 
             if (DApiReceiverData.playerData.hintPurchase != null)

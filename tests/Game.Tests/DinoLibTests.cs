@@ -164,7 +164,7 @@ namespace Game.Tests
 		}
 
 		/// A save made before the stone table gained a kind gets that kind, every level at 0, when
-		/// it is loaded; the counts it had stay.
+		/// it is loaded; the counts it had stay. One made before the collection gets it, all unseen.
 		[Fact]
 		public void ALoadedSaveGainsTheStoneKindsAddedSince()
 		{
@@ -172,7 +172,10 @@ namespace Game.Tests
 			StoneData red = DApiReceiverData.playerData.stoneData[0];
 			red.stoneDetail[0].count = 7;
 			DApiReceiverData.playerData.stoneData = new[] { red };
+			DApiReceiverData.playerData.dinosaurCollections = null;
+			DApiReceiverData.playerData.dinosaurCollectionViewManages = null;
 			DinoDataInit.PlayerDataAppendInit();
+			Assert.Equal(new int[DApiReceiverData.dinosaurMasters.Length], DApiReceiverData.playerData.dinosaurCollectionViewManages);
 			Assert.Equal(DApiReceiverData.masterStones.Length, DApiReceiverData.playerData.stoneData.Length);
 			Assert.Equal(7, StoneUtil.GetStoneData(1).count);
 			Assert.Equal(DApiReceiverData.masterStones[1].items.Select(i => i.id), DApiReceiverData.playerData.stoneData[1].stoneDetail.Select(d => d.mStoneID));
