@@ -999,11 +999,11 @@ namespace ArenaBattle
 				{
 					PlayerPrefs.SetString(ARENA_LEAGUE_BATTLE_KEY, string.Empty);
 				}
-
-				// The lobby is built only after the withdrawal is recorded. If the request fails,
-				// the join and confirm panels are never filled in this visit.
-				base.StartCoroutine(this.IEnumerableCallBackSetArenaBattleHistoryWithdrawaly());
 			}
+
+			// The lobby is built once the request has answered, whether the withdrawal was
+			// recorded or not.
+			base.StartCoroutine(this.IEnumerableCallBackSetArenaBattleHistoryWithdrawaly());
 		}
 		private IEnumerator IEnumerableCallBackSetArenaBattleHistoryWithdrawaly()
 		{

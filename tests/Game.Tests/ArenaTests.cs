@@ -426,11 +426,16 @@ namespace Game.Tests
 		{
 			Rival("Found Rival", 0, 1, 2, 3, 4, 5);
 			Start(0, Dino(1, 1, 300, 40, 10));
-			// The arena record is asked under an id the server does not know: an empty record.
+			// The arena record is asked under an id the server does not know: an empty record. The
+			// report of a battle left unfinished is refused too: the lobby opens all the same, and
+			// the report waits for the next visit.
 			PlayerPrefs.SetInt("SAVE_PLAYER_ID", -1);
+			PlayerPrefs.SetString(ArenaManager.ARENA_LEAGUE_BATTLE_KEY, "{\"rivalUid\":1}");
 			ArenaManager arena = OpenLobby(Town());
+			Assert.True(EngineLoop.RunUntil(() => arena.myPlayer != null, 1800), Errors());
 			Assert.Equal("W: 0   L: 0", Label(arena, "PlayerFrame/VictoryOrDefeat").text);
 			Assert.Equal(1, arena.myPlayer.dragonInfo[0].dragonMasId);
+			Assert.Equal("{\"rivalUid\":1}", PlayerPrefs.GetString(ArenaManager.ARENA_LEAGUE_BATTLE_KEY));
 
 			// A rival is found, then a refresh fails: the lobby comes back with no rival to fight.
 			PlayerPrefs.SetInt("SAVE_PLAYER_ID", me.Uid);
