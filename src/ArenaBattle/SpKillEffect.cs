@@ -23,12 +23,13 @@ namespace ArenaBattle
         }
 
         /// <summary>
-        /// ACQU's name still contains the {0} placeholder and is assigned exactly as written.
+        /// ACQU's {0} takes the egg's rank, 1 to 4 as in Acquier, and its language suffix is added
+        /// when it is shown.
         /// </summary>
         private static readonly string[] TYPE_NAME = { "Icon_Battle_Battle_WordCOMBO",
             "Icon_Battle_Battle_WordLUCKY",
             "Icon_Battle_Battle_WordDEFEND" ,
-            "Icon_Battle_Battle_WordEggAcquiered{0}_EN" };
+            "Icon_Battle_Battle_WordEggAcquiered{0}" };
 
         private static readonly string[] PREFAB_PATHS = { "Prefab/Arena/SpKillEffect/SpKillCombo",
             "Prefab/Arena/SpKillEffect/SpKillLucky",
@@ -72,11 +73,11 @@ namespace ArenaBattle
                 sprite = gameObject.GetComponentInChildren<UISprite>();
             }
             string spName = string.Empty;
-            // Only DEFEND has a language-specific image; the other words use the same sprite in
-            // every language.
-            if (type == TYPE.DEFE)
+            // DEFEND and the egg-acquired word (shown at rank 1) have a language-specific image;
+            // the other words use the same sprite in every language.
+            if (type == TYPE.DEFE || type == TYPE.ACQU)
             {
-                spName = DinosaurLib.Util.SetImageLanguage(TYPE_NAME[(int)type]);
+                spName = DinosaurLib.Util.SetImageLanguage(string.Format(TYPE_NAME[(int)type], 1));
             }
             else
             {

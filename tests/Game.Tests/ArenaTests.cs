@@ -647,6 +647,18 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void TheEggAcquiredWordShowsTheSpriteOfItsFirstRank()
+		{
+			EngineLoop.Reset();
+			// The word's prefab (Prefab/Arena/SpKillEffect/SpKillEffect) as the battle holds it.
+			var word = new GameObject("SpKillEffect");
+			UISprite sprite = word.AddComponent<UISprite>();
+			word.AddComponent<TweenScale>();
+			word.AddComponent<ArenaBattle.SpKillEffect>().PlaySpEffect(ArenaBattle.SpKillEffect.TYPE.ACQU);
+			Assert.Equal("Icon_Battle_Battle_WordEggAcquiered1_EN", sprite.spriteName);
+		}
+
 		/// The game clock as the server set it, and the orb period of the master data.
 		static void Clock(DateTime now)
 		{
