@@ -146,10 +146,9 @@ public class GuildManager
 			//  SetOldTreasureId経由のみなのでSetOldTreasureIdしたらリセット
 			if(GetOldTreasureId() < treasureMaster.id)
 			{
-				// guildData is used directly; GetOldTreasureId returns 0 when it is null, so a
-				// newer master id leads here with a null reference.
-				DApiReceiverData.playerData.guildData.oldTreasurePoint = 0;
+				// SetOldTreasureId creates guildData when it is null, so it runs before the point is reset.
 				SetOldTreasureId(treasureMaster.id);
+				DApiReceiverData.playerData.guildData.oldTreasurePoint = 0;
 			}
 		}
 	}

@@ -928,5 +928,17 @@ namespace Game.Tests
 			player.guildFriendCheckedMessage = new List<int> { 8 };
 			Assert.False(GuildManager.CheckNewFriendMessage());
 		}
+
+		[Fact]
+		public void ANewChestSeasonStartsTheGuildRecordOfAPlayerWhoHasNone()
+		{
+			var player = new PlayerData();
+			player.init();
+			DApiReceiverData.playerData = player;
+			DApiReceiverData.masterGuildTreasure = new MasterGuildTreasure { id = 4 };
+			GuildManager.ResetOldTreasurePoint();
+			Assert.Equal(4, GuildManager.GetOldTreasureId());
+			Assert.Equal(0, player.guildData.oldTreasurePoint);
+		}
 	}
 }
