@@ -28,6 +28,12 @@ public class GuildJoinUserData : MonoBehaviour
 
         //プレイヤー名設定
         userNameLabel.text = data.searchedPlayerName;
+
+        //リーグバッジ設定
+        leagueBadge.spriteName = string.Format(GuildUserInfoDetailDialog.BELONG_LEAGUE_SPRITE_NAME, data.searchedPlayerLeagueClass);
+
+        //トロフィー枚数設定
+        trophyCountLabel.text = data.searchedPlayerTrophyCount.ToString();
     }
 
     /// <summary>

@@ -930,6 +930,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AGuildJoinEntryShowsThePlayersLeagueBadgeAndTrophies()
+		{
+			EngineLoop.Reset();
+			GuildJoinUserData entry = Wire(new GameObject("GuildJoinUserData").AddComponent<GuildJoinUserData>());
+			entry.Initialize(new GuildJoinUserData.SearchUserData { searchedPlayerName = "Ann", searchedPlayerLeagueClass = 3, searchedPlayerTrophyCount = 1250 });
+			Assert.Equal("Icon_Clan_Clan_LeagueIcon3", ((UISprite)Get(entry, "leagueBadge")).spriteName);
+			Assert.Equal("1250", Text(entry, "trophyCountLabel"));
+		}
+
+		[Fact]
 		public void ANewChestSeasonStartsTheGuildRecordOfAPlayerWhoHasNone()
 		{
 			var player = new PlayerData();
