@@ -305,9 +305,9 @@ public class GiftMovieDialog : Dialog {
 		}else{
 			NowLoading.SetLoadingDragon(false, false);
 			// When no video becomes available the gift is still sent, so the claim is not blocked.
+			// movieBusy stays set until the send calls back (SetMovieRewardDialog).
 			MovieFinish();
 			SoundManager.PlayBGM(SoundManager.MUSIC_TYPE.SIM_MAP);
-			movieBusy = false;
 		}
 	}
 	
@@ -317,15 +317,16 @@ public class GiftMovieDialog : Dialog {
 	private void MovieDismissEndEvent() {
 		TapjoyPlacementManager._contentDismissEvent -= MovieDismissEndEvent;
 		NowLoading.SetLoadingDragon(false, false);
-		movieBusy = false;
 		
 		// If no movie-end notice came, the movie was closed early. The card's button is reset and
-		// no gift is sent.
+		// no gift is sent. Otherwise movieBusy stays set until the gift send calls back
+		// (SetMovieRewardDialog), so no other card replaces the claimed one before then.
 		if(!movieEndEventBusy){
 			if(_giftMovieCard != null){
 				_giftMovieCard.ResetIsReceiveButton();
 			}
 			_giftMovieCard = null;
+			movieBusy = false;
 		}
 
 		// Requests the next video right away, ready for the following card.

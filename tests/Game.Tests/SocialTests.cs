@@ -428,6 +428,38 @@ namespace Game.Tests
 			Assert.False(GiftManager.ExistsGiftList());
 		}
 
+		[Fact]
+		public void AnotherGiftCardPressedWhileAClaimIsSentLeavesThatClaimItsOwnReward()
+		{
+			GameServer.Player me = Start("Claimer");
+			GameServer.Player pal = Other("Pal"), bea = Other("Bea");
+			BeFriends(me, pal);
+			BeFriends(me, bea);
+			Call(api => api.SetSendGift(pal.Uid, me.Uid, SendGiftKind.Jewel, GiftManager.SEND_JEWEL_MASTER_ID));
+			Call(api => api.SetSendGift(bea.Uid, me.Uid, SendGiftKind.Stone, GiftManager.SEND_STONE_MASTER_ID_3));
+			GiftManager gifts = new GameObject("GiftManager").AddComponent<GiftManager>();
+			Run();
+			gifts.CheckGiftNow();
+			Run(() => GiftManager.GetGiftList().Count == 2);
+			Prefab<GiftMovieDialog>(GiftMovieDialog.PB_PATH);
+			Prefab<GiftMovieCard>(GiftMovieCard.PB_PATH);
+			Prefab<MovieRewardDialog>("Prefab/Dialog/MovieRewardDialog");
+			Press(Social(SocialCategoryTab.TAB.FrinedList), "GiftButton");
+			GiftMovieCard[] cards = UnityEngine.Object.FindObjectsOfType<GiftMovieCard>();
+			GiftMovieCard jewel = cards.Single(c => c.GetGiftReceiveData().friendName == "Pal"), stone = cards.Single(c => c != jewel);
+			long jewels = DApiReceiverData.playerData.statusInfo.jewels;
+
+			// The jewel's claim leaves the list as it is sent; the stone's card is pressed before the
+			// server answers.
+			jewel.SendMessage("ButtonMessageReceiver", "ReceiveButton");
+			Assert.True(EngineLoop.RunUntil(() => GiftManager.GetGiftList().Count == 1, 100000));
+			stone.SendMessage("ButtonMessageReceiver", "ReceiveButton");
+			Run(() => jewel == null || stone == null);
+			Assert.True(jewel == null && stone != null);
+			Assert.Equal(jewels + 1, DApiReceiverData.playerData.statusInfo.jewels);
+			Assert.Equal(1, Gifts(pal.Uid, me.Uid)[0].Status);
+		}
+
 		/// A guild the leader makes (open to anyone, or by approval), as GuildMake sends it.
 		static GameServer.Guild MakeGuild(GameServer.Player leader, string name, GuildSettingParam.GuildType type = GuildSettingParam.GuildType.Anyone)
 		{
