@@ -74,9 +74,9 @@ public class NotificationSetting
                 dispStr = Localization.Get("ExploreNotificationText");
                 break;
             
-            // GIFT never sets text, so when enabled it is scheduled with an empty message.
             case NOTIFICATION_TYPE.GIFT:
                 if (!Option.GetOption(Option.OPTION_TYPE.GIFT_NOTIFICATION_ENABLED)) return;
+                dispStr = Localization.Get("GiftNotificationText");
                 break;
 
             case NOTIFICATION_TYPE.HABITAT:
