@@ -278,16 +278,23 @@ public class InputDeviceChangeCodeDialog : MonoBehaviour {
 
 
     /// <summary>
-    /// The result window is shown whatever the returned data holds.
+    /// Only status 1 (moved to this device) shows the result window. Any other status, or a failed
+    /// request, goes back to input with both fields cleared, as ConfirmReceiver does.
     /// </summary>
     void DeviceChangeReceiver( DApiAccessResult p ) {
 
         string log = String.Format( "DeviceChangeReceiver code:{0} p:{1}", p.code, p.msg );
         DebugPlayMode.Log( log ) ;
 
-        DeviceChangeData    deviceChangeData = (DeviceChangeData) p.apiObjData ;
+        DeviceChangeData    deviceChangeData = p.apiObjData as DeviceChangeData ;
 
-        ChangeResult( deviceChangeData ) ;
+        if( deviceChangeData != null && deviceChangeData.status == 1 ) {
+            ChangeResult( deviceChangeData ) ;
+        }
+        else {
+            isRetry = true ;
+            ChangeInput() ;
+        }
     }
     
 

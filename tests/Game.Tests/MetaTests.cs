@@ -687,6 +687,47 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATransferTheServerRefusesAtTheLastStepGoesBackToTheCodeInput()
+		{
+			NewDevice();
+			Set(Settings(), "_otherBgGameObjects", new GameObject[0]);
+			GameServer.Player rex = Server.CreatePlayer("Rex");
+			var go = new GameObject("InputDeviceChangeCodeDialog");
+			go.SetActive(false);
+			go.AddComponent<UIRoot>();
+			var dialog = Fill(go.AddComponent<InputDeviceChangeCodeDialog>());
+			((GameObject)Get(dialog, "inputOkButton")).AddComponent<ButtonBase>();
+			dialog.Initalize(new GameObject("Announce").AddComponent<UILabel>().gameObject);
+			EngineLoop.RunFrames(2);
+			Press(dialog, "CodeInputFrame");
+			Type(rex.ContinueId);
+			Press(dialog, "PassInputFrame");
+			Type(rex.ContinuePass);
+			Press(dialog, "InputOkButton");
+			var confirm = (GameObject)Get(dialog, "confirmWindow");
+			Assert.True(EngineLoop.RunUntil(() => confirm.activeSelf, 3000));
+
+			// The old device sets a new password before this one confirms: the move is refused.
+			lock (Server.Store) rex.ContinuePass = "newpass12";
+			Press(dialog, "ConfirmOkButton");
+			var input = (GameObject)Get(dialog, "inputWindow");
+			var result = (GameObject)Get(dialog, "resultWindow");
+			Assert.True(EngineLoop.RunUntil(() => input.activeSelf || result.activeSelf, 3000));
+			Assert.False(result.activeSelf);
+
+			// The new password is taken, and the move shows the result.
+			Press(dialog, "CodeInputFrame");
+			Type(rex.ContinueId);
+			Press(dialog, "PassInputFrame");
+			Type("newpass12");
+			Press(dialog, "InputOkButton");
+			Assert.True(EngineLoop.RunUntil(() => confirm.activeSelf, 3000));
+			Press(dialog, "ConfirmOkButton");
+			Assert.True(EngineLoop.RunUntil(() => result.activeSelf, 3000));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void AClearedGoalIsNotCountedAgainAndAChildWithoutRecordIsNotReleased()
 		{
 			NewDevice();
