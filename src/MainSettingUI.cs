@@ -158,10 +158,6 @@ public class MainSettingUI : MonoBehaviour
         AddStatusPanel();
         SetInfo();
 
-        // Paired with the unsubscribe in OnDisable. A disable without destroy stops return-to-tips
-        // handling until Start runs again, and Start runs only once.
-        AccountManager.returnTips += ReturnTips;
-
         // リビルド後にアンカーをアクティブ
         OnReviseEnd();
 
@@ -264,6 +260,7 @@ public class MainSettingUI : MonoBehaviour
     {
         StartCoroutine(DisableNowLoading());
         _topLeftAnchor.enabled = true;
+        AccountManager.returnTips += ReturnTips;
     }
 
     public void Init( GameObject root, SettingCategoryTab.TAB catetab, bool initDialogOpen = false )

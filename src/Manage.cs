@@ -27,14 +27,11 @@ public class Manage : MonoBehaviour {
     }
 
     void OnEnable() {
-
+        AccountManager.returnTips += ReturnTips;
     }
 
 
     void Start() {
-        // Subscribed in Start but removed in OnDisable, so re-enabling the object does not
-        // subscribe again.
-        AccountManager.returnTips += ReturnTips;
     }
 
     void OnDisable() {

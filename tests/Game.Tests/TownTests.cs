@@ -755,6 +755,28 @@ namespace Game.Tests
 			Assert.False((bool)team[0]["leader"]);
 		}
 
+		[Fact]
+		public void TheTeamAndSettingsPagesHiddenAndShownAgainStillShowANetworkError()
+		{
+			NewPlayer();
+			Wire(Prefab<AlertBt1Dialog>(AlertBt1Dialog.PB_PATH));
+			ManagePrefab();
+			var settings = Prefab<MainSettingUI>(MainSettingUI.PFB_PATH);
+			settings.gameObject.AddComponent<UIRoot>();
+			Node<UIAnchor>(settings.gameObject, "Camera/AnchorLeftTop");
+			Node(settings.gameObject, "Camera/StatusBg");
+			Wire(settings);
+			foreach (string path in new[] { "Prefab/Manage/Manage", MainSettingUI.PFB_PATH })
+			{
+				var page = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path));
+				EngineLoop.RunFrames(2);
+				page.SetActive(false);
+				page.SetActive(true);
+				AccountManager.ActionReturnTips(AccountManager.ActionRetureKind.CheckNetwork);
+				Assert.True(page.GetComponentInChildren<AlertBt1Dialog>(), path + Errors());
+			}
+		}
+
 		// ---- rules ----
 
 		[Fact]
