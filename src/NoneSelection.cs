@@ -555,15 +555,14 @@ public class NoneSelection : MainSelection
         state   = ShopItem.State.AREA_LOCK;
       }
 
-      // Only locked states reach the count check below. Locked items then fail the level or area
-      // test there, so in practice no jewel mine can add to the count.
+      // Locked jewel mines are skipped; the others go on to the count check below.
       switch (state)
       {
         case ShopItem.State.LV_LOCK:
         case ShopItem.State.AREA_LOCK:
-          break;
-        default:
           continue;
+        default:
+          break;
       }
 
       if (playerLv >= masterItem.level && unlockAId >= masterItem.releaseArea && factoryItemCount < 1)

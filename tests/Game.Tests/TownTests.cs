@@ -780,6 +780,23 @@ namespace Game.Tests
 		// ---- rules ----
 
 		[Fact]
+		public void TheShopButtonCountsASellableJewelMineNotYetBuiltAsNew()
+		{
+			SeedPlayer();
+			BuildingPrefabs();
+			MasterJewelMine mine = DApiReceiverData.masterJewelMineLists[0];
+			(mine.sellFlag, mine.level, mine.releaseArea) = (1, 1, 0);
+			Town();
+			MainSelectButton shop = Menu<NoneSelection>().GetComponentsInChildren<MainSelectButton>().Single(b => b.name == "shop");
+			int Badge() { NoneSelection.SetShopBadge(); return shop._badge.enabled ? int.Parse(shop._badgeLabel.text) : 0; }
+
+			DApiReceiverData.playerData.playerViewManege.factory[7] = 1;
+			int built = Badge();
+			DApiReceiverData.playerData.playerViewManege.factory[7] = 0;
+			Assert.Equal(built + 1, Badge());
+		}
+
+		[Fact]
 		public void SpeedingUpCostsAJewelPerHourBegunAndWaitsForEnoughJewels()
 		{
 			NewPlayer();
