@@ -1218,7 +1218,8 @@ public class StageDirectorWithServer : MonoBehaviour {
 			// seconds.
 			float maxZoomIn			=	(camSize - 7) / 3;
 			
-			Vector3 target          = ec.expansionFlag == 3 ? EXPANSION_SPECIAL_FINISH_FOCUS[0][targetNum] : vecAnimationFocusTarget[0, targetNum];
+			// Only the last row of the special focus table holds a point for each special fog.
+			Vector3 target          = ec.expansionFlag == 3 ? EXPANSION_SPECIAL_FINISH_FOCUS[EXPANSION_SPECIAL_FINISH_FOCUS.Length - 1][targetNum] : vecAnimationFocusTarget[0, targetNum];
 			
 			// Speed is set once from the starting distance, so the pan and the zoom finish at
 			// about the same time.

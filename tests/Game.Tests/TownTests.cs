@@ -655,6 +655,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASpecialExpansionsAnimationGivesTheMapBackAndOpensItsFinishDialog()
+		{
+			SeedPlayer();
+			new GameObject("GiftManager").AddComponent<GiftManager>();
+			BuildingPrefabs();
+			Wire(UiPrefab<ExpansionFinishDialog>(ExpansionFinishDialog.PREFAB_PATH));
+			var stage = Town();
+			// The main page's first checks ran long before an expansion opens.
+			Set(MainGUI.GetMainGUI(), "mainGuiOnceActionFlag", true);
+			foreach (string anchor in new[] { "bottomRightAnchor", "topLeftAnchor", "centerAnchor/seaPanel" }) Node(Camera.main.gameObject, anchor);
+			Node<UISprite>(stage.gameObject, "map/graphics/fogRoot/fogSp1/Image/bottom");
+			var land = new ExpandCondition { no = 1, expansionFlag = 3, exp = 30 };
+
+			stage.StartCoroutine(stage.MStartExpansionAnimation(land));
+			EngineLoop.RunSeconds(10);
+			Assert.True(GameObject.Find("Input Canceler") == null, Errors());
+			Assert.True(Camera.main.transform.Find("topLeftAnchor").gameObject.activeSelf && Camera.main.transform.Find("bottomRightAnchor").gameObject.activeSelf);
+			Assert.True(stage.boIsBounds && InputDirector.boTwoTouchEnable, Errors());
+			Assert.Null(stage.transform.Find("map/graphics/fogRoot/fogSp1"));
+		}
+
+		[Fact]
 		public void VisitingAFriendShowsTheirTownAndGoingHomeBringsBackYours()
 		{
 			NewPlayer();
