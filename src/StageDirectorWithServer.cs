@@ -1270,7 +1270,7 @@ public class StageDirectorWithServer : MonoBehaviour {
 		
 		expansionAnimation = false;
 		
-		MainGUI.GetMainGUI().SetExpansionFinishDialog(ec);
+		MainGUI.GetMainGUI().StartCoroutine(MainGUI.GetMainGUI().SetExpansionFinishDialog(ec));
 		MainGUI.GetMainGUI().CheckStatus();
 		
 		

@@ -667,13 +667,18 @@ namespace Game.Tests
 			foreach (string anchor in new[] { "bottomRightAnchor", "topLeftAnchor", "centerAnchor/seaPanel" }) Node(Camera.main.gameObject, anchor);
 			Node<UISprite>(stage.gameObject, "map/graphics/fogRoot/fogSp1/Image/bottom");
 			var land = new ExpandCondition { no = 1, expansionFlag = 3, exp = 30 };
+			int exp = DApiReceiverData.playerData.totalExp;
 
 			stage.StartCoroutine(stage.MStartExpansionAnimation(land));
 			EngineLoop.RunSeconds(10);
 			Assert.True(GameObject.Find("Input Canceler") == null, Errors());
 			Assert.True(Camera.main.transform.Find("topLeftAnchor").gameObject.activeSelf && Camera.main.transform.Find("bottomRightAnchor").gameObject.activeSelf);
-			Assert.True(stage.boIsBounds && InputDirector.boTwoTouchEnable, Errors());
+			Assert.True(stage.boIsBounds, Errors());
 			Assert.Null(stage.transform.Find("map/graphics/fogRoot/fogSp1"));
+			// The finish dialog gives the expansion's experience; two-finger input is back once it closes.
+			Answer<ExpansionFinishDialog>("OKButton");
+			Assert.Equal(exp + 30, DApiReceiverData.playerData.totalExp);
+			Assert.True(InputDirector.boTwoTouchEnable);
 		}
 
 		[Fact]
