@@ -78,8 +78,6 @@ public class EggStorage : MonoBehaviour {
 	{
 		CameraRevise.Revise(GetComponent<UIRoot>());
 
-		AccountManager.returnTips += ReturnTips;
-
 		if(TutorialController.InTutorialNow()){
 			OpenTutorial();
 		}
@@ -93,11 +91,12 @@ public class EggStorage : MonoBehaviour {
 	private void OnEnable()
 	{
 		StartCoroutine(DisableNowLoading());
+		AccountManager.returnTips += ReturnTips;
 	}
 	
 	private void OnDisable()
 	{
-		// This is the pair of the subscription in Start. It stops network error tips from reaching
+		// This is the pair of the subscription in OnEnable. It stops network error tips from reaching
 		// a disabled screen.
 		AccountManager.returnTips -= ReturnTips;
 	}

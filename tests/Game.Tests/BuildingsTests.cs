@@ -952,6 +952,14 @@ namespace Game.Tests
 			Assert.Equal(count - 1, player.havingStorageTickets?.Count ?? 0);
 			EngineLoop.RunSeconds(Math.Max(0, DApiReceiverData.dinosaurMasters[egg.dinosaurMasId - 1].hatchingTime - hatch.aValue) + 1);
 			Assert.Equal(2, egg.hatching);
+
+			// Hidden and shown again, the page still shows a network error.
+			UiPrefab<AlertBt1Dialog>("Prefab/AlertDialog/AlertBt1Dialog");
+			EggStorage shown = Page(EggStorageCategoryTab.TAB.EGGS);
+			shown.gameObject.SetActive(false);
+			shown.gameObject.SetActive(true);
+			AccountManager.ActionReturnTips(AccountManager.ActionRetureKind.CheckNetwork);
+			Assert.True(shown.GetComponentInChildren<AlertBt1Dialog>(), Errors());
 		}
 	
 		// ---- rules ----
