@@ -109,6 +109,11 @@ public class GoalGUI : MonoBehaviour
         script.Initalize(Dialog.ICON_TYPE.Exclamation, title, ward, Dialog.Page_Kind.SHOP, action, true);
     }
     //---------------------------------------------------
+    void OnEnable()
+    {
+        AccountManager.returnTips += ReturnTips;
+    }
+    //---------------------------------------------------
     void OnDisable()
     {
         // On disable, the active goal list is refreshed, the tips handler is removed, and the
@@ -563,9 +568,6 @@ public class GoalGUI : MonoBehaviour
 
 		StartCoroutine(SetFeatureGoalLists());
 		StartCoroutine(SetEventGoalLists());
-        // The handler is added in Start and removed in OnDisable, so each open screen registers
-        // exactly once.
-        AccountManager.returnTips += ReturnTips;
         instance = this;
     }
     //-----------------------------------------------

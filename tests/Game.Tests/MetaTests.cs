@@ -754,6 +754,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheGoalScreenHiddenAndShownAgainStillShowsANetworkError()
+		{
+			NewDevice();
+			LoggedIn("Rex");
+			var goals = Ui<GoalGUI>("GoalDialog", UiCamera());
+			// Its tab bar holds two tabs: features and events.
+			Tabs(goals.tab);
+			goals.tab.tabToggle = goals.tab.tabToggle.Take(2).ToArray();
+			EngineLoop.RunFrames(2);
+			goals.gameObject.SetActive(false);
+			goals.gameObject.SetActive(true);
+			AccountManager.ActionReturnTips(AccountManager.ActionRetureKind.CheckNetwork);
+			Assert.True(goals.GetComponentInChildren<AlertBt1Dialog>());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void TheDailyBonusTakenTodayCannotBeTakenAgain()
 		{
 			NewDevice();
