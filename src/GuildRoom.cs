@@ -42,9 +42,6 @@ public class GuildRoom : MonoBehaviour
 		{
 				CameraRevise.Revise (GetComponent<UIRoot> ());
 		TapjoyPlacementManager.RequestContent( TapjoyPlacementManager.PlacementTag.ClanOpenInfo , true, null );
-
-
-		AccountManager.returnTips += ReturnTips;
 		}
 
 		void OnDisable ()
@@ -92,6 +89,7 @@ public class GuildRoom : MonoBehaviour
 
 		void OnEnable ()
 		{
+				AccountManager.returnTips += ReturnTips;
 		}
 
 

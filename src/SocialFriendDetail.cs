@@ -65,8 +65,10 @@ public class SocialFriendDetail : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		// Subscribed in Start but removed in OnDisable, so a detail that is disabled and
-		// re-enabled stops receiving network error callbacks.
+	}
+	
+	void OnEnable()
+	{
 		AccountManager.returnTips += ReturnTips;
 	}
 	

@@ -99,10 +99,6 @@ public class SocialMainGUI : MonoBehaviour
 		CameraRevise.Revise (gameObject.transform.parent.gameObject.GetComponent<UIRoot> ());
 		AddStatusPanel();
 
-		// Removed in OnDisable, not OnDestroy. If the object is disabled and re-enabled without
-		// Start running again, the handler stays detached.
-		AccountManager.returnTips += ReturnTips;
-
 		// With no friends yet, a Tapjoy placement is requested.
 		if(FriendUtil.GetFriendCount() == 0)
 		{
@@ -185,6 +181,7 @@ public class SocialMainGUI : MonoBehaviour
 	void OnEnable()
 	{
 		StartCoroutine (DisableNowLoading());
+		AccountManager.returnTips += ReturnTips;
 
 		SetFriendCnt();
 		SetBadge();

@@ -822,6 +822,28 @@ namespace Game.Tests
 			lock (Server.Store) Assert.Equal(2, Server.Store.Logs.Last(l => l.Kind == "guildTreasureItemHistory" && l.Uid == me.Uid).Value.AsArray().Count);
 		}
 
+		[Fact]
+		public void TheSocialFriendDetailAndGuildScreensHiddenAndShownAgainStillShowANetworkError()
+		{
+			foreach (Func<MonoBehaviour> open in new Func<MonoBehaviour>[] {
+				() => Social(SocialCategoryTab.TAB.FrinedList),
+				() => {
+					var search = Social(SocialCategoryTab.TAB.FriendSearch)._friendSearch.GetComponent<FriendSearch>();
+					((UILabel)Get(search, "_friendId")).text = Other("Pal").Uid.ToString();
+					Press(search, "BtnSearch", () => Last<SocialFriendDetail>() != null);
+					return Last<SocialFriendDetail>();
+				},
+				() => { Guild(); return GuildRoom.GetGUI(); } })
+			{
+				Start("Offline");
+				MonoBehaviour page = open();
+				page.gameObject.SetActive(false);
+				page.gameObject.SetActive(true);
+				AccountManager.ActionReturnTips(AccountManager.ActionRetureKind.CheckNetwork);
+				Assert.True(page.transform.root.GetComponentInChildren<AlertBt1Dialog>(), page.GetType().Name);
+			}
+		}
+
 		// ---- jobs: Facebook ----
 
 		[Fact]
